@@ -1,0 +1,7 @@
+/// <summary>
+/// Exposes LockInput so that input for the player can be turned on and off.
+/// </summary>
+public interface IPlayer
+{
+    bool LockInput { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace SELVILIN
+{
+    /// <summary>
+    /// Gives a display name for a character.
+    /// </summary>
+    public interface ICharacterInfo
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SELVILIN.Extensions
+{
+    public static class UnityFileUtility
+    {
+    }
+}
