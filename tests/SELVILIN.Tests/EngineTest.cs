@@ -1,0 +1,30 @@
+// Shared start for every test: a fresh stand-in engine on the test's thread, with the log kept.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SELVILIN.Tests
+{
+	public abstract class EngineTest : IDisposable
+	{
+		protected readonly List<(LogType type, string text)> Logs = new List<(LogType, string)>();
+
+		protected EngineTest()
+		{
+			Debug.WriteToConsole = false;
+			Engine.Reset();
+			Application.logMessageReceived += Keep;
+		}
+
+		private void Keep(string text, string stack, LogType type) => Logs.Add((type, text));
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= Keep;
+			Engine.Reset();
+		}
+	}
+}
