@@ -131,6 +131,31 @@ namespace SELVILIN.Localization
             return ((LocalizationSettings.StringDatabase.SmartFormatter.GetSourceExtension<PersistentVariablesSource>()[STORY_NESTED_GROUP_NAME][CHARACTER_NESTED_GROUP_NAME] as NestedVariablesGroup).Value[pCharacterName] as NestedVariablesGroup);
         }
 
+        /// <summary>
+        /// Sets the Name and Gender variables of one character group under Story.Characters ("Player",
+        /// "Ally", "NPC1", "Suspect"...), so smart strings such as "{Story.Characters.Player.Name}"
+        /// read them. The group must exist in the persistent variables.
+        /// </summary>
+        public static void UpdateCharacterLocalization(string pGroupName, string pName, Gender pGender)
+        {
+            var lGroup = GetCharacterNestedVar(pGroupName).Value;
+            (lGroup[NAME_VAR_NAME] as StringVariable).Value = pName;
+            (lGroup[GENDER_VAR_NAME] as IntVariable).Value = (int)pGender;
+        }
+
+        /// <summary>
+        /// Same as UpdateCharacterLocalization for the "Actor" group (the characters acting together),
+        /// plus their Count, for plural forms; the strings refresh once for the three changes.
+        /// </summary>
+        public static void UpdateActorLocalization(string pName, Gender pGender, int pCount)
+        {
+            using (PersistentVariablesSource.UpdateScope())
+            {
+                UpdateCharacterLocalization(ACTOR_NESTED_GROUP_NAME, pName, pGender);
+                (GetCharacterNestedVar(ACTOR_NESTED_GROUP_NAME).Value[COUNT_VAR_NAME] as IntVariable).Value = pCount;
+            }
+        }
+
         #endregion
 
         /// <summary>

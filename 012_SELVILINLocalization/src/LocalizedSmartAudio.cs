@@ -12,6 +12,11 @@ namespace SELVILIN.Localization
         /// For example Selector "Ally.Name" with formatter "gender" gives "Ally.Name:gender".
         /// </summary>
         public string FullName => string.Format("{0}{1}{2}", Selector, SMART_SEPARATOR, FormaterName);
+        /// <summary>
+        /// How the parameter appears in an audio key, after the entry key: "&amp;Ally.Name:gender",
+        /// as in "Intro_01&amp;Ally.Name:gender".
+        /// </summary>
+        public string AudioKeyParam => PARAMETER_SEPARATOR + FullName;
 
         public LocalizedSmartAudio(string pSelector, string pFormaterName)
         {

@@ -51,6 +51,7 @@ namespace UnityEngine.StandIn
 			_deferDepth = 0; InFrame = false; QuitRequested = false;
 			Time.ResetClock();
 			SceneManager.ResetScenes();
+			Localization.Settings.LocalizationSettings.ResetState();
 		}
 
 		/// <summary>Registers the code that builds a scene, under the name and the next build index.</summary>

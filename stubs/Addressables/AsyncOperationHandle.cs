@@ -1,0 +1,67 @@
+// Stand-in for Unity's ResourceManagement AsyncOperationHandle (Addressables is not available here): a
+// handle on an operation that is finished later; copies share one state, Completed runs on completion.
+using System;
+using System.Threading.Tasks;
+
+namespace UnityEngine.ResourceManagement.AsyncOperations
+{
+	public enum AsyncOperationStatus { None, Succeeded, Failed }
+
+	public struct AsyncOperationHandle<TObject>
+	{
+		private sealed class State
+		{
+			public readonly TaskCompletionSource<TObject> Source = new TaskCompletionSource<TObject>();
+			public AsyncOperationStatus Status;
+			public TObject Result;
+			public Exception Error;
+			public Action<AsyncOperationHandle<TObject>> Completed;
+		}
+
+		private State _state;
+		private State S => _state ??= new State();
+
+		/// <summary>Stand-in only: a handle whose operation the caller finishes with Complete or Fail.</summary>
+		public static AsyncOperationHandle<TObject> Create() => new AsyncOperationHandle<TObject> { _state = new State() };
+
+		public bool IsDone => S.Status != AsyncOperationStatus.None;
+		public AsyncOperationStatus Status => S.Status;
+		public TObject Result => S.Result;
+		public Exception OperationException => S.Error;
+		public Task<TObject> Task => S.Source.Task;
+		public bool IsValid() => _state != null;
+
+		public event Action<AsyncOperationHandle<TObject>> Completed
+		{
+			add { if (IsDone) value(this); else S.Completed += value; }
+			remove { S.Completed -= value; }
+		}
+
+		/// <summary>Stand-in only: ends the operation with its result.</summary>
+		public void Complete(TObject result)
+		{
+			if (IsDone) return;
+			S.Result = result;
+			S.Status = AsyncOperationStatus.Succeeded;
+			S.Source.SetResult(result);
+			Raise();
+		}
+
+		/// <summary>Stand-in only: ends the operation with an error.</summary>
+		public void Fail(Exception error)
+		{
+			if (IsDone) return;
+			S.Error = error;
+			S.Status = AsyncOperationStatus.Failed;
+			S.Source.SetException(error);
+			Raise();
+		}
+
+		private void Raise()
+		{
+			Action<AsyncOperationHandle<TObject>> done = S.Completed;
+			S.Completed = null;
+			done?.Invoke(this);
+		}
+	}
+}
