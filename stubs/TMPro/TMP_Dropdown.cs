@@ -1,0 +1,114 @@
+// Stand-in for TextMesh Pro's dropdown and input field (TMPro is not available here): options, value,
+// caption and text held as values, with their change events.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+	public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+	{
+		public class OptionData
+		{
+			public string text { get; set; }
+			public Sprite image { get; set; }
+			public OptionData() { }
+			public OptionData(string text) { this.text = text; }
+			public OptionData(Sprite image) { this.image = image; }
+			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+		}
+
+		[Serializable] public class DropdownEvent : UnityEvent<int> { }
+		private int _value;
+
+		public List<OptionData> options { get; set; } = new List<OptionData>();
+		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+		public TMP_Text captionText { get; set; }
+		public TMP_Text itemText { get; set; }
+		public Image captionImage { get; set; }
+		public bool IsExpanded { get; private set; }
+
+		public int value { get => _value; set => Set(value, true); }
+		public void SetValueWithoutNotify(int input) => Set(input, false);
+
+		private void Set(int input, bool notify)
+		{
+			int v = options.Count == 0 ? 0 : Mathf.Clamp(input, 0, options.Count - 1);
+			if (v == _value) return;
+			_value = v;
+			RefreshShownValue();
+			if (notify) onValueChanged.Invoke(v);
+		}
+
+		public void RefreshShownValue()
+		{
+			OptionData shown = _value >= 0 && _value < options.Count ? options[_value] : null;
+			if (captionText != null) captionText.text = shown?.text ?? "";
+			if (captionImage != null) captionImage.sprite = shown?.image;
+		}
+
+		public void AddOptions(List<OptionData> newOptions) { options.AddRange(newOptions); RefreshShownValue(); }
+		public void AddOptions(List<string> newOptions) { foreach (string s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
+		public void AddOptions(List<Sprite> newOptions) { foreach (Sprite s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
+		public void ClearOptions() { options.Clear(); _value = 0; RefreshShownValue(); }
+
+		public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
+		public void Hide() => IsExpanded = false;
+		public virtual void OnPointerClick(PointerEventData eventData) => Show();
+		public virtual void OnSubmit(BaseEventData eventData) => Show();
+		public virtual void OnCancel(BaseEventData eventData) => Hide();
+	}
+
+	public class TMP_InputField : Selectable, ISubmitHandler
+	{
+		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+		[Serializable] public class SubmitEvent : UnityEvent<string> { }
+		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
+		[Serializable] public class SelectionEvent : UnityEvent<string> { }
+		[Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
+		private string _text = "";
+
+		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+		public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
+		public SelectionEvent onSelect { get; set; } = new SelectionEvent();
+		public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
+		public TextSelectionEvent onTextSelection { get; set; } = new TextSelectionEvent();
+		public TMP_Text textComponent { get; set; }
+		public Graphic placeholder { get; set; }
+		public int characterLimit { get; set; }
+		public ContentType contentType { get; set; }
+		public LineType lineType { get; set; }
+		public bool readOnly { get; set; }
+		public int caretPosition { get; set; }
+		public bool isFocused { get; private set; }
+
+		public string text { get => _text; set => Set(value, true); }
+		public void SetTextWithoutNotify(string input) => Set(input, false);
+
+		private void Set(string input, bool notify)
+		{
+			string v = input ?? "";
+			if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+			if (v == _text) return;
+			_text = v;
+			if (textComponent != null) textComponent.text = v;
+			if (notify) onValueChanged.Invoke(v);
+		}
+
+		public void ActivateInputField() => isFocused = true;
+		public void DeactivateInputField(bool clearSelection = false) { if (!isFocused) return; isFocused = false; onEndEdit.Invoke(_text); }
+		public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); isFocused = true; onSelect.Invoke(_text); }
+		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); onDeselect.Invoke(_text); }
+		public virtual void OnSubmit(BaseEventData eventData)
+		{
+			if (!IsActive() || !IsInteractable()) return;
+			onSubmit.Invoke(_text);
+			DeactivateInputField();
+		}
+	}
+}

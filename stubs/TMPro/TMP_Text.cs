@@ -1,0 +1,86 @@
+// Stand-in for TextMesh Pro's text components (TMPro is not available here): the text, its style and
+// colour held as values, with TMP's SetText formatting; nothing is drawn.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+	[Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64, Superscript = 128, Subscript = 256, Highlight = 512 }
+	public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Justified = 520, Midline = 4610, Capline = 8706 }
+	public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
+
+	public class TMP_FontAsset : ScriptableObject { }
+
+	public class TMP_TextInfo
+	{
+		public int characterCount;
+		public int lineCount;
+		public int wordCount;
+	}
+
+	public abstract class TMP_Text : MaskableGraphic
+	{
+		private string _text = "";
+
+		public virtual string text { get => _text; set => _text = value ?? ""; }
+		public float alpha { get => color.a; set { Color c = color; c.a = value; color = c; } }
+		public float fontSize { get; set; } = 36f;
+		public float fontSizeMin { get; set; } = 18f;
+		public float fontSizeMax { get; set; } = 72f;
+		public bool enableAutoSizing { get; set; }
+		public FontStyles fontStyle { get; set; }
+		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
+		public TextOverflowModes overflowMode { get; set; }
+		public bool enableWordWrapping { get; set; } = true;
+		public bool richText { get; set; } = true;
+		public TMP_FontAsset font { get; set; }
+		public Material fontMaterial { get; set; }
+		public Vector4 margin { get; set; }
+		public float characterSpacing { get; set; }
+		public float lineSpacing { get; set; }
+		public int maxVisibleCharacters { get; set; } = 99999;
+		public int firstVisibleCharacter { get; set; }
+
+		/// <summary>The text without its rich-text tags, as TMP shows it.</summary>
+		public string GetParsedText() => richText ? Regex.Replace(_text, "<[^>]+>", "") : _text;
+		public TMP_TextInfo textInfo
+		{
+			get
+			{
+				string parsed = GetParsedText();
+				return new TMP_TextInfo { characterCount = parsed.Length, lineCount = parsed.Length == 0 ? 0 : parsed.Split('\n').Length, wordCount = parsed.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length };
+			}
+		}
+		/// <summary>No glyphs are laid out here: a character is taken as half the font size wide.</summary>
+		public float preferredWidth => GetParsedText().Split('\n').Max(l => l.Length) * fontSize * 0.5f;
+		public float preferredHeight => Math.Max(1, textInfo.lineCount) * fontSize * 1.2f;
+		public bool isTextOverflowing => false;
+
+		public void SetText(string sourceText) => text = sourceText;
+		public void SetText(StringBuilder sourceText) => text = sourceText.ToString();
+		public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0);
+		public void SetText(string sourceText, float arg0, float arg1) => text = Format(sourceText, arg0, arg1);
+		public void SetText(string sourceText, float arg0, float arg1, float arg2) => text = Format(sourceText, arg0, arg1, arg2);
+
+		/// <summary>TMP's format: {n} takes argument n, {n:d} shows it with d decimals.</summary>
+		private static string Format(string format, params float[] args) =>
+			Regex.Replace(format, @"\{(\d)(?::(\d+))?\}", m =>
+			{
+				float v = args[int.Parse(m.Groups[1].Value)];
+				return m.Groups[2].Success ? v.ToString("F" + m.Groups[2].Value, CultureInfo.InvariantCulture) : v.ToString(CultureInfo.InvariantCulture);
+			});
+
+		public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
+	}
+
+	public class TextMeshProUGUI : TMP_Text { }
+
+	/// <summary>The 3D text component; it lives in world space rather than under a canvas.</summary>
+	public class TextMeshPro : TMP_Text { }
+
+}

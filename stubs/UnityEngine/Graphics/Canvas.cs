@@ -1,0 +1,36 @@
+// Stand-in for Unity's Canvas and CanvasGroup (UnityEngine is not available here): a screen-space
+// canvas spans the screen, so its children's positions are screen pixels; nothing is drawn.
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+	[RequireComponent(typeof(RectTransform))]
+	public sealed class Canvas : Behaviour
+	{
+		public RenderMode renderMode { get; set; }
+		public int sortingOrder { get; set; }
+		public bool overrideSorting { get; set; }
+		public Camera worldCamera { get; set; }
+		public float planeDistance { get; set; } = 100f;
+		public float scaleFactor { get; set; } = 1f;
+		public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
+		public Canvas rootCanvas { get { Canvas c = this; foreach (Canvas p in GetComponentsInParent<Canvas>(true)) c = p; return c; } }
+
+		private void Awake()
+		{
+			if (renderMode == RenderMode.WorldSpace || !isRootCanvas || !(transform is RectTransform rt)) return;
+			rt.sizeDelta = new Vector2(Screen.width, Screen.height);
+			rt.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+		}
+
+		public static void ForceUpdateCanvases() { }
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha { get; set; } = 1f;
+		public bool interactable { get; set; } = true;
+		public bool blocksRaycasts { get; set; } = true;
+		public bool ignoreParentGroups { get; set; }
+	}
+}
