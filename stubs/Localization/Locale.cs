@@ -130,3 +130,9 @@ namespace UnityEngine.Localization.Pseudo
 	/// <summary>A locale that marks texts for layout checks; the stand-in writes them unchanged.</summary>
 	public class PseudoLocale : Locale { }
 }
+
+namespace UnityEngine.Localization.PropertyVariants
+{
+	/// <summary>Localizes component properties per locale in the editor; the project only imports its namespace.</summary>
+	public class GameObjectLocalizer : MonoBehaviour { }
+}
