@@ -13,7 +13,7 @@ public class SteamManager : MonoBehaviour
     [Header("Steam ref")]
     [Space(10)]
     [SerializeField] private uint _steamAppID = 0u;
-    [SerializeField] string _serverURL = "https://game-server.example/game/";
+    [SerializeField] string _serverURL = Environment.GetEnvironmentVariable("SELVILIN_GAME_SERVER") ?? "https://game-server.example/game/";
 
     private void Awake()
     {
