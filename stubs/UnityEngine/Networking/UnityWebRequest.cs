@@ -91,17 +91,15 @@ namespace UnityEngine.Networking
 					byte[] data = await response.Content.ReadAsByteArrayAsync();
 					var headers = response.Headers.Concat(response.Content.Headers)
 						.ToDictionary(h => h.Key, h => string.Join(", ", h.Value), StringComparer.OrdinalIgnoreCase);
+					long code = (long)response.StatusCode;
+					string status = $"HTTP/{response.Version} {code} {response.ReasonPhrase}";
 					Engine.PostToMain(() =>
 					{
-						responseCode = (long)response.StatusCode;
+						responseCode = code;
 						_responseHeaders = headers;
 						if (downloadHandler != null) downloadHandler.data = data;
-						if (responseCode >= 400)
-						{
-							result = Result.ProtocolError;
-							error = $"HTTP/{response.Version} {responseCode} {response.ReasonPhrase}";
-						}
-						else result = Result.Success;
+						result = code >= 400 ? Result.ProtocolError : Result.Success;
+						if (code >= 400) error = status;
 						op.Complete();
 					});
 				}
