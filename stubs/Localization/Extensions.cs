@@ -1,5 +1,5 @@
 // Stand-in for Unity Localization's SmartFormat extensions (the package is not available here): the
-// plural formatter, the default formatter and the persistent variables source with its update scope.
+// plural, choose and default formatters and the persistent variables source with its update scope.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +33,25 @@ namespace UnityEngine.Localization.SmartFormat.Extensions
 			bool singular = language == "fr" ? n < 2 : n == 1;
 			int index = forms.Count >= 3 ? (n == 0 ? 0 : singular ? 1 : 2) : (singular ? 0 : 1);
 			formattingInfo.Write(forms[Math.Min(index, forms.Count - 1)], value);
+			return true;
+		}
+	}
+
+	/// <summary>{value:choose(First|Second|Third):suis|es|est}: the form at the place of the value among the options; one more form is the fallback.</summary>
+	[Serializable]
+	public class ChooseFormatter : FormatterBase
+	{
+		public override string[] DefaultNames => new[] { "choose", "c" };
+
+		public override bool TryEvaluateFormat(IFormattingInfo formattingInfo)
+		{
+			if (formattingInfo.Format == null || formattingInfo.FormatterOptions == "") return false;
+			string[] options = formattingInfo.FormatterOptions.Split('|');
+			IList<Format> forms = formattingInfo.Format.Split('|');
+			int index = Array.IndexOf(options, formattingInfo.CurrentValue?.ToString() ?? "null");
+			if (index < 0 && forms.Count > options.Length) index = forms.Count - 1;
+			if (index < 0 || index >= forms.Count) throw new FormattingException($"No form for \"{formattingInfo.CurrentValue}\" in {formattingInfo.Placeholder.RawText}");
+			formattingInfo.Write(forms[index], formattingInfo.CurrentValue);
 			return true;
 		}
 	}

@@ -92,6 +92,7 @@ namespace UnityEngine.Localization.Settings
 			var variables = new PersistentVariablesSource();
 			formatter.SourceExtensions.Add(variables);
 			formatter.FormatterExtensions.Add(new PluralLocalizationFormatter());
+			formatter.FormatterExtensions.Add(new ChooseFormatter());
 			string path = Path.Combine(DataFolder, "Settings.json");
 			if (File.Exists(path))
 			{
