@@ -134,54 +134,46 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Builds the Awaitable returned by an `async Awaitable` method.</summary>
-	public sealed class AwaitableAsyncMethodBuilder
+	/// <summary>What both builders share: the state machine is boxed once, at its first await, and resumed from there.</summary>
+	public abstract class AwaitableBuilderBase
 	{
 		private IAsyncStateMachine _machine;
 		private Action _moveNext;
-		public Awaitable Task { get; } = new Awaitable();
 
-		public static AwaitableAsyncMethodBuilder Create() => new AwaitableAsyncMethodBuilder();
-		public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => stateMachine.MoveNext();
-		public void SetStateMachine(IAsyncStateMachine stateMachine) { _machine = stateMachine; }
-		public void SetResult() => Task.TrySetResult();
-		public void SetException(Exception exception) => Task.TrySetException(exception);
-
-		private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
+		protected Action Resume<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
 		{
 			if (_moveNext != null) return _moveNext;
 			_machine ??= stateMachine;
-			IAsyncStateMachine m = _machine;
-			return _moveNext = m.MoveNext;
+			return _moveNext = _machine.MoveNext;
 		}
-		public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-			where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.OnCompleted(MoveNext(ref stateMachine));
-		public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-			where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.UnsafeOnCompleted(MoveNext(ref stateMachine));
 	}
 
-	public sealed class AwaitableAsyncMethodBuilder<T>
+	/// <summary>Builds the Awaitable returned by an `async Awaitable` method.</summary>
+	public sealed class AwaitableAsyncMethodBuilder : AwaitableBuilderBase
 	{
-		private IAsyncStateMachine _machine;
-		private Action _moveNext;
-		public Awaitable<T> Task { get; } = new Awaitable<T>();
-
-		public static AwaitableAsyncMethodBuilder<T> Create() => new AwaitableAsyncMethodBuilder<T>();
+		public Awaitable Task { get; } = new Awaitable();
+		public static AwaitableAsyncMethodBuilder Create() => new AwaitableAsyncMethodBuilder();
+		public void SetResult() => Task.TrySetResult();
+		public void SetException(Exception exception) => Task.TrySetException(exception);
 		public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => stateMachine.MoveNext();
-		public void SetStateMachine(IAsyncStateMachine stateMachine) { _machine = stateMachine; }
+		public void SetStateMachine(IAsyncStateMachine stateMachine) { }
+		public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
+			where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.OnCompleted(Resume(ref stateMachine));
+		public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
+			where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.UnsafeOnCompleted(Resume(ref stateMachine));
+	}
+
+	public sealed class AwaitableAsyncMethodBuilder<T> : AwaitableBuilderBase
+	{
+		public Awaitable<T> Task { get; } = new Awaitable<T>();
+		public static AwaitableAsyncMethodBuilder<T> Create() => new AwaitableAsyncMethodBuilder<T>();
 		public void SetResult(T result) => Task.TrySetResult(result);
 		public void SetException(Exception exception) => Task.TrySetException(exception);
-
-		private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
-		{
-			if (_moveNext != null) return _moveNext;
-			_machine ??= stateMachine;
-			IAsyncStateMachine m = _machine;
-			return _moveNext = m.MoveNext;
-		}
+		public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => stateMachine.MoveNext();
+		public void SetStateMachine(IAsyncStateMachine stateMachine) { }
 		public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-			where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.OnCompleted(MoveNext(ref stateMachine));
+			where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.OnCompleted(Resume(ref stateMachine));
 		public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-			where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.UnsafeOnCompleted(MoveNext(ref stateMachine));
+			where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine => awaiter.UnsafeOnCompleted(Resume(ref stateMachine));
 	}
 }
