@@ -1,5 +1,4 @@
 using System;
-using Gameplay.Story;
 
 namespace SELVILIN.Extensions
 {
