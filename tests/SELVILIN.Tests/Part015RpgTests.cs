@@ -1,12 +1,59 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using SELVILIN.RPG;
+using TMPro;
+using UnityEngine;
+using Random = System.Random;
+using UnityEngine.StandIn;
 using Xunit;
+using static SELVILIN.RPG.BaseTest;
+using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
 
 namespace SELVILIN.Tests
 {
 	public class Part015RpgTests : EngineTest
 	{
+		private class Attr : BaseAttribute
+		{
+			public int Mod;
+			public Attr(int pValue, int pMod = 0) : base(pValue) { Mod = pMod; }
+			protected override int ValueModifiers => Mod;
+			public override string LocalizedName => "Strength";
+			public override Sprite Icon => null;
+			public override string KeyName => "Strength";
+			public override string LocalizedDescription => "";
+		}
+
+		private class Skill : SkillExpertise
+		{
+			public Skill(BaseAttribute pAttribute, Exp pExp) : base(pAttribute, pExp) { }
+			public override Sprite Icon => null;
+			public override string LocalizedName => "Melee";
+			public override string KeyName => "Melee";
+			public override string LocalizedDescription => "";
+		}
+
+		private class Fighter : BaseProfile<Attr, Skill>
+		{
+			public Fighter(int pHp, int pHpMax) : base(null, null, pHp, pHpMax) { }
+			public override int Initiative => 0;
+			protected override void CreateDefault() { }
+			public override int ComputeMeleeDamages(int pDamages) => pDamages;
+			public override int ComputeShootingDamages(int pDamages) => pDamages;
+			public override int TakeDamage(int pValue) { BaseTakeDamage(pValue); return pValue; }
+			public override bool TryDodge(Difficulty pDifficulty, bool pResolve, TestModifier[] pModifiers = null) => false;
+			public void Heal(int pValue) => BaseHeal(pValue);
+		}
+
+		/// <summary>A random source that gives the rolls it was handed, in order.</summary>
+		private class Rolls : Random
+		{
+			private readonly Queue<int> _rolls;
+			public Rolls(params int[] pRolls) { _rolls = new Queue<int>(pRolls); }
+			public override int Next(int pMin, int pMax) => _rolls.Dequeue();
+		}
+
 		[Fact]
 		public void DiceRollWithinBothLimits()
 		{
@@ -18,6 +65,111 @@ namespace SELVILIN.Tests
 			Assert.Equal(10, d10.Max());
 			Assert.Equal(1, d100.Min());
 			Assert.Equal(100, d100.Max());
+		}
+
+		[Fact]
+		public void AttributeTestRollsUnderStatPlusDifficultyAndModifiers()
+		{
+			var test = new BaseAttributeTest<Attr>(new Attr(50), Difficulty.Hard, new[] { new TestModifier("Torch", 15) }, new Dice100(new Rolls(30, 70)));
+
+			Assert.Equal((45, 30, true, 1), (test.TargetValue, test.ResultValue, test.Success, test.Deg));
+			Assert.Equal((TestResult.Success, TestSuccesChance.Normal), (test.Result, test.SuccessChance));
+
+			test.ReRoll();
+			Assert.Equal((false, TestResult.VeryFail, TestResult.Fail), (test.Success, test.Result, test.SimpleResult));
+		}
+
+		[Fact]
+		public void ResultGradeFollowsTheMarginAndCriticalsComeFirst()
+		{
+			var test = new BaseAttributeTest<Attr>(new Attr(40), Difficulty.Normal, null, new Dice100(new Rolls(85, 62, 55, 45, 40, 25, 15, 5, 1, 100)));
+			var grades = new List<TestResult> { test.Result };
+			for (int i = 0; i < 9; i++) { test.ReRoll(); grades.Add(test.Result); }
+
+			Assert.Equal(new[] { TestResult.ExtremeFail, TestResult.VeryFail, TestResult.Fail, TestResult.LowFail, TestResult.LowSuccess,
+				TestResult.Success, TestResult.VerySuccess, TestResult.ExtremeSuccess, TestResult.CriticalSuccess, TestResult.CriticalFail }, grades);
+		}
+
+		[Fact]
+		public void TargetStaysWithin1To99AndCriticalRollsOverrideIt()
+		{
+			var easy = new BaseAttributeTest<Attr>(new Attr(90), Difficulty.VeryEasy, null, new Dice100(new Rolls(100)));
+			var hopeless = new BaseAttributeTest<Attr>(new Attr(5), Difficulty.VeryHard, new[] { new TestModifier("Dark", -10) }, new Dice100(new Rolls(1)));
+
+			Assert.Equal((99, false, TestSuccesChance.VeryHigh), (easy.TargetValue, easy.Success, easy.SuccessChance));
+			Assert.Equal((1, true, TestSuccesChance.VeryLow), (hopeless.TargetValue, hopeless.Success, hopeless.SuccessChance));
+		}
+
+		[Fact]
+		public void AttributeStaysWithin0To100WithItsModifiers()
+		{
+			var attr = new Attr(50, 30);
+			Assert.Equal((50, 50), (attr.BaseValue, attr.ActualValue));
+
+			attr.IncreaseValue(60);
+			Assert.Equal((100, 100), (attr.BaseValue, attr.ActualValue));
+			attr.DecreaseValue(150);
+			Assert.Equal((0, 30), (attr.BaseValue, attr.ActualValue));
+		}
+
+		[Fact]
+		public void SkillValueComesFromExpertiseAndItsAttribute()
+		{
+			var strength = new Attr(85);
+			Assert.Equal(new[] { 42, 85, 95, 100, 100 }, Enum.GetValues<Exp>().Select(e => new Skill(strength, e).Value));
+			Assert.Equal((Exp.Expert, Exp.Incompetent), (SkillExpertise.GetNextExpertise(Exp.Expert), SkillExpertise.GetPreviousExpertise(Exp.Incompetent)));
+
+			strength.DecreaseValue(45);
+			var test = new BaseSkillTest<Skill>(new Skill(strength, Exp.Amateur), Difficulty.QuiteHard);
+			Assert.Equal((40, 0), (test.TargetValue, test.ResultValue));
+		}
+
+		[Fact]
+		public void FighterLosesLifeAndRaisesZeroThenNegativeLife()
+		{
+			var fighter = new Fighter(5, 10);
+			int zero = 0, negative = 0;
+			fighter.OnZeroLife += () => zero++;
+			fighter.OnNegativeLife += () => negative++;
+
+			Assert.Equal(0.5f, fighter.HpPercent);
+			fighter.TakeDirectDamage(5);
+			fighter.TakeDirectDamage(1);
+			fighter.TakeDirectDamage(1);
+
+			Assert.Equal((-2, 0f, 1, 2), (fighter.Hp, fighter.HpPercent, zero, negative));
+		}
+
+		[Fact]
+		public void MaxLifeShiftsOrCapsLifeAndHealingStopsAtMax()
+		{
+			var fighter = new Fighter(8, 10);
+			fighter.HpMax = 12;
+			Assert.Equal(10, fighter.Hp);
+			fighter.HpMax = 6;
+			Assert.Equal(6, fighter.Hp);
+			fighter.TakeDirectDamage(4);
+			fighter.Heal(50);
+			Assert.Equal(6, fighter.Hp);
+		}
+
+		[Fact]
+		public void SecondaryAttributeRowMovesToTheContainerOfItsCondition()
+		{
+			RPGSecondaryAttributeLayout row;
+			Transform yes, no;
+			using (Engine.Loading())
+			{
+				yes = new GameObject("yes").transform;
+				no = new GameObject("no").transform;
+				row = Scene.Add<RPGSecondaryAttributeLayout>().Set("_containerConditionTrue", yes).Set("_containerConditionFalse", no)
+					.Set("_textValue", Scene.Add<TextMeshProUGUI>()).Set("_initialColor", Color.white);
+			}
+
+			row.ReParent(true);
+			Assert.Equal((yes, true, false), (row.transform.parent, yes.gameObject.activeSelf, no.gameObject.activeSelf));
+			row.ReParent(false);
+			Assert.Equal((no, false, true), (row.transform.parent, yes.gameObject.activeSelf, no.gameObject.activeSelf));
 		}
 	}
 }
