@@ -46,6 +46,12 @@ namespace SELVILIN.Tests
 			public void Heal(int pValue) => BaseHeal(pValue);
 		}
 
+		private class Helmet : IRPGEquipement
+		{
+			public int Weight => 2;
+			public Rules.BodyPart EquipableBodyPart => Rules.BodyPart.Head | Rules.BodyPart.Torso;
+		}
+
 		/// <summary>A random source that gives the rolls it was handed, in order.</summary>
 		private class Rolls : Random
 		{
@@ -151,6 +157,13 @@ namespace SELVILIN.Tests
 			fighter.TakeDirectDamage(4);
 			fighter.Heal(50);
 			Assert.Equal(6, fighter.Hp);
+		}
+
+		[Fact]
+		public void EquipmentFitsTheBodyPartsItCovers()
+		{
+			IRPGEquipement helmet = new Helmet();
+			Assert.Equal((true, false), (helmet.Equipable(Rules.BodyPart.Torso), helmet.Equipable(Rules.BodyPart.LeftLeg)));
 		}
 
 		[Fact]
