@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Networking;
-using SELVILIN.Data.Serialization;
 using SELVILIN.User;
 using SELVILIN.Extensions;
 using Object = System.Object;
@@ -16,7 +15,7 @@ namespace SELVILIN.API
 {
     public static class ApiConnect
     {
-        private static readonly string API_URL = "https://game-api-test.example/auth/";
+        private static readonly string API_URL = Environment.GetEnvironmentVariable("SELVILIN_API_URL") ?? "https://game-api-test.example/auth/";
 
         private static readonly string LOGIN_URL = API_URL + "login";
 
@@ -28,7 +27,7 @@ namespace SELVILIN.API
 
         private static readonly string END_GAME_URL = API_URL + "endGame";
 
-        private static readonly string SEND_MAIL_URL = "https://feedback.example/mailer/sendMail.php";
+        private static readonly string SEND_MAIL_URL = Environment.GetEnvironmentVariable("SELVILIN_MAIL_URL") ?? "https://feedback.example/mailer/sendMail.php";
 
         private static readonly string LOGOUT_URL = API_URL + "users/logout";
 

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Runtime.Serialization;
 using System;
-using SELVILIN.logger;
 using SELVILIN.User;
 using Newtonsoft.Json;
-using String = SELVILIN.extensions.String;
-using Object = SELVILIN.extensions.Object;
 
 namespace SELVILIN.API {
 	/// <summary>

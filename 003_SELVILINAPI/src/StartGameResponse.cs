@@ -1,4 +1,4 @@
-using SELVILIN.extensions;
+using SELVILIN.Extensions;
 using Newtonsoft.Json;
 using System;
 using System.Runtime.Serialization;

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using String = SELVILIN.extensions.String;
-using Object = SELVILIN.extensions.Object;
 using SELVILIN.User;
 
 namespace SELVILIN.API {
