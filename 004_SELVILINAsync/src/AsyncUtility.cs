@@ -97,7 +97,7 @@ namespace SELVILIN.Async
 
         #region Utilities
 
-        public static async Awaitable<T> WaitAsyncOp<T>( AsyncOperationHandle<T> pAsyncOperationHandle )
+        public static async Awaitable<T> WaitAsyncOp<T>(this AsyncOperationHandle<T> pAsyncOperationHandle )
         {
             return await pAsyncOperationHandle.Task;
         }

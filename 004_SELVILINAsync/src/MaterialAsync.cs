@@ -43,16 +43,16 @@ namespace SELVILIN.Async
                 }
             }
         }
-        public static async Task FadeOutAsync(this Material pMat, float pDuration, float pTargetValue, CancelAction pCancelAction, CancellationToken pCt)
+        public static async Task FadeOutAsync(this Material pMat, float pDuration, float pTargetValue, CancelAction pCancelAction = CancelAction.Stop, CancellationToken cancellationToken = default)
         {
             // Transparency is switched on before the fade starts, so alpha changes are visible
             // from the first frame.
             StandardShaderUtils.ChangeTransparency(pMat, true);
-            await pMat.FadeAsyncInternal(pDuration, pTargetValue, pCancelAction, pCt);
+            await pMat.FadeAsyncInternal(pDuration, pTargetValue, pCancelAction, cancellationToken);
         }
-        public static async Task FadeInAsync(this Material pMat, float pDuration, float pTargetValue, CancelAction pCancelAction, CancellationToken pCt)
+        public static async Task FadeInAsync(this Material pMat, float pDuration, float pTargetValue = 1f, CancelAction pCancelAction = CancelAction.Stop, CancellationToken cancellationToken = default)
         {
-            await pMat.FadeAsyncInternal(pDuration, pTargetValue, pCancelAction, pCt);
+            await pMat.FadeAsyncInternal(pDuration, pTargetValue, pCancelAction, cancellationToken);
             // Runs only after the fade returns. That includes a cancelled fade, because
             // FadeAsyncInternal catches the cancellation.
             StandardShaderUtils.ChangeTransparency(pMat, false);

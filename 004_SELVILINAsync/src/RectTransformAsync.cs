@@ -91,5 +91,10 @@ namespace SELVILIN.Async
                     rect.anchoredPosition3D = dest;
             }
         }
+        /// <summary>
+        /// The eased form: moves anchoredPosition to dest (z dropped) as MoveAnchoredPos does.
+        /// </summary>
+        public static Task TranslateAsync(this RectTransform rect, Vector3 dest, float duration, AnimationCurve ease, CancelAction cancelaction, CancellationToken ct = default)
+            => rect.MoveAnchoredPos(dest, duration, ease, cancelaction, ct);
     }
 }

@@ -12,7 +12,7 @@ namespace SELVILIN.Async
         /// Example: 3 entries over 1.5 s switch at 0.5, 1.0 and 1.5 s. On cancel, Initial shows the
         /// first entry (not the text from before the call) and Final shows the last.
         /// </summary>
-        public static async Task SwapTexts(this TextMeshProUGUI pText, string[] pTargetValues, float pDuration, CancelAction pCancelaction, CancellationToken pCt)
+        public static async Task SwapTexts(this TextMeshProUGUI pText, string[] pTargetValues, float pDuration, CancelAction cancelAtion, CancellationToken pCt)
         {
             float wait = pDuration / pTargetValues.Length;
 
@@ -29,10 +29,10 @@ namespace SELVILIN.Async
             }
             catch
             {
-                if (pCancelaction == CancelAction.Final)
+                if (cancelAtion == CancelAction.Final)
                     pText.SetText(pTargetValues[^1]);
 
-                else if (pCancelaction == CancelAction.Initial)
+                else if (cancelAtion == CancelAction.Initial)
                     pText.SetText(pTargetValues[0]);
             }
         }
