@@ -11,6 +11,8 @@ namespace SELVILIN.Tests
 	public abstract class EngineTest : IDisposable
 	{
 		protected readonly List<(LogType type, string text)> Logs = new List<(LogType, string)>();
+		// The test runner's own context, given back at the end: its later awaits must not post to the engine.
+		private readonly System.Threading.SynchronizationContext _runnerContext = System.Threading.SynchronizationContext.Current;
 
 		protected EngineTest()
 		{
@@ -25,6 +27,7 @@ namespace SELVILIN.Tests
 		{
 			Application.logMessageReceived -= Keep;
 			Engine.Reset();
+			System.Threading.SynchronizationContext.SetSynchronizationContext(_runnerContext);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace SELVILIN.Extensions
             // The 2x2 size is a placeholder; LoadImage resizes the texture to the decoded image.
             var tex2D = new Texture2D(2, 2);
             tex2D.LoadImage(fileData);
-            tex2D.name = filePath.Split('/')[^1].Replace("." + filePath.Split('/')[^1], "");
+            tex2D.name = filePath.Split('/')[^1].Replace("." + filePath.Split('.')[^1], "");
             return tex2D;
         }
 
@@ -45,7 +45,7 @@ namespace SELVILIN.Extensions
 
             var tex2D = new Texture2D(2, 2);
             tex2D.LoadImage(fileData);
-            tex2D.name = filePath.Split('/')[^1].Replace("." + filePath.Split('/')[^1], "");
+            tex2D.name = filePath.Split('/')[^1].Replace("." + filePath.Split('.')[^1], "");
             return tex2D;
         }
     }

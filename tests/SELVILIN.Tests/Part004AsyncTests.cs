@@ -1,0 +1,128 @@
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using SELVILIN.Async;
+using SELVILIN.Extensions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace SELVILIN.Tests
+{
+	public class Part004AsyncTests : EngineTest
+	{
+		[Fact]
+		public void FrameAndTimeWaitsEndOnTheRightFrame()
+		{
+			bool open = false;
+			Task seconds = AsyncUtility.WaitForSeconds(0.1f);
+			Task until = AsyncUtility.WaitUntil(() => open);
+
+			Engine.Step(4);
+			Assert.False(seconds.IsCompleted);
+			Engine.Step();
+			Assert.True(seconds.IsCompleted);
+			Assert.False(until.IsCompleted);
+
+			open = true;
+			Engine.Step();
+			Assert.True(until.IsCompleted);
+		}
+
+		[Theory]
+		[InlineData(CancelAction.Stop, 0.7f)]
+		[InlineData(CancelAction.Initial, 1f)]
+		[InlineData(CancelAction.Final, 0f)]
+		public void CancelledFadeLeavesTheValueItsPolicyNames(CancelAction pPolicy, float pExpected)
+		{
+			var group = new GameObject("panel").AddComponent<CanvasGroup>();
+			var cts = new CancellationTokenSource();
+			// 10 steps of 0.1 alpha, one every 0.1 s: three steps are taken within 0.24 s.
+			Task fade = group.FadeOutAsync(1f, 10, pPolicy, cts.Token);
+			Engine.Step(12);
+			cts.Cancel();
+
+			Assert.True(Engine.RunUntil(() => fade.IsCompleted, 100));
+			Assert.Equal(pExpected, group.alpha, 3);
+		}
+
+		[Fact]
+		public void WaitsFollowTheAnimatorStates()
+		{
+			var animator = new GameObject("door").AddComponent<Animator>();
+			animator.AddState("Idle").AddState("Open", 0.5f)
+				.AddTransition("Idle", "Open", "Open").AddTransition("Open", "Idle");
+			Task completed = animator.WaitForAnimationCompletion(Animator.StringToHash("Open"));
+			Engine.Step(5);
+			Assert.False(completed.IsCompleted);
+
+			float start = Time.time;
+			animator.SetTrigger("Open");
+			Task entered = animator.WaitAnimatorTransition("Open");
+			// The 0.1 s blend into Open ends, then Open plays to 0.99 of its 0.5 s.
+			Assert.True(Engine.RunUntil(() => entered.IsCompleted, 100));
+			Assert.InRange(Time.time - start, 0.09f, 0.13f);
+			Assert.False(completed.IsCompleted);
+			Assert.True(Engine.RunUntil(() => completed.IsCompleted, 100));
+			Assert.InRange(Time.time - start, 0.47f, 0.53f);
+		}
+
+		[Fact]
+		public void ScreenshotIsAScreenSizedTexture()
+		{
+			Task<Texture2D> shot = ScreenCaptureAsync.CaptureScreenshotAsTexture();
+			Assert.False(shot.IsCompleted);
+			Engine.Step();
+
+			Assert.True(shot.IsCompleted);
+			Assert.Equal(Screen.width, shot.Result.width);
+			Assert.Equal(Screen.height, shot.Result.height);
+		}
+
+		[Fact]
+		public void ChangeActiveSceneUnloadsTheOldOne()
+		{
+			Engine.RegisterScene("Menu", s => new GameObject("MenuRoot"));
+			Engine.RegisterScene("Level", s => new GameObject("LevelRoot"));
+			SceneManager.LoadScene("Menu");
+			SceneManager.LoadScene("Level", LoadSceneMode.Additive);
+			Engine.Step();
+			GameObject menuRoot = GameObject.Find("MenuRoot");
+
+			Task swap = SceneManagerUtility.ChangeActiveScene("Menu", "Level");
+			Assert.True(Engine.RunUntil(() => swap.IsCompleted, 10));
+
+			Assert.Equal("Level", SceneManager.GetActiveScene().name);
+			Assert.False(SceneManager.GetSceneByName("Menu").isLoaded);
+			Assert.True(menuRoot == null);
+		}
+
+		[Fact]
+		public void TextureLoadsBackFromAPngFile()
+		{
+			var source = new Texture2D(3, 2);
+			source.SetPixel(2, 1, Color.red);
+			string path = Path.Combine(Path.GetTempPath(), "selvilin_async_test.png").Replace('\\', '/');
+			File.WriteAllBytes(path, source.EncodeToPNG());
+			try
+			{
+				Texture2D loaded = path.LoadText2DFromPath();
+				Task<Texture2D> loadedAsync = path.LoadText2DFromPathAsync(CancellationToken.None);
+				// The read ends on a pool thread, so frames run until it is back (at most 5 s).
+				var clock = System.Diagnostics.Stopwatch.StartNew();
+				while (!loadedAsync.IsCompleted && clock.ElapsedMilliseconds < 5000) { Engine.Step(); Thread.Sleep(1); }
+				Assert.True(loadedAsync.IsCompleted);
+
+				Assert.Equal(3, loaded.width);
+				Assert.Equal(2, loaded.height);
+				Assert.Equal((Color32)Color.red, (Color32)loaded.GetPixel(2, 1));
+				Assert.Equal("selvilin_async_test", loaded.name);
+				Assert.Equal(loaded.GetPixels32(), loadedAsync.Result.GetPixels32());
+				Assert.Equal("selvilin_async_test", path.GetFileNameWithoutExtFromUrl());
+			}
+			finally { File.Delete(path); }
+		}
+	}
+}
