@@ -124,5 +124,44 @@ namespace SELVILIN.Tests
 			}
 			finally { File.Delete(path); }
 		}
+
+		[Fact]
+		public void FillBarRunsOutOrJumpsToItsEndOnCancel()
+		{
+			var bar = new GameObject("bar").AddComponent<Image>();
+			Task full = bar.FillUpdateAsync(0f, 0.2f);
+			Engine.Step(5);
+			Assert.InRange(bar.fillAmount, 0.05f, 0.6f);
+			Assert.True(Engine.RunUntil(() => full.IsCompleted, 20));
+			Assert.Equal(0f, bar.fillAmount);
+
+			// The reroll bar's form: LastStep is Final, so a cancel empties the bar at once.
+			bar.fillAmount = 1f;
+			var cts = new CancellationTokenSource();
+			Task cut = ImgAsync.FillUpdateAsync(bar, 0f, 2f, CancelAction.LastStep, cts.Token);
+			Engine.Step(10);
+			cts.Cancel();
+			Engine.Step();
+			Assert.True(cut.IsCompleted);
+			Assert.Equal(0f, bar.fillAmount);
+		}
+
+		[Fact]
+		public void MaterialFadeTurnsTheStandardShaderTransparentAndBack()
+		{
+			var mat = new Material(Shader.Find("Standard"));
+			Task fadeOut = MaterialAsync.FadeOutAsync(mat, 0.1f, 0.3f);
+			Assert.Equal(3000, mat.renderQueue);
+			Assert.Equal("Transparent", mat.GetTag("RenderType", false));
+			Assert.Equal(0, mat.GetInt("_ZWrite"));
+			Assert.True(Engine.RunUntil(() => fadeOut.IsCompleted, 20));
+			Assert.InRange(mat.color.a, 0.3f, 0.5f);
+
+			Task fadeIn = MaterialAsync.FadeInAsync(mat, 0.1f);
+			Assert.True(Engine.RunUntil(() => fadeIn.IsCompleted, 20));
+			Assert.Equal(-1, mat.renderQueue);
+			Assert.Equal(1, mat.GetInt("_ZWrite"));
+			Assert.False(mat.IsKeywordEnabled("_ALPHABLEND_ON"));
+		}
 	}
 }
