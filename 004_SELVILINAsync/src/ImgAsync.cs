@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -45,16 +46,12 @@ namespace SELVILIN.Async
                     pCt.ThrowIfCancellationRequested();
                     color.a = Mathf.Clamp01(color.a + fadestep);
                     pImg.color = color;
-                    // A token that can never be cancelled waits plainly, without a cancel watch.
-                    if (pCt.CanBeCanceled)
-                        await AsyncUtility.WaitForSecondsOrCancel(durationstep, pCt);
-                    else
-                        await AsyncUtility.WaitForSeconds(durationstep);
+                    // A cancel during the wait throws at once, which leads to the catch below.
+                    await Awaitable.WaitForSecondsAsync(durationstep, pCt);
                 }
-                pCt.ThrowIfCancellationRequested();
                 color.a = pTarget;
             }
-            catch
+            catch (OperationCanceledException)
             {
                 if (pCancelAction == CancelAction.Final)
                     color.a = pTarget;

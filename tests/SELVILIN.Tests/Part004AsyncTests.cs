@@ -147,6 +147,26 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
+		public void ImageFadeOutShowsAndFadeInHides()
+		{
+			var black = new GameObject("black").AddComponent<Image>();
+			black.color = new Color(0f, 0f, 0f, 0f);
+			Task show = ImgAsync.FadeOutAsync(black, 0.1f, 5);
+			Assert.True(Engine.RunUntil(() => show.IsCompleted, 20));
+			Assert.Equal(1f, black.color.a);
+
+			// Resume is Final: a cancelled hide still ends hidden.
+			var cts = new CancellationTokenSource();
+			Task hide = ImgAsync.FadeInAsync(black, 1f, 10, CancelAction.Resume, cts.Token);
+			Engine.Step(12);
+			Assert.Equal(0.7f, black.color.a, 3);
+			cts.Cancel();
+			Engine.Step();
+			Assert.True(hide.IsCompleted);
+			Assert.Equal(0f, black.color.a);
+		}
+
+		[Fact]
 		public void MaterialFadeTurnsTheStandardShaderTransparentAndBack()
 		{
 			var mat = new Material(Shader.Find("Standard"));
