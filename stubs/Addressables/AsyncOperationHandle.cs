@@ -2,6 +2,7 @@
 // handle on an operation that is finished later; copies share one state, Completed runs on completion.
 using System;
 using System.Threading.Tasks;
+using UnityEngine.StandIn;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
@@ -20,6 +21,18 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
 		private State _state;
 		private State S => _state ??= new State();
+
+		/// <summary>Stand-in only: the handle of an operation run by the given task; it ends on the engine's thread.</summary>
+		public AsyncOperationHandle(Task<TObject> task)
+		{
+			_state = new State();
+			AsyncOperationHandle<TObject> handle = this;
+			task.ContinueWith(t => Engine.PostToMain(() =>
+			{
+				if (t.IsCompletedSuccessfully) handle.Complete(t.Result);
+				else handle.Fail(t.Exception?.InnerException ?? new TaskCanceledException(t));
+			}), TaskScheduler.Default);
+		}
 
 		/// <summary>Stand-in only: a handle whose operation the caller finishes with Complete or Fail.</summary>
 		public static AsyncOperationHandle<TObject> Create() => new AsyncOperationHandle<TObject> { _state = new State() };
