@@ -254,5 +254,14 @@ namespace SELVILIN.Tests
 			Assert.False(point.Equals(null));
 			Assert.Equal("CHAPITRE1_Sc1", point.ToString());
 		}
+
+		[Fact]
+		public void TimeSpanTextSwitchesToHoursAfterAnHour()
+		{
+			var locale = UnityEngine.Localization.Settings.LocalizationSettings.AvailableLocales.GetLocale("fr");
+
+			Assert.Equal("5m 7s", new System.TimeSpan(0, 5, 7).FormatTimeSpanLocalized(locale));
+			Assert.Equal("1h 5m", new System.TimeSpan(1, 5, 30).FormatTimeSpanLocalized(locale));
+		}
 	}
 }
