@@ -180,7 +180,7 @@ public class CameraController : BaseCameraController
             // takes half the duration.
             float t = Mathf.InverseLerp(_originalZoom, _originalZoom + _openAnimation.ZoomValue, _camera.orthographicSize);
             // Moves and zooms back by what actually changed, not by the full open amount.
-            await TranslateWorldAndZoomOrthographicAsync(_openningPos - transform.position, _originalZoom - _camera.orthographicSize, _openAnimation.Duration * t, _openAnimation.AnimationCurve);
+            await TranslateWorldAndZoomOrthographicAsync(Quaternion.Inverse(transform.rotation) * (_openningPos - transform.position), _originalZoom - _camera.orthographicSize, _openAnimation.Duration * t, _openAnimation.AnimationCurve);
         }
         else
             await TranslateWorldAndZoomOrthographicAsync(-_openAnimation.Translation, -_openAnimation.ZoomValue, _openAnimation.Duration, _openAnimation.AnimationCurve);

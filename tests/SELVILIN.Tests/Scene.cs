@@ -20,5 +20,16 @@ namespace SELVILIN.Tests
 
 		/// <summary>A new GameObject carrying one component of type T.</summary>
 		public static T Add<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+
+		/// <summary>User data and a ready LocalizationManager, as the global managers' scene holds them.</summary>
+		public static SELVILIN.Localization.LocalizationManager Localization(string pUiTable = "UI", string pRpgTable = "RPG")
+		{
+			new GameObject("UserData").AddComponent<SELVILIN.User.UserData>();
+			SELVILIN.Localization.LocalizationManager manager;
+			using (UnityEngine.StandIn.Engine.Loading())
+				manager = Add<SELVILIN.Localization.LocalizationManager>().Set("_uiTableName", pUiTable).Set("_rpgTableName", pRpgTable);
+			if (!UnityEngine.StandIn.Engine.RunUntil(() => manager.IsReady, 10)) throw new InvalidOperationException("Localization not ready");
+			return manager;
+		}
 	}
 }
