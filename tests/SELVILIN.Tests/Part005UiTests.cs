@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using SELVILIN.Extensions;
 using SELVILIN.PlayerInputs;
 using SELVILIN.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Components;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -186,6 +189,99 @@ namespace SELVILIN.Tests
 
 			Assert.Equal((south, false), (image.sprite, label.gameObject.activeSelf));
 			Assert.Null(ScriptableObject.CreateInstance<MobileSprites>().GetControlSprite("DoubleTap"));
+		}
+
+		[Fact]
+		public void ConfirmWindowShowsItsTextsAndGivesTheClickedChoice()
+		{
+			TextMeshProUGUI title, message;
+			ConfirmWindow window;
+			using (Engine.Loading())
+				window = Scene.Add<ConfirmWindow>().Set("_titleTxt", title = Scene.Add<TextMeshProUGUI>()).Set("_msgTxt", message = Scene.Add<TextMeshProUGUI>());
+			window.gameObject.SetActive(false);
+
+			Task<int> choice = window.DisplayConfirm("Level up", "Spend your points?");
+			Engine.Step(3);
+			Assert.Equal((true, false, "Level up", "Spend your points?"), (window.gameObject.activeSelf, choice.IsCompleted, title.text, message.text));
+			window.OnBtnClick(1);
+			Assert.True(Engine.RunUntil(() => choice.IsCompleted, 3));
+			Assert.Equal((1, false), (choice.Result, window.gameObject.activeSelf));
+		}
+
+		[Fact]
+		public void DoorOpensAndClosesInTurnThroughItsAnimator()
+		{
+			var go = new GameObject("Door");
+			Animator animator = go.AddComponent<Animator>();
+			animator.AddState("Closed").AddState("Open", 0.5f).AddState("HalfOpen", 0.5f).AddState("Close", 0.5f)
+				.AddTransition(null, "Open", "IsOpen", true).AddTransition(null, "HalfOpen", "IsHalfOpen", true)
+				.AddTransition("Open", "Close", "IsOpen", false).AddTransition("HalfOpen", "Close", "IsHalfOpen", false).AddTransition("Close", "Closed");
+			Door door;
+			using (Engine.Loading())
+				door = go.AddComponent<Door>().Set("_animator", animator);
+
+			Task open = door.Interaction();
+			Assert.True(Engine.RunUntil(() => open.IsCompleted, 60));
+			Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+			Task close = door.Interaction();
+			Assert.True(Engine.RunUntil(() => close.IsCompleted, 60));
+			Assert.Equal((false, false), (door.IsOpen, door.IsHalfOpen));
+
+			// Half open is not open: the next interaction opens fully and drops the half-open flag.
+			Task half = door.HalfOpen();
+			Assert.True(Engine.RunUntil(() => half.IsCompleted, 60));
+			Task full = door.Interaction();
+			Assert.True(Engine.RunUntil(() => full.IsCompleted, 60));
+			Assert.Equal((true, false), (door.IsOpen, door.IsHalfOpen));
+		}
+
+		private static (TooltipWindow, TMP_Text, TMP_Text, Image, RectTransform) Tooltip()
+		{
+			Scene.Localization();
+			var content = Scene.Add<TextMeshProUGUI>();
+			TMP_Text title = Scene.Add<TextMeshProUGUI>();
+			Image icon = Scene.Add<Image>();
+			LocalizeStringEvent text;
+			TooltipWindow window;
+			using (Engine.Loading())
+			{
+				text = Scene.Add<LocalizeStringEvent>().Set("m_StringReference", new LocalizedString("RPG", ""));
+				window = new GameObject("Tooltip", typeof(RectTransform)).AddComponent<TooltipWindow>()
+					.Set("_titleIcon", icon).Set("_title", title).Set("_contentLocalizeStringEvent", text);
+			}
+			text.OnUpdateString.AddListener(s => content.text = s);
+			((RectTransform)window.transform).sizeDelta = new Vector2(200, 100);
+			var target = (RectTransform)new GameObject("Icon", typeof(RectTransform)).transform;
+			target.position = new Vector3(50, 1060, 0);
+			return (window, title, content, icon, target);
+		}
+
+		[Fact]
+		public void TooltipOpensAfterItsDelayWithLocalizedContentKeptOnScreen()
+		{
+			var (window, title, content, icon, target) = Tooltip();
+			window.Open("melee", "Melee", Sprite.Blank("sword"), target);
+			Engine.Step(45);
+			Assert.False(window.gameObject.activeSelf);
+			Engine.Step(10);
+
+			Assert.Equal((true, "Melee", "Fighting up close.", true), (window.gameObject.activeSelf, title.text, content.text, icon.enabled));
+			// 30 above the icon, then pushed back inside the 1920 x 1080 screen with a 5 pixel margin.
+			Assert.Equal(new Vector3(105, 1025, 0), window.transform.position);
+		}
+
+		[Fact]
+		public void CancelledTooltipStaysHiddenAndAnImmediateOneHidesAMissingIcon()
+		{
+			var (window, _, _, icon, target) = Tooltip();
+			window.Open("melee", "Melee", Sprite.Blank("sword"), target);
+			Engine.Step(10);
+			window.Cancel(false);
+			Engine.Step(60);
+			Assert.False(window.gameObject.activeSelf);
+
+			window.Open("melee", "Melee", null, target, true);
+			Assert.Equal((true, false), (window.gameObject.activeSelf, icon.enabled));
 		}
 	}
 }
