@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using SELVILIN.RPG;
 using TMPro;
 using UnityEngine;
@@ -183,6 +184,49 @@ namespace SELVILIN.Tests
 			Assert.Equal((yes, true, false), (row.transform.parent, yes.gameObject.activeSelf, no.gameObject.activeSelf));
 			row.ReParent(false);
 			Assert.Equal((no, false, true), (row.transform.parent, yes.gameObject.activeSelf, no.gameObject.activeSelf));
+		}
+
+		[Fact]
+		public void ModifierRowShowsSignedColouredValueAndLocalizedReason()
+		{
+			Scene.Localization();
+			TextMeshProUGUI value, reason;
+			RPGModifierDisplay row;
+			using (Engine.Loading())
+				row = Scene.Add<RPGModifierDisplay>().Set("_valueTxt", value = Scene.Add<TextMeshProUGUI>()).Set("_ReasonTxt", reason = Scene.Add<TextMeshProUGUI>());
+
+			row.SetModifier(new TestModifier("ModifierAssist_Bob", 15));
+			Assert.Equal(("+15", Color.green, "Help from Bob"), (value.text, value.color, reason.text));
+			row.SetModifier(new TestModifier("ModifierDifficulty", -10));
+			Assert.Equal(("-10", Color.red, "Difficulty"), (value.text, value.color, reason.text));
+			row.SetModifier(new TestModifier("ModifierDifficulty", 0));
+			Assert.Equal(("+0", Color.green), (value.text, value.color));
+		}
+
+		[Fact]
+		public void FightUIWritesLocalizedConsoleLinesAndAnnouncesTheRound()
+		{
+			Scene.Localization();
+			var line = Scene.Add<TextMeshProUGUI>("Line");
+			line.gameObject.SetActive(false);
+			Transform console = new GameObject("Console").transform;
+			TextMeshProUGUI counter = Scene.Add<TextMeshProUGUI>("Counter");
+			counter.gameObject.SetActive(false);
+			BaseFightUI ui;
+			using (Engine.Loading())
+				ui = Scene.Add<BaseFightUI>().Set("_consoleTextPrefab", line.gameObject).Set("_consoleTextParent", console).Set("_roundCounter", counter);
+
+			ui.WriteNewRound(2);
+			ui.WriteAttackChoosen("Ana", "the wolf");
+			Assert.Equal(new[] { "Round 2", "Ana attacks the wolf" }, console.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+
+			// The counter shows, slides 100 down while fading over 2 s, then hides back at its place, opaque again.
+			Task round = ui.DisplayNewRound(3);
+			Engine.Step(50);
+			Assert.Equal((true, "Round 3"), (counter.gameObject.activeSelf, counter.text));
+			Assert.InRange(counter.transform.position.y, -60f, -40f);
+			Assert.True(Engine.RunUntil(() => round.IsCompleted, 60));
+			Assert.Equal((false, Vector3.zero, 1f), (counter.gameObject.activeSelf, counter.transform.position, counter.color.a));
 		}
 	}
 }
