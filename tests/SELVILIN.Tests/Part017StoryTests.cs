@@ -1,4 +1,6 @@
 using SELVILIN.Graph;
+using SELVILIN.Story;
+using UnityEngine.StandIn;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +16,18 @@ namespace SELVILIN.Tests
 
 			Assert.Equal(new[] { output }, node.PortsData);
 			Assert.Equal(("HaveItem", true, IValuable.ValuableType.Bool, true), (node.SelectedFunctionName, node.IsInline, node.ReturnType, output.Connected));
+		}
+
+		[Fact]
+		public void NarratorTakesItsLocalizedNameOnceLocalizationIsReady()
+		{
+			var narrator = Scene.Add<Narrator>();
+			Engine.Step(3);
+			Assert.Null(narrator.Name);
+
+			Scene.Localization();
+			Engine.Step();
+			Assert.Equal(("Narrator", "Narrator", null), (narrator.Name, narrator.SpeakerName, narrator.Face));
 		}
 	}
 }
