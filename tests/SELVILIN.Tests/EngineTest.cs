@@ -21,6 +21,21 @@ namespace SELVILIN.Tests
 			Application.logMessageReceived += Keep;
 		}
 
+		/// <summary>Runs frames until the work that waits on other threads (HTTP, files) is done; fails after 30 s of
+		/// wall time rather than blocking the engine's thread, which the work needs to finish.</summary>
+		protected static bool StepUntil(Func<bool> done)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 30) { Engine.Step(); System.Threading.Thread.Sleep(1); }
+			return done();
+		}
+
+		protected static T Await<T>(System.Threading.Tasks.Task<T> task)
+		{
+			Xunit.Assert.True(StepUntil(() => task.IsCompleted), "timed out");
+			return task.GetAwaiter().GetResult();
+		}
+
 		private void Keep(string text, string stack, LogType type) => Logs.Add((type, text));
 
 		public void Dispose()

@@ -23,11 +23,7 @@ namespace SELVILIN.Tests
 			Environment.SetEnvironmentVariable("SELVILIN_MAIL_URL", Server.MailUrl);
 		}
 
-		private static T Wait<T>(Task<T> task)
-		{
-			for (int i = 0; i < 3000 && !task.IsCompleted; i++) { Engine.Step(); Thread.Sleep(2); }
-			return task.GetAwaiter().GetResult();
-		}
+		private static T Wait<T>(Task<T> task) => Await(task);
 
 		private static void Wait(Task task) => Wait(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }, TaskScheduler.Default));
 

@@ -110,10 +110,8 @@ namespace SELVILIN.Tests
 			{
 				Texture2D loaded = path.LoadText2DFromPath();
 				Task<Texture2D> loadedAsync = path.LoadText2DFromPathAsync(CancellationToken.None);
-				// The read ends on a pool thread, so frames run until it is back (at most 5 s).
-				var clock = System.Diagnostics.Stopwatch.StartNew();
-				while (!loadedAsync.IsCompleted && clock.ElapsedMilliseconds < 5000) { Engine.Step(); Thread.Sleep(1); }
-				Assert.True(loadedAsync.IsCompleted);
+				// The read ends on a pool thread, so frames run until it is back.
+				Assert.True(StepUntil(() => loadedAsync.IsCompleted));
 
 				Assert.Equal(3, loaded.width);
 				Assert.Equal(2, loaded.height);

@@ -26,11 +26,7 @@ namespace SELVILIN.Tests
 			if (context.Request.HttpMethod != "HEAD") context.Response.OutputStream.Write(Png);
 		});
 
-		private static T Run<T>(Task<T> task)
-		{
-			for (int i = 0; i < 500 && !task.IsCompleted; i++) { Engine.Step(); Thread.Sleep(2); }
-			return task.GetAwaiter().GetResult();
-		}
+		private static T Run<T>(Task<T> task) => Await(task);
 
 		private static string LocalCopy(byte[] bytes)
 		{

@@ -23,7 +23,7 @@ namespace SELVILIN.Tests
 			var request = new UnityWebRequest(url, "POST") { downloadHandler = new DownloadHandlerBuffer() };
 			prepare(request);
 			UnityWebRequestAsyncOperation op = request.SendWebRequest();
-			for (int i = 0; i < 500 && !op.isDone; i++) { Engine.Step(); Thread.Sleep(2); }
+			Assert.True(StepUntil(() => op.isDone));
 			return request;
 		}
 

@@ -27,12 +27,6 @@ namespace SELVILIN.Tests
 			return steam;
 		}
 
-		private static bool StepUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 500 && !done(); i++) { Engine.Step(); Thread.Sleep(2); }
-			return done();
-		}
-
 		private static void CheckThe100Against(GameServer server, uint appId = 480)
 		{
 			Environment.SetEnvironmentVariable("SELVILIN_GAME_SERVER", server.GameUrl);
