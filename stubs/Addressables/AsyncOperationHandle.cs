@@ -40,7 +40,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 		public bool IsDone => S.Status != AsyncOperationStatus.None;
 		public AsyncOperationStatus Status => S.Status;
 		public TObject Result => S.Result;
-		public Exception OperationException => S.Error;
 		public Task<TObject> Task => S.Source.Task;
 		public bool IsValid() => _state != null;
 

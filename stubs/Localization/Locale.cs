@@ -81,7 +81,6 @@ namespace UnityEngine.Localization
 		public IList<object> Arguments { get; set; }
 		public bool IsEmpty => string.IsNullOrEmpty(_table.TableCollectionName) || string.IsNullOrEmpty(_entry.Key);
 
-		public void SetReference(TableReference table, TableEntryReference entry) { _table = table; _entry = entry; RefreshString(); }
 
 		public string GetLocalizedString() => GetLocalizedString(Arguments);
 		public string GetLocalizedString(params object[] arguments) => GetLocalizedString((IList<object>)arguments);

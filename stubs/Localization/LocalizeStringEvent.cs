@@ -25,7 +25,6 @@ namespace UnityEngine.Localization.Components
 		public UnityEventString OnUpdateString { get => m_UpdateString; set => m_UpdateString = value; }
 
 		public void SetEntry(string entryName) => m_StringReference.TableEntryReference = entryName;
-		public void SetTable(string tableReference) => m_StringReference.TableReference = tableReference;
 		public void RefreshString() => m_StringReference.RefreshString();
 
 		protected virtual void OnEnable() => m_StringReference.StringChanged += UpdateString;

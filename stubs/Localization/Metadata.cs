@@ -16,7 +16,6 @@ namespace UnityEngine.Localization.Metadata
 	[AttributeUsage(AttributeTargets.Class)]
 	public class MetadataAttribute : Attribute
 	{
-		public string MenuItem { get; set; }
 		public bool AllowMultiple { get; set; } = true;
 		public MetadataType AllowedTypes { get; set; } = MetadataType.All;
 	}

@@ -56,7 +56,6 @@ namespace UnityEngine.Localization.SmartFormat.PersistentVariables
 
 	[Serializable] public class StringVariable : Variable<string> { }
 	[Serializable] public class IntVariable : Variable<int> { }
-	[Serializable] public class FloatVariable : Variable<float> { }
 	[Serializable] public class BoolVariable : Variable<bool> { }
 
 	/// <summary>A group of named variables.</summary>

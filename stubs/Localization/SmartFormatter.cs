@@ -157,7 +157,6 @@ namespace UnityEngine.Localization.SmartFormat.Core.Extensions
 	{
 		public SmartFormatter Formatter { get; }
 		public IFormatProvider Provider { get; }
-		public IList<object> OriginalArgs => Args;
 		internal IList<object> Args { get; }
 		internal IEnumerable<IMetadataVariable> Metadata { get; }
 		internal StringBuilder Output { get; } = new StringBuilder();

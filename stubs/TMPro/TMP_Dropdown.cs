@@ -27,7 +27,6 @@ namespace TMPro
 		public List<OptionData> options { get; set; } = new List<OptionData>();
 		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 		public TMP_Text captionText { get; set; }
-		public TMP_Text itemText { get; set; }
 		public Image captionImage { get; set; }
 		public bool IsExpanded { get; private set; }
 
@@ -53,7 +52,6 @@ namespace TMPro
 		public void AddOptions(List<OptionData> newOptions) { options.AddRange(newOptions); RefreshShownValue(); }
 		public void AddOptions(List<string> newOptions) { foreach (string s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
 		public void AddOptions(List<Sprite> newOptions) { foreach (Sprite s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
-		public void ClearOptions() { options.Clear(); _value = 0; RefreshShownValue(); }
 
 		public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
 		public void Hide() => IsExpanded = false;
@@ -65,7 +63,6 @@ namespace TMPro
 	public class TMP_InputField : Selectable, ISubmitHandler
 	{
 		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		[Serializable] public class SelectionEvent : UnityEvent<string> { }
@@ -77,18 +74,13 @@ namespace TMPro
 		public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
 		public SelectionEvent onSelect { get; set; } = new SelectionEvent();
 		public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
-		public TextSelectionEvent onTextSelection { get; set; } = new TextSelectionEvent();
 		public TMP_Text textComponent { get; set; }
 		public Graphic placeholder { get; set; }
 		public int characterLimit { get; set; }
 		public ContentType contentType { get; set; }
-		public LineType lineType { get; set; }
-		public bool readOnly { get; set; }
-		public int caretPosition { get; set; }
 		public bool isFocused { get; private set; }
 
 		public string text { get => _text; set => Set(value, true); }
-		public void SetTextWithoutNotify(string input) => Set(input, false);
 
 		private void Set(string input, bool notify)
 		{
@@ -100,7 +92,6 @@ namespace TMPro
 			if (notify) onValueChanged.Invoke(v);
 		}
 
-		public void ActivateInputField() => isFocused = true;
 		public void DeactivateInputField(bool clearSelection = false) { if (!isFocused) return; isFocused = false; onEndEdit.Invoke(_text); }
 		public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); isFocused = true; onSelect.Invoke(_text); }
 		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); onDeselect.Invoke(_text); }

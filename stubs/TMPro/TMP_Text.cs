@@ -12,9 +12,7 @@ namespace TMPro
 {
 	[Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64, Superscript = 128, Subscript = 256, Highlight = 512 }
 	public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Justified = 520, Midline = 4610, Capline = 8706 }
-	public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
 
-	public class TMP_FontAsset : ScriptableObject { }
 
 	public class TMP_TextInfo
 	{
@@ -30,21 +28,10 @@ namespace TMPro
 		public virtual string text { get => _text; set => _text = value ?? ""; }
 		public float alpha { get => color.a; set { Color c = color; c.a = value; color = c; } }
 		public float fontSize { get; set; } = 36f;
-		public float fontSizeMin { get; set; } = 18f;
-		public float fontSizeMax { get; set; } = 72f;
-		public bool enableAutoSizing { get; set; }
-		public FontStyles fontStyle { get; set; }
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-		public TextOverflowModes overflowMode { get; set; }
-		public bool enableWordWrapping { get; set; } = true;
 		public bool richText { get; set; } = true;
-		public TMP_FontAsset font { get; set; }
-		public Material fontMaterial { get; set; }
 		public Vector4 margin { get; set; }
-		public float characterSpacing { get; set; }
-		public float lineSpacing { get; set; }
 		public int maxVisibleCharacters { get; set; } = 99999;
-		public int firstVisibleCharacter { get; set; }
 
 		/// <summary>The text without its rich-text tags, as TMP shows it.</summary>
 		public string GetParsedText() => richText ? Regex.Replace(_text, "<[^>]+>", "") : _text;
@@ -56,10 +43,6 @@ namespace TMPro
 				return new TMP_TextInfo { characterCount = parsed.Length, lineCount = parsed.Length == 0 ? 0 : parsed.Split('\n').Length, wordCount = parsed.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length };
 			}
 		}
-		/// <summary>No glyphs are laid out here: a character is taken as half the font size wide.</summary>
-		public float preferredWidth => GetParsedText().Split('\n').Max(l => l.Length) * fontSize * 0.5f;
-		public float preferredHeight => Math.Max(1, textInfo.lineCount) * fontSize * 1.2f;
-		public bool isTextOverflowing => false;
 
 		public void SetText(string sourceText) => text = sourceText;
 		public void SetText(StringBuilder sourceText) => text = sourceText.ToString();

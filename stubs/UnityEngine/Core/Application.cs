@@ -7,15 +7,12 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { WindowsPlayer = 2, LinuxPlayer = 13, OSXPlayer = 1, WindowsEditor = 7 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
 
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		public static event LogCallback logMessageReceivedThreaded;
 		public static event Action quitting;
 
 		private static string _dataRoot;
@@ -23,28 +20,16 @@ namespace UnityEngine
 
 		public static string dataPath => Dir(Path.Combine(DataRoot, "Data"));
 		public static string persistentDataPath => Dir(Path.Combine(DataRoot, "Persistent"));
-		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static string temporaryCachePath => Dir(Path.Combine(DataRoot, "Cache"));
 		private static string Dir(string p) { Directory.CreateDirectory(p); return p; }
 
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static bool isFocused => true;
-		public static bool isBatchMode => true;
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 		public static string version => "1.0";
-		public static string productName => "SELVILIN";
-		public static string companyName => "SELVILIN";
 		public static string identifier => "com.selvilin.game";
-		public static string unityVersion => "6000.0.0f1";
-		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
-		/// <summary>Links are not opened here: the request is logged, and kept for whoever checks it.</summary>
-		public static string LastOpenedURL { get; private set; }
-		public static void OpenURL(string url) { LastOpenedURL = url; Debug.Log("OpenURL: " + url); }
+		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
 		public static void Quit() => Quit(0);
 		public static void Quit(int exitCode)
@@ -58,7 +43,6 @@ namespace UnityEngine
 		internal static void RaiseLog(string text, string stack, LogType type)
 		{
 			logMessageReceived?.Invoke(text, stack, type);
-			logMessageReceivedThreaded?.Invoke(text, stack, type);
 		}
 	}
 
@@ -66,9 +50,6 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1920;
 		public static int height { get; set; } = 1080;
-		public static float dpi => 96f;
-		public static bool fullScreen { get; set; } = true;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	/// <summary>Preferences kept in memory for the run, as the player keeps them until Save.</summary>
@@ -77,13 +58,9 @@ namespace UnityEngine
 		private static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 		public static void SetInt(string key, int value) => _values[key] = value;
 		public static void SetFloat(string key, float value) => _values[key] = value;
-		public static void SetString(string key, string value) => _values[key] = value;
 		public static int GetInt(string key, int defaultValue = 0) => _values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 		public static float GetFloat(string key, float defaultValue = 0f) => _values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => _values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-		public static bool HasKey(string key) => _values.ContainsKey(key);
-		public static void DeleteKey(string key) => _values.Remove(key);
-		public static void DeleteAll() => _values.Clear();
 		public static void Save() { }
 	}
 }

@@ -85,29 +85,6 @@ namespace UnityEngine
 		public static Awaitable EndOfFrameAsync(CancellationToken cancellationToken = default) => Wait(cancellationToken, Engine.WaitEndOfFrame);
 		public static Awaitable FromAsyncOperation(AsyncOperation op, CancellationToken cancellationToken = default) =>
 			Wait(cancellationToken, a => op.completed += _ => a.TrySetResult());
-
-		/// <summary>Continues on the engine's thread, in the next frame's posted work.</summary>
-		public static Awaitable MainThreadAsync()
-		{
-			var a = new Awaitable();
-			if (Thread.CurrentThread.ManagedThreadId == Engine.MainThreadId) a.TrySetResult();
-			else Engine.PostToMain(() => a.TrySetResult());
-			return a;
-		}
-
-		public static Awaitable BackgroundThreadAsync()
-		{
-			var a = new Awaitable();
-			ThreadPool.QueueUserWorkItem(_ => a.TrySetResult());
-			return a;
-		}
-
-		internal static Awaitable FromTask(Task task)
-		{
-			var a = new Awaitable();
-			task.ContinueWith(t => Engine.PostToMain(() => a.Finish(t.Exception?.InnerException ?? (t.IsCanceled ? new OperationCanceledException() : null))));
-			return a;
-		}
 	}
 
 	[AsyncMethodBuilder(typeof(AwaitableAsyncMethodBuilder<>))]

@@ -63,7 +63,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		private CancellationTokenSource _destroyCts;
-		public bool useGUILayout { get; set; } = true;
 
 		public CancellationToken destroyCancellationToken => (_destroyCts ??= new CancellationTokenSource()).Token;
 		internal void CancelDestroyToken() => _destroyCts?.Cancel();
@@ -77,17 +76,5 @@ namespace UnityEngine
 			}
 			return Engine.StartCoroutine(this, routine);
 		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Lifecycle.Invoke(this, methodName));
-		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
-		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(routine);
-		public void StopAllCoroutines() => Engine.StopCoroutinesOf(this);
-
-		public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Engine.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

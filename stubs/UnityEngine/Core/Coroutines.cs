@@ -10,13 +10,12 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour Owner;
-		internal readonly IEnumerator Root;
 		internal readonly System.Collections.Generic.Stack<IEnumerator> Stack = new System.Collections.Generic.Stack<IEnumerator>();
 		internal object Waiting;
 		internal float WaitUntilTime;
 		internal bool Done;
 		internal int ResumeFrame;
-		internal Coroutine(MonoBehaviour owner, IEnumerator root) { Owner = owner; Root = root; Stack.Push(root); }
+		internal Coroutine(MonoBehaviour owner, IEnumerator root) { Owner = owner; Stack.Push(root); }
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction
@@ -72,9 +71,6 @@ namespace UnityEngine
 	{
 		private Action<AsyncOperation> _completed;
 		public bool isDone { get; private set; }
-		public float progress { get; set; }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 
 		public event Action<AsyncOperation> completed
 		{
@@ -85,7 +81,6 @@ namespace UnityEngine
 		public void Complete()
 		{
 			if (isDone) return;
-			progress = 1f;
 			isDone = true;
 			_completed?.Invoke(this);
 		}

@@ -84,8 +84,6 @@ namespace UnityEngine
 		public static bool WriteToConsole = true;
 
 		public static ILogger unityLogger { get; } = new Logger(new ConsoleLogHandler());
-		public static bool isDebugBuild => true;
-		public static bool developerConsoleVisible { get; set; }
 
 		public static void Log(object message) => unityLogger.Log(LogType.Log, message);
 		public static void Log(object message, Object context) => unityLogger.Log(LogType.Log, message, context);
@@ -96,9 +94,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception) => unityLogger.LogException(exception, null);
 		public static void LogException(Exception exception, Object context) => unityLogger.LogException(exception, context);
 		public static void LogFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Log, format, args);
-		public static void LogWarningFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Warning, format, args);
-		public static void LogErrorFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Error, format, args);
-		public static void LogAssertion(object message) => unityLogger.Log(LogType.Assert, message);
 		public static void Assert(bool condition) { if (!condition) unityLogger.Log(LogType.Assert, "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) unityLogger.Log(LogType.Assert, message); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }

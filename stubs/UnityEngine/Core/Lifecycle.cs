@@ -20,7 +20,6 @@ namespace UnityEngine.StandIn
 			return null;
 		});
 
-		public static bool Has(object target, string name) => Find(target.GetType(), name) != null;
 
 		/// <summary>Calls the message if the target declares it; an exception is logged, as Unity does, and does not stop the caller.</summary>
 		public static object Send(object target, string name, object arg = null)
@@ -36,7 +35,6 @@ namespace UnityEngine.StandIn
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, target as Object); return null; }
 		}
 
-		public static object Invoke(object target, string name) => Find(target.GetType(), name)?.Invoke(target, null);
 
 		/// <summary>The behaviour's object became active, or the behaviour was added or enabled: Awake once, then OnEnable.
 		/// While a scene or a clone is being put together, this waits until all its references are set.</summary>

@@ -7,9 +7,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-	public enum FindObjectsSortMode { None, InstanceID }
-	public enum FindObjectsInactive { Exclude, Include }
 
 	public class Object
 	{
@@ -19,8 +16,6 @@ namespace UnityEngine
 		internal bool _destroyed;
 
 		public virtual string name { get => _name ?? ""; set => _name = value; }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => _instanceId;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override int GetHashCode() => _instanceId;
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
@@ -35,16 +30,13 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y) => !(x == y);
 
 		/// <summary>Unity runs the destruction after the current frame's update loop; outside a frame it runs at once.</summary>
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if (IsNull(obj)) return;
-			if (t > 0f) { Engine.Delay(t, () => Destroy(obj)); return; }
 			if (Engine.InFrame) Engine.QueueDestroy(obj);
 			else DestroyNow(obj);
 		}
 		public static void DestroyImmediate(Object obj) => DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyNow(obj);
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -88,30 +80,8 @@ namespace UnityEngine
 			return clone;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>(false).FirstOrDefault();
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
-		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type, false).FirstOrDefault();
-		public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-		public static T FindFirstObjectByType<T>(FindObjectsInactive inactive) where T : Object => FindObjectOfType<T>(inactive == FindObjectsInactive.Include);
-		public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
-		public static T FindAnyObjectByType<T>(FindObjectsInactive inactive) where T : Object => FindObjectOfType<T>(inactive == FindObjectsInactive.Include);
-		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
-		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-		public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(false);
-		public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(inactive == FindObjectsInactive.Include);
-		public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
-		{
-			var found = new List<Object>();
-			foreach (GameObject go in GameObject.AllLive())
-			{
-				if (!includeInactive && !go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) found.Add(go);
-				foreach (Component c in go.ComponentList)
-					if (type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabled)) found.Add(c);
-			}
-			foreach (ScriptableObject so in ScriptableObject.Live)
-				if (type.IsInstanceOfType(so)) found.Add(so);
-			return found.ToArray();
-		}
+		/// <summary>The active, enabled objects of that type, as Unity's FindObjectsOfType gives them.</summary>
+		internal static T[] FindAll<T>() where T : Object => GameObject.AllLive().Where(g => g.activeInHierarchy)
+			.SelectMany(g => g.GetComponents<T>()).Where(c => !(c is Behaviour b) || b.enabled).ToArray();
 	}
 }

@@ -7,14 +7,12 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public enum Axis { Horizontal, Vertical }
-		public enum Edge { Left, Right, Top, Bottom }
 
 		private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
 		private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
 		private Vector2 _pivot = new Vector2(0.5f, 0.5f);
 		private Vector2 _sizeDelta = new Vector2(100f, 100f);
 
-		public static event Action<RectTransform> reapplyDrivenProperties;
 
 		internal override void CopyValuesFrom(Transform src)
 		{
@@ -102,19 +100,5 @@ namespace UnityEngine
 			sizeDelta = sd;
 		}
 
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-			bool end = edge == Edge.Top || edge == Edge.Right;
-			float a = end ? 1f : 0f;
-			Vector2 min = _anchorMin, max = _anchorMax, ap = anchoredPosition, sd = _sizeDelta;
-			min[axis] = a; max[axis] = a;
-			_anchorMin = min; _anchorMax = max;
-			sd[axis] = size; _sizeDelta = sd;
-			ap[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
-			anchoredPosition = ap;
-		}
-
-		public void ForceUpdateRectTransforms() { reapplyDrivenProperties?.Invoke(this); }
 	}
 }

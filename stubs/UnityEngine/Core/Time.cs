@@ -7,21 +7,13 @@ namespace UnityEngine
 		private static float _timeScale = 1f;
 
 		public static float time { get; private set; }
-		public static double timeAsDouble => time;
 		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get; private set; } = StandIn.Engine.FrameStep;
 		public static float unscaledDeltaTime { get; private set; } = StandIn.Engine.FrameStep;
-		public static float smoothDeltaTime => deltaTime;
 		public static float fixedDeltaTime { get; set; } = StandIn.Engine.FrameStep;
-		public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-		public static float fixedTime => time;
 		public static float realtimeSinceStartup => unscaledTime;
-		public static double realtimeSinceStartupAsDouble => unscaledTime;
-		public static float timeSinceLevelLoad => time - LevelLoadTime;
 		public static int frameCount { get; private set; }
 		public static bool inFixedTimeStep { get; internal set; }
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static int captureFramerate { get; set; }
 		public static float timeScale { get => _timeScale; set => _timeScale = Mathf.Max(0f, value); }
 		internal static float LevelLoadTime;
 

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		public int GetPersistentEventCount() => 0;
 		public abstract void RemoveAllListeners();
 	}
 
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
 	{
 		private List<TDelegate> _listeners = new List<TDelegate>();
 		public void AddListener(TDelegate call) => _listeners.Add(call);
-		public void RemoveListener(TDelegate call) => _listeners.Remove(call);
 		public override void RemoveAllListeners() => _listeners.Clear();
 		protected void Each(Action<TDelegate> call) { foreach (TDelegate d in _listeners.ToArray()) call(d); }
 	}

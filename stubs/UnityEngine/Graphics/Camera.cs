@@ -6,15 +6,13 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public static Camera main => Object.FindObjectsOfType<Camera>().OrderBy(c => c.CompareTag("MainCamera") ? 0 : 1).FirstOrDefault();
+		public static Camera main => FindAll<Camera>().OrderBy(c => c.CompareTag("MainCamera") ? 0 : 1).FirstOrDefault();
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public Color backgroundColor { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
 		public int pixelWidth => Screen.width;
 		public int pixelHeight => Screen.height;
@@ -44,7 +42,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 screen) => ViewportToWorldPoint(new Vector3(screen.x / pixelWidth, screen.y / pixelHeight, screen.z));
-		public Vector3 ScreenToViewportPoint(Vector3 screen) => new Vector3(screen.x / pixelWidth, screen.y / pixelHeight, screen.z);
 
 		public Ray ScreenPointToRay(Vector3 screen)
 		{

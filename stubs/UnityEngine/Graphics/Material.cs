@@ -38,8 +38,6 @@ namespace UnityEngine
 		private T Get<T>(int id, T fallback) => _values.TryGetValue(id, out object v) && v is T t ? t : fallback;
 
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-		public bool HasProperty(string name) => _values.ContainsKey(Shader.PropertyToID(name));
 		public void SetColor(string name, Color value) => _values[Shader.PropertyToID(name)] = value;
 		public void SetColor(int id, Color value) => _values[id] = value;
 		public Color GetColor(string name) => Get(Shader.PropertyToID(name), Color.white);
@@ -50,10 +48,6 @@ namespace UnityEngine
 		public float GetFloat(int id) => Get(id, 0f);
 		public void SetInt(string name, int value) => SetFloat(name, value);
 		public int GetInt(string name) => (int)GetFloat(name);
-		public void SetTexture(string name, Texture value) => _values[Shader.PropertyToID(name)] = value;
-		public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name), null);
-		public void SetVector(string name, Vector4 value) => _values[Shader.PropertyToID(name)] = value;
-		public Vector4 GetVector(string name) => Get(Shader.PropertyToID(name), Vector4.zero);
 		public void EnableKeyword(string keyword) => _keywords.Add(keyword);
 		public void DisableKeyword(string keyword) => _keywords.Remove(keyword);
 		public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);

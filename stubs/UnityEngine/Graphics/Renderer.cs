@@ -8,19 +8,14 @@ namespace UnityEngine
 		private Material _instance;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
 
-		public Material sharedMaterial { get => _shared; set { _shared = value; _instance = null; } }
 		/// <summary>As in Unity, reading material gives this renderer its own copy of the shared one.</summary>
 		public Material material
 		{
 			get => _instance ??= _shared != null ? new Material(_shared) : (_shared = new Material((Shader)null));
 			set { _instance = value; _shared = value; }
 		}
-		public Material[] sharedMaterials { get => new[] { sharedMaterial }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
 		public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
 	}
 
@@ -30,8 +25,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; } = Vector2.one;
 	}
 }

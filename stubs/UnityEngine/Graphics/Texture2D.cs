@@ -8,15 +8,11 @@ using StbImageWriteSharp;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -38,11 +34,8 @@ namespace UnityEngine
 			_pixels = new Color32[w * h];
 		}
 
-		public bool Reinitialize(int w, int h) { Resize(w, h); return true; }
 		public Color32[] GetPixels32() => (Color32[])_pixels.Clone();
 		public void SetPixels32(Color32[] colors) => Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
-		public Color[] GetPixels() => Array.ConvertAll(_pixels, c => (Color)c);
-		public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, _pixels.Length); i++) _pixels[i] = colors[i]; }
 		public Color GetPixel(int x, int y) => _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
 		public void Apply() { }
@@ -95,8 +88,6 @@ namespace UnityEngine
 			return ms.ToArray();
 		}
 
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Array.ConvertAll(new Color32[16], _ => new Color32(255, 255, 255, 255))); return t; } }
-		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Array.ConvertAll(new Color32[16], _ => new Color32(0, 0, 0, 255))); return t; } }
 	}
 
 	/// <summary>Missing art is a blank placeholder: a sprite over a texture that holds no picture.</summary>
@@ -104,7 +95,6 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect => rect;
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));

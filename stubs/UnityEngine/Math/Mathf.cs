@@ -60,31 +60,10 @@ namespace UnityEngine
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f) delta -= 360f;
-            return a + delta * Clamp01(t);
-        }
-
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             if (Math.Abs(target - current) <= maxDelta) return target;
             return current + Sign(target - current) * maxDelta;
-        }
-
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float delta = DeltaAngle(current, target);
-            if (-maxDelta < delta && delta < maxDelta) return target;
-            return MoveTowards(current, current + delta, maxDelta);
-        }
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = t * t * (3f - 2f * t);
-            return from + (to - from) * t;
         }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
@@ -133,7 +112,6 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
@@ -169,8 +147,6 @@ namespace UnityEngine
             return delta;
         }
 
-        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-
         public static int NextPowerOfTwo(int value)
         {
             if (value <= 0) return 0;
@@ -181,53 +157,6 @@ namespace UnityEngine
             value |= value >> 8;
             value |= value >> 16;
             return value + 1;
-        }
-
-        public static int ClosestPowerOfTwo(int value)
-        {
-            if (value <= 0) return 0;
-            int next = NextPowerOfTwo(value);
-            int prev = next >> 1;
-            if (prev == 0) return next;
-            return value - prev < next - value ? prev : next;
-        }
-
-        // Deterministic 2D gradient noise (Perlin-style) remapped to roughly [0,1].
-        public static float PerlinNoise(float x, float y)
-        {
-            int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y);
-            float fx = x - x0, fy = y - y0;
-            float u = Fade(fx), v = Fade(fy);
-            float n00 = Gradient(x0, y0, fx, fy);
-            float n10 = Gradient(x0 + 1, y0, fx - 1f, fy);
-            float n01 = Gradient(x0, y0 + 1, fx, fy - 1f);
-            float n11 = Gradient(x0 + 1, y0 + 1, fx - 1f, fy - 1f);
-            float nx0 = LerpUnclamped(n00, n10, u);
-            float nx1 = LerpUnclamped(n01, n11, u);
-            float n = LerpUnclamped(nx0, nx1, v); // within [-1, 1]
-            return Clamp01(0.5f + n * 0.5f);
-        }
-
-        private static float Fade(float t) => t * t * t * (t * (t * 6f - 15f) + 10f);
-
-        private static float Gradient(int ix, int iy, float dx, float dy)
-        {
-            unchecked
-            {
-                uint h = (uint)ix * 0x8DA6B343u ^ (uint)iy * 0xD8163841u;
-                h ^= h >> 15; h *= 0x2C1B3C6Du; h ^= h >> 12; h *= 0x297A2D39u; h ^= h >> 15;
-                switch (h & 7u)
-                {
-                    case 0: return dx + dy;
-                    case 1: return -dx + dy;
-                    case 2: return dx - dy;
-                    case 3: return -dx - dy;
-                    case 4: return 1.41421356f * dx;
-                    case 5: return -1.41421356f * dx;
-                    case 6: return 1.41421356f * dy;
-                    default: return -1.41421356f * dy;
-                }
-            }
         }
     }
 }

@@ -55,8 +55,6 @@ namespace UnityEngine
             }
         }
 
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(s_Rng.NextDouble(), 1.0 / 3.0);
-
         // Uniformly distributed unit quaternion (Shoemake's method).
         public static Quaternion rotationUniform
         {

@@ -21,7 +21,6 @@ namespace UnityEngine.SceneManagement
 		public int buildIndex => Data?.BuildIndex ?? -1;
 		public bool isLoaded => Data?.Loaded ?? false;
 		public bool IsValid() => Data != null;
-		public int rootCount => GetRootGameObjects().Length;
 		public GameObject[] GetRootGameObjects()
 		{
 			int h = Handle;
@@ -47,8 +46,6 @@ namespace UnityEngine.SceneManagement
 		private static Scene _dontDestroy;
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
 		static SceneManager() { ResetScenes(); }
 
@@ -79,21 +76,15 @@ namespace UnityEngine.SceneManagement
 
 		internal static void MoveToDontDestroyOnLoad(GameObject root) => root.SceneHandle = _dontDestroy;
 
-		public static int sceneCount => _scenes.Count(s => s.Value.Loaded && s.Key != _dontDestroy.Handle);
-		public static int sceneCountInBuildSettings => _builds.Count;
 		public static Scene GetActiveScene() => _active;
 		public static bool SetActiveScene(Scene scene)
 		{
 			if (!scene.isLoaded) return false;
-			Scene old = _active;
 			_active = scene;
-			if (old != scene) activeSceneChanged?.Invoke(old, scene);
 			return true;
 		}
-		public static Scene GetSceneAt(int index) => new Scene(_scenes.Where(s => s.Value.Loaded && s.Key != _dontDestroy.Handle).ElementAt(index).Key);
 		public static Scene GetSceneByName(string name) => new Scene(_scenes.FirstOrDefault(s => s.Value.Loaded && s.Value.Name == name).Key);
 		public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(_scenes.FirstOrDefault(s => s.Value.Loaded && s.Value.BuildIndex == buildIndex).Key);
-		public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.transform.root.gameObject.SceneHandle = scene;
 
 		/// <summary>As in Unity, the load happens at the start of the next frame.</summary>
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
@@ -115,14 +106,8 @@ namespace UnityEngine.SceneManagement
 				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
 				return null;
 			}
-			var op = new AsyncOperation { progress = 0.9f };
-			void Load()
-			{
-				if (!op.allowSceneActivation) { _pending.Add(Load); return; }
-				DoLoad(index, mode);
-				op.Complete();
-			}
-			_pending.Add(Load);
+			var op = new AsyncOperation();
+			_pending.Add(() => { DoLoad(index, mode); op.Complete(); });
 			return op;
 		}
 
@@ -154,7 +139,6 @@ namespace UnityEngine.SceneManagement
 				int next = _scenes.Keys.FirstOrDefault(k => k != _dontDestroy.Handle);
 				if (next != 0) SetActiveScene(new Scene(next));
 			}
-			sceneUnloaded?.Invoke(scene);
 		}
 
 		private static void DoLoad(int index, LoadSceneMode mode)

@@ -16,7 +16,6 @@ namespace UnityEngine.StandIn
 
 		private static readonly List<Behaviour> _behaviours = new List<Behaviour>();
 		private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-		private static readonly List<(Object owner, string method, Action action, float due, float repeat)> _timers = new List<(Object, string, Action, float, float)>();
 		private static readonly List<Object> _destroyQueue = new List<Object>();
 		private static readonly List<(Awaitable awaitable, int frame, float time)> _updateWaits = new List<(Awaitable, int, float)>();
 		private static readonly List<(Awaitable awaitable, int frame)> _fixedWaits = new List<(Awaitable, int)>();
@@ -45,7 +44,7 @@ namespace UnityEngine.StandIn
 			foreach (GameObject go in GameObject.AllLive().ToArray()) Object.DestroyNow(go);
 			GameObject.ForgetAll();
 			ScriptableObject.Live.Clear();
-			_behaviours.Clear(); _coroutines.Clear(); _timers.Clear(); _destroyQueue.Clear();
+			_behaviours.Clear(); _coroutines.Clear(); _destroyQueue.Clear();
 			_updateWaits.Clear(); _fixedWaits.Clear(); _endOfFrameWaits.Clear(); _pending.Clear();
 			_context.Clear();
 			_deferDepth = 0; InFrame = false; QuitRequested = false;
@@ -106,7 +105,6 @@ namespace UnityEngine.StandIn
 				ResumeCoroutines(c => c.Waiting is WaitForFixedUpdate);
 				Time.inFixedTimeStep = false;
 				Broadcast("Update");
-				RunTimers();
 				CompleteUpdateWaits();
 				ResumeCoroutines(c => !(c.Waiting is WaitForFixedUpdate) && !(c.Waiting is WaitForEndOfFrame));
 				Broadcast("LateUpdate");
@@ -164,27 +162,6 @@ namespace UnityEngine.StandIn
 			foreach (Behaviour b in Live()) Lifecycle.Send(b, message, arg);
 		}
 
-		// --- timers: Invoke, InvokeRepeating, delayed Destroy ---
-		internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
-			_timers.Add((owner, method, null, Time.time + Mathf.Max(0f, time), repeat));
-		internal static void Delay(float seconds, Action action) => _timers.Add((null, null, action, Time.time + seconds, -1f));
-		internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-			_timers.RemoveAll(t => ReferenceEquals(t.owner, owner) && (method == null || t.method == method));
-		internal static bool IsInvoking(MonoBehaviour owner, string method) => _timers.Any(t => ReferenceEquals(t.owner, owner) && t.method == method);
-
-		private static void RunTimers()
-		{
-			foreach (var t in _timers.ToArray())
-			{
-				if (t.due > Time.time || !_timers.Contains(t)) continue;
-				_timers.Remove(t);
-				if (t.owner is Object o && !o) continue;
-				if (t.repeat > 0f) _timers.Add((t.owner, t.method, t.action, t.due + t.repeat, t.repeat));
-				if (t.action != null) t.action();
-				else Lifecycle.Send(t.owner, t.method);
-			}
-		}
-
 		// --- Awaitable waits ---
 		internal static void WaitNextFrame(Awaitable a) => _updateWaits.Add((a, Time.frameCount, float.NegativeInfinity));
 		internal static void WaitSeconds(Awaitable a, float seconds) => _updateWaits.Add((a, Time.frameCount, Time.time + seconds));
@@ -221,7 +198,6 @@ namespace UnityEngine.StandIn
 		}
 
 		internal static void StopCoroutine(Coroutine c) { if (c != null) { c.Done = true; _coroutines.Remove(c); } }
-		internal static void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in _coroutines.Where(c => c.Root == routine).ToArray()) StopCoroutine(c); }
 		internal static void StopCoroutinesOf(Object owner)
 		{
 			foreach (Coroutine c in _coroutines.Where(c => ReferenceEquals(c.Owner, owner) || ReferenceEquals(c.Owner?.gameObject, owner)).ToArray()) StopCoroutine(c);

@@ -24,13 +24,6 @@ namespace UnityEngine.StandIn
 			if (target) ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
 		}
 
-		public static void Hover(GameObject target, bool enter)
-		{
-			var data = new PointerEventData(EventSystem.current) { position = target.transform.position, pointerEnter = target };
-			if (enter) ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
-			else ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
-		}
-
 		private static GameObject Selected => EventSystem.current?.currentSelectedGameObject;
 		public static bool Submit() => Selected != null && ExecuteEvents.Execute(Selected, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
 		public static bool Cancel() => Selected != null && ExecuteEvents.Execute(Selected, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);

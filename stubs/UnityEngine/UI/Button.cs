@@ -32,7 +32,6 @@ namespace UnityEngine.UI
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 		public Graphic graphic { get; set; }
 		public bool isOn { get => _isOn; set => Set(value, true); }
-		public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
 		private void Set(bool value, bool notify)
 		{
@@ -57,10 +56,7 @@ namespace UnityEngine.UI
 		public float maxValue { get; set; } = 1f;
 		public bool wholeNumbers { get; set; }
 		public Direction direction { get; set; }
-		public RectTransform fillRect { get; set; }
-		public RectTransform handleRect { get; set; }
 		public virtual float value { get => _value; set => Set(value, true); }
-		public float normalizedValue { get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
 		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
 		protected virtual void Set(float input, bool sendCallback)

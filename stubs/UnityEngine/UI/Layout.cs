@@ -8,31 +8,16 @@ namespace UnityEngine.UI
 	{
 		public enum FitMode { Unconstrained, MinSize, PreferredSize }
 		public FitMode horizontalFit { get; set; }
-		public FitMode verticalFit { get; set; }
 	}
 
-	public abstract class LayoutGroup : UIBehaviour
-	{
-		public RectOffset padding { get; set; } = new RectOffset();
-		public TextAnchor childAlignment { get; set; }
-	}
-
-	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	public class VerticalLayoutGroup : UIBehaviour
 	{
 		public float spacing { get; set; }
-		public bool childControlWidth { get; set; } = true;
-		public bool childControlHeight { get; set; } = true;
-		public bool childForceExpandWidth { get; set; } = true;
-		public bool childForceExpandHeight { get; set; } = true;
 	}
-
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
 	public class Outline : UIBehaviour
 	{
 		public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
-		public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
 	}
 
 	[RequireComponent(typeof(Canvas))]
@@ -44,26 +29,11 @@ namespace UnityEngine.UI
 	public static class LayoutRebuilder
 	{
 		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-		public static void MarkLayoutForRebuild(RectTransform rect) { }
 	}
 }
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-	public class RectOffset
-	{
-		public int left { get; set; }
-		public int right { get; set; }
-		public int top { get; set; }
-		public int bottom { get; set; }
-		public int horizontal => left + right;
-		public int vertical => top + bottom;
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-	}
-
 	public static class RectTransformUtility
 	{
 		/// <summary>The bounds of the child's rect and of all rects under it, in the root's local space.</summary>

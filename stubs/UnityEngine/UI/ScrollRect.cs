@@ -8,7 +8,6 @@ namespace UnityEngine.UI
 {
 	public class ScrollRect : UIBehaviour, IScrollHandler
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 		private RectTransform _viewport;
 
@@ -17,17 +16,10 @@ namespace UnityEngine.UI
 		private RectTransform ViewRect => _viewport != null ? _viewport : transform as RectTransform;
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
-		public MovementType movementType { get; set; } = MovementType.Elastic;
-		public float elasticity { get; set; } = 0.1f;
-		public bool inertia { get; set; } = true;
-		public float decelerationRate { get; set; } = 0.135f;
 		public float scrollSensitivity { get; set; } = 1f;
 		public Vector2 velocity { get; set; }
-		public Scrollbar horizontalScrollbar { get; set; }
-		public Scrollbar verticalScrollbar { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
-		public void StopMovement() => velocity = Vector2.zero;
 
 		private Bounds ContentBounds()
 		{

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 	{
 		[System.Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 		public Mode mode { get; set; }
-		public bool wrapAround { get; set; }
 		public Selectable selectOnUp { get; set; }
 		public Selectable selectOnDown { get; set; }
 		public Selectable selectOnLeft { get; set; }
@@ -45,7 +44,6 @@ namespace UnityEngine.UI
 		private bool _interactable = true;
 
 		public static Selectable[] allSelectablesArray => _all.Where(s => s).ToArray();
-		public static int allSelectableCount => allSelectablesArray.Length;
 
 		public Navigation navigation { get; set; } = Navigation.defaultNavigation;
 		public Transition transition { get; set; } = Transition.ColorTint;
