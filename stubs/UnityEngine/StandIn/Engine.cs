@@ -82,7 +82,6 @@ namespace UnityEngine.StandIn
 			{
 				if (condition()) return true;
 				Step();
-				if (_context.IsEmpty && i > 0) Thread.Sleep(0);
 			}
 			return condition();
 		}
@@ -123,7 +122,7 @@ namespace UnityEngine.StandIn
 			for (int i = 0; i < 1000 && _context.RunPending(); i++) { }
 		}
 
-		/// <summary>Runs the action on the engine's thread during the next frame (or at once when already there).</summary>
+		/// <summary>Runs the action on the engine's thread, with the posted work of the next frame.</summary>
 		public static void PostToMain(Action action) => _context.Post(_ => action(), null);
 
 		internal static void Register(Behaviour b) { if (!_behaviours.Contains(b)) _behaviours.Add(b); }
@@ -251,7 +250,6 @@ namespace UnityEngine.StandIn
 		private sealed class EngineContext : SynchronizationContext
 		{
 			private readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)> _queue = new System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)>();
-			public bool IsEmpty => _queue.IsEmpty;
 			public void Clear() { while (_queue.TryDequeue(out _)) { } }
 			public override void Post(SendOrPostCallback d, object state) => _queue.Enqueue((d, state));
 			public override void Send(SendOrPostCallback d, object state)
