@@ -1,8 +1,6 @@
 using System.Linq;
-using System.Reflection;
 using SELVILIN.Extensions;
 using SELVILIN.Localization;
-using SELVILIN.User;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
@@ -13,26 +11,13 @@ namespace SELVILIN.Tests
 {
 	public class Part012LocalizationTests : EngineTest
 	{
-		private static LocalizationManager StartManager()
-		{
-			new GameObject("UserData").AddComponent<UserData>();
-			LocalizationManager manager;
-			using (Engine.Loading())
-			{
-				manager = new GameObject("Localization").AddComponent<LocalizationManager>();
-				typeof(LocalizationManager).GetField("_uiTableName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, "UI");
-			}
-			Assert.True(Engine.RunUntil(() => manager.IsReady, 10));
-			return manager;
-		}
-
 		private static void SelectLocale(string pCode) =>
 			LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.GetLocale(pCode);
 
 		[Fact]
 		public void ServiceReadsStringsPerLocaleWithCharacterVariables()
 		{
-			LocalizationManager manager = StartManager();
+			LocalizationManager manager = Scene.Localization();
 			Assert.Equal("The investigation begins", manager.UI("StartTransition"));
 
 			LocalizationManager.UpdateCharacterLocalization("Player", "Alice", Gender.Female);
@@ -49,7 +34,7 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void PronounsFollowPersonGenderAndNumber()
 		{
-			LocalizationManager manager = StartManager();
+			LocalizationManager manager = Scene.Localization();
 
 			Assert.Equal("I", manager.PersonPronom(Person.First, Gender.Male, 1));
 			Assert.Equal("we", manager.PersonPronom(Person.First, Gender.Male, 2));
@@ -64,7 +49,7 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void SmartEntryGivesItsVoiceParameters()
 		{
-			StartManager();
+			Scene.Localization();
 			var entry = LocalizationSettings.StringDatabase.GetTableEntry("MAIN", "Intro_01").Entry;
 
 			LocalizedSmartAudio[] parameters = LocalizationManager.GetSmartAudioParameters(entry);
@@ -94,7 +79,7 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void DropdownOptionsAreTranslatedAndFailuresShowText()
 		{
-			StartManager();
+			Scene.Localization();
 			SelectLocale("fr");
 			var dropdown = new GameObject("Mode").AddComponent<TMP_Dropdown>();
 			dropdown.AddOptions(new System.Collections.Generic.List<string> { "PlayerMode_Examine", "PlayerMode_Talk" });
@@ -111,7 +96,7 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void TextComponentsFollowTheLocale()
 		{
-			StartManager();
+			Scene.Localization();
 			var ui = new GameObject("Title").AddComponent<TextMeshProUGUI>();
 			ui.text = "PlayerMode_Talk";
 			ui.gameObject.AddComponent<LocalizedUIText>();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using StandIn.Servers;
 using Steamworks;
@@ -19,10 +18,7 @@ namespace SELVILIN.Tests
 		{
 			SteamManager steam;
 			using (Engine.Loading())
-			{
-				steam = new GameObject("Steam").AddComponent<SteamManager>();
-				typeof(SteamManager).GetField("_steamAppID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(steam, appId);
-			}
+				steam = Scene.Add<SteamManager>("Steam").Set("_steamAppID", appId);
 			Engine.Step();
 			return steam;
 		}
