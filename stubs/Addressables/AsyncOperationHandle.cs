@@ -2,7 +2,6 @@
 // handle on an operation that is finished later; copies share one state, Completed runs on completion.
 using System;
 using System.Threading.Tasks;
-using UnityEngine.StandIn;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
@@ -15,26 +14,13 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 			public readonly TaskCompletionSource<TObject> Source = new TaskCompletionSource<TObject>();
 			public AsyncOperationStatus Status;
 			public TObject Result;
-			public Exception Error;
 			public Action<AsyncOperationHandle<TObject>> Completed;
 		}
 
 		private State _state;
 		private State S => _state ??= new State();
 
-		/// <summary>Stand-in only: the handle of an operation run by the given task; it ends on the engine's thread.</summary>
-		public AsyncOperationHandle(Task<TObject> task)
-		{
-			_state = new State();
-			AsyncOperationHandle<TObject> handle = this;
-			task.ContinueWith(t => Engine.PostToMain(() =>
-			{
-				if (t.IsCompletedSuccessfully) handle.Complete(t.Result);
-				else handle.Fail(t.Exception?.InnerException ?? new TaskCanceledException(t));
-			}), TaskScheduler.Default);
-		}
-
-		/// <summary>Stand-in only: a handle whose operation the caller finishes with Complete or Fail.</summary>
+		/// <summary>Stand-in only: a handle whose operation the caller finishes with Complete.</summary>
 		public static AsyncOperationHandle<TObject> Create() => new AsyncOperationHandle<TObject> { _state = new State() };
 
 		public bool IsDone => S.Status != AsyncOperationStatus.None;
@@ -56,16 +42,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 			S.Result = result;
 			S.Status = AsyncOperationStatus.Succeeded;
 			S.Source.SetResult(result);
-			Raise();
-		}
-
-		/// <summary>Stand-in only: ends the operation with an error.</summary>
-		public void Fail(Exception error)
-		{
-			if (IsDone) return;
-			S.Error = error;
-			S.Status = AsyncOperationStatus.Failed;
-			S.Source.SetException(error);
 			Raise();
 		}
 
