@@ -79,7 +79,13 @@ namespace SELVILIN.UserInputs
             Jump,
             Action,
             PrimaryHand,
-            SecondaryHand
+            SecondaryHand,
+            Start,
+            Select,
+            Inventory,
+            Character,
+            Journal,
+            Map
         }
 
 
@@ -388,6 +394,17 @@ namespace SELVILIN.UserInputs
         public void ReactivateInputManager()
         {
             FindAndActivateActionMap(INPUT_MANAGER_ACTION_MAP, true);
+        }
+        /// <summary>
+        /// NavigationUI leaves the pointer and buttons to the UI (the input manager map is off);
+        /// Gameplay hands them back to the input manager.
+        /// </summary>
+        public void SwitchInputMode(InputMode pMode)
+        {
+            if (pMode == InputMode.NavigationUI)
+                DeactivateInputManager();
+            else
+                ReactivateInputManager();
         }
         public void FindAndActivateActionMap(string pActionMap, bool pActive)
         {

@@ -42,6 +42,7 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public InputButton button { get; set; }
 		public Vector2 position { get; set; }
+		public Camera pressEventCamera { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 scrollDelta { get; set; }
 		public GameObject pointerEnter { get; set; }

@@ -23,7 +23,15 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : UIBehaviour
 	{
-		public void Raycast(PointerEventData eventData, System.Collections.Generic.List<RaycastResult> resultAppendList) { }
+		/// <summary>Adds each active raycast-target graphic of this canvas whose rect holds the pointer's screen position.</summary>
+		public void Raycast(PointerEventData eventData, System.Collections.Generic.List<RaycastResult> resultAppendList)
+		{
+			Canvas canvas = GetComponent<Canvas>();
+			Camera cam = canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null;
+			foreach (Graphic g in GetComponentsInChildren<Graphic>(false))
+				if (g.raycastTarget && g.isActiveAndEnabled && RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam))
+					resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position });
+		}
 	}
 
 	public static class LayoutRebuilder
