@@ -15,7 +15,7 @@ namespace SELVILIN.Tests
 	public class Part003ApiTests : EngineTest
 	{
 		// ApiConnect reads its URLs once, so one stand-in backend serves the whole run; each test uses its own user.
-		private static readonly ApiServer Server = new ApiServer();
+		internal static readonly ApiServer Server = new ApiServer();
 
 		static Part003ApiTests()
 		{
