@@ -11,7 +11,7 @@ namespace SELVILIN.AI
         public Action Action { get; }
         public float Certainty { get; }
 
-        public EmotionalEvent(IEntity pAgent, IPatient pPatient, Action pAction, float pCertainty = 1f)
+        public EmotionalEvent(IEntity pAgent, IPatient pPatient, Action pAction, float pCertainty)
         {
             Agent = pAgent;
             Patient = pPatient;

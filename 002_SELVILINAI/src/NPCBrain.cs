@@ -18,13 +18,13 @@ namespace SELVILIN.AI
         [SerializeField]
         private List<PersonalityTrait> _personalityTraits;
         /// <summary>
-        /// Applied to all five positive emotions in the intensity table; zero means it takes no
+        /// Applied to all five negative emotions in the intensity table; zero means it takes no
         /// part in the average.
         /// </summary>
         [SerializeField, Range(-1f, 1f)]
         private float _neuroticisme;
         /// <summary>
-        /// Applied to all five negative emotions in the intensity table; zero means it takes no
+        /// Applied to all five positive emotions in the intensity table; zero means it takes no
         /// part in the average.
         /// </summary>
         [SerializeField, Range(-1f, 1f)]
@@ -722,7 +722,7 @@ namespace SELVILIN.AI
 
             if(_state.Sadness > _minimalEmotionalValue)
             {
-                Sadness = -_influenceOnNegativeEmotionDecrease.Evaluate(_state.Sadness) * _influenceOnEmotion.Evaluate(_personEmoDecrease.Sadness);
+                Sadness = _influenceOnNegativeEmotionDecrease.Evaluate(_state.Sadness) * _influenceOnEmotion.Evaluate(_personEmoDecrease.Sadness);
             }
             if (_state.Fear > _minimalEmotionalValue)
             {
