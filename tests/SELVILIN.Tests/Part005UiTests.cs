@@ -283,5 +283,18 @@ namespace SELVILIN.Tests
 			window.Open("melee", "Melee", null, target, true);
 			Assert.Equal((true, false), (window.gameObject.activeSelf, icon.enabled));
 		}
+
+		[Fact]
+		public void PolygonMaskLetsUiClicksThroughOnlyInsideItsCollider()
+		{
+			var go = new GameObject("Mask", typeof(RectTransform));
+			go.transform.position = new Vector3(100, 100, 0);
+			Collider2DRaycastBlocker mask;
+			using (Engine.Loading())
+				mask = go.AddComponent<Collider2DRaycastBlocker>();
+			go.GetComponent<PolygonCollider2D>().points = new[] { Vector2.zero, new Vector2(50, 0), new Vector2(0, 50) };
+
+			Assert.Equal((true, false), (mask.IsRaycastLocationValid(new Vector2(110, 110), null), mask.IsRaycastLocationValid(new Vector2(140, 140), null)));
+		}
 	}
 }
