@@ -117,8 +117,8 @@ public class SunMove : MonoBehaviour
         _skyboxInitialIntensity = RenderSettings.ambientIntensity;
         _skyboxInitialReflexion = RenderSettings.reflectionIntensity;
         _rotationZ = -_model.HourAngle;
-        // Below the Refined model type the X angle keeps its previous value, 0 on the first call.
-        if (_model.GetModelType >= SolarModel.modelType.Refined) _rotationX = _model.Elevation;
+        // Below the Normal model type the X angle keeps its previous value, 0 on the first call.
+        if (_model.GetModelType >= SolarModel.ModelType.Normal) _rotationX = _model.Elevation;
         transform.localRotation = Quaternion.Euler(_rotationX, 0f, _rotationZ);
         _initialRotation = transform.localRotation;
         // Both ends of the blend are equal here, so the first FixedUpdate calls only re-apply the
@@ -133,9 +133,7 @@ public class SunMove : MonoBehaviour
         if (_curentLerpTime <= _lerpTime)
         {
             _curentLerpTime += Time.fixedDeltaTime;
-            // The Lerp parameter is the elapsed time itself, not divided by _lerpTime, so a
-            // _lerpTime above 1 clamps early and wastes steps.
-            transform.localRotation = Quaternion.Lerp(_initialRotation, Quaternion.Euler(_rotationX, 0f, _rotationZ), _curentLerpTime);
+            transform.localRotation = Quaternion.Lerp(_initialRotation, Quaternion.Euler(_rotationX, 0f, _rotationZ), _curentLerpTime / _lerpTime);
             float angle = transform.localRotation.eulerAngles.z;
             // Dusk band: 90° gives 1 (day), 105° gives 0.5, 120° gives 0 (night). Outside both
             // bands the last value is kept.
@@ -159,6 +157,6 @@ public class SunMove : MonoBehaviour
         _initialRotation = transform.localRotation;
         _model.ManualUpdate(pDecimalHours);
         _rotationZ = -_model.HourAngle;
-        if (_model.GetModelType >= SolarModel.modelType.Refined) _rotationX = _model.Elevation;
+        if (_model.GetModelType >= SolarModel.ModelType.Normal) _rotationX = _model.Elevation;
     }
 }

@@ -53,6 +53,7 @@ public class TimeManager : MonoBehaviour
     private DateTime _lastSecondDateTime;
 
     private bool _canUpdateTime = true;
+    private bool _timeLoopRunning;
 
     /// <summary>
     /// Fraction of the current season already elapsed. Each month offset counts the season days
@@ -284,7 +285,7 @@ public class TimeManager : MonoBehaviour
 
         foreach (KeyValuePair<UnityEvent,SerializableDate> entry in eventsToRemove)
         {
-            EventsAtDate.Remove(entry);
+            EventsAtDate.Remove(entry.Key);
         }
     }
 
@@ -398,7 +399,7 @@ public class TimeManager : MonoBehaviour
 
     public void SetTime(int pHours, int pMinutes, int pSeconds = 0)
     {
-        SerializableDate Tmp = GameTime;
+        DateTime Tmp = GameTime;
         DateTime newDate = new DateTime(GameTime.dateTime.Year, 
             GameTime.dateTime.Month, 
             GameTime.dateTime.Day, 
@@ -542,11 +543,16 @@ public class TimeManager : MonoBehaviour
     public async void ResumeTime()
     {
         _canUpdateTime = true;
+        // A loop still waiting out its last tick carries on, so a Stop/Resume pair never runs two.
+        if (_timeLoopRunning)
+            return;
+        _timeLoopRunning = true;
         while (_canUpdateTime)
         {
             UpdateTime();
             await AsyncUtility.WaitForSeconds(TimeLowUpdate);
         }
+        _timeLoopRunning = false;
     }
 
     /// <summary>

@@ -81,6 +81,8 @@ public class WorldManager : BaseWorldManager
 
     [SerializeField] private ProceduralWorldsGlobalWeather _pWWeather;
 
+    [SerializeField] private SunMove _sun;
+
     float _initialWind;
 
     /// <summary>
@@ -90,6 +92,7 @@ public class WorldManager : BaseWorldManager
     private void Start()
     {
         _initialWind = _pWWeather.WindSpeed;
+        _sun.Init(TimeManager.Instance.Time);
     }
 
     public override void SetTime(float pDecimalHours)
@@ -99,6 +102,7 @@ public class WorldManager : BaseWorldManager
         _sky.m_gaiaTimeOfDay.m_todHour = rounded;
         _sky.m_gaiaTimeOfDay.m_todMinutes = (pDecimalHours - rounded) * 60f;
         _sky.UpdateGaiaTimeOfDay(false);
+        _sun.ManualUpdate(pDecimalHours);
     }
 
     public override void ManualUpdateDecimalHours(float pElapsedDecimalHours)

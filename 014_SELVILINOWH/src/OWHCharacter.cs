@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using SELVILIN.AI;
 using SELVILIN.Async;
 using SELVILIN.Extensions;
-using SELVILIN.Extensions.CustomDelegate;
+using static SELVILIN.Extensions.CustomDelegate;
 using SELVILIN.Localization;
 using SELVILIN.Logger;
 using SELVILIN.RPG;

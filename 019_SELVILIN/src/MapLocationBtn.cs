@@ -1,5 +1,5 @@
 using System;
-using SELVILIN.Extensions.CustomDelegate; 
+using static SELVILIN.Extensions.CustomDelegate; 
 using SELVILIN.Story;
 using UnityEngine;
 using UnityEngine.EventSystems;

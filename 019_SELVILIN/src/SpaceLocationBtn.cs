@@ -1,4 +1,4 @@
-using SELVILIN.Extensions.CustomDelegate;
+using static SELVILIN.Extensions.CustomDelegate;
 using SELVILIN.Story;
 using UnityEngine;
 using UnityEngine.Events;

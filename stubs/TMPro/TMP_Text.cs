@@ -19,6 +19,7 @@ namespace TMPro
 		public int characterCount;
 		public int lineCount;
 		public int wordCount;
+		public TMP_LinkInfo[] linkInfo;
 	}
 
 	public abstract class TMP_Text : MaskableGraphic
@@ -32,6 +33,7 @@ namespace TMPro
 		public bool richText { get; set; } = true;
 		public Vector4 margin { get; set; }
 		public int maxVisibleCharacters { get; set; } = 99999;
+		public bool isTextTruncated => TMP_TextUtilities.Overflows(this);
 
 		/// <summary>The text without its rich-text tags, as TMP shows it.</summary>
 		public string GetParsedText() => richText ? Regex.Replace(_text, "<[^>]+>", "") : _text;
@@ -40,7 +42,7 @@ namespace TMPro
 			get
 			{
 				string parsed = GetParsedText();
-				return new TMP_TextInfo { characterCount = parsed.Length, lineCount = parsed.Length == 0 ? 0 : parsed.Split('\n').Length, wordCount = parsed.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length };
+				return new TMP_TextInfo { characterCount = parsed.Length, lineCount = parsed.Length == 0 ? 0 : parsed.Split('\n').Length, wordCount = parsed.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length, linkInfo = richText ? TMP_TextUtilities.Links(_text) : new TMP_LinkInfo[0] };
 			}
 		}
 

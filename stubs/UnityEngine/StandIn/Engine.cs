@@ -51,6 +51,7 @@ namespace UnityEngine.StandIn
 			Time.ResetClock();
 			SceneManager.ResetScenes();
 			Localization.Settings.LocalizationSettings.ResetState();
+			RenderSettings.Reset();
 		}
 
 		/// <summary>Registers the code that builds a scene, under the name and the next build index.</summary>

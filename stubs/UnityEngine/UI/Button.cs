@@ -80,7 +80,9 @@ namespace UnityEngine.UI
 	public class Scrollbar : Selectable
 	{
 		[Serializable] public class ScrollEvent : UnityEvent<float> { }
+		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		private float _value;
+		public Direction direction { get; set; }
 		public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
 		public float size { get; set; } = 0.2f;
 		public int numberOfSteps { get; set; }

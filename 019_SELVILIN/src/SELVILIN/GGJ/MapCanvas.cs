@@ -1,6 +1,6 @@
 using SELVILIN.Async;
 using SELVILIN.Extensions;
-using SELVILIN.Extensions.CustomDelegate;
+using static SELVILIN.Extensions.CustomDelegate;
 using SELVILIN.Story;
 using System;
 using System.Collections.Generic;
