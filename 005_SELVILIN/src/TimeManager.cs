@@ -123,19 +123,19 @@ public class TimeManager : MonoBehaviour
 
                     return (doy + GameTime.dateTime.Day) / endDay;
                 default:
-                    endDay = 80;
+                    endDay = 89; // 89 days between 21 12 and 20 03
                     switch (GameTime.dateTime.Month)
                     {
                         case 12:
                             return (GameTime.dateTime.Day - 20) / endDay;
                         case 1:
-                            doy = 12f;
+                            doy = 11f;
                             break;
                         case 2:
-                            doy = 33f;
+                            doy = 42f;
                             break;
                         case 3:
-                            doy = 61f;
+                            doy = 70f;
                             break;
                     }
 
@@ -406,9 +406,9 @@ public class TimeManager : MonoBehaviour
             pHours, 
             pMinutes,
             pSeconds);
-        // An earlier target hour moves to the next day: at 22:00, SetTime(6, 0) gives 06:00
+        // An earlier target time moves to the next day: at 22:00, SetTime(6, 0) gives 06:00
         // tomorrow. Hours outside 0–23 make the DateTime constructor throw.
-        GameTime.dateTime = pHours >= GameTime.dateTime.Hour ? newDate : newDate.AddDays(1);
+        GameTime.dateTime = newDate >= GameTime.dateTime ? newDate : newDate.AddDays(1);
 
         UpdateEvents(Tmp);
     }
@@ -425,7 +425,7 @@ public class TimeManager : MonoBehaviour
                 day = 79;
                 break;
             case Seasons.Summer:
-                day = 171;
+                day = 172;
                 break;
             case Seasons.Autumn:
                 day = 266;

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Components;
 using UnityEngine.StandIn;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -282,6 +283,123 @@ namespace SELVILIN.Tests
 
 			window.Open("melee", "Melee", null, target, true);
 			Assert.Equal((true, false), (window.gameObject.activeSelf, icon.enabled));
+		}
+
+		[Fact]
+		public void TabSwitchShowsItsPageChainsItsItemsAndSelectsItsTarget()
+		{
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			var selected = ColorBlock.defaultColorBlock;
+			selected.normalColor = Color.yellow;
+			TabGroup group;
+			TabButton[] tabs = new TabButton[2];
+			GameObject[] pages = new GameObject[2];
+			Button[] items = new Button[2];
+			using (Engine.Loading())
+			{
+				items[0] = Scene.Add<Button>();
+				items[1] = Scene.Add<Button>();
+				var map = Scene.Add<NavigationMap>().Set("_selectables", items);
+				group = Scene.Add<TabGroup>().Set("_tabs", tabs).Set("_selectedTabColorBlock", selected).Set("_normalTabColorBlock", ColorBlock.defaultColorBlock);
+				for (int i = 0; i < 2; i++)
+				{
+					pages[i] = new GameObject("page" + i);
+					tabs[i] = Scene.Add<TabButton>("tab" + i).Set("_tabGroup", group).Set("_goToDisplay", pages[i])
+						.Set("_navigationMapOnSelect", i == 1 ? new[] { map } : new NavigationMap[0]);
+					tabs[i].GoToSelectOnAction = items[i].gameObject;
+				}
+			}
+			TabButton changed = null;
+			group.OnActiveTabChange = t => changed = t;
+			bool cancelled = false;
+			group.OnCancel = () => cancelled = true;
+
+			UIInput.Click(tabs[1].gameObject);
+			Assert.Equal((false, true, Color.yellow, tabs[1]), (pages[0].activeSelf, pages[1].activeSelf, tabs[1].colors.normalColor, changed));
+			Assert.Equal((items[1], items[0]), (items[0].navigation.selectOnDown, items[1].navigation.selectOnDown));
+			Engine.Step();
+			Assert.Same(items[1].gameObject, EventSystem.current.currentSelectedGameObject);
+
+			EventSystem.current.SetSelectedGameObject(tabs[0].gameObject);
+			UIInput.Submit();
+			UIInput.Cancel();
+			Assert.Equal((true, false, Color.white, true), (pages[0].activeSelf, pages[1].activeSelf, tabs[1].colors.normalColor, cancelled));
+		}
+
+		[Fact]
+		public void EmailFieldAcceptsAnAddressAndCentresTextThatFits()
+		{
+			var (email, input, _) = Field<EmailInputFieldValidator>(new UnityEventBool());
+			Assert.Equal(new[] { "valid", "EmailWrongFormat" }, new[] { Check(email, input, "ann@example.com"), Check(email, input, "ann at example") });
+
+			var text = Scene.Add<TextMeshProUGUI>();
+			text.rectTransform.sizeDelta = new Vector2(600, 40);
+			email.Set("_text", text);
+			text.text = new string('x', 40);
+			email.CheckTruncate();
+			Assert.Equal(TextAlignmentOptions.TopLeft, text.alignment);
+			text.text = "ann@example.com";
+			email.CheckTruncate();
+			Assert.Equal((TextAlignmentOptions.Center, new Vector4(150, 0, 150, 0)), (text.alignment, text.margin));
+		}
+
+		/// <summary>A 400 x 100 text filling the screen's bottom-left corner; at size 20 each character is 10 wide.</summary>
+		private static T LinkText<T>(string pText) where T : Component
+		{
+			var text = Scene.Add<TextMeshProUGUI>();
+			text.fontSize = 20;
+			text.text = pText;
+			text.rectTransform.sizeDelta = new Vector2(400, 100);
+			text.transform.position = new Vector3(200, 50, 0);
+			return text.gameObject.AddComponent<T>();
+		}
+
+		private static PointerEventData ClickAt(float pX) => new PointerEventData(EventSystem.current) { position = new Vector2(pX, 90) };
+
+		[Fact]
+		public void EventLinkRaisesTheIdOfTheClickedLinkOnly()
+		{
+			var link = LinkText<TextMeshProEventLink>("Read <link=\"rules\">the rules</link> now");
+			var clicked = new List<string>();
+			link.OnLinkClicked = new UnityEngine.Events.UnityEvent<string>();
+			link.OnLinkClicked.AddListener(clicked.Add);
+
+			link.OnPointerClick(ClickAt(15));
+			link.OnPointerClick(ClickAt(65));
+			Assert.Equal(new[] { "rules" }, clicked);
+		}
+
+		[Fact]
+		public void HyperLinkOpensTheClickedAddress()
+		{
+			var link = LinkText<TextMeshProHyperLink>("See <link=\"https://example.com\">site</link>");
+			link.Set("m_TextMeshPro", link.GetComponent<TMP_Text>());
+
+			link.OnPointerClick(ClickAt(45));
+			Assert.Equal("OpenURL: https://example.com", Logs[0].text);
+		}
+
+		[Fact]
+		public void ScrollbarTakesTheSpriteOfTheClosestHandleLength()
+		{
+			Sprite small = Sprite.Blank("small"), large = Sprite.Blank("large");
+			ResizableScrollBar.ScrollBarSprites Entry(float pHeight, Sprite pSprite) =>
+				(ResizableScrollBar.ScrollBarSprites)((object)new ResizableScrollBar.ScrollBarSprites()).Set("_size", new Vector2(20, pHeight)).Set("_normalSprite", pSprite);
+			var handle = Scene.Add<Image>();
+			ResizableScrollBar bar;
+			using (Engine.Loading())
+				bar = Scene.Add<ResizableScrollBar>().Set("_scrollBarSprites", new[] { Entry(50, small), Entry(200, large) });
+			bar.targetGraphic = handle;
+			bar.direction = Scrollbar.Direction.BottomToTop;
+
+			handle.rectTransform.sizeDelta = new Vector2(20, 160);
+			bar.size = 0.8f;
+			Engine.Step();
+			Assert.Same(large, handle.sprite);
+			handle.rectTransform.sizeDelta = new Vector2(20, 60);
+			bar.size = 0.3f;
+			Engine.Step();
+			Assert.Same(small, handle.sprite);
 		}
 
 		[Fact]

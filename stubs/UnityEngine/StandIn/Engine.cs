@@ -87,7 +87,7 @@ namespace UnityEngine.StandIn
 			return condition();
 		}
 
-		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, coroutines and waits, LateUpdate, end of frame, destruction, then the posted continuations.</summary>
+		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, coroutines and waits, LateUpdate, OnGUI, end of frame, destruction, then the posted continuations.</summary>
 		public static void Step()
 		{
 			UseThisThread();
@@ -108,6 +108,7 @@ namespace UnityEngine.StandIn
 				CompleteUpdateWaits();
 				ResumeCoroutines(c => !(c.Waiting is WaitForFixedUpdate) && !(c.Waiting is WaitForEndOfFrame));
 				Broadcast("LateUpdate");
+				Broadcast("OnGUI");
 				_endOfFramePassed = true;
 				ResumeCoroutines(c => c.Waiting is WaitForEndOfFrame);
 				CompleteWaits(_endOfFrameWaits, w => w.frame <= Time.frameCount);
