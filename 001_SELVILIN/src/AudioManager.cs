@@ -234,6 +234,9 @@ public class AudioManager : MonoBehaviour
     [Tooltip("The name of the Stress parameter")]
     [SerializeField]
     private string _combatStressParameter;
+    [Tooltip("The name of the Is Jaguar parameter")]
+    [SerializeField]
+    private string _combatIsJaguarParameter;
 
     [Space(20)]
     [Header("SFX :")]
@@ -255,6 +258,9 @@ public class AudioManager : MonoBehaviour
     [Tooltip("The name of the Angry Monkey Attack")]
     [SerializeField]
     private string _angryAlphaMale;
+    [Tooltip("The name of the Angriness parameter of the monkey attack")]
+    [SerializeField]
+    private string _monkeyAngrinessParameter;
 
     [Tooltip("The name of the good collect audio feedback")]
     [SerializeField]
@@ -316,6 +322,9 @@ public class AudioManager : MonoBehaviour
     [Tooltip("When a character takes an important quantity of damage")]
     [SerializeField]
     private string _combatHitHard;
+    [Tooltip("The metal hit played when the dice land")]
+    [SerializeField]
+    private string _metalHit;
     [Header("Fire")]
     [Tooltip("The name of the FireCamp event")]
     [SerializeField]
@@ -750,6 +759,8 @@ public class AudioManager : MonoBehaviour
         // Index 0 of _cursor refers to _cursorType, because indices follow the order of the names
         // passed here. CusorType reads and writes through that index.
         _cursor = new AdvancedEventInstance(_cursorEvent, _cursorType);
+        _combat = new AdvancedEventInstance(_combatEvent, _combatNearParameter, _combatStressParameter, _combatIsJaguarParameter);
+        _monkeyAttack = new AdvancedEventInstance(_angryAlphaMale, _monkeyAngrinessParameter);
 
 
         _location = new GlobalParameter(_locationParameter);
@@ -2468,6 +2479,11 @@ public class AudioManager : MonoBehaviour
     public void PlayHitHard()
     {
         PlayEvent(_combatHitHard);
+    }
+
+    public void PlayMetalHit()
+    {
+        PlayEvent(_metalHit);
     }
 
     #region Fire

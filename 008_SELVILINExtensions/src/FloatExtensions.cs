@@ -23,5 +23,13 @@ namespace SELVILIN.Extensions
         {
             return (float)System.Math.Round(pValue, pDecimalNumber);
         }
+
+        /// <summary>
+        /// The value at pPercent (0 to 1) of the way from pMin to pMax: 0.5 between -80 and 0 gives -40.
+        /// </summary>
+        public static float GetValueByPercent(this float pPercent, float pMin, float pMax)
+        {
+            return UnityEngine.Mathf.Lerp(pMin, pMax, pPercent);
+        }
     }
 }

@@ -20,6 +20,7 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public class SpriteRenderer : Renderer
 	{

@@ -51,6 +51,8 @@ namespace UnityEngine.StandIn
 			Time.ResetClock();
 			SceneManager.ResetScenes();
 			Localization.Settings.LocalizationSettings.ResetState();
+			FMOD.StandIn.Device.Reset();
+			AddressableAssets.Addressables.Reset();
 		}
 
 		/// <summary>Registers the code that builds a scene, under the name and the next build index.</summary>
