@@ -53,6 +53,8 @@ namespace UnityEngine.StandIn
 			Localization.Settings.LocalizationSettings.ResetState();
 			RenderSettings.Reset();
 			InputSystem.InputSystem.ResetState();
+			FMOD.StandIn.Device.Reset();
+			AddressableAssets.Addressables.Reset();
 		}
 
 		/// <summary>Registers the code that builds a scene, under the name and the next build index.</summary>
