@@ -17,11 +17,16 @@ namespace SELVILIN.Story
     {
         /// <summary>
         /// Each character holds one bit, so several can be targeted at once by OR, e.g. Man|Woman =
-        /// 3. New values must stay powers of two.
+        /// 3. New values must stay powers of two. None is no one; Player is the player's role in a
+        /// line. The game jam names Character1 and Girl are Man and Woman; they come first because
+        /// a name printed for a shared value (e.g. the "AI" + name key) is the last one declared.
         /// </summary>
         [Flags]
         public enum CharacterEnum
         {
+            None = 0,
+            Character1 = 1,
+            Girl = 2,
             Man = 1,
             Woman = 2,
             Margaret = 4,
@@ -29,7 +34,10 @@ namespace SELVILIN.Story
             Henry = 16,
             John = 32,
             Eleanor = 64,
-            Thomas = 128
+            Thomas = 128,
+            Player = 256,
+            Host = 512,
+            Scare = 1024
         }
 
         [SerializeField] protected NPCBrain _entity;
