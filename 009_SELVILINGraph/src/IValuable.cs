@@ -17,6 +17,11 @@ namespace SELVILIN.Graph
             Character,
             Group,
             Emotion,
+            GameObject,
+            List,
+            EmotionalState = Emotion,
+            Divert = Group,
+            Void = None,
             /// <summary>
             /// Values from 100 up are group markers. IsNumeric tests Numeric directly, and 100
             /// keeps them clear of the concrete types.
