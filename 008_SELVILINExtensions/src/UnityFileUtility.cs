@@ -15,7 +15,7 @@ namespace SELVILIN.Extensions
         /// The asset's GUID. Only the editor's asset database knows it; a player build has none,
         /// so this gives null.
         /// </summary>
-        public static string Guid(UnityEngine.Object pAsset)
+        public static string Guid(this UnityEngine.Object pAsset)
         {
             return null;
         }

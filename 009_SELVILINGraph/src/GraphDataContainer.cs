@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SELVILIN.OWH.Attribute;
-using SELVILIN.OWH.Leveling;
-using SELVILIN.OWH.Skill;
+using static SELVILIN.OWH.Attribute;
+using static SELVILIN.OWH.Skill;
 using UnityEngine;
 
 namespace SELVILIN.Graph

@@ -1,5 +1,5 @@
-using SELVILIN.OWH.Attribute;
-using SELVILIN.OWH.Skill;
+using static SELVILIN.OWH.Attribute;
+using static SELVILIN.OWH.Skill;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
