@@ -71,8 +71,7 @@ public abstract class BaseItem : MonoBehaviour, INommable
         if(Quantity + pQuantity <= StackNumber)
         {
             Quantity += pQuantity;
-            // Everything fits, so pItem is emptied outright rather than reduced by pQuantity.
-            pItem.Quantity = 0;
+            pItem.Quantity -= pQuantity;
             return pQuantity;
         }
 

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-namespace SELVILIN
-{
     /// <summary>
     /// Grid placement of one item: the cell of its top-left slot, whether it is rotated, and the
     /// slots it currently holds.
@@ -108,4 +106,3 @@ namespace SELVILIN
             return lPositions;
         }
     }
-}

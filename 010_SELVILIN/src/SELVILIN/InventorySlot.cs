@@ -1,5 +1,3 @@
-namespace SELVILIN
-{
     public class InventorySlot
     {
         /// <summary>
@@ -30,4 +28,3 @@ namespace SELVILIN
         }
 
     }
-}
