@@ -24,13 +24,10 @@ public class MultiLevelPopupField<T> : PopupField<T> {
         Func<T, string> formatListItemCallback = null)
         :   this(null, choices, defaultValue, formatSelectedValueCallback, formatListItemCallback) {}
 
-    /// <summary>
-    /// Only the label is passed on to the base; the other arguments do not reach it.
-    /// </summary>
     public MultiLevelPopupField(string label, List<T> choices, T defaultValue,
         Func<T, string> formatSelectedValueCallback = null,
         Func<T, string> formatListItemCallback = null)
-        :   this(label) {
+        :   base(label, choices, defaultValue, formatSelectedValueCallback, formatListItemCallback) {
     }
 
     public MultiLevelPopupField(List<T> choices, int defaultIndex,
@@ -38,13 +35,10 @@ public class MultiLevelPopupField<T> : PopupField<T> {
         Func<T, string> formatListItemCallback = null) 
         :   this(null, choices, defaultIndex, formatSelectedValueCallback, formatListItemCallback) {}
 
-    /// <summary>
-    /// Only the label is passed on to the base; the other arguments do not reach it.
-    /// </summary>
     public MultiLevelPopupField(string label, List<T> choices, int defaultIndex,
         Func<T, string> formatSelectedValueCallback = null,
         Func<T, string> formatListItemCallback = null)
-        :   this(label) {
+        :   base(label, choices, defaultIndex, formatSelectedValueCallback, formatListItemCallback) {
     }
     #endregion
 }

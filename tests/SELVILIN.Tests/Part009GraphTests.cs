@@ -5,6 +5,7 @@ using Microsoft.CSharp.RuntimeBinder;
 using SELVILIN.Graph;
 using SELVILIN.RPG;
 using UnityEngine;
+using UnityEngine.UIElements;
 using Xunit;
 using Op = SELVILIN.Graph.ArithmeticUtility.Operator;
 using Test = SELVILIN.Graph.LogicalTest.LogicalOperation;
@@ -91,6 +92,29 @@ namespace SELVILIN.Tests
 
 			Assert.Equal(("Hard Head test preview 2 Assist", "Head"), (test.ToString(), test.TargetType));
 			Assert.Equal("Normal None test preview ", new TestData<Rules.BodyPart>("main").ToString());
+		}
+
+		[Fact]
+		public void MultiLevelPopupKeepsItsChoicesAndShowsTheDefault()
+		{
+			var popup = new MultiLevelPopupField<string>(new List<string> { "Intro", "Sc1" }, 1, v => "Scene/" + v);
+
+			Assert.Equal(("Sc1", "Scene/Sc1", 2), (popup.value, popup.text, popup.choices.Count));
+		}
+
+		[Fact]
+		public void ResizableTextFieldStacksAboveTheUpperHeightAndReturnsToARowBelowTheLower()
+		{
+			var field = new TextFieldResizable("Text", "Hello", 80);
+			var text = field.ElementAt(1).ElementAt(0).ElementAt(0);
+			var layouts = new List<FlexDirection>();
+			foreach (float height in new[] { 50f, 70f, 50f, 30f })
+			{
+				text.SetLayout(new Rect(0, 0, 100, height));
+				layouts.Add(field.resolvedStyle.flexDirection);
+			}
+
+			Assert.Equal(new[] { FlexDirection.Row, FlexDirection.Column, FlexDirection.Column, FlexDirection.Row }, layouts);
 		}
 	}
 }

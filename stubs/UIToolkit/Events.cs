@@ -1,0 +1,30 @@
+// Stand-in for UI Toolkit's events (UnityEngine.UIElements; UnityEngine is not available here): the event
+// carries its target and is handed to the callbacks registered for its type.
+namespace UnityEngine.UIElements
+{
+	public delegate void EventCallback<in TEventType>(TEventType evt);
+
+	public abstract class EventBase
+	{
+		public IEventHandler target { get; set; }
+	}
+
+	public abstract class EventBase<T> : EventBase where T : EventBase<T>, new()
+	{
+		public static T GetPooled() => new T();
+	}
+
+	public class GeometryChangedEvent : EventBase<GeometryChangedEvent>
+	{
+		public Rect oldRect { get; private set; }
+		public Rect newRect { get; private set; }
+
+		public static GeometryChangedEvent GetPooled(Rect pOldRect, Rect pNewRect)
+		{
+			GeometryChangedEvent lEvent = GetPooled();
+			lEvent.oldRect = pOldRect;
+			lEvent.newRect = pNewRect;
+			return lEvent;
+		}
+	}
+}
