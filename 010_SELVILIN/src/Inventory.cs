@@ -1,4 +1,5 @@
-using SELVILIN.Extensions.CustomDelegate;
+using static SELVILIN.Extensions.CustomDelegate;
+using SELVILIN;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -93,11 +94,11 @@ public class Inventory
                         }
                     }
 
-                    if (CanCarryItem)
+                    for (int subY = 1; subY < ItemSize[1] && CanCarryItem; subY++)
                     {
-                        for (int subY = 1; subY < ItemSize[1]; subY++)
+                        for (int subX = 0; subX < ItemSize[0]; subX++)
                         {
-                            if (!Slots[x,y+subY].IsEmpty)
+                            if (!Slots[x+subX,y+subY].IsEmpty)
                             {
                                 CanCarryItem = false;
                                 break;
@@ -148,6 +149,7 @@ public class Inventory
         }
         InventoryItem NewInvItem = new InventoryItem(AddItemComponent(pItem), pX, pY, pIsRotate);
         Items.Add(NewInvItem);
+        NewInvItem.Item.Quantity = pQuantity;
         m_ItemsWeight += pItem.Weight * pQuantity;
         pItem.Quantity -= pQuantity;
         NewInvItem.ChangeOccupySlots(GetSlotsOccupyBy(NewInvItem, pX, pY));
@@ -232,9 +234,9 @@ public class Inventory
 
             if (pQuantity > 0)
             {
-                // AddNewItem lowers pItem.Quantity on each placement, which ends this loop once
-                // every unit is placed.
-                while (pItem.Quantity > 0)
+                // Each placement lowers pQuantity, which ends this loop once every requested unit
+                // is placed.
+                while (pQuantity > 0)
                 {
                     NewQuantity = FindFreePosAndAdd(pItem, pQuantity, false);
                     if (NewQuantity > 0)
@@ -330,6 +332,7 @@ public class Inventory
             // Frees the grid slots so later placements can use them.
             pItem.RemoveOccupySlots();
             Items.Remove(pItem);
+            m_ItemsWeight -= pItem.Item.Weight * pItem.Item.Quantity;
 
             if (_displayer != null)
             {
@@ -347,6 +350,7 @@ public class Inventory
     public bool RemoveXUnitsOfItem(InventoryItem pItem, int pQuantity)
     {
         pItem.Item.Quantity -= pQuantity;
+        m_ItemsWeight -= pItem.Item.Weight * pQuantity;
         OnItemUnitRemoved?.Invoke(pItem.Item);
         if (pItem.Item.Quantity > 0)
         {
