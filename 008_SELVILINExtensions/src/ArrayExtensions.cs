@@ -11,6 +11,14 @@ namespace SELVILIN.Extensions
         }
 
         /// <summary>
+        /// The first element matching pPredicate, or default(T).
+        /// </summary>
+        public static T FirstOrDefault<T>(this T[] pArray, System.Func<T, bool> pPredicate)
+        {
+            return System.Linq.Enumerable.FirstOrDefault(pArray, pPredicate);
+        }
+
+        /// <summary>
         /// One element picked at random (UnityEngine.Random).
         /// </summary>
         public static T Random<T>(this T[] pArray)

@@ -22,7 +22,7 @@ namespace SELVILIN.RPG
         protected Dictionary<Rules.BodyPart, IRPGArmor> _armors = null;
 
         //Making calculation to get the nb xp inside the current level
-        public int NextLevelXP => _xpLevels[Level] - _xpLevels[Level - 1];
+        public int NextLevelXP => Level < _xpLevels.Length ? _xpLevels[Level] - _xpLevels[Level - 1] : _xpLevels[^1] - _xpLevels[^2];
 
         protected void SetInitialHpAndXp(int pHp, int pHpMax, int pXp, int pTotalXp)
         {
@@ -132,9 +132,9 @@ namespace SELVILIN.RPG
             Xp += pXpValue;
             TotalXp += pXpValue;
 
-            // Loops so one large gain can raise several levels; leaving the level needs strictly
-            // more XP than its threshold.
-            while (_xpLevels[Level] < TotalXp)
+            // Loops so one large gain can raise several levels; reaching a threshold reaches its
+            // level, as in SetInitialXp. The last level has no threshold above it.
+            while (Level < _xpLevels.Length && _xpLevels[Level] <= TotalXp)
             {
                 // Xp becomes the amount over the threshold just passed.
                 Xp = TotalXp - _xpLevels[Level];
@@ -144,9 +144,13 @@ namespace SELVILIN.RPG
             LogManager.Player.Log($"Earn {pXpValue} Xp. new {Xp}/{TotalXp} level {Level}");
         }
 
-        public void LevelUp(IList<A> pAttributes, IList<S> pSkills)
+        /// <summary>
+        /// Each entry is one level bought on the character sheet, paid with one level's worth of
+        /// Xp; subclasses raise the values.
+        /// </summary>
+        public virtual void LevelUp(IList<A> pAttributes, IList<S> pSkills)
         {
-
+            Xp -= (pAttributes.Count + pSkills.Count) * NextLevelXP;
         }
 
         /// <summary>

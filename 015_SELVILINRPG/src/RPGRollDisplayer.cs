@@ -93,6 +93,7 @@ namespace SELVILIN.RPG
             where S : BaseSkill
             where R : BaseSecondaryAttribute<A>
         {
+            gameObject.SetActive(true);
             // Elements Initialisation
             RPGRollFrame lRoll = (Instantiate(_rpgRollPrefab, transform) as GameObject).GetComponent<RPGRollFrame>();
             lRoll.Init(pProfile, pTest, _rpgData);
@@ -116,8 +117,9 @@ namespace SELVILIN.RPG
             // should we reroll.
             if ((pTest.Result == BaseTest.TestResult.Fail ||
                 pTest.Result == BaseTest.TestResult.CriticalFail) &&
-                !pTest.HasRetry && _nbTry < 2)
+                !pTest.HasRetry && _nbTry < 2 && pProfile.ReRollNumber > 0)
             {
+                _rerollParentGo.SetActive(true);
                 // Blocks until the bar runs out or a button cancels it; _reroll is true only if
                 // the Reroll button was pressed.
                 await DisplayRerollBar();
@@ -143,12 +145,11 @@ namespace SELVILIN.RPG
                     // and the limit of two rerolls holds.
                     _nbTry++;
                     _rerollParentGo.SetActive(false);
-                    // The recursive call does its own final wait and cleanup, so this branch only
-                    // has to reset the flag.
-                    await DisplayTest(pProfile, pTest);
-                    // Cleared after the nested roll ends so the next bar does not start already
-                    // set.
+                    // Cleared before the nested roll so its own bar does not start already set.
                     _reroll = false;
+                    pProfile.ReRoll(pTest);
+                    // The recursive call does its own final wait and cleanup.
+                    await DisplayTest(pProfile, pTest);
                 }
             }
             else

@@ -104,6 +104,26 @@ namespace SELVILIN.RPG
 
 
         /// <summary>
+        /// Sets the colours and the icon and name of the tested stat.
+        /// </summary>
+        public void Init<A, S, R>(BaseCharacterProfile<A, S, R> pProfile, BaseTest pTest, RPGData pRpgData)
+            where A : BaseAttribute
+            where S : BaseSkill
+            where R : BaseSecondaryAttribute<A>
+        {
+            _rpgData = pRpgData;
+            Init(pTest);
+        }
+
+
+        protected override void SetTestTargetValue(int pValue)
+        {
+            _targetValueText.StringReference.Arguments = new object[] { pValue };
+            _targetValueText.RefreshString();
+        }
+
+
+        /// <summary>
         /// set the value of text due to the result entry and text color.
         /// </summary>
         /// <param name="pTest"></param>
@@ -120,13 +140,13 @@ namespace SELVILIN.RPG
         public async Task DisplayTestResult(int pTryNumber, BaseTest pTest, Vector3 pDest)
         {
             // Waits one frame so layout is settled before the animation starts.
-            await AsyncUtility.WaitForEndOfFrame();
+            await AsyncUtility.WaitForEndOfFrame;
 
             Task lDiceRool = DiceRoolAnimation();
 
             await lDiceRool;
 
-            await AsyncUtility.WaitForEndOfFrame();
+            await AsyncUtility.WaitForEndOfFrame;
 
             AudioManager.Instance.PlayMetalHit();
 

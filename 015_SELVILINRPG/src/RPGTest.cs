@@ -149,6 +149,16 @@ namespace SELVILIN.RPG
         public int DiffValue => _targetValue - _resultValue;
 
         public int ResultValue => _resultValue;
+
+        /// <summary>
+        /// The faces of the two dice, tens then units: 100 reads "00".
+        /// </summary>
+        public string Roll => (_resultValue % 100).ToString("00");
+
+        /// <summary>
+        /// True once the retry of this test has been turned down (NoRetry).
+        /// </summary>
+        public bool HasRetry { get; private set; }
         public int TargetValue => _targetValue;
 
         protected int _targetValue;
@@ -351,6 +361,11 @@ namespace SELVILIN.RPG
 
             lInfo.Append(string.Format("Target = {0} Result = {1} Success = {2} Deg = {3}", _targetValue, _resultValue, Success, Deg));
             return lInfo.ToString();
+        }
+
+        public void NoRetry()
+        {
+            HasRetry = true;
         }
 
         //Relance le dés pour obtenir le résulat de test, utile en combat.

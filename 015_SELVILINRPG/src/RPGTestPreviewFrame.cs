@@ -39,6 +39,18 @@ namespace SELVILIN.RPG
 
 
         /// <summary>
+        /// Shows the summed bonus and malus of the test's modifiers.
+        /// </summary>
+        public void SetModifiers(short pBonus, short pMalus)
+        {
+            _bonusLocalizeString.StringReference.Arguments = new object[] { pBonus };
+            _bonusLocalizeString.RefreshString();
+            _malusLocalizeString.StringReference.Arguments = new object[] { pMalus };
+            _malusLocalizeString.RefreshString();
+        }
+
+
+        /// <summary>
         /// set the value of text due to the percentage success entry and text color.
         /// </summary>
         /// <param name="pTest"></param>

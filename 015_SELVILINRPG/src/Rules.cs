@@ -5,8 +5,8 @@ namespace SELVILIN.RPG
 	public static class Rules
 	{
 		/// <summary>
-		/// Flag values. Legs, Feets and Back are not sums of the single parts. A value such as 4112
-		/// shares bits with the parts it contains.
+		/// Flag values. Hands, Legs, Feets and Back have bits of their own, not the sums of the
+		/// single parts.
 		/// </summary>
 		[Flags]
 		public enum BodyPart
@@ -24,10 +24,10 @@ namespace SELVILIN.RPG
 			LeftFoot = 256,
 			RightLeg = 512,
 			RightFoot = 1024,
-			Legs = 2056,
+			Legs = 2048,
 
-			Feets = 4112,
-			Back = 8224,
+			Feets = 4096,
+			Back = 8192,
 		}
 
 		public const int MIN_ATTRIBUTE_VALUE = 0;
