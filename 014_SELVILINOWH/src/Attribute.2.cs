@@ -67,6 +67,11 @@ namespace SELVILIN.OWH
 
         public override string LocalizedName => Localization.LocalizationManager.Instance.RPG(KeyName);
 
+        /// <summary>
+        /// The tooltip text: the entry KeyName + "_Tltp", e.g. "Melee_Tltp".
+        /// </summary>
+        public override string LocalizedDescription => Localization.LocalizationManager.Instance.RPG(KeyName + "_Tltp");
+
         private readonly SkillType _type;
 
         public Skill(SkillType pType, RPG.BaseAttribute pAttribute, Expertise pExertise) : base(pAttribute, pExertise) { _type = pType; }

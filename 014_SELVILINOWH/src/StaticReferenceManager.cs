@@ -1,5 +1,4 @@
 using SELVILIN.Clues;
-using SELVILIN.Items;
 using UnityEngine;
 
 namespace SELVILIN.OWH

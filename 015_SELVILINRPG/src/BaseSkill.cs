@@ -38,7 +38,9 @@ namespace SELVILIN.RPG
 			Beginner,
 			Amateur,
 			Professional,
-			Expert
+			Expert,
+			Untrained = Incompetent,
+			Single = Beginner
 		}
 
 		public override int Value => GetValue(Exp, _relatedAttribute);

@@ -47,6 +47,44 @@ namespace SELVILIN.Tests
 			public void Heal(int pValue) => BaseHeal(pValue);
 		}
 
+		private class Sec : BaseSecondaryAttribute<Attr>
+		{
+			public Sec(Attr pAttr) : base(pAttr) { }
+			public override int Value => _attribute.ActualValue / 10;
+		}
+
+		/// <summary>A character with one attribute and one skill in every slot.</summary>
+		private class Hero : BaseCharacterProfile<Attr, Skill, Sec>
+		{
+			public Hero(int pTotalXp, params IRPGEquipement[] pItems) : base(new[] { new Attr(40) }, new Skill[0], 10, 10, 0, pTotalXp, 2, new IRPGItem[0],
+				pItems.Where(i => i is not IRPGArmor).ToArray(), pItems.OfType<IRPGArmor>().ToArray()) { }
+			public override Attr Strength => _attributes[0];
+			public override Attr Endurance => _attributes[0];
+			public override Attr Dexterity => _attributes[0];
+			public override Attr Agility => _attributes[0];
+			public override Sec Physical { get; protected set; }
+			public override Sec Resistance { get; protected set; }
+			public override Skill Melee => null;
+			public override Skill Shooting => null;
+			public override Skill Commandment => null;
+			public override Skill Stealth => null;
+			protected override void InternalConstructorEnd() => Resistance = new Sec(Strength);
+			protected override void CreateDefault() { }
+			public IRPGEquipement Worn(Rules.BodyPart pPart) => _equipments.TryGetValue(pPart, out var e) ? e : _armors.GetValueOrDefault(pPart);
+		}
+
+		private class Gear : IRPGEquipement
+		{
+			public Rules.BodyPart EquipableBodyPart { get; init; }
+			public int Weight => 1;
+		}
+
+		private class Armor : Gear, IRPGArmor
+		{
+			public int ArmorPoint => 1;
+			public Rules.BodyPart CoveredBodyParts => EquipableBodyPart;
+		}
+
 		private class Helmet : IRPGEquipement
 		{
 			public int Weight => 2;
@@ -123,7 +161,7 @@ namespace SELVILIN.Tests
 		public void SkillValueComesFromExpertiseAndItsAttribute()
 		{
 			var strength = new Attr(85);
-			Assert.Equal(new[] { 42, 85, 95, 100, 100 }, Enum.GetValues<Exp>().Select(e => new Skill(strength, e).Value));
+			Assert.Equal(new[] { 42, 85, 95, 100, 100 }, Enum.GetValues<Exp>().Distinct().Select(e => new Skill(strength, e).Value));
 			Assert.Equal((Exp.Expert, Exp.Incompetent), (SkillExpertise.GetNextExpertise(Exp.Expert), SkillExpertise.GetPreviousExpertise(Exp.Incompetent)));
 
 			strength.DecreaseValue(45);
@@ -165,6 +203,34 @@ namespace SELVILIN.Tests
 		{
 			IRPGEquipement helmet = new Helmet();
 			Assert.Equal((true, false), (helmet.Equipable(Rules.BodyPart.Torso), helmet.Equipable(Rules.BodyPart.LeftLeg)));
+		}
+
+		[Fact]
+		public void XpRaisesTheLevelAtEachThresholdUpToTheLastAndLevelUpSpendsIt()
+		{
+			var hero = new Hero(100);
+			Assert.Equal(2, hero.Level);
+
+			hero = new Hero(0);
+			hero.EarnExp(100);
+			Assert.Equal((2, 0), (hero.Level, hero.Xp));
+			hero.EarnExp(450);
+			Assert.Equal((5, 150, 100), (hero.Level, hero.Xp, hero.NextLevelXP));
+
+			hero.LevelUp(new[] { hero.Strength }, new Skill[0]);
+			Assert.Equal(50, hero.Xp);
+		}
+
+		[Fact]
+		public void EquipmentTakesTheSlotsOfItsOwnBodyPartsOnly()
+		{
+			IRPGEquipement boots = new Gear { EquipableBodyPart = Rules.BodyPart.Feets }, glove = new Gear { EquipableBodyPart = Rules.BodyPart.RightHand };
+			var trousers = new Armor { EquipableBodyPart = Rules.BodyPart.Legs };
+			var hero = new Hero(0, glove, trousers);
+
+			Assert.Equal((false, true), (boots.Equipable(Rules.BodyPart.RightArm), boots.Equipable(Rules.BodyPart.Feets | Rules.BodyPart.Back)));
+			Assert.Null(hero.Worn(Rules.BodyPart.Feets | Rules.BodyPart.Back));
+			Assert.Same(trousers, hero.Worn(Rules.BodyPart.Legs));
 		}
 
 		[Fact]

@@ -1,0 +1,11 @@
+namespace SELVILIN.OWH
+{
+    /// <summary>
+    /// The needs a character has; NeedState keeps them in this order.
+    /// </summary>
+    public enum NeedType
+    {
+        health,
+        moral
+    }
+}
