@@ -1,9 +1,9 @@
-using SELVILIN.Dice;
 using SELVILIN.RPG;
-using SELVILIN.RPG.Rules;
+using static SELVILIN.RPG.Rules;
 using SELVILIN.Story;
 using System.Collections.Generic;
 using System;
+using SELVILIN.Extensions;
 
 namespace SELVILIN.OWH
 {
@@ -137,9 +137,9 @@ namespace SELVILIN.OWH
                 new Skill(Skill.SkillType.Metabolism, Endurance, DEFAULT_EXPERTISE_VALUE), // 3
                 new Skill(Skill.SkillType.Intimidation, Strength, DEFAULT_EXPERTISE_VALUE), // 4
                 new Skill(Skill.SkillType.Commandment, Charisma, DEFAULT_EXPERTISE_VALUE), // 5
-                new Skill(Skill.SkillType.Conjuration, Intelligence, DEFAULT_EXPERTISE_VALUE), // 6
+                new Skill(Skill.SkillType.Conjuration, Mind, DEFAULT_EXPERTISE_VALUE), // 6
                 new Skill(Skill.SkillType.Manipulation, Dexterity, DEFAULT_EXPERTISE_VALUE), // 7 
-                new Skill(Skill.SkillType.Occultism, Mind, DEFAULT_EXPERTISE_VALUE), // 8
+                new Skill(Skill.SkillType.Occultism, Intelligence, DEFAULT_EXPERTISE_VALUE), // 8
                 new Skill(Skill.SkillType.Investigation, Intelligence, DEFAULT_EXPERTISE_VALUE), // 9
                 new Skill(Skill.SkillType.Perception, Intelligence, DEFAULT_EXPERTISE_VALUE), // 10
                 new Skill(Skill.SkillType.Acrobatics, Agility, DEFAULT_EXPERTISE_VALUE), // 11
@@ -178,7 +178,7 @@ namespace SELVILIN.OWH
         public Profile(Attribute[] pAttributes, Skill[] pSkills, int pHp, int pHpMax, int pXp, int pTotalXp, int pRerollMax, IRPGItem[] pInventory, IRPGEquipement[] pEquipments, IRPGArmor[] pArmor)
             : base(pAttributes, pSkills, pHp, pHpMax, pXp, pTotalXp, pRerollMax, pInventory, pEquipments, pArmor)
         {
-
+            SetInitialMoral(EvaluateMoralMax, EvaluateMoralMax);
         }
 
         /// <summary>
@@ -191,19 +191,33 @@ namespace SELVILIN.OWH
             ConstructorEnd(0, 0, pRerollMax, new IRPGItem[] { }, new IRPGEquipement[] { }, new IRPGArmor[] { });
         }
 
-        public Profile() { }
+        public Profile() { SetInitialMoral(EvaluateMoralMax, EvaluateMoralMax); }
+
+        /// <summary>
+        /// Each attribute entry adds ATTRIBUTE_LEVEL_UP to it, each skill entry raises its
+        /// expertise by SKILL_EXPERTISE_LEVEL_UP steps.
+        /// </summary>
+        public override void LevelUp(IList<Attribute> pAttributes, IList<Skill> pSkills)
+        {
+            base.LevelUp(pAttributes, pSkills);
+            foreach (Attribute lAttribute in pAttributes)
+                lAttribute.IncreaseValue(ATTRIBUTE_LEVEL_UP);
+            foreach (Skill lSkill in pSkills)
+                for (int i = 0; i < SKILL_EXPERTISE_LEVEL_UP; i++)
+                    lSkill.Exp = SkillExpertise.GetNextExpertise(lSkill.Exp);
+        }
 
         /// <summary>
         /// Resistance is subtracted from incoming damage before it touches hp. For example, 12
-        /// damage against Resistance 5 removes 7. Only a positive remainder is applied, but the raw
-        /// difference is returned, so it can be zero or negative when the hit is fully absorbed.
+        /// damage against Resistance 5 removes 7. Only a positive remainder is applied and returned;
+        /// a hit fully absorbed returns 0.
         /// </summary>
         public override int TakeDamage(int pValue)
         {
             int subValue = pValue - Resistance.Value;
             if (subValue > 0)
                 BaseTakeDamage(subValue);
-            return subValue;
+            return subValue.NotNegative();
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace SELVILIN.RPG
 
 		public override int Value => GetValue(Exp, _relatedAttribute);
 
-		public Expertise Exp { get; private set; }
+		public Expertise Exp { get; internal set; }
 
 		public SkillExpertise(BaseAttribute pAttribute, Expertise pExertise)
 			: base(pAttribute)

@@ -261,6 +261,8 @@ namespace SELVILIN.RPG
             for (int i = 0; i < _leveledIcons.Count; i++)
             {
                 RPGIcon rpgIcon = _leveledIcons[i].Icon;
+                // One entry per pending level of the icon.
+                for (int j = 0; j < _leveledIcons[i].LevelModifier; j++)
                 switch (rpgIcon)
                 {
                     // Checked before SkillIcon<S> so expertise icons take this branch; the cast
@@ -280,8 +282,12 @@ namespace SELVILIN.RPG
             // Applied to the chosen character's profile, not necessarily the one passed to
             // Display.
             _chooseCharacterInfos.Profile.LevelUp(attributes, skills);
-            
+
+            // The icons show the committed values and the spent Xp is no longer pending.
+            _leveledIcons.ForEach(x => x.Icon.LevelUp());
             _leveledIcons.Clear();
+            _levelingXP = 0;
+            UpdateFrameMode(_chooseCharacterInfos.Profile.Xp);
         }
 
         public override void Hide()

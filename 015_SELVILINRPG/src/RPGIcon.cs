@@ -114,7 +114,7 @@ namespace SELVILIN.RPG
 		/// Shows a pending value without committing it; pUpdateColor marks it with the level-up
 		/// color.
 		/// </summary>
-		public void TempLevelUp(int pValue, bool pUpdateColor)
+		public void TempLevelUp(int pValue, bool pUpdateColor = true)
 		{
 			_currentValue = pValue;
 			

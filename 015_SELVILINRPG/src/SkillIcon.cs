@@ -114,7 +114,7 @@ namespace SELVILIN.RPG
         /// <summary>
         /// Temporarily level up the skill to the given expertise, including display it.
         /// </summary>
-        public void TempLevelUp(SkillExpertise.Expertise pExp, bool pUpdateColor)
+        public void TempLevelUp(SkillExpertise.Expertise pExp, bool pUpdateColor = true)
         {
             // Value the given expertise adds to the skill for its related attribute.
             var lToAdd = SkillExpertise.GetValue(pExp, Skill.RelatedAttribute);
