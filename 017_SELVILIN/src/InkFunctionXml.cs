@@ -3,7 +3,6 @@ using System;
 using System.Xml;
 using System.Xml.Schema;
 using UnityEngine;
-using UnityEngine.Assertions;
 using System.IO; // StringReader
 
 /// <summary>
