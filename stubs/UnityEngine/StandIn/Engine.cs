@@ -52,6 +52,9 @@ namespace UnityEngine.StandIn
 			SceneManager.ResetScenes();
 			Localization.Settings.LocalizationSettings.ResetState();
 			RenderSettings.Reset();
+			InputSystem.InputSystem.ResetState();
+			FMOD.StandIn.Device.Reset();
+			AddressableAssets.Addressables.Reset();
 		}
 
 		/// <summary>Registers the code that builds a scene, under the name and the next build index.</summary>
