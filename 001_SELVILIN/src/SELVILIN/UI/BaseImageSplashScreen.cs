@@ -16,7 +16,7 @@ namespace SELVILIN.UI
         [SerializeField] private float _readDuration;
         async Task DisplayImageFadeOut()
         {
-            await ImgAsync.FadeOutAsync(_image, _fadeDuration, _fadeIteration, CancelAction.Stop, _cts.Token);
+            await ImgAsync.FadeOutAsync(_image, _fadeDuration, _fadeIteration, CancelAction.Stop, _cts?.Token ?? default);
             await AsyncUtility.WaitForSecondsRealtime(_readDuration);
         }
         /// <summary>
