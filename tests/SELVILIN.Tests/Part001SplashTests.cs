@@ -13,13 +13,13 @@ namespace SELVILIN.Tests
 	{
 		private static Image _image;
 
-		/// <summary>The splash scene (build index 0) holds the screen the builder makes; the menu is index 1.</summary>
+		/// <summary>The splash scene holds the screen the builder makes; the menu is the next build index.</summary>
 		private static void Splash(System.Action<GameObject> pBuild)
 		{
 			Scene.Localization();
 			Engine.RegisterScene("Splash", s => pBuild(new GameObject("Splash")));
 			Engine.RegisterScene("Menu", s => new GameObject("Menu"));
-			SceneManager.LoadScene(0);
+			SceneManager.LoadScene("Splash");
 			Engine.Step();
 		}
 
