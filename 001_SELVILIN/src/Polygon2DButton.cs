@@ -79,8 +79,8 @@ public class Polygon2DButton : SoundButton, IPointerMoveHandler
             return false;
         }
 
-        // The local point is shifted by the collider offset, then converted to world space,
-        // because OverlapPoint tests world positions.
-        return _collider.OverlapPoint((Vector2)_rectTransform.TransformPoint(localPoint - _collider.offset));
+        // The local point is converted to world space, because OverlapPoint tests world positions
+        // (and applies the collider offset itself).
+        return _collider.OverlapPoint((Vector2)_rectTransform.TransformPoint(localPoint));
     }
 }

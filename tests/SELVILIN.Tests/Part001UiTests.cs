@@ -29,12 +29,17 @@ namespace SELVILIN.Tests
 			return child;
 		}
 
+		private static AudioManager Audio()
+		{
+			using (Engine.Loading())
+				return Scene.Add<AudioManager>().Set("_cursorEvent", "event:/UI/Cursor").Set("_typeWritting", "event:/UI/Type").Set("_combatEvent", "event:/C").Set("_angryAlphaMale", "event:/M");
+		}
+
 		[Fact]
 		public void NotificationsShowTheirTextFadeAwayAndAreReused()
 		{
 			Scene.Localization();
-			using (Engine.Loading())
-				Scene.Add<AudioManager>().Set("_cursorEvent", "event:/UI/Cursor").Set("_typeWritting", "event:/UI/Type").Set("_combatEvent", "event:/C").Set("_angryAlphaMale", "event:/M").Set("_notification", "event:/UI/Notification");
+			Audio().Set("_notification", "event:/UI/Notification");
 			var model = new GameObject("Notification", typeof(RectTransform));
 			model.SetActive(false);
 			model.AddComponent<UINotification>().Set("_image", Child<Image>(model)).Set("_text", Child<TextMeshProUGUI>(model)).Set("_canvasGroup", model.AddComponent<CanvasGroup>());
@@ -95,8 +100,7 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void SoundButtonsPlayTheirSoundOnlyWhenInteractableAndForwardCancel()
 		{
-			using (Engine.Loading())
-				Scene.Add<AudioManager>().Set("_cursorEvent", "event:/UI/Cursor").Set("_typeWritting", "event:/UI/Type").Set("_combatEvent", "event:/C").Set("_angryAlphaMale", "event:/M");
+			Audio();
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 			var button = Scene.Add<SoundButton>("Ok").Set("_buttonEvent", "event:/UI/Click");
 			button.Set("CancelEvent", new UnityEngine.Events.UnityEvent());
@@ -112,6 +116,30 @@ namespace SELVILIN.Tests
 			button.interactable = false;
 			UIInput.Click(button.gameObject);
 			Assert.Equal((2, 1, 2), (clicks, cancels, Device.Events.Count(e => e.Path == "event:/UI/Click")));
+		}
+
+		[Fact]
+		public void APolygonButtonIsHoveredAndClickedOnlyInsideItsShape()
+		{
+			Audio();
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			var go = new GameObject("Map", typeof(RectTransform));
+			go.transform.position = new Vector3(500, 500, 0);
+			// A square 100 wide, moved 50 to the right by the collider offset: local x 0 to 100 is inside.
+			var shape = go.AddComponent<PolygonCollider2D>();
+			shape.points = new[] { new Vector2(-50, -50), new Vector2(50, -50), new Vector2(50, 50), new Vector2(-50, 50) };
+			shape.offset = new Vector2(50, 0);
+			var button = go.AddComponent<Polygon2DButton>();
+			int clicks = 0;
+			button.onClick.AddListener(() => clicks++);
+			PointerEventData At(float pX) => new PointerEventData(EventSystem.current) { position = new Vector2(500 + pX, 500) };
+
+			button.OnPointerMove(At(25));
+			button.OnPointerClick(At(25));
+			Assert.Equal((true, 1), (button.IsHovered, clicks));
+			button.OnPointerMove(At(125));
+			button.OnPointerClick(At(125));
+			Assert.Equal((false, 1), (button.IsHovered, clicks));
 		}
 
 		private class DebugScene : BaseDebugManager
