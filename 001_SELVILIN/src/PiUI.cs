@@ -132,7 +132,7 @@ public class PiUI : MonoBehaviour
     /// <summary>
     /// Nothing happens when the state is unchanged, so repeated calls with the same value do not
     /// restart a transition. Only Scale is awaited; the slide and fan methods move one step per
-    /// call.
+    /// call, and Update steps them on.
     /// </summary>
     private async Task UpdateOpenState(bool pOpen)
     {
@@ -205,6 +205,10 @@ public class PiUI : MonoBehaviour
                         SlideDown();
                         break;
 
+                    case TransitionType.Fan:
+                        Fan();
+                        break;
+
                     case TransitionType.ScaleAndFan:
                         ScaleAndFan();
                         break;
@@ -226,7 +230,7 @@ public class PiUI : MonoBehaviour
         // sliceCount always follows piData, which must not be null.
         sliceCount = piData.Length;
 
-        if (piList.Count > 1)
+        if (piList.Count > 0)
         {
             ClearMenu();
         }
@@ -320,6 +324,40 @@ public class PiUI : MonoBehaviour
             {
                 p.ManualUpdate();
             }
+        }
+
+        // The slide and fan transitions move one lerp step per call, so they are stepped here
+        // every frame until they arrive.
+        if (piList.Count > 0)
+        {
+            StepTransition();
+        }
+    }
+
+    private void StepTransition()
+    {
+        switch (OpenedMenu ? openTransition : closeTransition)
+        {
+            case TransitionType.SlideRight:
+                SlideRight();
+                break;
+
+            case TransitionType.SlideLeft:
+                SlideLeft();
+                break;
+
+            case TransitionType.SlideUp:
+                SlideUp();
+                break;
+
+            case TransitionType.SlideDown:
+                SlideDown();
+                break;
+
+            case TransitionType.Fan:
+            case TransitionType.ScaleAndFan:
+                Fan();
+                break;
         }
     }
 
@@ -624,7 +662,7 @@ public class PiUI : MonoBehaviour
             }
         }
 
-        interactable = goodStart;
+        interactable = OpenedMenu && goodStart;
 
         // All slices are hidden once every one of them has folded.
         if (finished == piList.Count)

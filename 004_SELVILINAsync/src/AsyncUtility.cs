@@ -102,6 +102,21 @@ namespace SELVILIN.Async
             return await pAsyncOperationHandle.Task;
         }
 
+        /// <summary>
+        /// Runs the task without awaiting it; an exception it ends with is logged instead of lost.
+        /// </summary>
+        public static async void WrapErrors(this Task pTask)
+        {
+            try
+            {
+                await pTask;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
         #endregion
     }
 }

@@ -51,5 +51,14 @@ namespace SELVILIN.Async
                 pTrans.localPosition = Vector3.Lerp(initialPos, pToLocalPos, t);
             }, pDuration, pCancelAction, pCt);
         }
+
+        /// <summary>
+        /// Scales x and y from pFrom to pTo over pDuration seconds (z is kept); ends on pTo.
+        /// </summary>
+        public static Task ScaleAsync(this Transform pTrans, Vector2 pFrom, Vector2 pTo, float pDuration = 0.25f)
+        {
+            float z = pTrans.localScale.z;
+            return LerpAsync.RunAsync(t => pTrans.localScale = new Vector3(Mathf.Lerp(pFrom.x, pTo.x, t), Mathf.Lerp(pFrom.y, pTo.y, t), z), pDuration, CancelAction.Final, CancellationToken.None);
+        }
     }
 }
