@@ -41,7 +41,10 @@ namespace SELVILIN.Async
         public static async Task WaitForSeconds(float pTime) => await Awaitable.WaitForSecondsAsync(pTime);
         public static async Task WaitForSecondsRealtime(float pTime)
         {
-            await Awaitable.WaitForSecondsAsync(pTime);
+            // Unscaled, so the wait runs on while the game is paused (timeScale 0).
+            float lEnd = Time.realtimeSinceStartup + pTime;
+            while (Time.realtimeSinceStartup < lEnd)
+                await Awaitable.NextFrameAsync();
         }
         public static async Task WaitUntil(Func<bool> pCondition)
         {

@@ -92,6 +92,8 @@ namespace SELVILIN.Tests
 			clipboard.OnPasteBtnClick();
 			Assert.Equal("Anna", mail.GetComponent<TMP_InputField>().text);
 
+			// The hide delay is real time: it runs out while the game is paused.
+			Time.timeScale = 0;
 			mail.OnDeselect();
 			Engine.Step(20);
 			Assert.False(copy.activeSelf || paste.activeSelf);
