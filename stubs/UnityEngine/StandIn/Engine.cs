@@ -51,6 +51,7 @@ namespace UnityEngine.StandIn
 			Time.ResetClock();
 			SceneManager.ResetScenes();
 			Localization.Settings.LocalizationSettings.ResetState();
+			RenderSettings.Reset();
 		}
 
 		/// <summary>Registers the code that builds a scene, under the name and the next build index.</summary>
@@ -86,7 +87,7 @@ namespace UnityEngine.StandIn
 			return condition();
 		}
 
-		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, coroutines and waits, LateUpdate, end of frame, destruction, then the posted continuations.</summary>
+		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, coroutines and waits, LateUpdate, OnGUI, end of frame, destruction, then the posted continuations.</summary>
 		public static void Step()
 		{
 			UseThisThread();
@@ -107,6 +108,7 @@ namespace UnityEngine.StandIn
 				CompleteUpdateWaits();
 				ResumeCoroutines(c => !(c.Waiting is WaitForFixedUpdate) && !(c.Waiting is WaitForEndOfFrame));
 				Broadcast("LateUpdate");
+				Broadcast("OnGUI");
 				_endOfFramePassed = true;
 				ResumeCoroutines(c => c.Waiting is WaitForEndOfFrame);
 				CompleteWaits(_endOfFrameWaits, w => w.frame <= Time.frameCount);
