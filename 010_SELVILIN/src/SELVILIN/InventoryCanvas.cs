@@ -28,7 +28,7 @@ namespace SELVILIN
         [SerializeField]
         private SquareSelectionCursor _cursor;
 
-        private InventoryUI _worldInventory;
+        private InventoryUI _worldInventory => _worldInventoryUI;
 
         protected      InventoryItemUI _selectedItem;
         private        Vector2         _itemStartPosition = Vector2.zero;
