@@ -120,6 +120,7 @@ namespace SELVILIN.Graph
                 {
                     for (int k = 0; k < allPortsData[j].Length; k++)
                     {
+                        if (allPortsData[j][k] == null || !allPortsData[j][k].Connected) continue;
                         // TargetNodes entries are written back through the array, which only
                         // sticks if PortsData returns stored objects rather than copies.
                         for(int l = 0; l < allPortsData[j][k].TargetNodes.Length; l++)

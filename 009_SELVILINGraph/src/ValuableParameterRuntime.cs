@@ -82,12 +82,9 @@ namespace SELVILIN.Graph
             Parameter = pParameter;
             _value = pStringValue;
         }
-        /// <summary>
-        /// Shares the source's TypedParameter rather than copying it, so renaming one renames both.
-        /// </summary>
         public ValuableParameterRuntime(ValuableParameterRuntime pParameter)
         {
-            Parameter = pParameter.Parameter;
+            Parameter = new TypedParameter(pParameter.Parameter);
             _value = pParameter.StringValue;
         }
 
