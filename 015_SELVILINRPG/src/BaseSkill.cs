@@ -38,12 +38,14 @@ namespace SELVILIN.RPG
 			Beginner,
 			Amateur,
 			Professional,
-			Expert
+			Expert,
+			Untrained = Incompetent,
+			Single = Beginner
 		}
 
 		public override int Value => GetValue(Exp, _relatedAttribute);
 
-		public Expertise Exp { get; private set; }
+		public Expertise Exp { get; internal set; }
 
 		public SkillExpertise(BaseAttribute pAttribute, Expertise pExertise)
 			: base(pAttribute)
