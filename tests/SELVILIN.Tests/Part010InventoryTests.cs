@@ -13,6 +13,9 @@ namespace SELVILIN.Tests
 {
 	public class Part010InventoryTests : EngineTest
 	{
+		/// <summary>An emptied stack logs its localized name, so the items' localization is loaded as in the game.</summary>
+		public Part010InventoryTests() => Scene.Localization();
+
 		private static BagData Data(uint pId, int pStack, byte pX = 1, byte pY = 1, float pWeight = 0)
 		{
 			var data = ScriptableObject.CreateInstance<BagData>().Set("_id", pId).Set("_stackNumber", pStack).Set("_slotSizeX", pX).Set("_slotSizeY", pY).Set("_weight", pWeight);
@@ -59,7 +62,6 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void ItemDataIsNamedFromTheItemTableAndNotifies()
 		{
-			Scene.Localization();
 			var data = Data(7, 10);
 
 			Assert.Equal(("Item_7", "3 ropes", "Long enough to climb."), (data.KeyName, data.LocalizedName(3), data.LocalizedDescription));
