@@ -262,7 +262,7 @@ namespace SELVILIN.Story
                 }
             }
             AudioManager.Instance.StopTypeWritting();
-            _choicesBtn.MapVerticalExplicitNavigation(right: _choicesRightSelectable);
+            _choicesBtn.MapVerticalExplicitNavigation(null, null, _choicesRightSelectable, null);
             for (int i = 0; i < _choices.Length; i++)
             {
                 _choicesBtn[i].enabled = true;
@@ -580,9 +580,8 @@ namespace SELVILIN.Story
             {
                 return;
             }
-            // When the timer runs out, a random button index is chosen. _choicesBtn can hold more
-            // buttons than the current choices.
-            SetChoice(UnityEngine.Random.Range(0, _choicesBtn.Count));
+            // When the timer runs out, one of the current choices is picked at random.
+            SetChoice(UnityEngine.Random.Range(0, _choices.Length));
         }
 
         private void StopTimedChoice()

@@ -1,7 +1,5 @@
 using SELVILIN.Async;
-using SELVILIN.Logger;
 using SELVILIN.OWH;
-using FENNEZO.GameplayPrototype;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -192,7 +190,7 @@ namespace SELVILIN.Story
             {
                 if (pCharacters[i] is OWHPlayerCharacter)
                 {
-                    CurrentLocation.UpdateLight(false);
+                    CurrentLocation?.UpdateLight(false);
                     CurrentLocation = pLocation;
                     CurrentLocation.UpdateLight(true);
                 }

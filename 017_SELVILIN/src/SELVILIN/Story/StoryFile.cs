@@ -1,8 +1,6 @@
 using SELVILIN.Extensions;
 using SELVILIN.OWH;
 using Ink.Runtime;
-using FENNEZO.GameplayPrototype;
-using FENNEZO.StateMachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;

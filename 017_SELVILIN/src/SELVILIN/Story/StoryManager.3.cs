@@ -4,21 +4,10 @@ using System.Collections.Generic;
 using Ink.Runtime;
 using SELVILIN.Extensions;
 using SELVILIN.Localization;
-using SELVILIN.Logger;
 using SELVILIN.UI;
-using SELVILIN.OWH.Clues;
 using SELVILIN.RPG;
-using SELVILIN.SpeechBubble;
-using SELVILIN.Items;
-using SELVILIN.OWH.UI;
 using System;
 using SELVILIN.OWH;
-using SELVILIN.GraphView;
-using SELVILIN.GraphView.Nodes;
-using SELVILIN.OWH.GraphView.Nodes;
-using SELVILIN.TipSystem;
-using SELVILIN.OWH.Achievements;
-using SELVILIN.State;
 using Random = UnityEngine.Random;
 
 namespace SELVILIN.Story
@@ -39,7 +28,7 @@ namespace SELVILIN.Story
             // Passing false here, unlike the true used by the queued methods, is what separates a
             // preview from a real check. Null modifiers are passed on unchanged for the profile to
             // handle.
-            var wTest = pCharacter.Profile.PerceptionTest(pDiff, false, modifiers: pModifiers);
+            var wTest = pCharacter.Profile.PerceptionTest(pDiff, false, pModifiers: pModifiers);
             // Only the most recent preview is displayed, because each call replaces what the
             // window shows.
             _dialogWindow.SetTestPreview(wTest);
@@ -51,7 +40,7 @@ namespace SELVILIN.Story
         /// </summary>
         public void StealthTestPreview(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            var wTest = pCharacter.Profile.StealthTest(pDiff, false, modifiers: pModifiers);
+            var wTest = pCharacter.Profile.StealthTest(pDiff, false, pModifiers: pModifiers);
             _dialogWindow.SetTestPreview(wTest);
         }
 
@@ -65,113 +54,113 @@ namespace SELVILIN.Story
         {
             // Helpers are passed by name, so their position in the profile's parameter list does
             // not matter.
-            var wTest = pCharacter.Profile.StrengthTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.StrengthTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void EnduranceTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.EnduranceTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.EnduranceTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
         public void DexterityTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.DexterityTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.DexterityTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
         public void AgilityTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.AgilityTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.AgilityTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void IntelligenceTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.IntelligenceTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.IntelligenceTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void CharismaTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.CharismaTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.CharismaTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void MindTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.MindTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.MindTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void MeleeTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.MeleeTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.MeleeTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void ShootingTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.ShootingTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.ShootingTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void PersuasionTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.PersuasionTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.PersuasionTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void MetabolismTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.MetabolismTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.MetabolismTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void IntimidationTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.IntimidationTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.IntimidationTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void CommandmentTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.CommandmentTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.CommandmentTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void ConjurationTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.ConjurationTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.ConjurationTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void ManipulationTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.ManipulationTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.ManipulationTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void OccultismTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.OccultismTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.OccultismTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void InvestigationTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.InvestigationTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.InvestigationTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
         public void AcrobaticsTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.AcrobaticsTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.AcrobaticsTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
         
         public void MentalResilienceTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.MentalResilienceTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.MentalResilienceTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }        
         
@@ -181,7 +170,7 @@ namespace SELVILIN.Story
         /// </summary>
         public void PerceptionTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.PerceptionTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.PerceptionTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }        
         
@@ -191,7 +180,7 @@ namespace SELVILIN.Story
         /// </summary>
         public void StealthTestPreview(OWHCharacter pCharacter, OWHCharacter[] pAssists, BaseTest.Difficulty pDiff, List<BaseTest.TestModifier> pModifiers = null)
         {
-            var wTest = pCharacter.Profile.StealthTest(pDiff, false, modifiers: pModifiers, pHelpers: pAssists);
+            var wTest = pCharacter.Profile.StealthTest(pDiff, false, pModifiers: pModifiers, pAssists: pAssists);
             _dialogWindow.SetTestPreview(wTest);
         }
 
@@ -205,94 +194,94 @@ namespace SELVILIN.Story
         {
             // The profile is passed separately from the test so that the queue knows whose check
             // it is. Each call appends one entry, and calling twice queues two tests.
-            QueueTest(pCharacter.Profile, pCharacter.Profile.StrengthTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.StrengthTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
         public void EnduranceTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.EnduranceTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.EnduranceTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
         public void DexterityTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.DexterityTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.DexterityTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
         public void AgilityTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.AgilityTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.AgilityTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void IntelligenceTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.IntelligenceTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.IntelligenceTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void CharismaTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.CharismaTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.CharismaTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void MindTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.MindTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.MindTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void MeleeTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.MeleeTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.MeleeTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void ShootingTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.ShootingTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.ShootingTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void PersuasionTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.PersuasionTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.PersuasionTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void MetabolismTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.MetabolismTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.MetabolismTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void IntimidationTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.IntimidationTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.IntimidationTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void CommandmentTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.CommandmentTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.CommandmentTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void ConjurationTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.ConjurationTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.ConjurationTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void ManipulationTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.ManipulationTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.ManipulationTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void OccultismTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.OccultismTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.OccultismTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void InvestigationTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.InvestigationTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.InvestigationTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void AcrobaticsTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.AcrobaticsTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.AcrobaticsTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void MentalResilienceTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.MentalResilienceTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.MentalResilienceTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }         
         
         /// <summary>
@@ -301,12 +290,12 @@ namespace SELVILIN.Story
         /// </summary>
         public void PerceptionTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.PerceptionTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.PerceptionTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }         
         
         public void StealthTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueTest(pCharacter.Profile, pCharacter.Profile.StealthTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueTest(pCharacter.Profile, pCharacter.Profile.StealthTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }     
         
         /// <summary>
@@ -319,77 +308,77 @@ namespace SELVILIN.Story
         {
             // A Melee test built here is the same object a MeleeTest call would build. Only the
             // queue it is handed to differs.
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.MeleeTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.MeleeTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void ShootingSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.ShootingTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.ShootingTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void StrengthSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.StrengthTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.StrengthTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void EnduranceSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.EnduranceTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.EnduranceTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void DexteritySimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.DexterityTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.DexterityTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
 
         public void AgilitySimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.AgilityTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.AgilityTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void IntelligenceSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.IntelligenceTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.IntelligenceTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void CharismaSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.CharismaTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.CharismaTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void MindSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.MindTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.MindTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void PersuasionSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.PersuasionTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.PersuasionTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void MetabolismSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.MetabolismTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.MetabolismTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void IntimidationSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.IntimidationTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.IntimidationTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void CommandmentSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.CommandmentTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.CommandmentTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void ConjurationSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.ConjurationTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.ConjurationTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }        
         
         public void ManipulationSimpleTest(OWHCharacter pCharacter, BaseTest.Difficulty pDiff, BaseTest.TestModifier[] pModifiers = null)
         {
-            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.ManipulationTest(pDiff, true, modifiers: pModifiers), pCharacter == PlayerCharacter);
+            QueueSimpleTest(pCharacter.Profile, pCharacter.Profile.ManipulationTest(pDiff, true, pModifiers: pModifiers), pCharacter == PlayerCharacter);
         }
         #endregion
     }

@@ -1,19 +1,11 @@
-using SELVILIN.async;
-using SELVILIN.Background;
-using SELVILIN.BasicSprite;
-using SELVILIN.character.runtime;
 using SELVILIN.Clues;
-using SELVILIN.Clues.runtime;
 using SELVILIN.OWH;
 using SELVILIN.RPG;
-using SELVILIN.Story.Camera;
-using SELVILIN.Widget;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static UnityEngine.GraphicsBuffer;
 
 namespace SELVILIN.Story
 {

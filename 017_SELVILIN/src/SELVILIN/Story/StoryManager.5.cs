@@ -3,19 +3,15 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using SELVILIN.Async;
-using SELVILIN.Character;
-using SELVILIN.Extension;
 using SELVILIN.Localization;
 using SELVILIN.RPG;
 using Ink.Runtime;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
 using UnityEngine.SceneManagement;
-using SELVILIN.AI.EmotionalState;
+using static SELVILIN.AI.EmotionalState;
 using UnityEngine.Events;
 using SELVILIN.OWH;
-using static SELVILIN.OWH.Trait;
-using UnityEngine.Profiling;
 using static SELVILIN.Story.StaticDialogGraphRef;
 
 namespace SELVILIN.Story
@@ -242,6 +238,7 @@ namespace SELVILIN.Story
                     if (string.IsNullOrEmpty(pNextLine))
                         pNextLine = NextText;
                     await DisplayDialogInternal(pNextLine);
+                    pNextLine = null;
                 }
             }
             else

@@ -4,7 +4,6 @@ using SELVILIN.OWH;
 using SELVILIN.RPG;
 using System;
 using System.Threading.Tasks;
-using static SELVILIN.RPG.BaseAbility;
 using static SELVILIN.RPG.BaseTest;
 using static SELVILIN.RPG.Rules;
 namespace SELVILIN.Story

@@ -6,7 +6,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Localization.Pseudo;
 using UnityEngine.Serialization;
 
@@ -342,12 +341,9 @@ namespace SELVILIN.Story
             {
                 try
                 {
-                    // Fallback to the precompiled asset. This returns before functions and
-                    // variables are bound, so the fallback story runs without the player, ally or
-                    // NPC bindings.
+                    // Fallback to the precompiled asset; the bindings below are made for it too.
                     _inkStory = new Ink.Runtime.Story(_storyAsset.text);
                     LogManager.Story.LogWarning("Compilation failed use StoryTextAsset", e);
-                    return;
                 }
                 catch
                 {
