@@ -1,4 +1,4 @@
-// Stand-in for Unity's TextAsset: a named text held in memory (an asset file's contents).
+// Stand-in for Unity's TextAsset (UnityEngine is not available here): a named text held in memory.
 namespace UnityEngine
 {
 	public class TextAsset : Object
