@@ -1,8 +1,22 @@
 === Prologue ===
 ~ SetSpeakerNarrator("Dialog", "Player")
+Intro_02
+~ SetSpeaker("Margaret", "Talk", "Player")
+~ PlaySFX("Door")
 Intro_01
 * [Intro_Choice_Trust]
   ~ Trust = Trust + 1
-  Intro_02
+  Intro_Trust
 * [Intro_Choice_Leave]
 - -> END
+
+=== Rush ===
+~ SetTimedChoice(1)
+Intro_02
+* [Intro_Choice_Trust] -> END
+* [Intro_Choice_Leave] -> END
+
+=== Bubble ===
+Intro_Trust
+Intro_02
+-> DONE

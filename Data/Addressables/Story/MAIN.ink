@@ -1,8 +1,11 @@
 INCLUDE Intro.ink
 EXTERNAL SetSpeakerNarrator(msgType, receiverType)
-LIST CharacterEnum = Man, Woman, Margaret, Albert, Henry, John, Eleanor, Thomas
-LIST StoryChapter = CHAPITRE1
-LIST StoryScene = Intro
+EXTERNAL SetSpeaker(character, msgType, receiverType)
+EXTERNAL PlaySFX(sound)
+EXTERNAL SetTimedChoice(seconds)
+LIST CharacterEnum = Character1, Girl, Man, Woman, Margaret, Albert, Henry, John, Eleanor, Thomas, Player, Host, Scare
+LIST StoryChapter = CHAPITRE1, CH1, Chapter0, ChapterA, First
+LIST StoryScene = Intro, Sc1, Sc2, Sc3, EndScene
 VAR PC = ()
 VAR Ally = ()
 VAR NPC = ()

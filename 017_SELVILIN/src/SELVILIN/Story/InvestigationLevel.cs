@@ -237,7 +237,8 @@ namespace SELVILIN.Story
                 {
                     LogManager.Error.LogError("Travel should be unique", $"Set a new travel while the current is not finished");
                 }
-                else
+                // An empty path is a travel to the current room: the group is already there.
+                else if (path.Count > 0)
                 {
                     _currentTravel.Init(path.ToArray(), pCharacters);
                     path = null;
