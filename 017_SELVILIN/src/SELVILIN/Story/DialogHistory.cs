@@ -58,7 +58,8 @@ namespace SELVILIN.Story
 			for (int i = 0; i < _content.childCount; ++i)
 			{
 				GameObject obj = _content.GetChild(i).gameObject;
-				if (obj.name == pGameObjectNameToRemove)
+				// Lines already pooled (inactive) stay out, so the pool holds each line once.
+				if (obj.name == pGameObjectNameToRemove && obj.activeSelf)
 				{
 					obj.SetActive(false);
 					pPoolQueue.Enqueue(obj);
