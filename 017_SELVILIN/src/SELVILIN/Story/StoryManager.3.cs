@@ -4,21 +4,10 @@ using System.Collections.Generic;
 using Ink.Runtime;
 using SELVILIN.Extensions;
 using SELVILIN.Localization;
-using SELVILIN.Logger;
 using SELVILIN.UI;
-using SELVILIN.OWH.Clues;
 using SELVILIN.RPG;
-using SELVILIN.SpeechBubble;
-using SELVILIN.Items;
-using SELVILIN.OWH.UI;
 using System;
 using SELVILIN.OWH;
-using SELVILIN.GraphView;
-using SELVILIN.GraphView.Nodes;
-using SELVILIN.OWH.GraphView.Nodes;
-using SELVILIN.TipSystem;
-using SELVILIN.OWH.Achievements;
-using SELVILIN.State;
 using Random = UnityEngine.Random;
 
 namespace SELVILIN.Story
