@@ -31,7 +31,7 @@ public abstract class GroundedLivingController : MonoBehaviour
 
     [Header("Speed ref")]
     [SerializeField]
-    protected float _fallSpeed = -4.0f;
+    protected float _fallSpeed = 4.0f;
     [SerializeField]
     protected float _agentWalkSpeed = 4.0f;
     [SerializeField]
@@ -186,7 +186,7 @@ public abstract class GroundedLivingController : MonoBehaviour
     /// <summary>
     /// Returns false when airborne or already close enough; true once the agent has a destination.
     /// </summary>
-    public virtual bool SetAgentDestination(Vector3 pDestination, bool pRun)
+    public virtual bool SetAgentDestination(Vector3 pDestination, bool pRun = false)
     {
         if (!_isGrounded)
         {
@@ -244,7 +244,7 @@ public abstract class GroundedLivingController : MonoBehaviour
         transform.forward = lForward;
     }
 
-    public async Task MoveAndSetRotation(Transform pTrans, bool pRun)
+    public async Task MoveAndSetRotation(Transform pTrans, bool pRun = false)
     {
         await WaitGoToDestination(pTrans.position, pRun);
         transform.forward = pTrans.forward;

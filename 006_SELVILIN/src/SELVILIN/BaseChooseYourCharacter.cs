@@ -204,14 +204,14 @@ namespace SELVILIN
             {
                 return;
             }
-            _isSelecting = true;
-
             if (CurrentSelectedCharacter != null && CurrentSelectedCharacter != pCharacterChoose)
             {
                 // The cancel event goes through the previous character's handler so that it walks
-                // back and re-enables its own collider.
+                // back and re-enables its own collider; it is sent before the lock, which the
+                // handler's IsSelected check would refuse.
                 ExecuteEvents.Execute(CurrentSelectedCharacter.Controller.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.cancelHandler);
             }
+            _isSelecting = true;
             // Set before any await, so that hover handlers during the walk see this character as
             // chosen.
             CurrentSelectedCharacter = pCharacterChoose;

@@ -123,10 +123,9 @@ namespace SELVILIN.Story
             await lChoosePLayer;
 
             //awake npc characters
-            bool lAwaken = false;
+            bool lAwaken = _npcCharacters.Length == 0;
             // Polls once per frame. The inner loop stops at the first NPC not yet awake, so the
-            // flag is true only when all are. With an empty array the flag stays false and this
-            // never ends.
+            // flag is true only when all are; with no NPC there is nothing to wait for.
             while (lAwaken == false)
             {
                 await AsyncUtility.WaitForUpdate;
