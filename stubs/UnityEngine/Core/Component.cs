@@ -64,6 +64,7 @@ namespace UnityEngine
 	{
 		private CancellationTokenSource _destroyCts;
 
+		public bool didAwake => Awoken;
 		public CancellationToken destroyCancellationToken => (_destroyCts ??= new CancellationTokenSource()).Token;
 		internal void CancelDestroyToken() => _destroyCts?.Cancel();
 

@@ -17,6 +17,7 @@ namespace UnityEngine
 			set { _instance = value; _shared = value; }
 		}
 		public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
+		public void GetMaterials(System.Collections.Generic.List<Material> m) { m.Clear(); m.AddRange(materials); }
 	}
 
 	public class MeshRenderer : Renderer { }

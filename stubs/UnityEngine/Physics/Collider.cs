@@ -6,6 +6,7 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
+		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
 		/// <summary>The collider's box in its object's local space (a unit cube, as a default BoxCollider).</summary>
 		protected internal virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one);

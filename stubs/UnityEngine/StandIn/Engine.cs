@@ -49,6 +49,7 @@ namespace UnityEngine.StandIn
 			_context.Clear();
 			_deferDepth = 0; InFrame = false; QuitRequested = false;
 			Time.ResetClock();
+			Triggers.Reset();
 			SceneManager.ResetScenes();
 			Localization.Settings.LocalizationSettings.ResetState();
 			RenderSettings.Reset();
@@ -104,6 +105,7 @@ namespace UnityEngine.StandIn
 				RunStarts();
 				Time.inFixedTimeStep = true;
 				Broadcast("FixedUpdate");
+				Triggers.Step();
 				CompleteWaits(_fixedWaits, w => w.frame < Time.frameCount);
 				ResumeCoroutines(c => c.Waiting is WaitForFixedUpdate);
 				Time.inFixedTimeStep = false;
