@@ -1,5 +1,8 @@
 using System.Threading.Tasks;
+using SELVILIN.Clues;
 using SELVILIN.OWH;
+using Attribute = SELVILIN.OWH.Attribute;
+using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -24,6 +27,23 @@ namespace SELVILIN.Tests
 					.Set("_states", new[] { new OWHGauge.GaugeState { threshold = 0.2f, background = LOW }, new OWHGauge.GaugeState { threshold = 1f, background = FULL },
 						new OWHGauge.GaugeState { threshold = 0.5f, background = MID } });
 			return (gauge, text, fill, background);
+		}
+
+		private static T Icon<T>(object pType, Sprite pIcon) where T : struct => (T)((object)new T()).Set("_type", pType).Set("_icon", pIcon);
+
+		[Fact]
+		public void SkillAndAttributeIconsAndCluesComeFromTheSceneGameData()
+		{
+			Sprite melee = Sprite.Blank("melee"), mind = Sprite.Blank("mind");
+			Clue clue = ScriptableObject.CreateInstance<Clue>();
+			GameData data = ScriptableObject.CreateInstance<GameData>().Set("_skillIcons", new[] { Icon<GameData.SkillIcon>(Skill.SkillType.Melee, melee) })
+				.Set("_attributeIcons", new[] { Icon<GameData.AttributeIcon>(Attribute.AttributeType.Mind, mind) }).Set("<Clues>k__BackingField", new[] { clue });
+			using (Engine.Loading())
+				Scene.Add<StaticReferenceManager>().Set("_data", data);
+
+			var attribute = new Attribute(Attribute.AttributeType.Mind, 30);
+			Assert.Equal((melee, mind, null), (new Skill(Skill.SkillType.Melee, attribute, Exp.Beginner).Icon, attribute.Icon, new Skill(Skill.SkillType.Stealth, attribute, Exp.Beginner).Icon));
+			Assert.Equal(new[] { clue }, StaticReferenceManager.Instance.Clues);
 		}
 
 		[Fact]
