@@ -14,15 +14,17 @@ namespace SELVILIN.OWH
 
         public Sprite CharacterSprite { get { return _characterFace.sprite; } set { _characterFace.sprite = value; } }
         /// <summary>
-        /// Init must run before the first enable, because binding reads _playerNeeds right away.
+        /// Binds once Init has given the needs; Init binds a frame that is already enabled.
         /// </summary>
         public void OnEnable()
         {
-            BindNeeds();
+            if (_playerNeeds != null)
+                BindNeeds();
         }
         public void OnDisable()
         {
-            UnbindsNeeds();
+            if (_playerNeeds != null)
+                UnbindsNeeds();
         }
 
         private void UpdateHealthGauge()
@@ -38,7 +40,10 @@ namespace SELVILIN.OWH
         public void Init(NeedState pNeeds, Sprite pCharacterFace)
         {
             _characterFace.sprite = pCharacterFace;
+            OnDisable();
             _playerNeeds = pNeeds;
+            if (isActiveAndEnabled)
+                BindNeeds();
         }
         public void BindNeeds()
         {

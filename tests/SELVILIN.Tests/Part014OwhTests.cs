@@ -29,6 +29,42 @@ namespace SELVILIN.Tests
 			return (gauge, text, fill, background);
 		}
 
+		[Fact]
+		public void NeedRaisesTheBandsItFallsThroughAndKeepsTheLowestReached()
+		{
+			var needs = new NeedState();
+			needs.Health.MaxValue = 20;
+			int changes = 0, lows = 0;
+			needs.Health.OnValueChange += () => changes++;
+			needs.Health.OnLowState += () => lows++;
+
+			needs.Health.Value = 11;
+			Assert.Equal((FillState.Mid, 0.55f), (needs.Health.State, needs.Health.PercentValue));
+			needs.Health.Value = -3;
+			Assert.Equal((FillState.VeryLow, 0f, 1), (needs.Get(NeedType.health).State, needs.Health.Value, lows));
+			needs.Health.Value = 15;
+			needs.Health.Value = 5;
+			Assert.Equal((FillState.Low, 2, 4), (needs.Health.State, lows, changes));
+		}
+
+		[Fact]
+		public void PlayerFrameShowsTheNeedsOnItsGaugesOnceGivenThem()
+		{
+			var needs = new NeedState();
+			needs.Health.MaxValue = 10;
+			var (health, healthText, healthFill, _) = Gauge();
+			var (moral, moralText, _, _) = Gauge();
+			PlayerFrameUI frame;
+			using (Engine.Loading())
+				frame = Scene.Add<PlayerFrameUI>().Set("_characterFace", Scene.Add<Image>()).Set("_healthGauge", health).Set("_moralGauge", moral);
+
+			frame.Init(needs, FULL);
+			needs.Health.Value = 4;
+			Assert.True(Engine.RunUntil(() => healthText.text == "4" && moralText.text == "100", 200));
+			Assert.Equal(0.4f, healthFill.fillAmount, 4);
+			Assert.Same(FULL, frame.CharacterSprite);
+		}
+
 		private static T Icon<T>(object pType, Sprite pIcon) where T : struct => (T)((object)new T()).Set("_type", pType).Set("_icon", pIcon);
 
 		[Fact]
