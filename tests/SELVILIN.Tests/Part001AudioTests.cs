@@ -11,7 +11,7 @@ namespace SELVILIN.Tests
 {
 	public class Part001AudioTests : EngineTest
 	{
-		private static AudioManager Audio()
+		internal static AudioManager Audio()
 		{
 			using (Engine.Loading())
 				return Scene.Add<AudioManager>().Set("_cursorEvent", "event:/UI/Cursor").Set("_cursorType", "CursorType")

@@ -5,6 +5,9 @@ using System.Threading.Tasks;
 using SELVILIN.RPG;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Localization.Components;
+using UnityEngine.UI;
 using Random = System.Random;
 using UnityEngine.StandIn;
 using Xunit;
@@ -231,6 +234,91 @@ namespace SELVILIN.Tests
 			Assert.Equal((false, true), (boots.Equipable(Rules.BodyPart.RightArm), boots.Equipable(Rules.BodyPart.Feets | Rules.BodyPart.Back)));
 			Assert.Null(hero.Worn(Rules.BodyPart.Feets | Rules.BodyPart.Back));
 			Assert.Same(trousers, hero.Worn(Rules.BodyPart.Legs));
+		}
+
+		private static C Child<C>(Component pParent) where C : Component
+		{
+			C lChild = new GameObject(typeof(C).Name, typeof(RectTransform)).AddComponent<C>();
+			lChild.transform.SetParent(pParent.transform);
+			return lChild;
+		}
+
+		/// <summary>A frame of type F with its texts and images as children, and the RPG colours.</summary>
+		private static readonly RPGData DATA = ScriptableObject.CreateInstance<RPGData>().Set("_resultColors", new RPGData.TestResultColor[0])
+			.Set("_successChanceColors", new[] { new RPGData.TestSuccesChanceColor { TestSuccesChance = TestSuccesChance.Low, Color = Color.red } });
+
+		private static F Frame<F>() where F : RPGFrame
+		{
+			RectTransform lRoot = new GameObject(typeof(F).Name, typeof(RectTransform)).GetComponent<RectTransform>();
+			return lRoot.gameObject.AddComponent<F>().Set("_testTarget", Child<TextMeshProUGUI>(lRoot)).Set("_testIconImg", Child<Image>(lRoot))
+				.Set("_textBackgroundImg", Child<Image>(lRoot)).Set("_textWithBackground", Child<LocalizeStringEvent>(lRoot))
+				.Set("_coloredTxt", Child<TextMeshProUGUI>(lRoot)).Set("_rpgData", DATA);
+		}
+
+		private static Sprite[] Faces(string pName) => Enumerable.Range(0, 10).Select(i => Sprite.Blank(pName + i)).ToArray();
+
+		[Fact]
+		public void FailedRollOffersARerollThatRollsAgainAndSpendsOneReroll()
+		{
+			Part001AudioTests.Audio();
+			Sprite[] dozens = Faces("d"), units = Faces("u");
+			RPGRollDisplayer displayer;
+			GameObject bar = new GameObject("Reroll bar");
+			bar.SetActive(false);
+			using (Engine.Loading())
+			{
+				RPGRollFrame frame = Frame<RPGRollFrame>().Set("_dozenDiceSprites", dozens).Set("_unitDiceSprites", units).Set("_translateCurve", AnimationCurve.Linear(0, 0, 1, 1));
+				frame.Set("_dozenImage", Child<Image>(frame)).Set("_unitImage", Child<Image>(frame)).Set("_targetValueText", Child<LocalizeStringEvent>(frame));
+				displayer = Scene.Add<RPGRollDisplayer>().Set("_reRoolBarImage", Scene.Add<Image>()).Set("_rerollParentGo", bar).Set("_rpgRollPrefab", frame.gameObject).Set("_rpgData", DATA);
+				displayer.gameObject.SetActive(false);
+			}
+			var hero = new Hero(0);
+			var test = new BaseAttributeTest<Attr>(new Attr(50), Difficulty.Normal, null, new Dice100(new Rolls(62, 30)));
+
+			Task roll = displayer.DisplayTest(hero, test);
+			Assert.True(displayer.gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => bar.activeSelf, 500));
+			displayer.OnRerollBtnClick();
+			Assert.True(Engine.RunUntil(() => displayer.GetComponentsInChildren<RPGRollFrame>().Length == 2, 10));
+			Transform second = displayer.GetComponentsInChildren<RPGRollFrame>()[1].transform;
+			Image dozen = second.GetChild(5).GetComponent<Image>(), unit = second.GetChild(6).GetComponent<Image>();
+			Assert.True(Engine.RunUntil(() => roll.IsCompleted, 1000));
+
+			Assert.Equal((30, true, 1), (test.ResultValue, test.Success, hero.ReRollNumber));
+			Assert.Equal((dozens[3], units[0]), (dozen.sprite, unit.sprite));
+			Assert.Equal((false, false, 0), (bar.activeSelf, displayer.gameObject.activeSelf, displayer.GetComponentsInChildren<RPGRollFrame>(true).Length));
+		}
+
+		[Fact]
+		public void PreviewCardShowsTheChanceAndSplitsBonusesFromMaluses()
+		{
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			RPGTestPreview preview;
+			RPGTestPreviewFrame card;
+			RectTransform second, bonus, malus, trigger = Scene.Add<RectTransform>();
+			LocalizeStringEvent bonusText, malusText;
+			using (Engine.Loading())
+			{
+				card = Frame<RPGTestPreviewFrame>();
+				card.Set("_bonusLocalizeString", bonusText = Child<LocalizeStringEvent>(card)).Set("_malusLocalizeString", malusText = Child<LocalizeStringEvent>(card));
+				RPGModifierDisplay row = Scene.Add<RPGModifierDisplay>();
+				row.Set("_valueTxt", Child<TextMeshProUGUI>(row)).Set("_ReasonTxt", Child<TextMeshProUGUI>(row));
+				preview = new GameObject("Preview", typeof(RectTransform)).AddComponent<RPGTestPreview>().Set("_rpgFrame", card).Set("_modifierPrefab", row.gameObject).Set("_secondCardTransform", second = Scene.Add<RectTransform>())
+					.Set("_bonusModifierParent", bonus = Scene.Add<RectTransform>()).Set("_malusModifierParent", malus = Scene.Add<RectTransform>())
+					.Set("_secondCardPositionAndScale", new RPGTestPreview.PositionAndScaleTranslation { Position = Vector3.up * 50, Scale = Vector3.one * 2, Duration = 0.5f });
+			}
+
+			preview.DisplayTest(new BaseAttributeTest<Attr>(new Attr(40), Difficulty.Hard, new[] { new TestModifier("ModifierAssist_Bob", 15), new TestModifier("Nothing", 0) }), trigger);
+			Engine.Step(40);
+
+			Assert.Equal(("35%", Color.red), (card.GetComponentsInChildren<TextMeshProUGUI>()[1].text, card.GetComponentsInChildren<TextMeshProUGUI>()[1].color));
+			Assert.Equal(new object[] { (short)15, (short)-20 }, new[] { bonusText, malusText }.Select(e => e.StringReference.Arguments[0]));
+			Assert.Equal(new[] { "+15", "-20" }, new[] { bonus, malus }.Select(p => p.GetComponentInChildren<TextMeshProUGUI>().text));
+			Assert.Equal((Vector3.up * 50, Vector3.one * 2), (second.localPosition, second.localScale));
+
+			preview.OnPointerExit(new PointerEventData(null) { position = new Vector2(-500, -500) });
+			Assert.Equal((false, false, Vector3.one), (preview.gameObject.activeSelf, bonus.GetChild(0).gameObject.activeSelf, second.localScale));
 		}
 
 		[Fact]
