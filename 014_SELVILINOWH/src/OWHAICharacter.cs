@@ -29,6 +29,7 @@ namespace SELVILIN.OWH
         private void Awake()
         {
             _profile = new Profile(_profileData);
+            _inventory.Initialise(this);
             _entity.Init();
             _controller = GetComponent<AICharacterController>();
         }

@@ -8,12 +8,10 @@ using SELVILIN.Async;
 using SELVILIN.Extensions;
 using static SELVILIN.Extensions.CustomDelegate;
 using SELVILIN.Localization;
-using SELVILIN.Logger;
 using SELVILIN.RPG;
-using SELVILIN.RPG.Rules;
+using static SELVILIN.RPG.Rules;
 using SELVILIN.Story;
 using SELVILIN.UI;
-using SELVILIN.Utils;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
@@ -121,7 +119,10 @@ namespace SELVILIN.OWH
 		/// </summary>
 		public byte XSlotCapacity => _bagData != null ? _bagData.XSlotCapacity : (byte)12;
 		public byte YSlotCapacity => _bagData != null ? _bagData.YSlotCapacity : (byte)1;
-		public float Weight => _inventory.Weight;
+		/// <summary>
+		/// The character's own weight as the inventory's container: its bag's.
+		/// </summary>
+		public float Weight => _bagData != null ? _bagData.Weight : 0;
 		/// <summary>
 		/// Writes the animator only on a real change, to avoid redundant parameter sets.
 		/// </summary>
@@ -429,7 +430,7 @@ namespace SELVILIN.OWH
 
 		public void ChooseAction()
 		{
-			ActualAction = (ActionType)Random.Range(3, 20);
+			ActualAction = (ActionType)Random.Range(1, 3);
 		}
 
 		/// <summary>
