@@ -315,12 +315,16 @@ namespace SELVILIN.OWH
 
         public override Task AddItemToInventory(BaseItem pItem, int pQty)
         {
-            return base.AddItemToInventory(pItem, pQty);
+            Task lTask = base.AddItemToInventory(pItem, pQty);
+            OnItemAdded?.Invoke();
+            return lTask;
         }
 
         public override Task AddItemToInventory(BaseItem pItem)
         {
-            return base.AddItemToInventory(pItem);
+            Task lTask = base.AddItemToInventory(pItem);
+            OnItemAdded?.Invoke();
+            return lTask;
         }
 
         /// <summary>

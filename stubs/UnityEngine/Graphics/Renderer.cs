@@ -20,7 +20,12 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer
+	{
+		private readonly System.Collections.Generic.Dictionary<int, float> _blendShapeWeights = new System.Collections.Generic.Dictionary<int, float>();
+		public float GetBlendShapeWeight(int index) => _blendShapeWeights.TryGetValue(index, out float weight) ? weight : 0f;
+		public void SetBlendShapeWeight(int index, float value) => _blendShapeWeights[index] = value;
+	}
 
 	public class SpriteRenderer : Renderer
 	{
