@@ -85,19 +85,18 @@ public class InkFunctionXml : XmlDocument
         // Rules: a function holds a summary, an optional param and a returns element. Function and
         // param each require a name attribute. Param and returns each hold a summary and a value.
         return
-"<!ELEMENT function (summary, (param)?, returns)>\r\n" +
-"<!ATTLIST function\r\n" +
-"    name CDATA #REQUIRED\r\n" +
-">\r\n" +
-"\r\n" +
-"<!ELEMENT summary (#PCDATA)>\r\n" +
-"<!ELEMENT param (summary, value)>\r\n" +
-"<!ATTLIST param\r\n" +
-"    name CDATA #REQUIRED\r\n" +
-">\r\n" +
-"\r\n" +
-"<!ELEMENT value (#PCDATA)>\r\n" +
-"<!ELEMENT returns (summary, value)>";
+"<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\">\r\n" +
+"  <xs:complexType name=\"described\"><xs:sequence>\r\n" +
+"    <xs:element name=\"summary\" type=\"xs:string\"/><xs:element name=\"value\" type=\"xs:string\"/>\r\n" +
+"  </xs:sequence></xs:complexType>\r\n" +
+"  <xs:element name=\"function\"><xs:complexType><xs:sequence>\r\n" +
+"    <xs:element name=\"summary\" type=\"xs:string\"/>\r\n" +
+"    <xs:element name=\"param\" minOccurs=\"0\"><xs:complexType><xs:complexContent><xs:extension base=\"described\">\r\n" +
+"      <xs:attribute name=\"name\" use=\"required\"/>\r\n" +
+"    </xs:extension></xs:complexContent></xs:complexType></xs:element>\r\n" +
+"    <xs:element name=\"returns\" type=\"described\"/>\r\n" +
+"  </xs:sequence><xs:attribute name=\"name\" use=\"required\"/></xs:complexType></xs:element>\r\n" +
+"</xs:schema>";
     }
 
     private XmlSchema getSchema(bool generateSchema)
@@ -123,7 +122,7 @@ public class InkFunctionXml : XmlDocument
         if (generateSchema)
         {
             XmlReader reader = XmlReader.Create(new StringReader(generateXMLSchema()));
-            schema = schemaSet.Add("http://www.contoso.com/books", reader);
+            schema = schemaSet.Add(null, reader);
         }
         return schema;
     }
@@ -162,8 +161,6 @@ public class InkFunctionXml : XmlDocument
     {
         StringReader xsdReader = new StringReader(generateXMLSchema());
         XmlReaderSettings rSettings = new XmlReaderSettings();
-        // The schema text contains DTD declarations. With the default DtdProcessing.Prohibit the
-        // reader would throw on them.
         rSettings.DtdProcessing = DtdProcessing.Parse;
         using XmlReader schemaReader = XmlReader.Create(xsdReader, rSettings);
         XmlSchema schema = XmlSchema.Read(schemaReader, new ValidationEventHandler(ValidationCallback));

@@ -7,7 +7,9 @@ public class StoryTrigger : DestroyableTrigger {
 		SetDivert,
 		ReadDivert,
 		Resume,
-		TalkBubble
+		TalkBubble,
+		File,
+		Inspect
 	}
 
 	[SerializeField]

@@ -1,4 +1,4 @@
-using SELVILIN.Story.StoryCharacter;
+using static SELVILIN.Story.StoryCharacter;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -70,7 +70,7 @@ namespace SELVILIN.Graph
       }
       else
       {
-        lDialogMessage = new DialogMessage(pTalkTo.Type, Extensions.DialogMessageType.StartDialog, CharacterEnum.Player);
+        lDialogMessage = new DialogMessage(pTalkTo.ReceiverType, Extensions.DialogMessageType.StartDialog, CharacterEnum.Player);
       }
 
       // The old entry's Guid becomes the receiver port, and SpeakerString stays null.
