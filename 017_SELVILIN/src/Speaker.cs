@@ -49,17 +49,17 @@ public class Speaker : IInkFunctionCall, IEquatable<Speaker>
         }
     }
     /// <summary>
-    /// The order must match the script function's parameters. A character passes its speaker first,
-    /// and the others put receivers before the message type.
+    /// The order must match the script function's parameters (StoryManager's bindings). A character
+    /// passes its speaker first; then come the message type and the receivers or receiver type.
     /// </summary>
     public string[] FunctionParameters
     {
         get
         {
             if(Type == SpeakerType.Character)
-                return Message.ReceiverType == DialogMessageReceiverType.ToCharacter ? new string[]{"pSpeaker","pMessageType","pReceivers"}: new string[]{"pSpeaker","pMessageType"};
+                return Message.ReceiverType == DialogMessageReceiverType.ToCharacter ? new string[]{"pSpeaker","pMessageType","pReceivers"}: new string[]{"pSpeaker","pMessageType","pReceiverType"};
             
-            return Message.ReceiverType == DialogMessageReceiverType.ToCharacter ? new string[]{"pReceivers","pMessageType"}: new string[]{"pMessageType"};
+            return Message.ReceiverType == DialogMessageReceiverType.ToCharacter ? new string[]{"pMessageType","pReceivers"}: new string[]{"pMessageType","pReceiverType"};
         }
     }
 
