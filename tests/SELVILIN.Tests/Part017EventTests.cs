@@ -1,5 +1,11 @@
 using System.IO;
+using FMOD.StandIn;
 using Ink;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace SELVILIN.Tests
@@ -42,6 +48,31 @@ namespace SELVILIN.Tests
 			string good = "<function name=\"F\"><summary>s</summary><param name=\"p\"><summary>s</summary><value>int</value></param><returns><summary>s</summary><value>int</value></returns></function>";
 			Assert.True((bool)validate.Invoke(doc, new object[] { good }));
 			Assert.False((bool)validate.Invoke(doc, new object[] { "<function name=\"F\"><summary>s</summary></function>" }));
+		}
+	
+		[Fact]
+		public void ChoiceButtonSelectsOnHoverSubmitsItsIndexOnClickAndGivesSelectionBack()
+		{
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			using (Engine.Loading())
+				Scene.Add<AudioManager>().Set("_overlay", "event:/UI/Overlay");
+			var back = new GameObject("Back");
+			var icon = Scene.Add<Image>("Icon");
+			var choice = Scene.Add<ChoiceBtn>("Choice").Set("_text", Scene.Add<TextMeshProUGUI>("Text")).Set("_iconImg", icon).Set("_buttonEvent", "event:/UI/Choose");
+			int submitted = -1, selected = -1, deselected = 0;
+			choice.Init(2, back, i => submitted = i, i => selected = i, e => deselected++);
+
+			UIInput.Click(choice.gameObject);
+			Assert.Equal((2, 2, 1), (submitted, selected, deselected));
+			Assert.Same(back, EventSystem.current.currentSelectedGameObject);
+			Assert.Equal((Color.black, true), (choice.TextMesh.color, icon.gameObject.activeSelf));
+			Assert.NotNull(Device.Last("event:/UI/Overlay"));
+			Assert.NotNull(Device.Last("event:/UI/Choose"));
+
+			var off = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+			choice.SetIconSprites(null, off);
+			choice.Interactable = false;
+			Assert.Equal((Color.grey, off, false), (choice.TextMesh.color, icon.sprite, icon.gameObject.activeSelf));
 		}
 	}
 }
