@@ -189,28 +189,12 @@ public class PiUI : MonoBehaviour
                         await Scale();
                         break;
 
-                    case TransitionType.SlideRight:
-                        SlideRight();
-                        break;
-
-                    case TransitionType.SlideLeft:
-                        SlideLeft();
-                        break;
-
-                    case TransitionType.SlideUp:
-                        SlideUp();
-                        break;
-
-                    case TransitionType.SlideDown:
-                        SlideDown();
-                        break;
-
-                    case TransitionType.Fan:
-                        Fan();
-                        break;
-
                     case TransitionType.ScaleAndFan:
                         ScaleAndFan();
+                        break;
+
+                    default:
+                        StepTransition();
                         break;
                 }
             }
