@@ -2,8 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVILIN.OWH;
 using TMPro;
+using SELVILIN.UserInputs;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -189,6 +191,91 @@ namespace SELVILIN.Tests
 			var inventory = Bag(4, 3);
 
 			Assert.Equal((4, 3, 2f), (inventory.Slots.GetLength(0), inventory.Slots.GetLength(1), inventory.Weight));
+		}
+		/// <summary>The player's inventory screen as a scene holds it: the two inventories, the cursor, the event system
+		/// and the input controller with the screen's actions on Q, E, PageUp and PageDown.</summary>
+		private class PlayerScreen : InventoryCanvas
+		{
+			public readonly List<InventoryItemUI> Consumed = new List<InventoryItemUI>();
+			public SquareSelectionCursor Cursor;
+			public override void Consume(InventoryItemUI pItemUI) => Consumed.Add(pItemUI);
+
+			public static (PlayerScreen, Inventory, Inventory) Build()
+			{
+				var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+				asset.AddControlScheme(UserInputController.KEYBOARD_CONTROL_SCHEME_NAME, "Keyboard", "Mouse");
+				var map = asset.AddActionMap("Inventory");
+				foreach (var (action, key) in new[] { (FAST_ACTION_1, "q"), (FAST_ACTION_2, "e"), (PREVIOUS_PAGE, "pageUp"), (NEXT_PAGE, "pageDown") })
+					map.AddAction(action, InputActionType.Button, "<Keyboard>/" + key);
+				PlayerScreen screen;
+				using (Engine.Loading())
+				{
+					var input = Scene.Add<PlayerInput>().Set("m_Actions", asset);
+					input.gameObject.AddComponent<UserInputController>().Set("_input", input);
+					Scene.Add<AudioManager>();
+					var cursor = new GameObject("Cursor", typeof(RectTransform)).AddComponent<SquareSelectionCursor>().Set("_image", Scene.Add<Image>());
+					var go = new GameObject("InventoryCanvas", typeof(RectTransform));
+					go.SetActive(false);
+					screen = go.AddComponent<PlayerScreen>().Set("_eventSystem", Scene.Add<EventSystem>()).Set("_cursor", cursor);
+					screen.Cursor = cursor;
+				}
+				var (player, world) = (Screen(), Screen());
+				player.transform.SetParent(screen.transform);
+				world.transform.SetParent(screen.transform);
+				screen.Set("_characterInventoryUI", player).Set("_worldInventoryUI", world);
+				return (screen, Bag(2, 2, player), Bag(2, 1, world));
+			}
+		}
+
+		private static uint SelectedId() => EventSystem.current.currentSelectedGameObject.GetComponent<InventoryItemUI>().InvItem.Item.ID;
+
+		[Fact]
+		public void InventoryScreenOpensOnTheWorldsFirstItemSwitchesPageAndClosesOnCancel()
+		{
+			var (screen, mine, ground) = PlayerScreen.Build();
+			mine.AddItem(Item(Data(7, 5), 3));
+			ground.AddItem(Item(Data(8, 5), 1));
+			var active = new List<bool>();
+			screen.ActiveTrigger += active.Add;
+
+			screen.Show();
+			Engine.Step(); Engine.Step(); Engine.Step();
+			Assert.Equal((8u, true), (SelectedId(), screen.Cursor.transform.parent == EventSystem.current.currentSelectedGameObject.transform));
+			DeviceInput.PressAndRelease("<Keyboard>/pageUp");
+			Engine.Step(); Engine.Step(); Engine.Step();
+			Assert.Equal(7u, SelectedId());
+			DeviceInput.PressAndRelease("<Keyboard>/pageDown");
+			Engine.Step();
+			Assert.Equal(8u, SelectedId());
+			UIInput.Cancel();
+			Assert.False(screen.gameObject.activeSelf);
+			Assert.Equal(new[] { true, false }, active);
+		}
+
+		[Fact]
+		public void SubmittingAnItemAsksForItsMenuAndAMovedItemLandsOnTheSubmittedCell()
+		{
+			var (screen, mine, _) = PlayerScreen.Build();
+			mine.AddItem(Item(Data(7, 5), 3));
+			var menus = new List<InventoryItemUI>();
+			screen.OnItemSubmit += menus.Add;
+			screen.Show();
+			Engine.Step(); Engine.Step(); Engine.Step();
+			var item = EventSystem.current.currentSelectedGameObject.GetComponent<InventoryItemUI>();
+
+			UIInput.Submit();
+			DeviceInput.PressAndRelease("<Keyboard>/e");
+			Engine.Step();
+			var player = screen.GetComponentInChildren<InventoryUI>();
+			player.GetSlotUI(1, 1).Select();
+			UIInput.Submit();
+			Engine.Step(); Engine.Step(); Engine.Step();
+
+			Assert.Equal(new[] { item }, menus);
+			Assert.Equal((1, 1, true, false), (item.InvItem.Xposition, item.InvItem.Yposition, mine.Slots[0, 0].IsEmpty, mine.Slots[1, 1].IsEmpty));
+			Assert.Equal((new Vector2(10, -10), item.gameObject), (item.RectTr.anchoredPosition, EventSystem.current.currentSelectedGameObject));
+			DeviceInput.PressAndRelease("<Keyboard>/q");
+			Assert.Equal(new[] { item }, screen.Consumed);
 		}
 }
 }
