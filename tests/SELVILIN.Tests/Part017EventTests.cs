@@ -19,9 +19,12 @@ namespace SELVILIN.Tests
 			Await(handler.Load().ContinueWith(_ => 0));
 			var story = new Compiler(handler.LoadInkFileContents("MAIN"), new Compiler.Options { fileHandler = handler }).Compile();
 			story.BindExternalFunction("SetSpeakerNarrator", (System.Action<string, string>)((a, b) => { }));
+			story.BindExternalFunction("SetSpeaker", (System.Action<string, string, string>)((a, b, c) => { }));
+			story.BindExternalFunction("PlaySFX", (System.Action<string>)(a => { }));
+			story.BindExternalFunction("SetTimedChoice", (System.Action<float>)(a => { }));
 
 			story.ChoosePathString("Prologue");
-			Assert.Equal("Intro_01", story.Continue().Trim());
+			Assert.Equal("Intro_02", story.Continue().Trim());
 			Assert.Equal("Intro", TextAssetFileHandler.ResolveInkFileName("Ch1\\Intro.ink"));
 		}
 

@@ -149,11 +149,11 @@ namespace SELVILIN.Story
         }
 
         /// <summary>
-        /// Uses _cancel without creating it, so Show or FadeOut must have run first, or this throws
-        /// on a null source.
+        /// A new token source each call, as in Show and FadeOut, so it also runs first.
         /// </summary>
         public async Task TextFadeOut(string pText)
         {
+            _cancel = new ();
             Activate();
             _text.SetText(pText);
             await ImgAsync.FadeOutAsync(_blackImage, _blackFadeTime, _blackFadeIteration, CancelAction.Resume, _cancel.Token);
@@ -257,11 +257,11 @@ namespace SELVILIN.Story
         }
 
         /// <summary>
-        /// Throws if called before Show or FadeOut has created _cancel.
+        /// Does nothing before any fade has started.
         /// </summary>
         public void Cancel()
         {
-            _cancel.Cancel();
+            _cancel?.Cancel();
         }
 
         public void OnActive()
