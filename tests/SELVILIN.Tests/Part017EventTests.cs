@@ -19,7 +19,7 @@ namespace SELVILIN.Tests
 			Await(handler.Load().ContinueWith(_ => 0));
 			var story = new Compiler(handler.LoadInkFileContents("MAIN"), new Compiler.Options { fileHandler = handler }).Compile();
 			story.BindExternalFunction("SetSpeakerNarrator", (System.Action<string, string>)((a, b) => { }));
-			story.BindExternalFunction("SetSpeaker", (System.Action<string, string, string>)((a, b, c) => { }));
+			story.BindExternalFunction("SetSpeaker", (System.Action<object, string, string>)((c, a, b) => { }));
 			story.BindExternalFunction("PlaySFX", (System.Action<string>)(a => { }));
 			story.BindExternalFunction("SetTimedChoice", (System.Action<float>)(a => { }));
 
