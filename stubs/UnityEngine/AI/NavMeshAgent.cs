@@ -59,16 +59,16 @@ namespace UnityEngine.AI
 
 		private void OnDisable() => ResetPath();
 
-		/// <summary>Steps towards the destination until within the stopping distance; the path stays until reset.</summary>
+		/// <summary>Steps towards the destination until within the stopping distance (the last step may end
+		/// a little inside it, or on the destination); the path stays until reset.</summary>
 		private void Update()
 		{
 			if (!hasPath) return;
-			Vector3 to = _destination - transform.position;
-			float left = to.magnitude - stoppingDistance;
-			if (left <= 0f || Time.deltaTime <= 0f) { velocity = Vector3.zero; return; }
-			Vector3 step = to.normalized * Mathf.Min(speed * Time.deltaTime, left);
-			transform.position += step;
-			velocity = step / Time.deltaTime;
+			Vector3 from = transform.position, to = _destination - from;
+			float dist = to.magnitude, step = speed * Time.deltaTime;
+			if (dist <= stoppingDistance || step <= 0f) { velocity = Vector3.zero; return; }
+			transform.position = step >= dist ? _destination : from + to * (step / dist);
+			velocity = (transform.position - from) / Time.deltaTime;
 			if (new Vector3(to.x, 0f, to.z).sqrMagnitude > 1e-8f) transform.forward = new Vector3(to.x, 0f, to.z);
 		}
 	}

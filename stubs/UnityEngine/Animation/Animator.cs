@@ -85,6 +85,8 @@ namespace UnityEngine
 			return _parameters.TryGetValue(t.Parameter, out object v) && v.Equals(t.Value);
 		}
 
+		internal (float weight, Vector3 position) LookAt => (_lookAtWeight, _lookAtPosition);
+
 		private void Update()
 		{
 			float dt = Time.deltaTime * speed;
@@ -107,6 +109,8 @@ namespace UnityEngine
 					break;
 				}
 			}
+			// The IK pass of the base layer, where scripts on the animator's object set the look-at.
+			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) StandIn.Lifecycle.Send(mb, "OnAnimatorIK", 0);
 		}
 	}
 }

@@ -44,10 +44,11 @@ namespace UnityEngine
 			{
 				transform.position = start + side;
 				Bounds b = bounds;
-				Collider wall = solids.FirstOrDefault(c => c.bounds.Intersects(b) && c.bounds.max.y > b.min.y + Skin);
+				Collider wall = solids.Where(c => c.bounds.Intersects(b) && c.bounds.max.y > b.min.y + Skin)
+					.OrderBy(c => Entry(b.center - side, b.extents, side, c.bounds)).FirstOrDefault();
 				if (wall != null)
 				{
-					transform.position = start;
+					transform.position = start + side * Entry(b.center - side, b.extents, side, wall.bounds);
 					flags |= CollisionFlags.Sides;
 					hits.Add(Hit(wall, wall.bounds.ClosestPoint(b.center), side));
 				}
@@ -80,12 +81,13 @@ namespace UnityEngine
 			transform.position += new Vector3(0f, dy, 0f);
 
 			isGrounded = (flags & CollisionFlags.Below) != 0;
-			float dt = Time.inFixedTimeStep ? Time.fixedDeltaTime : Time.deltaTime;
-			velocity = dt > 0f ? (transform.position - start) / dt : Vector3.zero;
 			collisionFlags = flags;
+			// As in Unity, the hits are reported during the move, while velocity still holds the last move's.
 			foreach (ControllerColliderHit hit in hits)
 				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
 					Lifecycle.Send(mb, "OnControllerColliderHit", hit);
+			float dt = Time.inFixedTimeStep ? Time.fixedDeltaTime : Time.deltaTime;
+			velocity = dt > 0f ? (transform.position - start) / dt : Vector3.zero;
 			return flags;
 		}
 
@@ -96,6 +98,15 @@ namespace UnityEngine
 		{
 			for (; t != null; t = t.parent) if (t == transform) return true;
 			return false;
+		}
+
+		/// <summary>The share of the side move done when a box (centre c, extents e) first touches the wall.</summary>
+		private static float Entry(Vector3 c, Vector3 e, Vector3 move, Bounds wall)
+		{
+			float t = 0f;
+			if (move.x != 0f) t = Mathf.Max(t, ((move.x > 0f ? wall.min.x - e.x : wall.max.x + e.x) - c.x) / move.x);
+			if (move.z != 0f) t = Mathf.Max(t, ((move.z > 0f ? wall.min.z - e.z : wall.max.z + e.z) - c.z) / move.z);
+			return Mathf.Min(t, 1f);
 		}
 
 		private static bool OverXZ(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.z < b.max.z && a.max.z > b.min.z;

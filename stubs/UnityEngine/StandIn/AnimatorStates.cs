@@ -33,6 +33,9 @@ namespace UnityEngine.StandIn
 			return animator;
 		}
 
+		/// <summary>The look-at weight and position set in the last IK pass.</summary>
+		public static (float weight, Vector3 position) LookAt(this Animator animator) => animator.LookAt;
+
 		/// <summary>Enters the state at once, as Animator.Play does.</summary>
 		public static void Play(this Animator animator, string state, int layer = 0)
 		{
