@@ -16,7 +16,6 @@ using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using UnityEngine.Localization.Tables;
-using LogManager = global::LogManager;
 using Random = UnityEngine.Random;
 
 namespace SELVILIN.OWH
@@ -353,7 +352,7 @@ namespace SELVILIN.OWH
 			{
 				await _controller.ChangeHandedItem(
 					new CharacterHandedItem(new SpawnedItem(handedData.Model, handedData.HandedSpawnPosition, handedData.HandedSpawnRotation),
-						handedData.HandedType, handedData.AnimationType));
+						handedData.HandedType, handedData.AnimationType), true);
 			}
 		}
 

@@ -11,6 +11,7 @@ using SELVILIN.Story;
 using Controller;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using Action = System.Action;
 
 namespace SELVILIN.OWH
 {
