@@ -3,6 +3,7 @@ using FMOD.StandIn;
 using Ink;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -15,14 +16,20 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void InkSourcesFromAddressablesCompileWithTheirIncludes()
 		{
-			var handler = new TextAssetFileHandler();
-			Await(handler.Load().ContinueWith(_ => 0));
-			var story = new Compiler(handler.LoadInkFileContents("MAIN"), new Compiler.Options { fileHandler = handler }).Compile();
-			story.BindExternalFunction("SetSpeakerNarrator", (System.Action<string, string>)((a, b) => { }));
+			string data = Addressables.DataFolder;
+			Addressables.DataFolder = Directory.CreateTempSubdirectory().FullName;
+			try
+			{
+				string story = Directory.CreateDirectory(Path.Combine(Addressables.DataFolder, "Story")).FullName;
+				File.WriteAllText(Path.Combine(story, "MAIN.ink"), "INCLUDE Ch1\\Intro.ink\n-> Intro\n");
+				File.WriteAllText(Path.Combine(story, "Intro.ink"), "=== Intro ===\nIntro_01\n-> END\n");
+				var handler = new TextAssetFileHandler();
+				Await(handler.Load().ContinueWith(_ => 0));
 
-			story.ChoosePathString("Prologue");
-			Assert.Equal("Intro_01", story.Continue().Trim());
-			Assert.Equal("Intro", TextAssetFileHandler.ResolveInkFileName("Ch1\\Intro.ink"));
+				var compiled = new Compiler(handler.LoadInkFileContents("MAIN"), new Compiler.Options { fileHandler = handler }).Compile();
+				Assert.Equal("Intro_01", compiled.Continue().Trim());
+			}
+			finally { Addressables.DataFolder = data; }
 		}
 
 		[Fact]
