@@ -1,5 +1,8 @@
 using System.Threading.Tasks;
+using SELVILIN.Clues;
 using SELVILIN.OWH;
+using Attribute = SELVILIN.OWH.Attribute;
+using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -24,6 +27,59 @@ namespace SELVILIN.Tests
 					.Set("_states", new[] { new OWHGauge.GaugeState { threshold = 0.2f, background = LOW }, new OWHGauge.GaugeState { threshold = 1f, background = FULL },
 						new OWHGauge.GaugeState { threshold = 0.5f, background = MID } });
 			return (gauge, text, fill, background);
+		}
+
+		[Fact]
+		public void NeedRaisesTheBandsItFallsThroughAndKeepsTheLowestReached()
+		{
+			var needs = new NeedState();
+			needs.Health.MaxValue = 20;
+			int changes = 0, lows = 0;
+			needs.Health.OnValueChange += () => changes++;
+			needs.Health.OnLowState += () => lows++;
+
+			needs.Health.Value = 11;
+			Assert.Equal((FillState.Mid, 0.55f), (needs.Health.State, needs.Health.PercentValue));
+			needs.Health.Value = -3;
+			Assert.Equal((FillState.VeryLow, 0f, 1), (needs.Get(NeedType.health).State, needs.Health.Value, lows));
+			needs.Health.Value = 15;
+			needs.Health.Value = 5;
+			Assert.Equal((FillState.Low, 2, 4), (needs.Health.State, lows, changes));
+		}
+
+		[Fact]
+		public void PlayerFrameShowsTheNeedsOnItsGaugesOnceGivenThem()
+		{
+			var needs = new NeedState();
+			needs.Health.MaxValue = 10;
+			var (health, healthText, healthFill, _) = Gauge();
+			var (moral, moralText, _, _) = Gauge();
+			PlayerFrameUI frame;
+			using (Engine.Loading())
+				frame = Scene.Add<PlayerFrameUI>().Set("_characterFace", Scene.Add<Image>()).Set("_healthGauge", health).Set("_moralGauge", moral);
+
+			frame.Init(needs, FULL);
+			needs.Health.Value = 4;
+			Assert.True(Engine.RunUntil(() => healthText.text == "4" && moralText.text == "100", 200));
+			Assert.Equal(0.4f, healthFill.fillAmount, 4);
+			Assert.Same(FULL, frame.CharacterSprite);
+		}
+
+		private static T Icon<T>(object pType, Sprite pIcon) where T : struct => (T)((object)new T()).Set("_type", pType).Set("_icon", pIcon);
+
+		[Fact]
+		public void SkillAndAttributeIconsAndCluesComeFromTheSceneGameData()
+		{
+			Sprite melee = Sprite.Blank("melee"), mind = Sprite.Blank("mind");
+			Clue clue = ScriptableObject.CreateInstance<Clue>();
+			GameData data = ScriptableObject.CreateInstance<GameData>().Set("_skillIcons", new[] { Icon<GameData.SkillIcon>(Skill.SkillType.Melee, melee) })
+				.Set("_attributeIcons", new[] { Icon<GameData.AttributeIcon>(Attribute.AttributeType.Mind, mind) }).Set("<Clues>k__BackingField", new[] { clue });
+			using (Engine.Loading())
+				Scene.Add<StaticReferenceManager>().Set("_data", data);
+
+			var attribute = new Attribute(Attribute.AttributeType.Mind, 30);
+			Assert.Equal((melee, mind, null), (new Skill(Skill.SkillType.Melee, attribute, Exp.Beginner).Icon, attribute.Icon, new Skill(Skill.SkillType.Stealth, attribute, Exp.Beginner).Icon));
+			Assert.Equal(new[] { clue }, StaticReferenceManager.Instance.Clues);
 		}
 
 		[Fact]
