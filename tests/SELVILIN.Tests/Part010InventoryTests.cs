@@ -277,5 +277,29 @@ namespace SELVILIN.Tests
 			DeviceInput.PressAndRelease("<Keyboard>/q");
 			Assert.Equal(new[] { item }, screen.Consumed);
 		}
+		[Fact]
+		public void CharacterTellsItsInventoryListenersOfUnitsAddedAndRemovedUntilTheyLeave()
+		{
+			var inventory = new OWHInventory().Set("_itemsParent", new GameObject("Carried"));
+			var volume = Scene.Add<UnityEngine.Rendering.Volume>();
+			volume.sharedProfile = ScriptableObject.CreateInstance<UnityEngine.Rendering.VolumeProfile>();
+			var bag = Data(1, 1, pWeight: 2).Set("_xSlotCapacity", (byte)2).Set("_ySlotCapacity", (byte)2);
+			OWHPlayerCharacter player;
+			using (Engine.Loading())
+				player = Scene.Add<OWHPlayerCharacter>().Set("_inventory", inventory).Set("_bagData", bag).Set("_volumeProfile", volume);
+			ICharacterWithInventory owner = player;
+			var told = new List<string>();
+			System.Action<BaseItem, int> added = (i, n) => told.Add("+" + n);
+			System.Action<BaseItem> removed = i => told.Add("-" + i.Quantity);
+
+			owner.AddListenerToInventory(added, removed);
+			player.AddItemToInventory(Item(Data(7, 5, pWeight: 1), 3));
+			inventory.RemoveXUnitsOfItem(owner.InventoryItems[0], 1);
+			owner.RemoveListenerToInventory(added, removed);
+			player.AddItemToInventory(Item(Data(7, 5, pWeight: 1), 1));
+
+			Assert.Equal(new[] { "+3", "-2" }, told);
+			Assert.Equal((3, 5f), (player.ItemCountByID[7], inventory.Weight));
+		}
 }
 }
