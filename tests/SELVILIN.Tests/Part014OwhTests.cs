@@ -1,8 +1,10 @@
+using System.Linq;
 using System.Threading.Tasks;
 using SELVILIN.Clues;
 using SELVILIN.OWH;
 using Attribute = SELVILIN.OWH.Attribute;
 using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
+using static SELVILIN.RPG.BaseTest;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -27,6 +29,77 @@ namespace SELVILIN.Tests
 					.Set("_states", new[] { new OWHGauge.GaugeState { threshold = 0.2f, background = LOW }, new OWHGauge.GaugeState { threshold = 1f, background = FULL },
 						new OWHGauge.GaugeState { threshold = 0.5f, background = MID } });
 			return (gauge, text, fill, background);
+		}
+
+		private static CharacterProfileData Data(int pEndurance = 47, int pMind = 35)
+		{
+			CharacterProfileData lData = ScriptableObject.CreateInstance<CharacterProfileData>();
+			lData.Set("_strength", new AttributeData(Attribute.AttributeType.Strength, 40)).Set("_endurance", new AttributeData(Attribute.AttributeType.Endurance, pEndurance))
+				.Set("_dexterity", new AttributeData(Attribute.AttributeType.Dexterity, 30)).Set("_agility", new AttributeData(Attribute.AttributeType.Agility, 50))
+				.Set("_mind", new AttributeData(Attribute.AttributeType.Mind, pMind)).Set("_melee", new SkillData(Skill.SkillType.Melee, Exp.Amateur))
+				.Set("_shooting", new SkillData(Skill.SkillType.Shooting, Exp.Untrained)).Set("_stealth", new SkillData(Skill.SkillType.Stealth, Exp.Expert));
+			return lData;
+		}
+
+		[Fact]
+		public void ProfileFromDataTakesItsValuesAndDerivesLifeMoralAndSecondaryAttributes()
+		{
+			var profile = new Profile(Data(), 3);
+
+			Assert.Equal(new[] { 40, 47, 30, 50, 22, 22, 35 }, profile.Attributes.Select(a => a.ActualValue));
+			Assert.Equal((50, 15, 80, 11), (profile.Melee.Value, profile.Shooting.Value, profile.Stealth.Value, profile.Perception.Value));
+			Assert.Equal((12, 12, 10, 10, 4, 4), (profile.Hp, profile.HpMax, profile.Moral, profile.MoralMax, profile.Physical.Value, profile.Resistance.Value));
+			Assert.Equal((3, 1, 0), (profile.ReRollNumber, profile.Level, profile.Xp));
+		}
+
+		[Fact]
+		public void DefaultProfileBindsSkillsAsTheDataDoesAndStartsWithFullMoral()
+		{
+			var profile = new Profile();
+			var fromData = new Profile(Data());
+
+			Assert.All(profile.Skills, s => Assert.Equal(20, s.Value));
+			Assert.Equal(fromData.Skills.Select(s => fromData.Attributes.ToList().IndexOf((Attribute)s.RelatedAttribute)),
+				profile.Skills.Select(s => profile.Attributes.ToList().IndexOf((Attribute)s.RelatedAttribute)));
+			Assert.Equal((10, 9, 1f), (profile.HpMax, profile.MoralMax, profile.MoralPercent));
+		}
+
+		[Fact]
+		public void ResistanceAbsorbsDamageWithoutNegativeHitsAndMoralRaisesZeroThenNegative()
+		{
+			var profile = new Profile(Data());
+			int zero = 0, negative = 0;
+			profile.OnZeroMoral += () => zero++;
+			profile.OnNegativeMoral += () => negative++;
+
+			Assert.Equal((0, 12), (profile.TakeDamage(3), profile.Hp));
+			Assert.Equal((5, 7), (profile.TakeDamage(9), profile.Hp));
+			profile.DecreaseMoral(-10);
+			profile.DecreaseMoral(-1);
+			profile.IncreaseMoral(50);
+			Assert.Equal((1, 1, 10), (zero, negative, profile.Moral));
+		}
+
+		[Fact]
+		public void LevelUpRaisesAttributesByFiveAndSkillsByOneExpertise()
+		{
+			var profile = new Profile(Data());
+			profile.EarnExp(600);
+
+			profile.LevelUp(new[] { profile.Mind }, new[] { profile.Melee });
+			Assert.Equal((5, 0, 40, Exp.Professional, 60), (profile.Level, profile.Xp, profile.Mind.ActualValue, profile.Melee.Exp, profile.Melee.Value));
+		}
+
+		[Fact]
+		public void ProfileTestsPreviewTheirTargetAndRollOnlyWhenResolved()
+		{
+			var profile = new Profile(Data());
+
+			var preview = profile.PerceptionTest(Difficulty.Easy, false);
+			var test = profile.MeleeTest(Difficulty.Hard, true);
+			Assert.Equal((31, 0), (preview.TargetValue, preview.ResultValue));
+			Assert.Equal(30, test.TargetValue);
+			Assert.InRange(test.ResultValue, 1, 100);
 		}
 
 		[Fact]
