@@ -44,11 +44,29 @@ namespace SELVILIN.Tests
 			}
 		}
 
+		/// <summary>001's audio manager with the footstep, lighter and world parameters the characters use.</summary>
 		internal static AudioManager Audio()
 		{
 			using (Engine.Loading())
-				return Scene.Add<AudioManager>().Set("_footstepWalkGrass", "event:/FOLEY/WalkGrass").Set("_footstepRunDirt", "event:/FOLEY/RunDirt")
-					.Set("_lighterFireAudio", "event:/FOLEY/LighterFire").Set("_locationParameter", "Location").Set("_wavesDistanceGlobalParameter", "Waves");
+				return Part001AudioTests.Audio().Set("_footstepRunDirt", "event:/FOLEY/RunDirt").Set("_lighterFireAudio", "event:/FOLEY/LighterFire")
+					.Set("_locationParameter", "Location").Set("_wavesDistanceGlobalParameter", "Waves");
+		}
+
+		/// <summary>A zone as the level holds it: a 1 m trigger box, 1 m up, at the given z.</summary>
+		private static T Zone<T>(float pZ) where T : Component
+		{
+			var zone = new GameObject(typeof(T).Name);
+			zone.transform.position = new Vector3(0, 1, pZ);
+			zone.AddComponent<BoxCollider>().isTrigger = true;
+			return zone.AddComponent<T>();
+		}
+
+		/// <summary>A destroyable zone as the story's own (017 StoryTrigger) closes it.</summary>
+		public class Gate : DestroyableTrigger { }
+
+		public class LockablePlayer : MonoBehaviour, IPlayer
+		{
+			public bool LockInput { get; set; }
 		}
 
 		[Fact]
@@ -273,6 +291,51 @@ namespace SELVILIN.Tests
 			Assert.NotNull(Device.Last("event:/FOLEY/LighterFire"));
 			events.InvokeEvent(1);
 			Assert.Equal(1, invoked);
+		}
+
+		[Fact]
+		public void RunningThroughZonesSetsTheirSoundsDestroysTheGateAndPicksUpTheTerrain()
+		{
+			AudioManager audio = Audio();
+			var player = Character<PlayerCharacterController>(Vector3.zero);
+			Zone<Biome>(2).Set("_sound", AudioManager.SoundLocation.Crypt);
+			Zone<WaveDistanceTrigger>(4).Set("_waveDistance", 30f);
+			var wall = new GameObject("Wall");
+			Gate gate = Zone<Gate>(6).Set("_toDestroyOnTriggerGo", new[] { wall });
+			gate.DestroyOnTrigger = true;
+			Terrain terrain = Zone<Terrain>(8);
+			int entered = 0;
+			var onTerrain = terrain.gameObject.AddComponent<BaseTrigger>();
+			onTerrain.OnTrigger = new UnityEvent<PlayerCharacterController>();
+			onTerrain.OnTrigger.AddListener(p => entered++);
+			Engine.Step();
+
+			player.SetMoove(Vector3.forward);
+			Engine.Step(250);
+			Assert.Equal((AudioManager.SoundLocation.Crypt, 30f), (audio.Location, audio.WavesDistance));
+			Assert.True(wall == null && gate == null);
+			Assert.Equal((terrain, 0), (player.ActualTerrain, entered));
+		}
+
+		[Fact]
+		public void PositionTriggerKeepsTheEntryAndWalksThePlayerBackWithInputLocked()
+		{
+			var player = Character<PlayerCharacterController>(Vector3.zero);
+			var input = player.gameObject.AddComponent<LockablePlayer>();
+			var trigger = Zone<PositionTrigger>(3);
+			Vector3? entry = null;
+			trigger.OnTrigger = new UnityEvent<PlayerCharacterController>();
+			trigger.OnTrigger.AddListener(p => entry ??= p.transform.position);
+			Engine.Step();
+			player.SetMoove(Vector3.forward);
+			Engine.Step(150);
+			player.ResetMoove();
+
+			trigger.MovePlayerToCapturedPos(player);
+			Assert.True(input.LockInput);
+			Assert.True(Engine.RunUntil(() => !input.LockInput, 200));
+			Assert.True(player.transform.position == entry.Value);
+			Assert.InRange(entry.Value.z, 1.9f, 2.1f);
 		}
 
 		[Fact]
