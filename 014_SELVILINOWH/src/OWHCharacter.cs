@@ -92,6 +92,7 @@ namespace SELVILIN.OWH
 						LogManager.Gameplay.Log(
 							$"{Name} finish Actual Action {_actualAction} change from next action {_nextAction}");
 						_actualAction = _nextAction;
+						_nextAction = ActionType.Nothing;
 						ChangeAction();
 					}
 					else

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using SELVILIN.AI;
 using SELVILIN.Clues;
 using SELVILIN.OWH;
 using Attribute = SELVILIN.OWH.Attribute;
@@ -100,6 +102,75 @@ namespace SELVILIN.Tests
 			Assert.Equal((31, 0), (preview.TargetValue, preview.ResultValue));
 			Assert.Equal(30, test.TargetValue);
 			Assert.InRange(test.ResultValue, 1, 100);
+		}
+
+		/// <summary>An NPC as a scene holds it: brain, profile data, inventory, animator and face.</summary>
+		private static OWHAICharacter Npc(string pName)
+		{
+			using (Engine.Loading())
+			{
+				OWHAICharacter npc = Scene.Add<OWHAICharacter>(pName);
+				BlendShapeWeight face = npc.gameObject.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", npc.gameObject.AddComponent<SkinnedMeshRenderer>());
+				return npc.Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", pName)).Set("_profileData", Data())
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", npc.gameObject.AddComponent<Animator>())
+					.Set("_blendShapeWeight", face);
+			}
+		}
+
+		[Fact]
+		public void HelpersAddABonusGradedByTheirOwnChance()
+		{
+			OWHAICharacter hero = Npc("Hero"), bob = Npc("Bob"), ann = Npc("Ann");
+
+			var test = hero.Profile.StrengthTest(Difficulty.Normal, false, new OWHCharacter[] { bob, ann });
+			Assert.Equal(new[] { ("ModifierAssist_Bob", 20), ("ModifierAssist_Ann", 20) }, test.Modifiers.Select(m => (m.KeyName, m.Value)));
+			Assert.Equal(80, test.TargetValue);
+			Assert.Equal(new[] { 5, 10, 25, 30 }, new[] { (19, Difficulty.QuiteHard), (30, Difficulty.Hard), (40, Difficulty.Easy), (50, Difficulty.Easy) }
+				.Select(t => hero.Profile.AssistBonus(new AttributeTest(new Attribute(Attribute.AttributeType.Mind, t.Item1), t.Item2))));
+		}
+
+		[Fact]
+		public void DamageAndMoralInPlayReachTheNeedsAndTheirBands()
+		{
+			Part001AudioTests.Audio();
+			OWHAICharacter npc = Npc("Bob");
+			npc.Load();
+
+			Assert.Equal((0, 5), (npc.TakeDamage(3), npc.TakeDamage(9)));
+			Assert.Equal(-6, npc.ChangeMoral(-6));
+			Assert.Equal((7f, FillState.Mid), (npc.Needs.Health.Value, npc.Needs.Health.State));
+			Assert.Equal((4f, FillState.Mid), (npc.Needs.Moral.Value, npc.Needs.Moral.State));
+			npc.ChangeMoral(-2);
+			Assert.Equal(FillState.Low, npc.Needs.Moral.State);
+		}
+
+		[Fact]
+		public void OneActionRunsAndTheLatestRequestWaitsForIt()
+		{
+			OWHAICharacter npc = Npc("Bob");
+			var changes = new List<OWHCharacter.ActionType>();
+			npc.ActionChanged += (a, _) => changes.Add(a);
+
+			npc.ActualAction = OWHCharacter.ActionType.Collect;
+			npc.ActualAction = OWHCharacter.ActionType.Sleep;
+			npc.ActualAction = OWHCharacter.ActionType.Collect;
+			npc.ActualAction = OWHCharacter.ActionType.Nothing;
+			Assert.Equal((OWHCharacter.ActionType.Collect, 2), (npc.ActualAction, changes.Count));
+			npc.ActualAction = OWHCharacter.ActionType.Nothing;
+			Assert.Equal(OWHCharacter.ActionType.Nothing, npc.ActualAction);
+			npc.ChooseAction();
+			Assert.Contains(npc.ActualAction, new[] { OWHCharacter.ActionType.Collect, OWHCharacter.ActionType.Sleep });
+		}
+
+		[Fact]
+		public void EmotionsReachTheBrainAndTheStrongestShowsOnTheFace()
+		{
+			OWHAICharacter npc = Npc("Bob");
+
+			npc.TriggerEmotion("Anger", 0.9f);
+			npc.TriggerEmotion("Boredom", 0.5f);
+			Assert.Equal((0.9f, EmotionalState.Emotion.Anger), (npc.Entity.Anger, npc.HigherTriggeredEmotion));
+			Assert.Equal(90f, npc.GetComponent<BlendShapeWeight>().Anger, 3);
 		}
 
 		[Fact]
