@@ -35,16 +35,22 @@ namespace SELVILIN.Tests
 				return Scene.Add<AudioManager>().Set("_cursorEvent", "event:/UI/Cursor").Set("_typeWritting", "event:/UI/Type").Set("_combatEvent", "event:/C").Set("_angryAlphaMale", "event:/M");
 		}
 
+		/// <summary>A notification displayer with its model and parent, as the game canvas holds it.</summary>
+		internal static NotificationDisplayer Notifications(out RectTransform pParent)
+		{
+			var model = new GameObject("Notification", typeof(RectTransform));
+			model.SetActive(false);
+			model.AddComponent<UINotification>().Set("_image", Child<Image>(model)).Set("_text", Child<TextMeshProUGUI>(model)).Set("_canvasGroup", model.AddComponent<CanvasGroup>());
+			pParent = (RectTransform)new GameObject("Notifications", typeof(RectTransform)).transform;
+			return Scene.Add<NotificationDisplayer>().Set("_notificationModel", model).Set("_notificationParent", pParent);
+		}
+
 		[Fact]
 		public void NotificationsShowTheirTextFadeAwayAndAreReused()
 		{
 			Scene.Localization();
 			Audio().Set("_notification", "event:/UI/Notification");
-			var model = new GameObject("Notification", typeof(RectTransform));
-			model.SetActive(false);
-			model.AddComponent<UINotification>().Set("_image", Child<Image>(model)).Set("_text", Child<TextMeshProUGUI>(model)).Set("_canvasGroup", model.AddComponent<CanvasGroup>());
-			var parent = (RectTransform)new GameObject("Notifications", typeof(RectTransform)).transform;
-			var displayer = Scene.Add<NotificationDisplayer>().Set("_notificationModel", model).Set("_notificationParent", parent);
+			var displayer = Notifications(out RectTransform parent);
 
 			Task first = displayer.ShowNotification(new Found());
 			Engine.Step(10);

@@ -4,11 +4,15 @@ using System.Threading.Tasks;
 using SELVILIN.AI;
 using SELVILIN.Clues;
 using SELVILIN.OWH;
+using SELVILIN.Story;
 using Attribute = SELVILIN.OWH.Attribute;
 using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
 using static SELVILIN.RPG.BaseTest;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -171,6 +175,128 @@ namespace SELVILIN.Tests
 			npc.TriggerEmotion("Boredom", 0.5f);
 			Assert.Equal((0.9f, EmotionalState.Emotion.Anger), (npc.Entity.Anger, npc.HigherTriggeredEmotion));
 			Assert.Equal(90f, npc.GetComponent<BlendShapeWeight>().Anger, 3);
+		}
+
+		/// <summary>The player as the game scene holds it, loaded from its character data.</summary>
+		private static OWHPlayerCharacter Player(out RectTransform pNotifications)
+		{
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			GameObject model = new GameObject("Model"), camera = new GameObject("Camera") { tag = "MainCamera" };
+			model.AddComponent<Animator>();
+			model.AddComponent<AnimationUtility>();
+			new GameObject("mixamorig:Jaw").transform.SetParent(model.transform);
+			camera.AddComponent<Camera>();
+			var effects = ScriptableObject.CreateInstance<VolumeProfile>();
+			effects.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
+			var (health, _, _, _) = Gauge();
+			var (moral, _, _, _) = Gauge();
+			var go = new GameObject("Player");
+			OWHPlayerCharacter player;
+			using (Engine.Loading())
+			{
+				var controller = go.AddComponent<PlayerCharacterController>().Set("_characterController", go.AddComponent<CharacterController>())
+					.Set("_agent", go.AddComponent<NavMeshAgent>()).Set("_navMeshObstacle", go.AddComponent<NavMeshObstacle>());
+				var volume = go.AddComponent<Volume>();
+				volume.sharedProfile = effects;
+				player = go.AddComponent<OWHPlayerCharacter>().Set("_controller", controller).Set("_volumeProfile", volume).Set("_cameraTransform", camera.transform)
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_notificationDisplayer", Part001UiTests.Notifications(out pNotifications))
+					.Set("_frame", Scene.Add<PlayerFrameUI>().Set("_characterFace", Scene.Add<Image>()).Set("_healthGauge", health).Set("_moralGauge", moral))
+					.Set("_cameraController", Scene.Add<CinemachineFPController>().Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
+			}
+			player.LoadPlayer(ScriptableObject.CreateInstance<CharacterData>().Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", "Ana"))
+				.Set("_profileData", Data()).Set("_model", model).Set("_character", StoryCharacter.CharacterEnum.Margaret).Set("<NormalFace>k__BackingField", FULL));
+			return player;
+		}
+
+		[Fact]
+		public void LoadedPlayerTakesItsDataModelAndNeedsAndShowsThemOnTheHud()
+		{
+			var player = Player(out _);
+
+			Assert.Equal((true, "Ana", StoryCharacter.CharacterEnum.Margaret), (player.gameObject.activeSelf, player.Name, player.CharEnum));
+			Assert.Equal((12, 3, 12f, 10f), (player.Profile.Hp, player.Profile.ReRollNumber, player.Needs.Health.Value, player.Needs.Moral.Value));
+			Assert.Equal("mixamorig:Jaw", player.Controller.TargetToBeLooked.name);
+			Assert.Same(FULL, GameObject.Find("PlayerFrameUI").GetComponent<PlayerFrameUI>().CharacterSprite);
+		}
+
+		[Fact]
+		public void CredibilityChangesAreNotifiedAndZeroIsRaised()
+		{
+			var player = Player(out RectTransform notifications);
+			int zero = 0;
+			player.OnPlayerZeroCredibility += () => zero++;
+			player.InitialiseCredibility(2);
+
+			player.Credibility = 3;
+			player.Credibility = 0;
+			player.Credibility = 0;
+			Engine.Step();
+			Assert.Equal(new[] { "Your credibility has increased", "Your credibility has decreased" }, notifications.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+			Assert.Equal((0, 1), (player.Credibility, zero));
+		}
+
+		[Fact]
+		public void DialogLocksInputAndReturnsToTheModeAskedFor()
+		{
+			var player = Player(out _);
+			var modes = new List<OWHPlayerCharacter.PlayerMode>();
+			player.OnPlayerModeChange += modes.Add;
+			player.GetComponent<Volume>().profile.TryGet(out DepthOfField depth);
+
+			_ = player.SetMode(OWHPlayerCharacter.PlayerMode.Investigation);
+			player.InDialog = true;
+			Assert.True(Engine.RunUntil(() => player.Mode == OWHPlayerCharacter.PlayerMode.Dialog, 30));
+			Assert.True(player.LockInput);
+			player.ReturnToModeAfterDialog();
+			player.InDialog = false;
+			Assert.True(Engine.RunUntil(() => player.Mode == OWHPlayerCharacter.PlayerMode.Character, 30));
+			Assert.Equal((false, true), (player.LockInput, depth.active));
+			Assert.Equal(new[] { OWHPlayerCharacter.PlayerMode.Investigation, OWHPlayerCharacter.PlayerMode.Dialog, OWHPlayerCharacter.PlayerMode.Character }, modes);
+		}
+
+		[Fact]
+		public void FlashAndDamageShowOnTheScreenEffects()
+		{
+			var player = Player(out _);
+			VolumeProfile effects = player.GetComponent<Volume>().profile;
+			effects.TryGet(out ColorAdjustments flash);
+			effects.TryGet(out Vignette vignette);
+			flash.active = false;
+
+			Task flashing = player.Flash(0.2f);
+			Assert.True(flash.active);
+			Assert.True(Engine.RunUntil(() => flashing.IsCompleted, 15));
+			Assert.False(flash.active);
+			player.TakeDamage(9);
+			Engine.Step(10);
+			Assert.Equal(Color.red, vignette.color.value);
+			Assert.InRange(vignette.intensity.value, 0.15f, 0.3f);
+			Engine.Step(20);
+			Assert.Equal(0f, vignette.intensity.value);
+		}
+
+		[Fact]
+		public void IntroducedNpcsAndFoundCluesGoToTheDiaryOnceAndCanBeViewed()
+		{
+			var player = Player(out _);
+			OWHAICharacter bob = Npc("Bob");
+			Clue clue = ScriptableObject.CreateInstance<Clue>();
+			clue.ID = 12;
+			int introduced = 0, found = 0;
+			player.OnNPCIntroduce += () => introduced++;
+			player.OnClueAdded += _ => found++;
+			string unknown = bob.SpeakerName;
+
+			bob.IntroduceMe(player);
+			bob.IntroduceMe(player);
+			player.AddClue(clue);
+			player.AddClue(clue);
+			Assert.Equal((BaseStoryCharacter.UNKNOW_SPEAKER_NAME, "Bob", 1, 1), (unknown, bob.SpeakerName, introduced, found));
+			Assert.Equal((true, false, true), (player.KnowNPC(bob), player.HasBeenViewedNPC(bob), player.HaveClue(clue)));
+			player.ViewNPC(bob);
+			player.ViewClue(clue);
+			Assert.Equal((true, true, 1), (player.HasBeenViewedNPC(bob), player.HasBeenViewedClue(clue), player.CluesCount));
 		}
 
 		[Fact]
