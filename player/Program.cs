@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -14,19 +15,28 @@ namespace SELVILIN.Player
 {
 	public static class Program
 	{
+		/// <summary>Where the answers to the commands go.</summary>
+		public static System.IO.TextWriter Out = Console.Out;
+
 		public static int Main(string[] args)
 		{
-			Engine.Reset();
-			Scenes.RegisterAll();
-			SceneManager.LoadScene(0);
-			Engine.Step();
-			Console.WriteLine("SELVILIN player. Commands: frames <n>, screen, click <object>, select <object>, type <text>, submit, cancel, move <left|right|up|down>, quit");
+			Start();
+			Console.WriteLine("SELVILIN player. Commands: frames <n>, screen, click <object>, select <object>, type <text>, submit, cancel, move <left|right|up|down>, key <name>, choose <n>, quit");
 			string line;
 			while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 			{
 				if (!Run(line.Trim())) break;
 			}
 			return 0;
+		}
+
+		/// <summary>A fresh engine with the scenes of the build registered and the first one loaded.</summary>
+		public static void Start()
+		{
+			Engine.Reset();
+			Scenes.RegisterAll();
+			SceneManager.LoadScene(0);
+			Engine.Step();
 		}
 
 		/// <summary>Runs one typed command; false once the player quits.</summary>
@@ -41,13 +51,13 @@ namespace SELVILIN.Player
 					Engine.Step(int.TryParse(arg, out int n) && n > 0 ? n : 1);
 					break;
 				case "screen":
-					Console.WriteLine(Screen());
+					Out.WriteLine(Screen());
 					break;
 				case "click":
 				case "select":
 				{
 					GameObject target = UIInput.Find(arg);
-					if (target == null) { Console.WriteLine("Nothing active is called " + arg); break; }
+					if (target == null) { Out.WriteLine("Nothing active is called " + arg); break; }
 					if (parts[0] == "click") UIInput.Click(target);
 					else EventSystem.current?.SetSelectedGameObject(target);
 					Engine.Step();
@@ -56,7 +66,7 @@ namespace SELVILIN.Player
 				case "type":
 				{
 					TMP_InputField field = EventSystem.current?.currentSelectedGameObject?.GetComponent<TMP_InputField>();
-					if (field == null) { Console.WriteLine("No input field is selected"); break; }
+					if (field == null) { Out.WriteLine("No input field is selected"); break; }
 					field.text = arg;
 					Engine.Step();
 					break;
@@ -65,32 +75,71 @@ namespace SELVILIN.Player
 				case "cancel": UIInput.Cancel(); Engine.Step(); break;
 				case "move":
 					if (Enum.TryParse(arg, true, out MoveDirection dir)) { UIInput.Move(dir); Engine.Step(); }
-					else Console.WriteLine("move left, right, up or down");
+					else Out.WriteLine("move left, right, up or down");
 					break;
+				case "key":
+					Key(arg);
+					break;
+				case "choose":
+				{
+					ChoiceBtn[] choices = Choices();
+					if (!int.TryParse(arg, out int c) || c < 1 || c > choices.Length)
+						Out.WriteLine(choices.Length == 0 ? "No choice is shown" : "Choose a number from 1 to " + choices.Length);
+					else { UIInput.Click(choices[c - 1].gameObject); Engine.Step(); }
+					break;
+				}
 				case "quit":
 					Application.Quit();
 					return false;
 				default:
-					Console.WriteLine("Unknown command: " + parts[0]);
+					Out.WriteLine("Unknown command: " + parts[0]);
 					break;
 			}
 			return !Engine.QuitRequested;
 		}
 
-		/// <summary>What a person would see: the active scene's active objects, with their texts and controls.</summary>
+		private static readonly Regex KeyName = new Regex(@"^([a-z0-9]|f([1-9]|1[0-2])|space|enter|escape|tab|backspace|delete|home|end|(up|down|left|right)Arrow|(left|right)(Shift|Ctrl|Alt)|page(Up|Down)|numpadEnter)$");
+
+		/// <summary>A keyboard key (or a control path such as "&lt;Gamepad&gt;/buttonSouth") pressed for one frame, then released.</summary>
+		private static void Key(string name)
+		{
+			string path = name.Contains('/') ? name : "<Keyboard>/" + name;
+			if (!name.Contains('/') && !KeyName.IsMatch(name)) { Out.WriteLine("No key is called " + name + " (e.g. space, enter, escape, a, leftArrow)"); return; }
+			try { DeviceInput.Press(path); }
+			catch (ArgumentException e) { Out.WriteLine(e.Message); return; }
+			Engine.Step();
+			DeviceInput.Release(path);
+			Engine.Step();
+		}
+
+		/// <summary>The story choices shown, in their order on screen.</summary>
+		private static ChoiceBtn[] Choices() => Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects())
+			.SelectMany(g => g.GetComponentsInChildren<ChoiceBtn>()).Where(b => b.isActiveAndEnabled).ToArray();
+
+		/// <summary>What a person would see: the texts and controls of the active objects of each loaded scene.</summary>
 		public static string Screen()
 		{
-			var lines = new List<string> { "[scene " + SceneManager.GetActiveScene().name + "]" };
-			foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects().Where(g => g.activeInHierarchy))
-				Describe(root.transform, 0, lines);
+			var lines = new List<string>();
+			for (int i = 0; i < SceneManager.sceneCount; i++)
+			{
+				Scene scene = SceneManager.GetSceneAt(i);
+				lines.Add("[scene " + scene.name + "]");
+				foreach (GameObject root in scene.GetRootGameObjects().Where(g => g.activeSelf))
+					Describe(root.transform, 1, lines);
+			}
 			return string.Join(Environment.NewLine, lines);
 		}
 
-		private static void Describe(Transform t, int depth, List<string> lines)
+		/// <summary>Adds the object's line if it or an active child shows something; false if nothing is shown.</summary>
+		private static bool Describe(Transform t, int depth, List<string> lines)
 		{
-			lines.Add(new string(' ', depth * 2) + t.gameObject.name + Shows(t.gameObject));
+			int at = lines.Count;
+			string shows = Shows(t.gameObject);
+			bool any = shows != "";
 			foreach (Transform child in t)
-				if (child.gameObject.activeSelf) Describe(child, depth + 1, lines);
+				if (child.gameObject.activeSelf) any |= Describe(child, depth + 1, lines);
+			if (any) lines.Insert(at, new string(' ', depth * 2) + t.gameObject.name + shows);
+			return any;
 		}
 
 		private static string Shows(GameObject go)
@@ -100,7 +149,7 @@ namespace SELVILIN.Player
 			foreach (Component c in go.GetComponents<Component>())
 				switch (c)
 				{
-					case TMP_Text text when text.enabled: s += " \"" + text.GetParsedText() + "\""; break;
+					case TMP_Text text when text.enabled && text.GetParsedText() != "": s += " \"" + text.GetParsedText() + "\""; break;
 					case TMP_InputField field: s += " [input \"" + field.text + "\"]"; break;
 					case TMP_Dropdown drop: s += " [dropdown " + string.Join("|", drop.options.Select(o => o.text)) + " = " + drop.value + "]"; break;
 					case Slider slider: s += " [slider " + slider.value + "]"; break;

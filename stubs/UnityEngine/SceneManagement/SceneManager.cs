@@ -83,6 +83,10 @@ namespace UnityEngine.SceneManagement
 			_active = scene;
 			return true;
 		}
+		/// <summary>The loaded scenes, in load order (DontDestroyOnLoad not counted, as in Unity).</summary>
+		public static int sceneCount => Loaded().Length;
+		public static Scene GetSceneAt(int index) => new Scene(Loaded()[index]);
+		private static int[] Loaded() => _scenes.Where(s => s.Value.Loaded && s.Key != _dontDestroy.Handle).Select(s => s.Key).OrderBy(h => h).ToArray();
 		public static Scene GetSceneByName(string name) => new Scene(_scenes.FirstOrDefault(s => s.Value.Loaded && s.Value.Name == name).Key);
 		public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(_scenes.FirstOrDefault(s => s.Value.Loaded && s.Value.BuildIndex == buildIndex).Key);
 
