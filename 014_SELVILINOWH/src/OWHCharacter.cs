@@ -6,19 +6,16 @@ using System.Threading.Tasks;
 using SELVILIN.AI;
 using SELVILIN.Async;
 using SELVILIN.Extensions;
-using SELVILIN.Extensions.CustomDelegate;
+using static SELVILIN.Extensions.CustomDelegate;
 using SELVILIN.Localization;
-using SELVILIN.Logger;
 using SELVILIN.RPG;
-using SELVILIN.RPG.Rules;
+using static SELVILIN.RPG.Rules;
 using SELVILIN.Story;
 using SELVILIN.UI;
-using SELVILIN.Utils;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using UnityEngine.Localization.Tables;
-using LogManager = global::LogManager;
 using Random = UnityEngine.Random;
 
 namespace SELVILIN.OWH
@@ -95,6 +92,7 @@ namespace SELVILIN.OWH
 						LogManager.Gameplay.Log(
 							$"{Name} finish Actual Action {_actualAction} change from next action {_nextAction}");
 						_actualAction = _nextAction;
+						_nextAction = ActionType.Nothing;
 						ChangeAction();
 					}
 					else
@@ -121,7 +119,10 @@ namespace SELVILIN.OWH
 		/// </summary>
 		public byte XSlotCapacity => _bagData != null ? _bagData.XSlotCapacity : (byte)12;
 		public byte YSlotCapacity => _bagData != null ? _bagData.YSlotCapacity : (byte)1;
-		public float Weight => _inventory.Weight;
+		/// <summary>
+		/// The character's own weight as the inventory's container: its bag's.
+		/// </summary>
+		public float Weight => _bagData != null ? _bagData.Weight : 0;
 		/// <summary>
 		/// Writes the animator only on a real change, to avoid redundant parameter sets.
 		/// </summary>
@@ -352,7 +353,7 @@ namespace SELVILIN.OWH
 			{
 				await _controller.ChangeHandedItem(
 					new CharacterHandedItem(new SpawnedItem(handedData.Model, handedData.HandedSpawnPosition, handedData.HandedSpawnRotation),
-						handedData.HandedType, handedData.AnimationType));
+						handedData.HandedType, handedData.AnimationType), true);
 			}
 		}
 
@@ -429,7 +430,7 @@ namespace SELVILIN.OWH
 
 		public void ChooseAction()
 		{
-			ActualAction = (ActionType)Random.Range(3, 20);
+			ActualAction = (ActionType)Random.Range(1, 3);
 		}
 
 		/// <summary>

@@ -17,9 +17,16 @@ namespace UnityEngine
 			set { _instance = value; _shared = value; }
 		}
 		public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
+		public void GetMaterials(System.Collections.Generic.List<Material> m) { m.Clear(); m.AddRange(materials); }
 	}
 
 	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer
+	{
+		private readonly System.Collections.Generic.Dictionary<int, float> _blendShapeWeights = new System.Collections.Generic.Dictionary<int, float>();
+		public float GetBlendShapeWeight(int index) => _blendShapeWeights.TryGetValue(index, out float weight) ? weight : 0f;
+		public void SetBlendShapeWeight(int index, float value) => _blendShapeWeights[index] = value;
+	}
 
 	public class SpriteRenderer : Renderer
 	{

@@ -49,9 +49,13 @@ namespace UnityEngine.StandIn
 			_context.Clear();
 			_deferDepth = 0; InFrame = false; QuitRequested = false;
 			Time.ResetClock();
+			Triggers.Reset();
 			SceneManager.ResetScenes();
 			Localization.Settings.LocalizationSettings.ResetState();
+			RenderSettings.Reset();
 			InputSystem.InputSystem.ResetState();
+			FMOD.StandIn.Device.Reset();
+			AddressableAssets.Addressables.Reset();
 		}
 
 		/// <summary>Registers the code that builds a scene, under the name and the next build index.</summary>
@@ -87,7 +91,7 @@ namespace UnityEngine.StandIn
 			return condition();
 		}
 
-		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, coroutines and waits, LateUpdate, end of frame, destruction, then the posted continuations.</summary>
+		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, coroutines and waits, LateUpdate, OnGUI, end of frame, destruction, then the posted continuations.</summary>
 		public static void Step()
 		{
 			UseThisThread();
@@ -101,6 +105,7 @@ namespace UnityEngine.StandIn
 				RunStarts();
 				Time.inFixedTimeStep = true;
 				Broadcast("FixedUpdate");
+				Triggers.Step();
 				CompleteWaits(_fixedWaits, w => w.frame < Time.frameCount);
 				ResumeCoroutines(c => c.Waiting is WaitForFixedUpdate);
 				Time.inFixedTimeStep = false;
@@ -108,6 +113,7 @@ namespace UnityEngine.StandIn
 				CompleteUpdateWaits();
 				ResumeCoroutines(c => !(c.Waiting is WaitForFixedUpdate) && !(c.Waiting is WaitForEndOfFrame));
 				Broadcast("LateUpdate");
+				Broadcast("OnGUI");
 				_endOfFramePassed = true;
 				ResumeCoroutines(c => c.Waiting is WaitForEndOfFrame);
 				CompleteWaits(_endOfFrameWaits, w => w.frame <= Time.frameCount);

@@ -1,7 +1,5 @@
 using SELVILIN.Async;
-using SELVILIN.Logger;
 using SELVILIN.OWH;
-using FENNEZO.GameplayPrototype;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -192,7 +190,7 @@ namespace SELVILIN.Story
             {
                 if (pCharacters[i] is OWHPlayerCharacter)
                 {
-                    CurrentLocation.UpdateLight(false);
+                    CurrentLocation?.UpdateLight(false);
                     CurrentLocation = pLocation;
                     CurrentLocation.UpdateLight(true);
                 }
@@ -239,7 +237,8 @@ namespace SELVILIN.Story
                 {
                     LogManager.Error.LogError("Travel should be unique", $"Set a new travel while the current is not finished");
                 }
-                else
+                // An empty path is a travel to the current room: the group is already there.
+                else if (path.Count > 0)
                 {
                     _currentTravel.Init(path.ToArray(), pCharacters);
                     path = null;
