@@ -99,6 +99,8 @@ public class AICharacterController : BaseCharacterController
             {
                 return;
             }
+            // The old loop may be parked on the old target; it is released as StopFollow does.
+            _followPending = false;
             if (!_followCancel.IsCancellationRequested)
             {
                 _followCancel.Cancel();

@@ -169,6 +169,23 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
+		public void FollowingAnotherTargetReleasesAFollowerParkedOnTheFirst()
+		{
+			var ai = Character<AICharacterController>(Vector3.zero);
+			var first = new GameObject("First").transform;
+			var second = new GameObject("Second").transform;
+			first.position = new Vector3(3, 0, 0);
+			second.position = new Vector3(0, 0, -6);
+			Engine.Step();
+			ai.Follow(first);
+			Assert.True(Engine.RunUntil(() => !ai.IsWalking && !ai.IsRunning, 100));
+
+			ai.Follow(second);
+			Assert.True(Engine.RunUntil(() => ai.IsRunning, 60));
+			Assert.True(Engine.RunUntil(() => Vector3.Distance(ai.transform.position, second.position) <= 1f, 200));
+		}
+
+		[Fact]
 		public void AnimationCommandsWaitForTheirStates()
 		{
 			var ai = Character<AICharacterController>(Vector3.zero);

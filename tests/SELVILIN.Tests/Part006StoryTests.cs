@@ -64,7 +64,7 @@ namespace SELVILIN.Tests
 					.Set("_npcSpawn", new GameObject("Spawn").transform).Set("_groundTextures", pGrounds);
 			Task init = cast.InitChoosedCharacter(CharacterEnum.Woman, new[] { CharacterEnum.Margaret, CharacterEnum.Henry });
 			Assert.True(Engine.RunUntil(() => init.IsCompleted, 20));
-			foreach (CastMember npc in cast.NPC) npc.transform.SetParent(null, true);
+			cast.NPC1.transform.SetParent(null, true);
 			Engine.Step();
 			return cast;
 		}
@@ -127,6 +127,8 @@ namespace SELVILIN.Tests
 		public void GroundTypeFollowsTheTerrainTextureUnderEachCharacter()
 		{
 			Texture2D grass = new Texture2D(1, 1), sand = new Texture2D(1, 1);
+			Cast cast = LoadCast(new Cast.GroundTexture { Texture = grass, GroundType = GroundedLivingController.GroundType.Grass },
+				new Cast.GroundTexture { Texture = sand, GroundType = GroundedLivingController.GroundType.Sand });
 			var data = new TerrainData { size = new Vector3(20, 1, 10), alphamapResolution = 20, terrainLayers = new[] { new TerrainLayer { diffuseTexture = grass }, new TerrainLayer { diffuseTexture = sand } } };
 			var map = new float[20, 20, 2];
 			for (int y = 0; y < 20; y++)
@@ -139,12 +141,11 @@ namespace SELVILIN.Tests
 			area.isTrigger = true;
 			terrain.transform.localScale = new Vector3(60, 1, 60);
 
-			Cast cast = LoadCast(new Cast.GroundTexture { Texture = grass, GroundType = GroundedLivingController.GroundType.Grass },
-				new Cast.GroundTexture { Texture = sand, GroundType = GroundedLivingController.GroundType.Sand });
 			cast.LoadCharacters();
 			Engine.Step(2);
 			Assert.Equal((GroundedLivingController.GroundType.Grass, GroundedLivingController.GroundType.Sand), (cast.Player.Controller.Ground, cast.NPC1.Controller.Ground));
 
+			Assert.Equal(GroundedLivingController.GroundType.None, cast.NPC2.Controller.Ground);
 			cast.NPC1.transform.position = new Vector3(-3, 0, 0);
 			Engine.Step(30);
 			Assert.Equal(GroundedLivingController.GroundType.Sand, cast.NPC1.Controller.Ground);

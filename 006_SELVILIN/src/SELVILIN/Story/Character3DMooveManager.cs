@@ -37,12 +37,13 @@ namespace SELVILIN.Story
         }
 
         /// <summary>
-        /// Inactive characters are skipped. When no layer is found or no texture matches, the last
+        /// Inactive characters, and those not yet on a terrain (NPCs still in the hidden spawn), are
+        /// skipped, so one of them does not stop the loop for all. When no layer is found or no texture matches, the last
         /// ground value is kept.
         /// </summary>
         private void UpdateCharacterGround(BaseCharacterController pCharacter)
         {
-            if (pCharacter.gameObject.activeSelf == false)
+            if (pCharacter.gameObject.activeSelf == false || pCharacter.ActualTerrain == null)
                 return;
 
             var lTerrainLayer = pCharacter.ActualTerrain.TerrainLayerAtPosWithCheck(
