@@ -38,8 +38,8 @@ namespace SELVILIN.Story
 
         /// <summary>
         /// Inactive characters, and those not yet on a terrain (NPCs still in the hidden spawn), are
-        /// skipped, so one of them does not stop the loop for all. When no layer is found or no texture matches, the last
-        /// ground value is kept.
+        /// skipped, so one of them does not stop the loop for all. When no layer is found or no
+        /// texture matches, the last ground value is kept.
         /// </summary>
         private void UpdateCharacterGround(BaseCharacterController pCharacter)
         {
