@@ -2,6 +2,10 @@ using SELVILIN.Graph;
 using SELVILIN.Story;
 using UnityEngine.StandIn;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using SELVILIN.AI;
+using SELVILIN.Extensions;
+using SELVILIN.OWH;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -127,6 +131,105 @@ namespace SELVILIN.Tests
 			DeviceInput.PressAndRelease("<Keyboard>/space");
 			Engine.Step();
 			Assert.False(transition.gameObject.activeSelf);
+		}
+
+		/// <summary>The story scene: the story manager with its dialog window, narrator, character manager, transition
+		/// screen and a cast of a player (Henry) and an ally (Margaret), each character as its prefab holds it.</summary>
+		sealed class StoryStage
+		{
+			public StoryManager Story;
+			public DialogWindow Window;
+			public RectTransform Lines;
+			public GameObject Choices;
+			public OWHPlayerCharacter Player;
+			public OWHAICharacter Ally;
+
+			public string[] Shown => System.Array.ConvertAll(Lines.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text);
+		}
+
+		static CharacterProfileData ProfileData() => ScriptableObject.CreateInstance<CharacterProfileData>()
+			.Set("_strength", new AttributeData(Attribute.AttributeType.Strength, 40)).Set("_endurance", new AttributeData(Attribute.AttributeType.Endurance, 40))
+			.Set("_dexterity", new AttributeData(Attribute.AttributeType.Dexterity, 40)).Set("_agility", new AttributeData(Attribute.AttributeType.Agility, 40))
+			.Set("_mind", new AttributeData(Attribute.AttributeType.Mind, 40)).Set("_melee", new SkillData(Skill.SkillType.Melee, SELVILIN.RPG.SkillExpertise.Expertise.Untrained))
+			.Set("_shooting", new SkillData(Skill.SkillType.Shooting, SELVILIN.RPG.SkillExpertise.Expertise.Untrained)).Set("_stealth", new SkillData(Skill.SkillType.Stealth, SELVILIN.RPG.SkillExpertise.Expertise.Untrained));
+
+		static T Character<T, C>(StoryCharacter.CharacterEnum pCharacter, string pName, bool pMale) where T : OWHCharacter where C : BaseCharacterController
+		{
+			var lBag = ScriptableObject.CreateInstance<BagData>().Set("_xSlotCapacity", (byte)2).Set("_ySlotCapacity", (byte)2);
+			var lController = Part006CharacterTests.Character<C>(Vector3.zero, pName);
+			using (Engine.Loading())
+			{
+				var lCharacter = lController.gameObject.AddComponent<T>().Set("_controller", lController).Set("_animator", lController.GetComponent<Animator>()).Set("_charEnum", pCharacter).Set("_male", pMale).Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", pName).Set("_personalityTraits", new List<PersonalityTrait>()))
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_bagData", lBag)
+					.Set("_profileData", ProfileData());
+				if (lCharacter is OWHPlayerCharacter)
+				{
+					var lVolume = Scene.Add<UnityEngine.Rendering.Volume>();
+					lVolume.sharedProfile = ScriptableObject.CreateInstance<UnityEngine.Rendering.VolumeProfile>();
+					lCharacter.Set("_volumeProfile", lVolume);
+				}
+				return lCharacter;
+			}
+		}
+
+		static StoryStage Stage()
+		{
+			var lStage = new StoryStage();
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			Scene.Add<EventSystem>();
+			using (Engine.Loading())
+			{
+				var lTime = Scene.Add<TimeManager>().Set("GameTime", (SerializableDate)new System.DateTime(1920, 6, 1, 8, 0, 0));
+				foreach (var lField in typeof(TimeManager).GetFields())
+					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(lField.FieldType)) lField.SetValue(lTime, System.Activator.CreateInstance(lField.FieldType));
+			}
+			lStage.Player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
+			lStage.Ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
+			var lCharacters = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
+
+			var lLine = Scene.Add<TextMeshProUGUI>("Line");
+			var lChoice = Scene.Add<ChoiceBtn>("Choice").Set("_text", Scene.Add<TextMeshProUGUI>("ChoiceText")).Set("_iconImg", Scene.Add<Image>("Icon"));
+			lStage.Lines = (RectTransform)new GameObject("Lines", typeof(RectTransform)).transform;
+			lStage.Choices = new GameObject("Choices", typeof(RectTransform));
+			var lPreview = Scene.Add<SELVILIN.RPG.RPGTestPreview>().Set("_secondCardTransform", new GameObject("Card", typeof(RectTransform)).transform)
+				.Set("_bonusModifierParent", new GameObject("Bonus", typeof(RectTransform)).transform).Set("_malusModifierParent", new GameObject("Malus", typeof(RectTransform)).transform);
+			var lCamera = Scene.Add<CameraController>();
+			lCamera.enabled = false;
+			using (Engine.Loading())
+				lStage.Window = Scene.Add<DialogWindow>().Set("_cameraController", lCamera).Set("_textPrefab", lLine.gameObject).Set("_choicePrefab", lChoice.gameObject)
+					.Set("_textParentGroup", lStage.Lines).Set("_choicesPanel", lStage.Choices).Set("_continueGrp", Scene.Add<Button>("Continue")).Set("_dialogGrp", Scene.Add<Button>("Dialog"))
+					.Set("_scrollbar", Scene.Add<Scrollbar>()).Set("_timedChoiceImage", Scene.Add<Image>("Timer")).Set("_timedChoiceBackground", new GameObject("TimerBack"))
+					.Set("_testPreview", lPreview).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0]).Set("_currentFace", Scene.Add<Image>("Face"));
+			lStage.Window.gameObject.SetActive(false);
+			var (lTransition, _, _) = Transition(new List<bool>());
+			var lAsset = new TextAsset("") { name = "MAIN" };
+			using (Engine.Loading())
+				lStage.Story = Scene.Add<StoryManager>().Set("_storyAsset", lAsset).Set("_dialogWindow", lStage.Window).Set("_nPCFiles", new NPCStoryFile[0])
+					.Set("_playerFiles", new string[0]).Set("_narrator", Scene.Add<Narrator>()).Set("_characterManager", lCharacters).Set("_sceneTransition", lTransition)
+					.Set("_tvDistinctions", new CharactersRelationByLocale[0]);
+			Assert.True(Engine.RunUntil(() => lStage.Story.IsReady, 20));
+			var lInit = lStage.Story.InitStory(lStage.Player, new OWHAICharacter[] { lStage.Ally }, StoryChapter.CHAPITRE1, StoryScene.Intro);
+			Assert.True(StepUntil(() => lInit.IsCompleted));
+			return lStage;
+		}
+
+		[Fact]
+		public void StoryForACastPlaysAKnotLineByLineAndTakesTheChosenReply()
+		{
+			var stage = Stage();
+
+			var read = stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Shown.Length == 1 && stage.Window.CurrentText.EndsWith("Hello."), 200));
+			Assert.True(stage.Window.gameObject.activeSelf);
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 500));
+			Assert.Contains("Margaret looks at him.", stage.Window.CurrentText);
+
+			stage.Window.SetChoice(0);
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 300));
+			Assert.Equal(1, stage.Story.GetVar<int>("Trust"));
+			Assert.DoesNotContain(Logs, l => l.type == LogType.Exception || l.type == LogType.Error);
 		}
 	}
 }

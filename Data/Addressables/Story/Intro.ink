@@ -2,7 +2,7 @@
 ~ SetSpeakerNarrator("Dialog", "Player")
 Intro_02
 ~ SetSpeaker("Margaret", "Talk", "Player")
-~ PlaySFX("Door")
+~ PlaySFX("ChestOpen")
 Intro_01
 * [Intro_Choice_Trust]
   ~ Trust = Trust + 1
