@@ -18,7 +18,7 @@ namespace SELVILIN.Tests
 		/// <summary>An emptied stack logs its localized name, so the items' localization is loaded as in the game.</summary>
 		public Part010InventoryTests() => Scene.Localization();
 
-		private static BagData Data(uint pId, int pStack, byte pX = 1, byte pY = 1, float pWeight = 0)
+		internal static BagData Data(uint pId, int pStack, byte pX = 1, byte pY = 1, float pWeight = 0)
 		{
 			var data = ScriptableObject.CreateInstance<BagData>().Set("_id", pId).Set("_stackNumber", pStack).Set("_slotSizeX", pX).Set("_slotSizeY", pY).Set("_weight", pWeight);
 			return data.Set("_prefab", Scene.Add<Rope>().Set("_data", data).gameObject);
@@ -48,7 +48,7 @@ namespace SELVILIN.Tests
 			return ui.Set("_slotPrefab", slot).Set("_itemPrefab", item).Set("_slotsParent", ui.transform).Set("_itemsParent", ui.transform).Set("_slotSize", new Vector2(10, 10));
 		}
 
-		private static Rope Item(BagData pData, int pQuantity) => Scene.Add<Rope>().Set("_data", pData).Set("_quantity", pQuantity);
+		internal static Rope Item(BagData pData, int pQuantity) => Scene.Add<Rope>().Set("_data", pData).Set("_quantity", pQuantity);
 
 		[Fact]
 		public void SlotIsTakenAndFreedAgain()

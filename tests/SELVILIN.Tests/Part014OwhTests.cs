@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using SELVILIN.AI;
 using SELVILIN.Clues;
+using SELVILIN.Extensions;
 using SELVILIN.OWH;
 using SELVILIN.Story;
 using Attribute = SELVILIN.OWH.Attribute;
@@ -204,7 +205,7 @@ namespace SELVILIN.Tests
 					.Set("_frame", Scene.Add<PlayerFrameUI>().Set("_characterFace", Scene.Add<Image>()).Set("_healthGauge", health).Set("_moralGauge", moral))
 					.Set("_cameraController", Scene.Add<CinemachineFPController>().Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			}
-			player.LoadPlayer(ScriptableObject.CreateInstance<CharacterData>().Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", "Ana"))
+			player.LoadPlayer(ScriptableObject.CreateInstance<CharacterData>().Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", "Margaret"))
 				.Set("_profileData", Data()).Set("_model", model).Set("_character", StoryCharacter.CharacterEnum.Margaret).Set("<NormalFace>k__BackingField", FULL));
 			return player;
 		}
@@ -214,7 +215,7 @@ namespace SELVILIN.Tests
 		{
 			var player = Player(out _);
 
-			Assert.Equal((true, "Ana", StoryCharacter.CharacterEnum.Margaret), (player.gameObject.activeSelf, player.Name, player.CharEnum));
+			Assert.Equal((true, "Margaret", StoryCharacter.CharacterEnum.Margaret), (player.gameObject.activeSelf, player.Name, player.CharEnum));
 			Assert.Equal((12, 3, 12f, 10f), (player.Profile.Hp, player.Profile.ReRollNumber, player.Needs.Health.Value, player.Needs.Moral.Value));
 			Assert.Equal("mixamorig:Jaw", player.Controller.TargetToBeLooked.name);
 			Assert.Same(FULL, GameObject.Find("PlayerFrameUI").GetComponent<PlayerFrameUI>().CharacterSprite);
@@ -297,6 +298,54 @@ namespace SELVILIN.Tests
 			player.ViewNPC(bob);
 			player.ViewClue(clue);
 			Assert.Equal((true, true, 1), (player.HasBeenViewedNPC(bob), player.HasBeenViewedClue(clue), player.CluesCount));
+		}
+
+		[Fact]
+		public void VoiceFollowsTheMessageTypeAndTextsComeFromTheCharactersTable()
+		{
+			var player = Player(out _);
+
+			player.PlayDialogVoice(DialogMessageType.Laugh);
+			player.PlayDialogVoice(DialogMessageType.Statement);
+			Assert.NotNull(FMOD.StandIn.Device.Last("event:/CHARACTER/VOICES/Global/Margaret/VO_Margaret_Laugh"));
+			Assert.NotNull(FMOD.StandIn.Device.Last("event:/CHARACTER/VOICES/Global/Margaret/VO_Margaret_Neutral"));
+			Assert.Equal(new[] { "The housekeeper.", "Margaret keeps the house and its secrets.", "Margaret saw more than she says." },
+				new[] { player.Biography(false), player.Biography(true), player.DiaryEntry }.Select(e => e.Value));
+		}
+
+		[Fact]
+		public void SleepingAndTalkingShowOnTheAnimatorAndSleepHoldsTheAction()
+		{
+			Part001AudioTests.Audio();
+			OWHAICharacter npc = Npc("Bob");
+			Animator animator = npc.GetComponent<Animator>().AddState("Idle").AddState("Sleeping").AddState("Sitting").AddState("Quiet", layer: 1).AddState("Talking", layer: 1)
+				.AddTransition("Idle", "Sleeping", "IsSleeping", true).AddTransition("Sleeping", "Idle", "IsSleeping", false).AddTransition("Idle", "Sitting", "IsSitting", true)
+				.AddTransition("Quiet", "Talking", "IsTalking", true, layer: 1);
+
+			npc.Sleep();
+			npc.IsTalking = true;
+			Engine.Step(10);
+			Assert.Equal((true, true, OWHCharacter.ActionType.Sleep), (animator.GetCurrentAnimatorStateInfo(0).IsName("Sleeping"), animator.GetCurrentAnimatorStateInfo(1).IsName("Talking"), npc.ActualAction));
+			npc.WakeUp();
+			Task sit = npc.WaitForSit(true);
+			Assert.True(Engine.RunUntil(() => sit.IsCompleted, 30));
+			Assert.Equal(OWHCharacter.ActionType.Nothing, npc.ActualAction);
+		}
+
+		[Fact]
+		public void CollectingTakesTheStackDuringTheGatherAnimationThenFreesTheAction()
+		{
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			OWHAICharacter npc = Npc("Bob");
+			npc.GetComponent<Animator>().AddState("Idle").AddState("PickUpGroundStart", 0.2f).AddState("PickUpGroundEnd", 0.2f)
+				.AddTransition(null, "PickUpGroundStart", "GatherGround").AddTransition("PickUpGroundStart", "PickUpGroundEnd").AddTransition("PickUpGroundEnd", "Idle");
+			BaseItem rope = Part010InventoryTests.Item(Part010InventoryTests.Data(7, 5), 3);
+
+			Task collect = npc.Collect(rope);
+			Assert.Equal(OWHCharacter.ActionType.Collect, npc.ActualAction);
+			Assert.True(Engine.RunUntil(() => collect.IsCompleted, 100));
+			Assert.Equal((3, true, OWHCharacter.ActionType.Nothing), (npc.ItemCountByID[7], rope == null, npc.ActualAction));
 		}
 
 		[Fact]
