@@ -24,7 +24,7 @@ namespace SELVILIN.Tests
 		static float[] Round(params float[] pLevels) => System.Array.ConvertAll(pLevels, l => System.MathF.Round(l, 3));
 
 		/// <summary>A brain asset as the inspector fills it: personality 0 weighs 1 (curve from 0 at -1 to 2 at 1), and fading halves a level.</summary>
-		static NPCBrain Brain(string pName, NPCMoralCode pCode = null, float pExtraversion = 0f, float pNeuroticism = 0f, params PersonalityTrait[] pTraits)
+		internal static NPCBrain Brain(string pName, NPCMoralCode pCode = null, float pExtraversion = 0f, float pNeuroticism = 0f, params PersonalityTrait[] pTraits)
 		{
 			NPCBrain brain = ScriptableObject.CreateInstance<NPCBrain>().Set("_name", pName).Set("_moralCode", pCode ?? Code())
 				.Set("_personalityTraits", new List<PersonalityTrait>(pTraits)).Set("_extraversion", pExtraversion).Set("_neuroticisme", pNeuroticism)

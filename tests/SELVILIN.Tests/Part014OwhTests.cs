@@ -110,15 +110,16 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>An NPC as a scene holds it: brain, profile data, inventory, animator and face.</summary>
-		private static OWHAICharacter Npc(string pName)
+		private static OWHAICharacter Npc(string pName, StoryCharacter.CharacterEnum pCharacter = StoryCharacter.CharacterEnum.None, Vector3? pControllerAt = null)
 		{
+			GameObject go = pControllerAt == null ? new GameObject(pName) : Part006CharacterTests.Character<AICharacterController>(pControllerAt.Value, pName).gameObject;
 			using (Engine.Loading())
 			{
-				OWHAICharacter npc = Scene.Add<OWHAICharacter>(pName);
+				OWHAICharacter npc = go.AddComponent<OWHAICharacter>().Set("_charEnum", pCharacter);
 				BlendShapeWeight face = npc.gameObject.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", npc.gameObject.AddComponent<SkinnedMeshRenderer>());
-				return npc.Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", pName)).Set("_profileData", Data())
-					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", npc.gameObject.AddComponent<Animator>())
-					.Set("_blendShapeWeight", face);
+				return npc.Set("_entity", Part002AiTests.Brain(pName)).Set("_profileData", Data())
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried")))
+					.Set("_animator", go.GetComponent<Animator>() ?? go.AddComponent<Animator>()).Set("_blendShapeWeight", face);
 			}
 		}
 
@@ -179,14 +180,21 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>The player as the game scene holds it, loaded from its character data.</summary>
-		private static OWHPlayerCharacter Player(out RectTransform pNotifications)
+		private static CharacterData PlayerData()
 		{
-			Scene.Localization();
-			Part001AudioTests.Audio();
-			GameObject model = new GameObject("Model"), camera = new GameObject("Camera") { tag = "MainCamera" };
+			var model = new GameObject("Model");
 			model.AddComponent<Animator>();
 			model.AddComponent<AnimationUtility>();
 			new GameObject("mixamorig:Jaw").transform.SetParent(model.transform);
+			return ScriptableObject.CreateInstance<CharacterData>().Set("_entity", Part002AiTests.Brain("Margaret"))
+				.Set("_profileData", Data()).Set("_model", model).Set("_character", StoryCharacter.CharacterEnum.Margaret).Set("<NormalFace>k__BackingField", FULL);
+		}
+
+		private static OWHPlayerCharacter Player(out RectTransform pNotifications, bool pLoad = true)
+		{
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			var camera = new GameObject("Camera") { tag = "MainCamera" };
 			camera.AddComponent<Camera>();
 			var effects = ScriptableObject.CreateInstance<VolumeProfile>();
 			effects.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
@@ -205,8 +213,8 @@ namespace SELVILIN.Tests
 					.Set("_frame", Scene.Add<PlayerFrameUI>().Set("_characterFace", Scene.Add<Image>()).Set("_healthGauge", health).Set("_moralGauge", moral))
 					.Set("_cameraController", Scene.Add<CinemachineFPController>().Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			}
-			player.LoadPlayer(ScriptableObject.CreateInstance<CharacterData>().Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", "Margaret"))
-				.Set("_profileData", Data()).Set("_model", model).Set("_character", StoryCharacter.CharacterEnum.Margaret).Set("<NormalFace>k__BackingField", FULL));
+			if (pLoad)
+				player.LoadPlayer(PlayerData());
 			return player;
 		}
 
@@ -346,6 +354,35 @@ namespace SELVILIN.Tests
 			Assert.Equal(OWHCharacter.ActionType.Collect, npc.ActualAction);
 			Assert.True(Engine.RunUntil(() => collect.IsCompleted, 100));
 			Assert.Equal((3, true, OWHCharacter.ActionType.Nothing), (npc.ItemCountByID[7], rope == null, npc.ActualAction));
+		}
+
+		[Fact]
+		public void ManagerLoadsTheChosenPlayerFindsTheHostAndTurnsListenersToTheSpeaker()
+		{
+			OWHPlayerCharacter player = Player(out _, false);
+			OWHAICharacter host = Npc("Host", StoryCharacter.CharacterEnum.Host, new Vector3(2, 0, 4)), bob = Npc("Bob", StoryCharacter.CharacterEnum.Albert, new Vector3(-2, 0, 4));
+			// Each NPC prefab names its head as the look target in the inspector.
+			foreach (OWHAICharacter npc in new[] { host, bob })
+				npc.Controller.Set("<TargetToBeLooked>k__BackingField", npc.transform.Find("Head"));
+			Transform focus = new GameObject("Focus").transform;
+			CharacterManager manager;
+			using (Engine.Loading())
+				manager = Scene.Add<CharacterManager>().Set("_player", player).Set("_npcCharacters", new[] { host, bob }).Set("_talkToAllTransfrom", focus)
+					.Set("_groundTextures", new Character3DMooveManager<OWHPlayerCharacter, OWHAICharacter, OWHCharacter>.GroundTexture[0]);
+			UnityEngine.AddressableAssets.Addressables.Register("MargaretData", PlayerData());
+
+			Task load = manager.InitChoosedPlayer(StoryCharacter.CharacterEnum.Margaret);
+			Assert.True(Engine.RunUntil(() => load.IsCompleted, 10));
+			manager.LoadCharacters();
+			Assert.Equal(("Margaret", host, 10f), (player.Name, manager.Host, bob.Needs.Moral.Value));
+
+			foreach (OWHCharacter character in new OWHCharacter[] { player, host, bob })
+				manager.AddCharacterToDialog(character);
+			manager.ChangeSpeakerCharacter(host, DialogMessageReceiverType.MultiCharacters, DialogMessageType.Talk, StoryCharacter.CharacterEnum.None);
+			Assert.Equal((host.transform.Find("Head"), focus), (bob.Controller.LookTransform, host.Controller.LookTransform));
+			Assert.Equal((player.Controller.TargetToBeLooked.position + bob.transform.Find("Head").position) / 2, focus.position);
+			manager.StopDialog();
+			Assert.True(Engine.RunUntil(() => bob.Controller.LookTransform == null && host.Controller.LookTransform == null, 200));
 		}
 
 		[Fact]
