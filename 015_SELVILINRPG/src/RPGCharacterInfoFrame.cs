@@ -38,7 +38,7 @@ namespace SELVILIN.RPG
         [SerializeField] protected AttributeIcon<A>[] _attributes;
         [SerializeField] protected SkillIcon<S>[] _skill;
         [SerializeField] Image _characterPortrait;
-        [SerializeField] protected IRPGCharacterInfo<P, A, S, SA> _chooseCharacterInfos;
+        [SerializeField] protected T _chooseCharacterInfos;
 
         [Space]
         [Header("XP")]

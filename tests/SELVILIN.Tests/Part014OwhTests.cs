@@ -4,7 +4,9 @@ using System.Threading.Tasks;
 using SELVILIN.AI;
 using SELVILIN.Clues;
 using SELVILIN.Extensions;
+using SELVILIN.GGJ;
 using SELVILIN.OWH;
+using SELVILIN.RPG;
 using SELVILIN.Story;
 using Attribute = SELVILIN.OWH.Attribute;
 using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
@@ -12,6 +14,7 @@ using static SELVILIN.RPG.BaseTest;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.Localization.Components;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.StandIn;
@@ -383,6 +386,50 @@ namespace SELVILIN.Tests
 			Assert.Equal((player.Controller.TargetToBeLooked.position + bob.transform.Find("Head").position) / 2, focus.position);
 			manager.StopDialog();
 			Assert.True(Engine.RunUntil(() => bob.Controller.LookTransform == null && host.Controller.LookTransform == null, 200));
+		}
+
+		private static I Icon<I>() where I : RPGIcon
+		{
+			I icon = new GameObject(typeof(I).Name, typeof(RectTransform)).AddComponent<I>().Set("_iconImage", Scene.Add<Image>()).Set("_valueTxt", Scene.Add<TextMeshProUGUI>())
+				.Set("_increaseLvl", Scene.Add<Button>()).Set("_decreaseLvl", Scene.Add<Button>());
+			return icon is GGJSkillIcon ? icon.Set("_expertiseStars", Enumerable.Range(0, 4).Select(_ => new GameObject("Star")).ToArray()) : icon;
+		}
+
+		[Fact]
+		public void CharacterSheetReservesXpForPendingLevelsAndConfirmsThemOnTheProfile()
+		{
+			OWHPlayerCharacter player = Player(out _);
+			player.Profile.EarnExp(600);
+			GGAttributeIcon[] attributes;
+			GGJSkillIcon[] skills;
+			ConfirmWindow confirm;
+			TextMeshProUGUI xp = null;
+			OWHCharacterInfoFrame sheet;
+			using (Engine.Loading())
+			{
+				Scene.Add<StaticReferenceManager>().Set("_data", ScriptableObject.CreateInstance<GameData>().Set("_skillIcons", new GameData.SkillIcon[0]).Set("_attributeIcons", new GameData.AttributeIcon[0]));
+				attributes = Enumerable.Range(0, 7).Select(_ => Icon<GGAttributeIcon>()).ToArray();
+				skills = Enumerable.Range(0, 14).Select(_ => Icon<GGJSkillIcon>()).ToArray();
+				confirm = Scene.Add<ConfirmWindow>().Set("_titleTxt", Scene.Add<TextMeshProUGUI>()).Set("_msgTxt", Scene.Add<TextMeshProUGUI>());
+				RPGSecondaryAttributeLayout[] rows = Enumerable.Range(0, 4).Select(_ => Scene.Add<RPGSecondaryAttributeLayout>().Set("_containerConditionTrue", new GameObject().transform)
+					.Set("_containerConditionFalse", new GameObject().transform).Set("_textValue", xp = Scene.Add<TextMeshProUGUI>())).ToArray();
+				sheet = Scene.Add<OWHCharacterInfoFrame>().Set("_nameTxt", Scene.Add<TextMeshProUGUI>()).Set("_confirmWindow", confirm).Set("_attributes", attributes).Set("_skill", skills)
+					.Set("_characterPortrait", Scene.Add<Image>()).Set("_frameMode", OWHCharacterInfoFrame.FrameMode.SpendingXP).Set("_confirmButton", Scene.Add<Button>())
+					.Set("_backButton", Scene.Add<Button>()).Set("_biographyLocalizeStringEvent", Scene.Add<LocalizeStringEvent>()).Set("_physicalLayout", rows[0])
+					.Set("_resistanceLayout", rows[1]).Set("_hpLayout", rows[2]).Set("_xpLayout", rows[3]).Set("_attributesAndSkills", Scene.Add<VerticalLayoutGroup>());
+			}
+			confirm.gameObject.SetActive(false);
+			Engine.Step();
+
+			sheet.Display(player);
+			Assert.Equal("200", xp.text);
+			attributes[6].IncreaseLevel();
+			skills[0].IncreaseLevel();
+			Assert.Equal(("0", "40", "60"), (xp.text, attributes[6].ValueTxt.text, skills[0].ValueTxt.text));
+			sheet.ConfirmLevelUp();
+			confirm.OnBtnClick(1);
+			Assert.True(Engine.RunUntil(() => player.Profile.Xp == 0, 5));
+			Assert.Equal((40, Exp.Professional, "60"), (player.Profile.Mind.ActualValue, player.Profile.Melee.Exp, skills[0].ValueTxt.text));
 		}
 
 		[Fact]
