@@ -432,6 +432,27 @@ namespace SELVILIN.Tests
 			Assert.Equal((40, Exp.Professional, "60"), (player.Profile.Mind.ActualValue, player.Profile.Melee.Exp, skills[0].ValueTxt.text));
 		}
 
+		private class Knife : HandedItemData<BagData.BagType>
+		{
+			public override BaseItem.ItemType Type => BaseItem.ItemType.Equipment;
+			public override HandedAnimationType AnimationType => HandedAnimationType.OneHanded;
+		}
+
+		[Fact]
+		public void EquippingAHandedItemPutsItInHandAndDrawsIt()
+		{
+			Part001AudioTests.Audio();
+			OWHAICharacter npc = Npc("Bob", pControllerAt: Vector3.zero);
+			npc.GetComponent<Animator>().AddState("Sheathed", layer: 1).AddState("Draw", 0.2f, 1).AddState("Drawn", layer: 1)
+				.AddTransition("Sheathed", "Draw", "IsDraw", true, layer: 1).AddTransition("Draw", "Drawn", layer: 1);
+			GameObject blade = new GameObject("Blade");
+
+			Task equip = npc.EquipItem(ScriptableObject.CreateInstance<Knife>().Set("_model", blade));
+			Assert.True(Engine.RunUntil(() => equip.IsCompleted, 30));
+			Assert.Equal((blade, HandedAnimationType.OneHanded), (npc.Controller.PrimaryHanded.Item.Prefab, npc.Controller.PrimaryHanded.AnimationType));
+			Assert.True(npc.GetComponent<Animator>().GetCurrentAnimatorStateInfo(1).IsName("Drawn"));
+		}
+
 		[Fact]
 		public void NeedRaisesTheBandsItFallsThroughAndKeepsTheLowestReached()
 		{
