@@ -1,6 +1,10 @@
 using System.IO;
+using System.Linq;
 using FMOD.StandIn;
 using Ink;
+using SELVILIN.Extensions;
+using SELVILIN.Graph;
+using static SELVILIN.Story.StoryCharacter;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -80,6 +84,70 @@ namespace SELVILIN.Tests
 			choice.SetIconSprites(null, off);
 			choice.Interactable = false;
 			Assert.Equal((Color.grey, off, false), (choice.TextMesh.color, icon.sprite, icon.gameObject.activeSelf));
+		}
+	
+		[Fact]
+		public void SpeakerNamesTheInkExternalThatTakesStoryManagersArguments()
+		{
+			IInkFunctionCall narrator = Speaker.CreateNarratorSpeaker(new DialogMessage(DialogMessageReceiverType.Characters, DialogMessageType.Dialog, CharacterEnum.Man));
+			IInkFunctionCall woman = Speaker.CreateCharacterSpeaker(CharacterEnum.Woman, new DialogMessage());
+			Assert.Equal("Narrator Dialog To Man", narrator.ToString());
+			Assert.Equal(("SetSpeakerNarratorAndReceiver", "SetSpeaker"), (narrator.FunctionName, woman.FunctionName));
+
+			// The declarations take the calls in the form StoryManager binds: message type first, then receivers.
+			var story = new Compiler($"{narrator.FunctionDeclaration}\n{woman.FunctionDeclaration}\n"
+				+ "~ SetSpeakerNarratorAndReceiver(\"Dialog\", \"Man\")\n~ SetSpeaker(\"Woman\", \"Dialog\", \"Player\")\nHi\n-> END\n").Compile();
+			var calls = new System.Collections.Generic.List<string>();
+			story.BindExternalFunction("SetSpeakerNarratorAndReceiver", (System.Action<string, string>)((a, b) => calls.Add(a + b)));
+			story.BindExternalFunction("SetSpeaker", (System.Action<string, string, string>)((a, b, c) => calls.Add(a + b + c)));
+			story.Continue();
+			Assert.Equal(new[] { "DialogMan", "WomanDialogPlayer" }, calls);
+		}
+
+		private static PortData Port(string pName) => new PortData(new PortData.PortInfo(pName, pName + "Guid"), null);
+
+		/// <summary>A knot (or, with a parent, a stitch) holding one dialogue node and otherwise empty.</summary>
+		private static StoryGroupData Group(string pTitle, DialogueNodeData pNode, string pParentKnot = null)
+		{
+			var args = new System.Collections.Generic.List<object> { pTitle, Vector2.zero, new OutputNodeData(pTitle + "In", null, "In", Vector2.zero, Port("out")) };
+			foreach (var type in typeof(StitchData).GetConstructors()[0].GetParameters().Skip(3).Take(16))
+				args.Add(System.Array.CreateInstance(type.ParameterType.GetElementType(), 0));
+			args.Add(new[] { pNode });
+			if (pParentKnot != null) args.Add(pParentKnot);
+			return (StoryGroupData)System.Activator.CreateInstance(pParentKnot == null ? typeof(StoryGroupData) : typeof(StitchData), args.ToArray());
+		}
+
+		private static DialogueNodeData Line(string pGuid, params ChoicePortData[] pChoices) =>
+			new DialogueNodeData(pGuid, new[] { "in" }, "Line", Vector2.zero, "Hello", pChoices, Port(pGuid + "Fallback"), 300, new SpeakerGraphSave());
+
+		[Fact]
+		public void DialogueGraphListsKnotsThenStitchesAndEveryNodeOnce()
+		{
+			var choice = new ChoicePortData(new PortData.PortInfo("c", "cGuid"), null, "Yes", true, false, new SpeakerGraphSave(), null, null);
+			DialogueNodeData loose = Line("loose", choice), inKnot = Line("inKnot"), inStitch = Line("inStitch");
+			var graph = ScriptableObject.CreateInstance<DialogueContainer>();
+			graph.DialogueNodeDatas.Add(loose);
+			graph.StitchDatas.Add((StitchData)Group("Stitch", inStitch, "Knot"));
+			graph.KnotDatas.Add(Group("Knot", inKnot));
+
+			Assert.Equal(new[] { "Knot", "Stitch" }, graph.AllGroups.Select(g => g.Title));
+			Assert.Equal(new[] { "loose", "KnotIn", "inKnot", "StitchIn", "inStitch" }, graph.AllNodes.Select(n => n.Guid));
+			Assert.Equal(new PortData[] { choice, loose.FallbackPortData }, loose.PortsData);
+			Assert.Equal("Knot", graph.StitchDatas[0].ParentKnot);
+		}
+
+		[Fact]
+		public void LegacyDialogueSpeakerTakesTheNewReceiverAndStartTypes()
+		{
+			var old = new Speaker(CharacterEnum.Man, Speaker.SpeakerType.Character, null);
+			DialogMessage Message(DialogMessageType pType) => new DialogMessage(DialogMessageReceiverType.Characters, pType, CharacterEnum.Woman) { Characters = CharacterEnum.Woman, Guid = "port" };
+			Speaker Migrated(DialogMessageType pType) => Line("n").Set("_newSpeaker", false).Set("_speakerObj", old).Set("_talkToObj", Message(pType)).GetSpeaker.Speaker;
+
+			Assert.Equal((CharacterEnum.Man, Speaker.SpeakerType.Character), (Migrated(DialogMessageType.Dialog).Value, Migrated(DialogMessageType.Dialog).Type));
+			Assert.Equal(new DialogMessage(DialogMessageReceiverType.Characters, DialogMessageType.StartDialog, CharacterEnum.Player), Migrated(DialogMessageType.Dialog).Message);
+			Assert.Equal(new DialogMessage(DialogMessageReceiverType.MuleMessage, DialogMessageType.Mule, CharacterEnum.Player), Migrated(DialogMessageType.Mule).Message);
+			Assert.Equal(new DialogMessage(DialogMessageReceiverType.Debate, DialogMessageType.StartDebate, CharacterEnum.Woman), Migrated(DialogMessageType.Debate).Message);
+			Assert.Equal("port", SpeakerGraphSave.CreateSpeakerFromOldSave(old, Message(DialogMessageType.Statement)).ReceiverString);
 		}
 	}
 }
