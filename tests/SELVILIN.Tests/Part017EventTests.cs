@@ -149,5 +149,20 @@ namespace SELVILIN.Tests
 			Assert.Equal(new DialogMessage(DialogMessageReceiverType.Debate, DialogMessageType.StartDebate, CharacterEnum.Woman), Migrated(DialogMessageType.Debate).Message);
 			Assert.Equal("port", SpeakerGraphSave.CreateSpeakerFromOldSave(old, Message(DialogMessageType.Statement)).ReceiverString);
 		}
+	
+		[Fact]
+		public void InkObjectFormsFindTheirAssetsByTheTrailingGuid()
+		{
+			const string guid = "0123456789abcdef0123456789abcdef";
+			var refs = ScriptableObject.CreateInstance<StoryGuidObjectReferences>();
+			var clue = ScriptableObject.CreateInstance<SELVILIN.Clues.Clue>();
+			var fear = ScriptableObject.CreateInstance<SELVILIN.AI.BaseEmotionalEventData>();
+			refs.SetClues(new[] { new GuidObject<SELVILIN.Clues.Clue>(guid, clue) });
+			refs.SetEmotionEventData(new[] { new GuidObject<SELVILIN.AI.BaseEmotionalEventData>(guid, fear) });
+
+			Assert.Same(clue, refs.GetClue("Obj_Clue_" + guid));
+			Assert.Same(fear, refs.GetEmotionalEvent(guid));
+			Assert.Null(refs.GetClue("Obj_Clue_" + guid.Replace('0', 'f')));
+		}
 	}
 }
