@@ -206,7 +206,7 @@ public abstract class GroundedLivingController : MonoBehaviour
     /// First waits for the path to be computed, then for it to clear, which happens when
     /// InternalMove stops the agent on arrival.
     /// </summary>
-    public async Task WaitGoToDestination(Vector3 pDestination, bool pRun)
+    public async Task WaitGoToDestination(Vector3 pDestination, bool pRun = false)
     {
         if (SetAgentDestination(pDestination, pRun))
         {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace SELVILIN.Extensions
@@ -18,6 +19,19 @@ namespace SELVILIN.Extensions
             for (int i = 1; i < lRenderers.Length; i++)
                 lBounds.Encapsulate(lRenderers[i].bounds);
             return lBounds;
+        }
+    
+        /// <summary>
+        /// The first T found on the objects, in their order; null when none has one.
+        /// </summary>
+        public static T GetComponentInEnumerable<T>(this IEnumerable<GameObject> pGameObjects)
+        {
+            foreach (GameObject lGameObject in pGameObjects)
+            {
+                if (lGameObject.TryGetComponent(out T lComponent))
+                    return lComponent;
+            }
+            return default;
         }
     }
 }

@@ -161,7 +161,8 @@ namespace SELVILIN.OWH
 
         public enum PlayerMode
         {
-            None, Investigation, Character, Dialog, InMenu
+            None, Investigation, Character, Dialog, InMenu, Examine, Talk,
+            NPCTurn = InMenu, DIALOG = Dialog
         }
         
         /// <summary>

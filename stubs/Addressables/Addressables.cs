@@ -9,8 +9,18 @@ using System.Linq;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.StandIn;
 
+namespace UnityEngine.ResourceManagement.ResourceProviders
+{
+	public struct SceneInstance
+	{
+		public SceneManagement.Scene Scene { get; internal set; }
+	}
+}
+
 namespace UnityEngine.AddressableAssets
 {
+	using UnityEngine.ResourceManagement.ResourceProviders;
+
 	public static class Addressables
 	{
 		private static readonly Dictionary<string, object> _assets = new Dictionary<string, object>();
@@ -38,6 +48,16 @@ namespace UnityEngine.AddressableAssets
 			foreach (T asset in assets) callback?.Invoke(asset);
 			var handle = AsyncOperationHandle<IList<T>>.Create();
 			handle.Complete(assets);
+			return handle;
+		}
+
+		/// <summary>The scene the host registered under the key, loaded as SceneManager loads it.</summary>
+		public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, SceneManagement.LoadSceneMode loadMode = SceneManagement.LoadSceneMode.Single)
+		{
+			var handle = AsyncOperationHandle<SceneInstance>.Create();
+			AsyncOperation op = SceneManagement.SceneManager.LoadSceneAsync(key.ToString(), loadMode);
+			if (op == null) handle.Fail();
+			else op.completed += _ => handle.Complete(new SceneInstance { Scene = SceneManagement.SceneManager.GetSceneByName(key.ToString()) });
 			return handle;
 		}
 

@@ -24,10 +24,13 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 		public static AsyncOperationHandle<TObject> Create() => new AsyncOperationHandle<TObject> { _state = new State() };
 
 		public bool IsDone => S.Status != AsyncOperationStatus.None;
+		public float PercentComplete => IsDone ? 1f : 0f;
 		public AsyncOperationStatus Status => S.Status;
 		public TObject Result => S.Result;
 		public Task<TObject> Task => S.Source.Task;
 		public bool IsValid() => _state != null;
+		/// <summary>Frees the handle: it is no longer valid.</summary>
+		public void Release() => _state = null;
 
 		public event Action<AsyncOperationHandle<TObject>> Completed
 		{
@@ -42,6 +45,15 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 			S.Result = result;
 			S.Status = AsyncOperationStatus.Succeeded;
 			S.Source.SetResult(result);
+			Raise();
+		}
+
+		/// <summary>Stand-in only: ends the operation as failed.</summary>
+		public void Fail()
+		{
+			if (IsDone) return;
+			S.Status = AsyncOperationStatus.Failed;
+			S.Source.SetResult(default);
 			Raise();
 		}
 

@@ -27,4 +27,8 @@ namespace UnityEngine.UIElements
 			return lEvent;
 		}
 	}
+
+	public class MouseEnterEvent : EventBase<MouseEnterEvent> { }
+	public class MouseLeaveEvent : EventBase<MouseLeaveEvent> { }
+	public class DetachFromPanelEvent : EventBase<DetachFromPanelEvent> { }
 }

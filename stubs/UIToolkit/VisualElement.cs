@@ -25,7 +25,21 @@ namespace UnityEngine.UIElements
 		/// <summary>Flex direction used when the inline style sets none (Unity's default is a column).</summary>
 		protected virtual FlexDirection DefaultFlexDirection => FlexDirection.Column;
 
+		public string name { get; set; }
+		public ISet<string> classList { get; } = new HashSet<string>();
+		public IReadOnlyList<VisualElement> Children() => _children;
+
 		public void Add(VisualElement pChild) => _children.Add(pChild);
+		public void AddToClassList(string pClassName) => classList.Add(pClassName);
+
+		/// <summary>The first element of the type (this one or a descendant, depth first) with the name, or any name when null.</summary>
+		public T Q<T>(string pName = null) where T : VisualElement
+		{
+			if (this is T lSelf && (pName == null || name == pName)) return lSelf;
+			foreach (VisualElement lChild in _children)
+				if (lChild.Q<T>(pName) is T lFound) return lFound;
+			return null;
+		}
 		public VisualElement ElementAt(int pIndex) => _children[pIndex];
 
 		public void RegisterCallback<TEventType>(EventCallback<TEventType> pCallback) where TEventType : EventBase<TEventType>, new()

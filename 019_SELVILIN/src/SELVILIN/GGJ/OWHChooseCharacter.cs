@@ -1,6 +1,7 @@
 using SELVILIN.OWH;
 using SELVILIN.RPG;
 using System;
+using Attribute = SELVILIN.OWH.Attribute;
 
 namespace SELVILIN.GGJ
 {

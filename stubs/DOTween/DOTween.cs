@@ -1,0 +1,83 @@
+// Stand-in for Demigiant DOTween (DG.Tweening; the package is not available here): a tween moves its value from the
+// current one to the end value over its duration (Ease.OutQuad, DOTween's default), one step per frame, driven by a
+// "[DOTween]" object as DOTween's own; it then completes and can be awaited. Only the shortcuts the project calls.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+	public delegate void TweenCallback();
+
+	public class Tween
+	{
+		private readonly TaskCompletionSource<bool> _done = new TaskCompletionSource<bool>();
+		internal Func<float> Getter;
+		internal Action<float> Setter;
+		internal float From, To, Duration, Elapsed;
+
+		public TweenCallback onComplete;
+		public bool IsComplete() => _done.Task.IsCompleted;
+		public bool IsActive() => !_done.Task.IsCompleted;
+
+		/// <summary>Ends the tween; with complete true it first jumps to its end value.</summary>
+		public void Kill(bool complete = false)
+		{
+			if (!IsActive()) return;
+			if (complete) { Setter(To); onComplete?.Invoke(); }
+			DOTween.Running.Remove(this);
+			_done.TrySetResult(complete);
+		}
+
+		public Task AsyncWaitForCompletion() => _done.Task;
+
+		/// <summary>One frame of the tween; true once it has reached its end.</summary>
+		internal bool Advance(float pDelta)
+		{
+			if (Elapsed == 0f) From = Getter();
+			Elapsed += pDelta;
+			float t = Duration <= 0f ? 1f : Mathf.Clamp01(Elapsed / Duration);
+			Setter(From + (To - From) * (1f - (1f - t) * (1f - t)));
+			return t >= 1f;
+		}
+	}
+
+	public class Tweener : Tween { }
+
+	public static class DOTween
+	{
+		internal static readonly List<Tween> Running = new List<Tween>();
+		private static Driver _driver;
+
+		internal static Tweener To(Func<float> pGetter, Action<float> pSetter, float pEnd, float pDuration)
+		{
+			if (_driver == null)
+			{
+				var lGo = new GameObject("[DOTween]");
+				UnityEngine.Object.DontDestroyOnLoad(lGo);
+				_driver = lGo.AddComponent<Driver>();
+				Running.Clear();
+			}
+			var lTween = new Tweener { Getter = pGetter, Setter = pSetter, To = pEnd, Duration = pDuration };
+			Running.Add(lTween);
+			return lTween;
+		}
+
+		/// <summary>Runs the tweens each frame, as DOTween's own component does.</summary>
+		private class Driver : MonoBehaviour
+		{
+			private void Update()
+			{
+				foreach (Tween lTween in Running.ToArray())
+					if (lTween.Advance(Time.deltaTime)) lTween.Kill(true);
+			}
+		}
+	}
+
+	public static class ShortcutExtensions
+	{
+		public static Tweener DOIntensity(this Light target, float endValue, float duration) =>
+			DOTween.To(() => target.intensity, x => target.intensity = x, endValue, duration);
+	}
+}
