@@ -1,4 +1,5 @@
 using SELVILIN.Async;
+using SELVILIN.Localization;
 using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
@@ -34,8 +35,8 @@ public class ConfirmWindow : MonoBehaviour
     /// <returns>玩家選項結果</returns>
     public async Task<int> DisplayConfirm(string pKeyTitle, string pKeyMsg)
     {
-        _titleTxt.SetText(pKeyTitle);
-        _msgTxt.SetText(pKeyMsg);
+        _titleTxt.SetText(LocalizationManager.Instance.UI(pKeyTitle));
+        _msgTxt.SetText(LocalizationManager.Instance.UI(pKeyMsg));
 
         gameObject.SetActive(true);
         // Completes only once the object is deactivated, normally by OnBtnClick.

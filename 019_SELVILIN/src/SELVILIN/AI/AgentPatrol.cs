@@ -38,10 +38,10 @@ namespace SELVILIN.AI
         CancellationTokenSource _cts;
 
         /// <summary>
-        /// Starts true, and the setter ignores same-value writes, so a patrol launches only on a
-        /// false-to-true change.
+        /// The setter ignores same-value writes, so a patrol launches only on a false-to-true
+        /// change.
         /// </summary>
-        private bool _isPatrolling = true;
+        private bool _isPatrolling;
         public bool IsPatrolling
         {
             get => _isPatrolling;

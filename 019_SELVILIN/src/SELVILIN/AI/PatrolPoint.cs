@@ -92,9 +92,9 @@ namespace SELVILIN.AI
 	    private async Task RotateLeft(Transform pPatroller)
 		{
 			// The second target is read after the first turn ends, so it returns to the start: 0°
-			// to 90°, then 90° - 90° = 0°.
-			await  TransformAsync.RotationLerpAsync(pPatroller, pPatroller.localEulerAngles + new Vector3(0, 90, 0));
+			// to -90°, then -90° + 90° = 0°.
 			await  TransformAsync.RotationLerpAsync(pPatroller, pPatroller.localEulerAngles - new Vector3(0, 90, 0));
+			await  TransformAsync.RotationLerpAsync(pPatroller, pPatroller.localEulerAngles + new Vector3(0, 90, 0));
 		}
 		
 		private async Task RotateRight(Transform pPatroller)

@@ -110,16 +110,17 @@ namespace SELVILIN.GGJ
         {
             _gameManager.ChangeScene(SELVILIN.Extensions.StoryScene.ReefPlant);
 
-            // Choices 3 and 4 only change the story scene and light the coconut tree; they do not
-            // enable any Reef colliders.
-            SpotlightCoconutTreeOn();
+            // The reef is the stage loaded by GoToReefScreen.
+            _reef = _theaterScene.GetComponentInChildren<Reef>();
+            ActivateTriggers(_reef.Choice3Colliders, true);
         }
 
         public void ActivateChoice4()
         {
             _gameManager.ChangeScene(SELVILIN.Extensions.StoryScene.ReefPlank);
 
-            SpotlightCoconutTreeOn();
+            _reef = _theaterScene.GetComponentInChildren<Reef>();
+            ActivateTriggers(_reef.Choice4Colliders, true);
         }
 
         public void SpotlightPlayerOn()

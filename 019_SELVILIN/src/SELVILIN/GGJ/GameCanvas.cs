@@ -284,10 +284,9 @@ namespace SELVILIN.GGJ
                 case OWHPlayerCharacter.PlayerMode.Investigation:
                     mode = OWHPlayerCharacter.PlayerMode.Examine.ToString();
                     break;
-                // Any other mode, including NPCTurn, throws, so this handler must not be reached
-                // with that mode.
+                // Any other mode (None at the start, NPCTurn, Dialog) leaves the text as it is.
                 default:
-                    throw new ArgumentOutOfRangeException(nameof(pMode), pMode, null);
+                    return;
             }
             var key = $"{PLAYER_MODE_PREFIX_KEY}{mode}";
             _searchButtonTextHelp.SetText(LocalizationManager.Instance.UI(key));

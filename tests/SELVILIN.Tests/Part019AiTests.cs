@@ -1,0 +1,130 @@
+using System.Linq;
+using Gamekit3D;
+using SELVILIN.AI;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace SELVILIN.Tests
+{
+	public class Part019AiTests : EngineTest
+	{
+		/// <summary>A path of points placed at the positions, each with its arrival behaviour.</summary>
+		private static PatrolPath Path(params Vector3[] pPoints)
+		{
+			var path = Scene.Add<PatrolPath>();
+			var points = pPoints.Select((p, i) =>
+			{
+				var point = Scene.Add<PatrolPoint>("Point" + i).Set("_timeOnPoint", 0.2f);
+				point.transform.position = p;
+				return point;
+			}).ToArray();
+			return path.Set("<PatrolPoints>k__BackingField", points);
+		}
+
+		private static AgentPatrol Patroller(PatrolPath pPath, Vector3 pAt)
+		{
+			var ai = Part006CharacterTests.Character<AICharacterController>(pAt, "Guard");
+			using (Engine.Loading())
+				return ai.gameObject.AddComponent<AgentPatrol>().Set("_patrolPath", pPath).Set("_nextPatrol", AgentPatrol.PatrolBehavior.Sequential);
+		}
+
+		[Fact]
+		public void PatrolRejoinsTheClosestPointThenGoesOnInOrderUntilStopped()
+		{
+			var path = Path(new Vector3(6, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 0, 3));
+			var patrol = Patroller(path, Vector3.zero);
+			Engine.Step();
+
+			patrol.IsPatrolling = true;
+			Assert.True(Engine.RunUntil(() => patrol.transform.position == new Vector3(2, 0, 0), 200));
+			Assert.True(Engine.RunUntil(() => patrol.transform.position == new Vector3(2, 0, 3), 300));
+			patrol.IsPatrolling = false;
+			Engine.Step();
+			Assert.False(patrol.GetComponent<NavMeshAgent>().hasPath);
+		}
+
+		[Fact]
+		public void LeftTurnGoesLeftAndBackRightTurnGoesRightAndBack()
+		{
+			var path = Path(new Vector3(2, 0, 0));
+			path.PatrolPoints[0].Set("_rotationBehavior", PatrolPoint.DestinationBehavior.RotateLeft).Set("_timeBehavior", PatrolPoint.TimeBehavior.DoThenWait);
+			var guard = new GameObject("Guard").transform;
+			var yaws = new System.Collections.Generic.List<float>();
+			var turn = path.PatrolPoints[0].ApplyBehavior(guard);
+			while (!turn.IsCompleted) { Engine.Step(); yaws.Add(Mathf.DeltaAngle(0, guard.eulerAngles.y)); }
+
+			Assert.InRange(yaws.Min(), -91f, -89f);
+			Assert.InRange(yaws.Max(), -0.01f, 0.5f);
+			Assert.InRange(Mathf.Abs(yaws.Last()), 0f, 0.5f);
+
+			path.PatrolPoints[0].Set("_rotationBehavior", PatrolPoint.DestinationBehavior.RotateRight);
+			yaws.Clear();
+			turn = path.PatrolPoints[0].ApplyBehavior(guard);
+			while (!turn.IsCompleted) { Engine.Step(); yaws.Add(Mathf.DeltaAngle(0, guard.eulerAngles.y)); }
+			Assert.InRange(yaws.Max(), 89f, 91f);
+		}
+
+		[Fact]
+		public void EnemyAlertsOnSightHuntsAfterASecondAndGoesBackToPatrolWhenLostFarAway()
+		{
+			var path = Path(new Vector3(-3, 0, 0));
+			var patrol = Patroller(path, Vector3.zero);
+			var player = new GameObject("Player").transform;
+			player.position = new Vector3(6, 0, 0);
+			BaseEnemy enemy;
+			using (Engine.Loading())
+				enemy = patrol.gameObject.AddComponent<BaseEnemy>().Set("_playerTransform", player).Set("_agentPatrol", patrol)
+					.Set("_playerScanner", new TargetScanner { detectionRadius = 8 });
+			Engine.Step();
+
+			Assert.Equal(BaseEnemy.AIBehavior.Alert, enemy.Behavior);
+			Assert.True(Engine.RunUntil(() => enemy.Behavior == BaseEnemy.AIBehavior.Hunt, 60));
+			Assert.InRange(Time.time, 0.9f, 1.1f);
+			Engine.Step(20);
+			Assert.True(Vector3.Distance(enemy.transform.position, player.position) < 5.5f);
+
+			player.position = new Vector3(40, 0, 0);
+			float lost = Time.time;
+			Assert.True(Engine.RunUntil(() => enemy.Behavior == BaseEnemy.AIBehavior.Patrol, 300));
+			Assert.InRange(Time.time - lost, 1.5f, 2.05f);
+			Assert.True(patrol.IsPatrolling);
+			Assert.True(Engine.RunUntil(() => enemy.transform.position == new Vector3(-3, 0, 0), 400));
+		}
+
+		[Fact]
+		public void EnemyDoesNotSeeBehindItNorFarAboveIt()
+		{
+			var scanner = new TargetScanner { detectionRadius = 8, detectionAngle = 90 };
+			var self = new GameObject("Enemy").transform;
+			var target = new GameObject("Player").transform;
+			target.position = new Vector3(0, 0, -3);
+			Assert.False(scanner.Detect(self, target, true));
+			target.position = new Vector3(0, 3, 3);
+			Assert.False(scanner.Detect(self, target, true));
+			Assert.True(scanner.Detect(self, target, false));
+		}
+
+		[Fact]
+		public void FollowerTakesASlotNextToTheTargetAndLeavesItOnceLostOutOfRange()
+		{
+			var target = Scene.Add<TargetDistributor>("Player");
+			var follower = Scene.Add<TargetBehavior>("Chomper").Set("_targetTransform", target.transform)
+				.Set("_playerScanner", new TargetScanner { detectionRadius = 6 });
+			follower.timeToStopPursuit = 0.5f;
+			follower.transform.position = new Vector3(3, 0, 4);
+			follower.transform.forward = new Vector3(-3, 0, -4);
+			Engine.Step();
+
+			follower.FindTarget();
+			follower.StartPursuit();
+			Assert.Single(target.Followers);
+			Assert.True(Vector3.Distance(new Vector3(0.54f, 0, 0.72f), follower.followerData.requiredPoint) < 1e-4f);
+
+			target.transform.position = new Vector3(0, 0, -20);
+			Assert.True(Engine.RunUntil(() => { follower.FindTarget(); return target.Followers.Count == 0; }, 60));
+			Assert.InRange(Time.time, 0.5f, 0.6f);
+		}
+	}
+}
