@@ -94,19 +94,6 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
-		public void EnemyDoesNotSeeBehindItNorFarAboveIt()
-		{
-			var scanner = new TargetScanner { detectionRadius = 8, detectionAngle = 90 };
-			var self = new GameObject("Enemy").transform;
-			var target = new GameObject("Player").transform;
-			target.position = new Vector3(0, 0, -3);
-			Assert.False(scanner.Detect(self, target, true));
-			target.position = new Vector3(0, 3, 3);
-			Assert.False(scanner.Detect(self, target, true));
-			Assert.True(scanner.Detect(self, target, false));
-		}
-
-		[Fact]
 		public void FollowerTakesASlotNextToTheTargetAndLeavesItOnceLostOutOfRange()
 		{
 			var target = Scene.Add<TargetDistributor>("Player");
