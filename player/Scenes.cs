@@ -2,13 +2,15 @@
 // that its jobs need, as the scene file would hold them.
 using SELVILIN.Localization;
 using SELVILIN.User;
+using SELVILIN.UserInputs;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 using UnityEngine.StandIn;
 
 namespace SELVILIN.Player
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public const string MainMenu = "MainMenu";
 
@@ -16,11 +18,49 @@ namespace SELVILIN.Player
 		{
 			Engine.RegisterScene(MainMenu, scene =>
 			{
+				Globals();
 				new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
 				new GameObject("EventSystem").AddComponent<EventSystem>();
-				new GameObject("UserData").AddComponent<UserData>();
-				new GameObject("Localization").AddComponent<LocalizationManager>().Set("_uiTableName", "UI");
 			});
+		}
+
+		/// <summary>The global managers, kept across scenes (each makes itself DontDestroyOnLoad): user data,
+		/// localization, audio and the input controller with the game's actions.</summary>
+		private static void Globals()
+		{
+			new GameObject("UserData").AddComponent<UserData>();
+			new GameObject("Localization").AddComponent<LocalizationManager>().Set("_uiTableName", "UI").Set("_rpgTableName", "RPG");
+			new GameObject("AudioManager").AddComponent<AudioManager>().Set("_titleScreen", "event:/MUSIC/Title").Set("_titleScreenToggle", "Character")
+				.Set("_cursorEvent", "event:/UI/Cursor").Set("_cursorType", "CursorType").Set("_typeWritting", "event:/UI/Type")
+				.Set("_combatEvent", "event:/MUSIC/Combat").Set("_angryAlphaMale", "event:/MUSIC/Monkeys");
+			var input = new GameObject("Input").AddComponent<PlayerInput>().Set("m_Actions", GameActions())
+				.Set("m_DefaultControlScheme", UserInputController.KEYBOARD_CONTROL_SCHEME_NAME);
+			input.gameObject.AddComponent<UserInputController>().Set("_input", input);
+		}
+
+		/// <summary>The game's input actions, as its .inputactions asset holds them, for keyboard and mouse.</summary>
+		private static InputActionAsset GameActions()
+		{
+			var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+			asset.AddControlScheme(UserInputController.KEYBOARD_CONTROL_SCHEME_NAME, "Keyboard", "Mouse");
+			void Map(string map, params (string action, InputActionType type, string binding)[] actions)
+			{
+				InputActionMap m = asset.AddActionMap(map);
+				foreach (var (action, type, binding) in actions) m.AddAction(action, type, binding, groups: UserInputController.KEYBOARD_CONTROL_SCHEME_NAME);
+			}
+			const InputActionType B = InputActionType.Button, V = InputActionType.Value;
+			Map(UserInputController.INPUT_MANAGER_ACTION_MAP, ("PrimaryPosition", V, "<Mouse>/position"), ("PrimaryContact", B, "<Mouse>/leftButton"),
+				("RightMouseClick", B, "<Mouse>/rightButton"), ("MiddleMouseHold", B, "<Mouse>/middleButton"),
+				("Moove", V, null), ("CameraRotate", V, "<Mouse>/delta"), ("Jump", B, "<Keyboard>/space"), ("Action", B, "<Keyboard>/f"),
+				("PrimaryHand", B, "<Keyboard>/1"), ("SecondaryHand", B, "<Keyboard>/2"));
+			asset.FindActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP).AddAction("PrimaryTap", B, "<Mouse>/leftButton", "Tap", UserInputController.KEYBOARD_CONTROL_SCHEME_NAME);
+			asset["Moove"].AddCompositeBinding("2DVector", UserInputController.KEYBOARD_CONTROL_SCHEME_NAME)
+				.With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s").With("Left", "<Keyboard>/a").With("Right", "<Keyboard>/d");
+			Map("HUD", ("Start", B, "<Keyboard>/p"), ("Select", B, "<Keyboard>/tab"), ("Inventory", B, "<Keyboard>/i"),
+				("Character", B, "<Keyboard>/c"), ("Journal", B, "<Keyboard>/j"), ("Map", B, "<Keyboard>/m"));
+			Map("UI", ("Cancel", B, "<Keyboard>/escape"));
+			Map("OWHUI", ("FastAction1", B, "<Keyboard>/q"), ("FastAction2", B, "<Keyboard>/e"), ("PreviousPage", B, "<Keyboard>/pageUp"), ("NextPage", B, "<Keyboard>/pageDown"));
+			return asset;
 		}
 	}
 }
