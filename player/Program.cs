@@ -127,6 +127,8 @@ namespace SELVILIN.Player
 				foreach (GameObject root in scene.GetRootGameObjects().Where(g => g.activeSelf))
 					Describe(root.transform, 1, lines);
 			}
+			string[] playing = FMOD.StandIn.Device.Events.Where(e => e.State == FMOD.Studio.PLAYBACK_STATE.PLAYING).Select(e => e.Path).Distinct().ToArray();
+			if (playing.Length > 0) lines.Add("[playing " + string.Join(", ", playing) + "]");
 			return string.Join(Environment.NewLine, lines);
 		}
 

@@ -21,8 +21,19 @@ namespace SELVILIN.Player
 				Globals();
 				new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
 				new GameObject("EventSystem").AddComponent<EventSystem>();
+				MenuCanvas();
+			});
+			// Next in build order: the menu loads it by its build index + 1, the loading screen unloads it by name.
+			Engine.RegisterScene("LoadingScreen", scene =>
+			{
+				new GameObject("EventSystem").AddComponent<EventSystem>();
+				LoadingCanvas();
 			});
 		}
+
+		// Written in the files of the scenes (the player's .csproj holds a file out while the game classes it uses are missing).
+		static partial void MenuCanvas();
+		static partial void LoadingCanvas();
 
 		/// <summary>The global managers, kept across scenes (each makes itself DontDestroyOnLoad): user data,
 		/// localization, audio and the input controller with the game's actions.</summary>
