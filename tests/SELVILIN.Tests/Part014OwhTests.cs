@@ -3,7 +3,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using SELVILIN.AI;
 using SELVILIN.Clues;
+using SELVILIN.Extensions;
+using SELVILIN.GGJ;
 using SELVILIN.OWH;
+using SELVILIN.RPG;
 using SELVILIN.Story;
 using Attribute = SELVILIN.OWH.Attribute;
 using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
@@ -11,6 +14,7 @@ using static SELVILIN.RPG.BaseTest;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.Localization.Components;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.StandIn;
@@ -109,15 +113,16 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>An NPC as a scene holds it: brain, profile data, inventory, animator and face.</summary>
-		private static OWHAICharacter Npc(string pName)
+		private static OWHAICharacter Npc(string pName, StoryCharacter.CharacterEnum pCharacter = StoryCharacter.CharacterEnum.None, Vector3? pControllerAt = null)
 		{
+			GameObject go = pControllerAt == null ? new GameObject(pName) : Part006CharacterTests.Character<AICharacterController>(pControllerAt.Value, pName).gameObject;
 			using (Engine.Loading())
 			{
-				OWHAICharacter npc = Scene.Add<OWHAICharacter>(pName);
+				OWHAICharacter npc = go.AddComponent<OWHAICharacter>().Set("_charEnum", pCharacter);
 				BlendShapeWeight face = npc.gameObject.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", npc.gameObject.AddComponent<SkinnedMeshRenderer>());
-				return npc.Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", pName)).Set("_profileData", Data())
-					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", npc.gameObject.AddComponent<Animator>())
-					.Set("_blendShapeWeight", face);
+				return npc.Set("_entity", Part002AiTests.Brain(pName)).Set("_profileData", Data())
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried")))
+					.Set("_animator", go.GetComponent<Animator>() ?? go.AddComponent<Animator>()).Set("_blendShapeWeight", face);
 			}
 		}
 
@@ -178,14 +183,21 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>The player as the game scene holds it, loaded from its character data.</summary>
-		private static OWHPlayerCharacter Player(out RectTransform pNotifications)
+		private static CharacterData PlayerData()
 		{
-			Scene.Localization();
-			Part001AudioTests.Audio();
-			GameObject model = new GameObject("Model"), camera = new GameObject("Camera") { tag = "MainCamera" };
+			var model = new GameObject("Model");
 			model.AddComponent<Animator>();
 			model.AddComponent<AnimationUtility>();
 			new GameObject("mixamorig:Jaw").transform.SetParent(model.transform);
+			return ScriptableObject.CreateInstance<CharacterData>().Set("_entity", Part002AiTests.Brain("Margaret"))
+				.Set("_profileData", Data()).Set("_model", model).Set("_character", StoryCharacter.CharacterEnum.Margaret).Set("<NormalFace>k__BackingField", FULL);
+		}
+
+		private static OWHPlayerCharacter Player(out RectTransform pNotifications, bool pLoad = true)
+		{
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			var camera = new GameObject("Camera") { tag = "MainCamera" };
 			camera.AddComponent<Camera>();
 			var effects = ScriptableObject.CreateInstance<VolumeProfile>();
 			effects.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
@@ -204,8 +216,8 @@ namespace SELVILIN.Tests
 					.Set("_frame", Scene.Add<PlayerFrameUI>().Set("_characterFace", Scene.Add<Image>()).Set("_healthGauge", health).Set("_moralGauge", moral))
 					.Set("_cameraController", Scene.Add<CinemachineFPController>().Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			}
-			player.LoadPlayer(ScriptableObject.CreateInstance<CharacterData>().Set("_entity", ScriptableObject.CreateInstance<NPCBrain>().Set("_name", "Ana"))
-				.Set("_profileData", Data()).Set("_model", model).Set("_character", StoryCharacter.CharacterEnum.Margaret).Set("<NormalFace>k__BackingField", FULL));
+			if (pLoad)
+				player.LoadPlayer(PlayerData());
 			return player;
 		}
 
@@ -214,7 +226,7 @@ namespace SELVILIN.Tests
 		{
 			var player = Player(out _);
 
-			Assert.Equal((true, "Ana", StoryCharacter.CharacterEnum.Margaret), (player.gameObject.activeSelf, player.Name, player.CharEnum));
+			Assert.Equal((true, "Margaret", StoryCharacter.CharacterEnum.Margaret), (player.gameObject.activeSelf, player.Name, player.CharEnum));
 			Assert.Equal((12, 3, 12f, 10f), (player.Profile.Hp, player.Profile.ReRollNumber, player.Needs.Health.Value, player.Needs.Moral.Value));
 			Assert.Equal("mixamorig:Jaw", player.Controller.TargetToBeLooked.name);
 			Assert.Same(FULL, GameObject.Find("PlayerFrameUI").GetComponent<PlayerFrameUI>().CharacterSprite);
@@ -297,6 +309,148 @@ namespace SELVILIN.Tests
 			player.ViewNPC(bob);
 			player.ViewClue(clue);
 			Assert.Equal((true, true, 1), (player.HasBeenViewedNPC(bob), player.HasBeenViewedClue(clue), player.CluesCount));
+		}
+
+		[Fact]
+		public void VoiceFollowsTheMessageTypeAndTextsComeFromTheCharactersTable()
+		{
+			var player = Player(out _);
+
+			player.PlayDialogVoice(DialogMessageType.Laugh);
+			player.PlayDialogVoice(DialogMessageType.Statement);
+			Assert.NotNull(FMOD.StandIn.Device.Last("event:/CHARACTER/VOICES/Global/Margaret/VO_Margaret_Laugh"));
+			Assert.NotNull(FMOD.StandIn.Device.Last("event:/CHARACTER/VOICES/Global/Margaret/VO_Margaret_Neutral"));
+			Assert.Equal(new[] { "The housekeeper.", "Margaret keeps the house and its secrets.", "Margaret saw more than she says." },
+				new[] { player.Biography(false), player.Biography(true), player.DiaryEntry }.Select(e => e.Value));
+		}
+
+		[Fact]
+		public void SleepingAndTalkingShowOnTheAnimatorAndSleepHoldsTheAction()
+		{
+			Part001AudioTests.Audio();
+			OWHAICharacter npc = Npc("Bob");
+			Animator animator = npc.GetComponent<Animator>().AddState("Idle").AddState("Sleeping").AddState("Sitting").AddState("Quiet", layer: 1).AddState("Talking", layer: 1)
+				.AddTransition("Idle", "Sleeping", "IsSleeping", true).AddTransition("Sleeping", "Idle", "IsSleeping", false).AddTransition("Idle", "Sitting", "IsSitting", true)
+				.AddTransition("Quiet", "Talking", "IsTalking", true, layer: 1);
+
+			npc.Sleep();
+			npc.IsTalking = true;
+			Engine.Step(10);
+			Assert.Equal((true, true, OWHCharacter.ActionType.Sleep), (animator.GetCurrentAnimatorStateInfo(0).IsName("Sleeping"), animator.GetCurrentAnimatorStateInfo(1).IsName("Talking"), npc.ActualAction));
+			npc.WakeUp();
+			Task sit = npc.WaitForSit(true);
+			Assert.True(Engine.RunUntil(() => sit.IsCompleted, 30));
+			Assert.Equal(OWHCharacter.ActionType.Nothing, npc.ActualAction);
+		}
+
+		[Fact]
+		public void CollectingTakesTheStackDuringTheGatherAnimationThenFreesTheAction()
+		{
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			OWHAICharacter npc = Npc("Bob");
+			npc.GetComponent<Animator>().AddState("Idle").AddState("PickUpGroundStart", 0.2f).AddState("PickUpGroundEnd", 0.2f)
+				.AddTransition(null, "PickUpGroundStart", "GatherGround").AddTransition("PickUpGroundStart", "PickUpGroundEnd").AddTransition("PickUpGroundEnd", "Idle");
+			BaseItem rope = Part010InventoryTests.Item(Part010InventoryTests.Data(7, 5), 3);
+
+			Task collect = npc.Collect(rope);
+			Assert.Equal(OWHCharacter.ActionType.Collect, npc.ActualAction);
+			Assert.True(Engine.RunUntil(() => collect.IsCompleted, 100));
+			Assert.Equal((3, true, OWHCharacter.ActionType.Nothing), (npc.ItemCountByID[7], rope == null, npc.ActualAction));
+		}
+
+		[Fact]
+		public void ManagerLoadsTheChosenPlayerFindsTheHostAndTurnsListenersToTheSpeaker()
+		{
+			OWHPlayerCharacter player = Player(out _, false);
+			OWHAICharacter host = Npc("Host", StoryCharacter.CharacterEnum.Host, new Vector3(2, 0, 4)), bob = Npc("Bob", StoryCharacter.CharacterEnum.Albert, new Vector3(-2, 0, 4));
+			// Each NPC prefab names its head as the look target in the inspector.
+			foreach (OWHAICharacter npc in new[] { host, bob })
+				npc.Controller.Set("<TargetToBeLooked>k__BackingField", npc.transform.Find("Head"));
+			Transform focus = new GameObject("Focus").transform;
+			CharacterManager manager;
+			using (Engine.Loading())
+				manager = Scene.Add<CharacterManager>().Set("_player", player).Set("_npcCharacters", new[] { host, bob }).Set("_talkToAllTransfrom", focus)
+					.Set("_groundTextures", new Character3DMooveManager<OWHPlayerCharacter, OWHAICharacter, OWHCharacter>.GroundTexture[0]);
+			UnityEngine.AddressableAssets.Addressables.Register("MargaretData", PlayerData());
+
+			Task load = manager.InitChoosedPlayer(StoryCharacter.CharacterEnum.Margaret);
+			Assert.True(Engine.RunUntil(() => load.IsCompleted, 10));
+			manager.LoadCharacters();
+			Assert.Equal(("Margaret", host, 10f), (player.Name, manager.Host, bob.Needs.Moral.Value));
+
+			foreach (OWHCharacter character in new OWHCharacter[] { player, host, bob })
+				manager.AddCharacterToDialog(character);
+			manager.ChangeSpeakerCharacter(host, DialogMessageReceiverType.MultiCharacters, DialogMessageType.Talk, StoryCharacter.CharacterEnum.None);
+			Assert.Equal((host.transform.Find("Head"), focus), (bob.Controller.LookTransform, host.Controller.LookTransform));
+			Assert.Equal((player.Controller.TargetToBeLooked.position + bob.transform.Find("Head").position) / 2, focus.position);
+			manager.StopDialog();
+			Assert.True(Engine.RunUntil(() => bob.Controller.LookTransform == null && host.Controller.LookTransform == null, 200));
+		}
+
+		private static I Icon<I>() where I : RPGIcon
+		{
+			I icon = new GameObject(typeof(I).Name, typeof(RectTransform)).AddComponent<I>().Set("_iconImage", Scene.Add<Image>()).Set("_valueTxt", Scene.Add<TextMeshProUGUI>())
+				.Set("_increaseLvl", Scene.Add<Button>()).Set("_decreaseLvl", Scene.Add<Button>());
+			return icon is GGJSkillIcon ? icon.Set("_expertiseStars", Enumerable.Range(0, 4).Select(_ => new GameObject("Star")).ToArray()) : icon;
+		}
+
+		[Fact]
+		public void CharacterSheetReservesXpForPendingLevelsAndConfirmsThemOnTheProfile()
+		{
+			OWHPlayerCharacter player = Player(out _);
+			player.Profile.EarnExp(600);
+			GGAttributeIcon[] attributes;
+			GGJSkillIcon[] skills;
+			ConfirmWindow confirm;
+			TextMeshProUGUI xp = null;
+			OWHCharacterInfoFrame sheet;
+			using (Engine.Loading())
+			{
+				Scene.Add<StaticReferenceManager>().Set("_data", ScriptableObject.CreateInstance<GameData>().Set("_skillIcons", new GameData.SkillIcon[0]).Set("_attributeIcons", new GameData.AttributeIcon[0]));
+				attributes = Enumerable.Range(0, 7).Select(_ => Icon<GGAttributeIcon>()).ToArray();
+				skills = Enumerable.Range(0, 14).Select(_ => Icon<GGJSkillIcon>()).ToArray();
+				confirm = Scene.Add<ConfirmWindow>().Set("_titleTxt", Scene.Add<TextMeshProUGUI>()).Set("_msgTxt", Scene.Add<TextMeshProUGUI>());
+				RPGSecondaryAttributeLayout[] rows = Enumerable.Range(0, 4).Select(_ => Scene.Add<RPGSecondaryAttributeLayout>().Set("_containerConditionTrue", new GameObject().transform)
+					.Set("_containerConditionFalse", new GameObject().transform).Set("_textValue", xp = Scene.Add<TextMeshProUGUI>())).ToArray();
+				sheet = Scene.Add<OWHCharacterInfoFrame>().Set("_nameTxt", Scene.Add<TextMeshProUGUI>()).Set("_confirmWindow", confirm).Set("_attributes", attributes).Set("_skill", skills)
+					.Set("_characterPortrait", Scene.Add<Image>()).Set("_frameMode", OWHCharacterInfoFrame.FrameMode.SpendingXP).Set("_confirmButton", Scene.Add<Button>())
+					.Set("_backButton", Scene.Add<Button>()).Set("_biographyLocalizeStringEvent", Scene.Add<LocalizeStringEvent>()).Set("_physicalLayout", rows[0])
+					.Set("_resistanceLayout", rows[1]).Set("_hpLayout", rows[2]).Set("_xpLayout", rows[3]).Set("_attributesAndSkills", Scene.Add<VerticalLayoutGroup>());
+			}
+			confirm.gameObject.SetActive(false);
+			Engine.Step();
+
+			sheet.Display(player);
+			Assert.Equal("200", xp.text);
+			attributes[6].IncreaseLevel();
+			skills[0].IncreaseLevel();
+			Assert.Equal(("0", "40", "60"), (xp.text, attributes[6].ValueTxt.text, skills[0].ValueTxt.text));
+			sheet.ConfirmLevelUp();
+			confirm.OnBtnClick(1);
+			Assert.True(Engine.RunUntil(() => player.Profile.Xp == 0, 5));
+			Assert.Equal((40, Exp.Professional, "60"), (player.Profile.Mind.ActualValue, player.Profile.Melee.Exp, skills[0].ValueTxt.text));
+		}
+
+		private class Knife : HandedItemData<BagData.BagType>
+		{
+			public override BaseItem.ItemType Type => BaseItem.ItemType.Equipment;
+			public override HandedAnimationType AnimationType => HandedAnimationType.OneHanded;
+		}
+
+		[Fact]
+		public void EquippingAHandedItemPutsItInHandAndDrawsIt()
+		{
+			Part001AudioTests.Audio();
+			OWHAICharacter npc = Npc("Bob", pControllerAt: Vector3.zero);
+			npc.GetComponent<Animator>().AddState("Sheathed", layer: 1).AddState("Draw", 0.2f, 1).AddState("Drawn", layer: 1)
+				.AddTransition("Sheathed", "Draw", "IsDraw", true, layer: 1).AddTransition("Draw", "Drawn", layer: 1);
+			GameObject blade = new GameObject("Blade");
+
+			Task equip = npc.EquipItem(ScriptableObject.CreateInstance<Knife>().Set("_model", blade));
+			Assert.True(Engine.RunUntil(() => equip.IsCompleted, 30));
+			Assert.Equal((blade, HandedAnimationType.OneHanded), (npc.Controller.PrimaryHanded.Item.Prefab, npc.Controller.PrimaryHanded.AnimationType));
+			Assert.True(npc.GetComponent<Animator>().GetCurrentAnimatorStateInfo(1).IsName("Drawn"));
 		}
 
 		[Fact]

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace SELVILIN.UserInputs
 {
     /// <summary>
-    /// The on-screen mouse cursor that a gamepad drives; the game's input manager holds one and
-    /// turns it on or off with the control scheme.
+    /// The on-screen mouse a gamepad player steers; the game's input manager holds it and switches
+    /// it on only when needed.
     /// </summary>
     public class SELVILINVirtualMouseInput : MonoBehaviour
     {
