@@ -9,9 +9,18 @@ using Xunit;
 
 namespace SELVILIN.Tests
 {
-	public class Part018UserTests : EngineTest
+	public class Part018UserTests : EngineTest, IDisposable
 	{
-		public Part018UserTests()
+		// Each test starts and ends without a user file, so other tests' UserData starts fresh.
+		public Part018UserTests() => DeleteSave();
+
+		public new void Dispose()
+		{
+			base.Dispose();
+			DeleteSave();
+		}
+
+		private static void DeleteSave()
 		{
 			if (Directory.Exists(AppUtility.SaveUserPath)) Directory.Delete(AppUtility.SaveUserPath, true);
 		}
