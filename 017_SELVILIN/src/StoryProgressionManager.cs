@@ -136,12 +136,10 @@ public abstract class StoryProgressionManager<S> : MonoBehaviour where S : Space
 
     public Task ChangeStoryPoint(StoryPoint pNewPoint)
     {
-        // At most one of chapter or scene changes per call. On a chapter change the scene is reset
-        // to Sc1, and pNewPoint.Scene is not applied here.
+        // A chapter change starts the new chapter, then its scene.
         if (this._currentStoryPoint.Chapter != pNewPoint.Chapter)
         {
-            this._currentStoryPoint.Scene = StoryScene.Sc1;
-            return this.ChangeChapter(pNewPoint.Chapter);
+            return this.InitStoryPoint(pNewPoint);
         }
         if (this._currentStoryPoint.Scene != pNewPoint.Scene)
         {
@@ -158,9 +156,8 @@ public abstract class StoryProgressionManager<S> : MonoBehaviour where S : Space
 
     public Task ChangeChapter(StoryChapter pNewChapter)
     {
-        // The switch reads the chapter held before the change. The new chapter is only assigned
-        // after the switch.
-        switch (this._currentStoryPoint.Chapter)
+        // The switch runs the start hook of the chapter being entered.
+        switch (pNewChapter)
         {
             case StoryChapter.None:
                 break;
