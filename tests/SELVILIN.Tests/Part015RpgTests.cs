@@ -257,21 +257,36 @@ namespace SELVILIN.Tests
 
 		private static Sprite[] Faces(string pName) => Enumerable.Range(0, 10).Select(i => Sprite.Blank(pName + i)).ToArray();
 
+		private static readonly Sprite[] DOZENS = Faces("d"), UNITS = Faces("u");
+
+		/// <summary>The roll screen, hidden, with its reroll bar hidden and a roll frame prefab.</summary>
+		private static RPGRollDisplayer RollScreen(out GameObject pBar)
+		{
+			Part001AudioTests.Audio();
+			pBar = new GameObject("Reroll bar");
+			pBar.SetActive(false);
+			RPGRollDisplayer displayer;
+			using (Engine.Loading())
+			{
+				RPGRollFrame frame = Frame<RPGRollFrame>().Set("_dozenDiceSprites", DOZENS).Set("_unitDiceSprites", UNITS).Set("_translateCurve", AnimationCurve.Linear(0, 0, 1, 1));
+				frame.Set("_dozenImage", Child<Image>(frame)).Set("_unitImage", Child<Image>(frame)).Set("_targetValueText", Child<LocalizeStringEvent>(frame));
+				displayer = Scene.Add<RPGRollDisplayer>().Set("_reRoolBarImage", Scene.Add<Image>()).Set("_rerollParentGo", pBar).Set("_rpgRollPrefab", frame.gameObject).Set("_rpgData", DATA);
+				displayer.gameObject.SetActive(false);
+			}
+			return displayer;
+		}
+
+		/// <summary>The tens and units dice of the latest roll frame on the screen.</summary>
+		private static (Image, Image) Dice(RPGRollDisplayer pScreen)
+		{
+			Transform lFrame = pScreen.GetComponentsInChildren<RPGRollFrame>().Last().transform;
+			return (lFrame.GetChild(5).GetComponent<Image>(), lFrame.GetChild(6).GetComponent<Image>());
+		}
+
 		[Fact]
 		public void FailedRollOffersARerollThatRollsAgainAndSpendsOneReroll()
 		{
-			Part001AudioTests.Audio();
-			Sprite[] dozens = Faces("d"), units = Faces("u");
-			RPGRollDisplayer displayer;
-			GameObject bar = new GameObject("Reroll bar");
-			bar.SetActive(false);
-			using (Engine.Loading())
-			{
-				RPGRollFrame frame = Frame<RPGRollFrame>().Set("_dozenDiceSprites", dozens).Set("_unitDiceSprites", units).Set("_translateCurve", AnimationCurve.Linear(0, 0, 1, 1));
-				frame.Set("_dozenImage", Child<Image>(frame)).Set("_unitImage", Child<Image>(frame)).Set("_targetValueText", Child<LocalizeStringEvent>(frame));
-				displayer = Scene.Add<RPGRollDisplayer>().Set("_reRoolBarImage", Scene.Add<Image>()).Set("_rerollParentGo", bar).Set("_rpgRollPrefab", frame.gameObject).Set("_rpgData", DATA);
-				displayer.gameObject.SetActive(false);
-			}
+			RPGRollDisplayer displayer = RollScreen(out GameObject bar);
 			var hero = new Hero(0);
 			var test = new BaseAttributeTest<Attr>(new Attr(50), Difficulty.Normal, null, new Dice100(new Rolls(62, 30)));
 
@@ -280,13 +295,27 @@ namespace SELVILIN.Tests
 			Assert.True(Engine.RunUntil(() => bar.activeSelf, 500));
 			displayer.OnRerollBtnClick();
 			Assert.True(Engine.RunUntil(() => displayer.GetComponentsInChildren<RPGRollFrame>().Length == 2, 10));
-			Transform second = displayer.GetComponentsInChildren<RPGRollFrame>()[1].transform;
-			Image dozen = second.GetChild(5).GetComponent<Image>(), unit = second.GetChild(6).GetComponent<Image>();
+			var (dozen, unit) = Dice(displayer);
 			Assert.True(Engine.RunUntil(() => roll.IsCompleted, 1000));
 
 			Assert.Equal((30, true, 1), (test.ResultValue, test.Success, hero.ReRollNumber));
-			Assert.Equal((dozens[3], units[0]), (dozen.sprite, unit.sprite));
+			Assert.Equal((DOZENS[3], UNITS[0]), (dozen.sprite, unit.sprite));
 			Assert.Equal((false, false, 0), (bar.activeSelf, displayer.gameObject.activeSelf, displayer.GetComponentsInChildren<RPGRollFrame>(true).Length));
+		}
+
+		[Fact]
+		public void WithoutRerollsLeftAFailedRollEndsAtOnceAndAHundredShowsDoubleZero()
+		{
+			RPGRollDisplayer displayer = RollScreen(out GameObject bar);
+			var hero = new Hero(0);
+			var test = new BaseAttributeTest<Attr>(new Attr(50), Difficulty.Normal, null, new Dice100(new Rolls(1, 1, 100)));
+			hero.ReRoll(test);
+			hero.ReRoll(test);
+
+			Task roll = displayer.DisplayTest(hero, test);
+			var (dozen, unit) = Dice(displayer);
+			Assert.True(Engine.RunUntil(() => bar.activeSelf || roll.IsCompleted, 500));
+			Assert.Equal((true, TestResult.CriticalFail, DOZENS[0], UNITS[0]), (roll.IsCompleted, test.Result, dozen.sprite, unit.sprite));
 		}
 
 		[Fact]
