@@ -233,6 +233,18 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
+		public void PlayerTellsOfEachItemPutInItsInventory()
+		{
+			var player = Player(out _);
+			int added = 0;
+			player.OnItemAdded += () => added++;
+
+			player.AddItemToInventory(Part010InventoryTests.Item(Part010InventoryTests.Data(7, 5), 2));
+			player.AddItemToInventory(Part010InventoryTests.Item(Part010InventoryTests.Data(8, 5), 4), 1);
+			Assert.Equal((1, 2), (player.ItemCountByID[8], added));
+		}
+
+		[Fact]
 		public void CredibilityChangesAreNotifiedAndZeroIsRaised()
 		{
 			var player = Player(out RectTransform notifications);
