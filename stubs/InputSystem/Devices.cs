@@ -63,6 +63,13 @@ namespace UnityEngine.InputSystem
 		internal Gamepad() : base("Gamepad") { }
 		public static Gamepad current { get; internal set; }
 	}
+
+	public class Touchscreen : InputDevice
+	{
+		internal Touchscreen() : base("Touchscreen") { }
+		public static Touchscreen current { get; internal set; }
+		internal override bool Is(string layout) => layout == "Touchscreen" || layout == "Pointer";
+	}
 }
 
 namespace UnityEngine.InputSystem.Controls

@@ -125,17 +125,8 @@ namespace UnityEngine.InputSystem
 		private static bool Completes(IInputInteraction i, float press, float release) =>
 			i is TapInteraction tap ? tap.Completes(press, release) : i is MultiTapInteraction multi && multi.Completes(press, release);
 
-		/// <summary>Each callback runs on its own; an exception is logged, as Unity does.</summary>
-		private void Raise(Action<CallbackContext> callbacks, IInputInteraction interaction)
-		{
-			if (callbacks == null) return;
-			var ctx = new CallbackContext(this, _control, interaction, _value);
-			foreach (Action<CallbackContext> c in callbacks.GetInvocationList())
-			{
-				try { c(ctx); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
-		}
+		private void Raise(Action<CallbackContext> callbacks, IInputInteraction interaction) =>
+			InputSystem.InvokeSafe(callbacks, new CallbackContext(this, _control, interaction, _value));
 
 		public struct CallbackContext
 		{

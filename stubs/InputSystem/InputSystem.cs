@@ -21,7 +21,7 @@ namespace UnityEngine.InputSystem
 		/// <summary>Each press of any button or key, on any device.</summary>
 		public static IObservable<InputControl> onAnyButtonPress { get; } = new AnyButton();
 
-		/// <summary>Fresh devices (a keyboard, a mouse and a gamepad), no enabled action, no listener; the cursor shown and free.</summary>
+		/// <summary>Fresh devices (a keyboard, a mouse, a gamepad and a touchscreen), no enabled action, no listener; the cursor shown and free.</summary>
 		internal static void ResetState()
 		{
 			EnabledActions.Clear();
@@ -31,8 +31,20 @@ namespace UnityEngine.InputSystem
 			Keyboard.current = new Keyboard();
 			Mouse.current = new Mouse();
 			Gamepad.current = new Gamepad();
+			Touchscreen.current = new Touchscreen();
 			Cursor.visible = true;
 			Cursor.lockState = CursorLockMode.None;
+		}
+
+		/// <summary>Each callback runs on its own; an exception is logged, as Unity does.</summary>
+		internal static void InvokeSafe<T>(Action<T> callbacks, T arg)
+		{
+			if (callbacks == null) return;
+			foreach (Action<T> c in callbacks.GetInvocationList())
+			{
+				try { c(arg); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
 		}
 
 		internal static bool IsActuated(object value) => value is Vector2 v ? v != Vector2.zero : value is float f && f != 0f;
@@ -43,7 +55,7 @@ namespace UnityEngine.InputSystem
 			int slash = path.IndexOf('/', 1);
 			if (slash < 0) return null;
 			string layout = path.Substring(0, slash).Trim('<', '>', '/');
-			InputDevice device = new InputDevice[] { Keyboard.current, Mouse.current, Gamepad.current }.FirstOrDefault(d => d.Is(layout));
+			InputDevice device = new InputDevice[] { Keyboard.current, Mouse.current, Gamepad.current, Touchscreen.current }.FirstOrDefault(d => d.Is(layout));
 			return device?.Control(path.Substring(slash + 1));
 		}
 

@@ -47,7 +47,7 @@ namespace UnityEngine.InputSystem
 			string scheme = m_Actions.ControlSchemes.FirstOrDefault(s => s.devices.Any(device.Is)).name;
 			if (scheme == null) return;
 			_scheme = m_Actions.BindingGroup = scheme;
-			onControlsChanged?.Invoke(this);
+			InputSystem.InvokeSafe(onControlsChanged, this);
 		}
 
 		private bool SchemeHas(string scheme, InputDevice device) => m_Actions.ControlSchemes.Any(s => s.name == scheme && s.devices.Any(device.Is));

@@ -51,6 +51,7 @@ namespace SELVILIN.Tests
 			var asset = ScriptableObject.CreateInstance<InputActionAsset>();
 			asset.AddControlScheme(KM, "Keyboard", "Mouse");
 			asset.AddControlScheme(PAD, "Gamepad");
+			asset.AddControlScheme(UserInputController.MOBILE_CONTROL_SCHEME_NAME, "Touchscreen");
 			InputActionMap map = asset.AddActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP);
 			map.AddAction("PrimaryTap", InputActionType.Button, LEFT, "Tap,MultiTap(tapCount=2)", KM);
 			map.AddAction("PrimaryContact", InputActionType.Button, LEFT, groups: KM);
@@ -205,6 +206,8 @@ namespace SELVILIN.Tests
 			Engine.Step();
 			DeviceInput.MovePointer(new Vector2(6, 5));
 			Assert.Equal((true, (string)null, CursorLockMode.None, true), (controller.IsKeyboard, image.sprite?.name, Cursor.lockState, Cursor.visible));
+			DeviceInput.Press("<Touchscreen>/press");
+			Assert.True(controller.IsMobile);
 		}
 
 		[Fact]
