@@ -20,9 +20,9 @@ namespace SELVILIN.GGJ
         [SerializeField] private string _lookAtTargetBoneName = "CC_Base_Spine02";
         [SerializeField] private LookAtConstraint _lightLookAt;
 
-        protected override BaseCharacterChoose CurrentSelectedCharacter
+        public override BaseCharacterChoose CurrentSelectedCharacter
         {
-            set
+            protected set
             {
                 base.CurrentSelectedCharacter = value;
                 // A null selection leaves the light aimed at the previous character rather than
