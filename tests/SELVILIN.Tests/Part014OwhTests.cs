@@ -193,7 +193,7 @@ namespace SELVILIN.Tests
 				.Set("_profileData", Data()).Set("_model", model).Set("_character", StoryCharacter.CharacterEnum.Margaret).Set("<NormalFace>k__BackingField", FULL);
 		}
 
-		private static OWHPlayerCharacter Player(out RectTransform pNotifications, bool pLoad = true)
+		internal static OWHPlayerCharacter Player(out RectTransform pNotifications, bool pLoad = true)
 		{
 			Scene.Localization();
 			Part001AudioTests.Audio();

@@ -147,13 +147,13 @@ namespace SELVILIN.Tests
 			public string[] Shown => System.Array.ConvertAll(Lines.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text);
 		}
 
-		static CharacterProfileData ProfileData() => ScriptableObject.CreateInstance<CharacterProfileData>()
+		internal static CharacterProfileData ProfileData() => ScriptableObject.CreateInstance<CharacterProfileData>()
 			.Set("_strength", new AttributeData(Attribute.AttributeType.Strength, 40)).Set("_endurance", new AttributeData(Attribute.AttributeType.Endurance, 40))
 			.Set("_dexterity", new AttributeData(Attribute.AttributeType.Dexterity, 40)).Set("_agility", new AttributeData(Attribute.AttributeType.Agility, 40))
 			.Set("_mind", new AttributeData(Attribute.AttributeType.Mind, 40)).Set("_melee", new SkillData(Skill.SkillType.Melee, SELVILIN.RPG.SkillExpertise.Expertise.Untrained))
 			.Set("_shooting", new SkillData(Skill.SkillType.Shooting, SELVILIN.RPG.SkillExpertise.Expertise.Untrained)).Set("_stealth", new SkillData(Skill.SkillType.Stealth, SELVILIN.RPG.SkillExpertise.Expertise.Untrained));
 
-		static T Character<T, C>(StoryCharacter.CharacterEnum pCharacter, string pName, bool pMale) where T : OWHCharacter where C : BaseCharacterController
+		internal static T Character<T, C>(StoryCharacter.CharacterEnum pCharacter, string pName, bool pMale) where T : OWHCharacter where C : BaseCharacterController
 		{
 			var lBag = ScriptableObject.CreateInstance<BagData>().Set("_xSlotCapacity", (byte)2).Set("_ySlotCapacity", (byte)2);
 			var lController = Part006CharacterTests.Character<C>(Vector3.zero, pName);
