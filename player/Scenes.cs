@@ -18,7 +18,7 @@ namespace SELVILIN.Player
 		{
 			Engine.RegisterScene(MainMenu, scene =>
 			{
-				Globals();
+				if (UserData.Instance == null) Globals();
 				new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
 				new GameObject("EventSystem").AddComponent<EventSystem>();
 				MenuCanvas();
@@ -29,11 +29,13 @@ namespace SELVILIN.Player
 				new GameObject("EventSystem").AddComponent<EventSystem>();
 				LoadingCanvas();
 			});
+			Engine.RegisterScene("Game", scene => GameObjects());
 		}
 
 		// Written in the files of the scenes (the player's .csproj holds a file out while the game classes it uses are missing).
 		static partial void MenuCanvas();
 		static partial void LoadingCanvas();
+		static partial void GameObjects();
 
 		/// <summary>The global managers, kept across scenes (each makes itself DontDestroyOnLoad): user data,
 		/// localization, audio and the input controller with the game's actions.</summary>

@@ -60,6 +60,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void ResetScenes()
 		{
+			_builds.Clear();
 			_scenes.Clear();
 			_pending.Clear();
 			_building = null;

@@ -1,0 +1,242 @@
+// The game scene (chapter 1 on stage), as its scene file holds it: the game manager and what it sets up.
+using SELVILIN.AI;
+using SELVILIN.Extensions;
+using SELVILIN.GGJ;
+using SELVILIN.OWH;
+using SELVILIN.Story;
+using SELVILIN.UI;
+using SELVILIN.UserInputs;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.AI;
+using UnityEngine.EventSystems;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Attribute = SELVILIN.OWH.Attribute;
+using Exp = SELVILIN.RPG.SkillExpertise.Expertise;
+using Character = SELVILIN.Story.StoryCharacter.CharacterEnum;
+
+namespace SELVILIN.Player
+{
+	public static partial class Scenes
+	{
+		/// <summary>The player's character (Scare) and the NPCs of chapter 1: the ally first.</summary>
+		private static readonly Character[] Npcs = { Character.Margaret, Character.Albert, Character.Henry };
+
+		static partial void GameObjects()
+		{
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
+			camera.tag = "MainCamera";
+			var manager = new GameObject("GameManager").AddComponent<GameManager>();
+			var hud = UI<Canvas>("HUD", null);
+			CharacterManager cast = Cast(camera, hud);
+			var story = new GameObject("StoryManager").AddComponent<StoryManager>().Set("_storyAsset", new TextAsset("") { name = "MAIN" })
+				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast);
+			GGJLevel level = Level();
+			story.Set("_level", level);
+			GGJCh1EventManager events = new GameObject("EventManager").AddComponent<GGJCh1EventManager>().Set("_level", level)
+				.Set("_storyManager", story).Set("_gameManager", manager);
+			GGJCh1ProgressionManager progression = new GameObject("ProgressionManager").AddComponent<GGJCh1ProgressionManager>().Set("_storyManager", story)
+				.Set("_characterManager", cast).Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]).Set("_manorLevel", level);
+			story.Set("_eventManager", events).Set("_storyProgressionManager", progression);
+			GameCanvas canvas = Canvas(manager, cast.Player, camera);
+			manager.Set("_characterManager", cast).Set("_npcs", Npcs).Set("_storyManager", story).Set("_level", level).Set("_eventManager", events)
+				.Set("_progressionManager", progression).Set("_gameCanvas", canvas);
+			events.Set("_gameCanvas", canvas);
+			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", canvas.GetComponentInChildren<GGJ.InputManager>(true));
+			story.Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
+		}
+
+		private static T Hidden<T>(T component) where T : Component { component.gameObject.SetActive(false); return component; }
+
+		/// <summary>A struct value with its [field: SerializeField] properties set.</summary>
+		private static T Value<T>(params (string property, object value)[] values) where T : struct
+		{
+			object box = new T();
+			foreach (var (property, value) in values) box.Set("<" + property + ">k__BackingField", value);
+			return (T)box;
+		}
+
+		/// <summary>The game canvas, shown once the game starts: HUD, pause menu, dialog, transition, map, diary, character sheet, summary.</summary>
+		private static GameCanvas Canvas(GameManager manager, OWHPlayerCharacter player, Camera camera)
+		{
+			GameCanvas canvas = Hidden(UI<GameCanvas>("GameCanvas", null));
+			var transition = Hidden(UI<ChangeSceneTransition>("Transition", canvas));
+			transition.Set("_blackImage", transition.gameObject.AddComponent<Image>()).Set("_text", Text("Text", transition, ""))
+				.Set("_blackFadeTime", 0.5f).Set("_blackFadeIteration", 10).Set("_textFadeTime", 0.5f).Set("_textFadeIteration", 10).Set("_readTime", 1f);
+			// HUD: the player's frame, the menu buttons and their "new" badges
+			var hud = UI<Image>("HUD", canvas);
+			GameObject.Find("PlayerFrame").transform.SetParent(hud.transform, false);
+			GameObject Badge(Component button) { GameObject badge = UI<Image>("New", button).gameObject; badge.SetActive(false); return badge; }
+			Button inventory = Button("Inventory", hud, "Inventory", canvas.ChangeInventoryState), sheet = Button("CharacterSheet", hud, "Character", canvas.ChangeCharacterInfoState),
+				diary = Button("Diary", hud, "Diary", canvas.ChangeDiaryState), map = Button("Map", hud, "Map", canvas.ChangeMapState),
+				search = Button("Search", hud, "Search", canvas.SwipeTalkOrExamine);
+			GameObject pause = UI<Image>("GameMenu", canvas).gameObject;
+			pause.SetActive(false);
+			Button resume = Button("Resume", pause.transform, "Resume", canvas.CloseGameMenu);
+			Button("GameSettings", pause.transform, "Settings", canvas.OpenSettingMenu);
+			Button("MainMenu", pause.transform, "Main menu", canvas.ReturnToMainMenu);
+			Button("QuitGame", pause.transform, "Quit", canvas.Quit);
+			var inputManager = new GameObject("InputManager").AddComponent<GGJ.InputManager>().Set("_characterController", player.GetComponent<PlayerCharacterController>())
+				.Set("_gameCanvas", canvas).Set("_gameManager", manager).Set("_camera", camera).Set("_cameraTransform", camera.transform);
+			var frameParent = Hidden(UI<Image>("CharacterSheet", canvas));
+			return canvas.Set("_gameManager", manager).Set("_sceneTransition", transition).Set("_dialogWindow", DialogWindow(canvas, player))
+				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
+				.Set("_characterInfoFrame", UI<OWHCharacterInfoFrame>("CharacterInfoFrame", frameParent)).Set("_diaryCanvas", Hidden(UI<DiaryCanvas>("Diary", canvas)))
+				.Set("_player", player).Set("_tutorialFrame", Hidden(UI<TutorialFrame>("Tutorial", canvas))).Set("_mapCanvas", Map(canvas))
+				.Set("_summaryCanvas", Summary(canvas)).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
+				.Set("_searchButtonSpriteHelp", search.gameObject.AddComponent<InputActionControlSprite>()).Set("_inputManager", inputManager)
+				.Set("_inputModule", new GameObject("UIInputModule").AddComponent<UnityEngine.InputSystem.UI.InputSystemUIInputModule>())
+				.Set("_hUD", hud.gameObject).Set("_hUDActionButtons", new[] { inventory, sheet, diary, map, search })
+				.Set("_inventoryNewImgGo", Badge(inventory)).Set("_characterNewImgGo", Badge(sheet)).Set("_diaryNewImgGo", Badge(diary)).Set("_mapNewImgGo", Badge(map))
+				.Set("_gameMenuFirstBtn", resume.gameObject).Set("_gameMenuGo", pause)
+				.Set("_endingKeys", new[] { Value<GameStateKeys>(("State", GameManager.EndState.ReefPlant), ("LocalizationKey", "Ending_ReefPlant")),
+					Value<GameStateKeys>(("State", GameManager.EndState.ReefPlank), ("LocalizationKey", "Ending_ReefPlank")) });
+		}
+
+		/// <summary>The dialog window: the lines, the story choices (numbered "1. ...") and the continue button.</summary>
+		private static OWHDialogWindow DialogWindow(Component parent, OWHPlayerCharacter player)
+		{
+			OWHDialogWindow window = Hidden(UI<OWHDialogWindow>("DialogWindow", parent));
+			var lines = UI<VerticalLayoutGroup>("Lines", window);
+			var choices = Hidden(UI<VerticalLayoutGroup>("Choices", window));
+			var prefabs = new GameObject("DialogPrefabs");
+			prefabs.SetActive(false);
+			TextMeshProUGUI line = Text("Line", prefabs.transform, "");
+			ChoiceBtn choice = UI<ChoiceBtn>("Choice", prefabs.transform);
+			choice.Set("_text", Text("Text", choice, "")).Set("_iconImg", UI<Image>("Icon", choice));
+			Selectable next = Button("Continue", window, "Continue", null);
+			var history = UI<DialogHistory>("History", window);
+			history.Set("_content", UI<VerticalLayoutGroup>("Content", history).transform).Set("_button", UI<Button>("HistoryButton", history)).Set("_scrollBar", UI<Scrollbar>("Scrollbar", history));
+			var timed = Hidden(UI<Image>("TimedChoice", window));
+			return window.Set("_cameraController", player.GetComponentInChildren<CinemachineFPController>(true)).Set("_textPrefab", line.gameObject)
+				.Set("_choicePrefab", choice.gameObject).Set("_textParentGroup", lines.transform).Set("_choicesPanel", choices.gameObject)
+				.Set("_continueGrp", next).Set("_dialogGrp", lines.gameObject.AddComponent<Selectable>()).Set("_scrollbar", UI<Scrollbar>("Scrollbar", window))
+				.Set("_timedChoiceImage", timed).Set("_timedChoiceBackground", timed.gameObject).Set("_choicesRightSelectable", next)
+				.Set("_testPreview", Hidden(UI<SELVILIN.RPG.RPGTestPreview>("TestPreview", window))).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0])
+				.Set("_history", history).Set("_spiritFace", Hidden(UI<Image>("SpiritFace", window)).gameObject).Set("_typeWritterDisplay", false);
+		}
+
+		/// <summary>The map: a room button for the beach and one for the reef, the pawns and the back button.</summary>
+		private static MapCanvas Map(Component parent)
+		{
+			MapCanvas map = Hidden(UI<MapCanvas>("MapCanvas", parent));
+			map.gameObject.AddComponent<GraphicRaycaster>();
+			var view = UI<Image>("MapView", map);
+			RectTransform rooms = UI<Image>("Rooms", view).rectTransform;
+			var navigator = view.gameObject.AddComponent<Map2DNavigator>().Set("_mapParent", rooms).Set("_floorBackgrounds", new[] { rooms })
+				.Set("_moveAction", new UnityEngine.InputSystem.InputActionProperty(new UnityEngine.InputSystem.InputAction("Move", binding: "<Gamepad>/leftStick")))
+				.Set("_zoomAction", new UnityEngine.InputSystem.InputActionProperty(new UnityEngine.InputSystem.InputAction("Zoom", binding: "<Gamepad>/rightTrigger")));
+			MapLocationBtn Room(string name)
+			{
+				MapLocationBtn room = UI<MapLocationBtn>(name, rooms);
+				return room.Set("<Location>k__BackingField", GameObject.Find(name).GetComponent<InvestigationSpaceLocation>()).Set("<PawnsParent>k__BackingField", room.transform)
+					.Set("_roomTitleGo", Text("Title", room, name).gameObject);
+			}
+			var pawn = UI<Image>("Pawn", rooms);
+			return map.Set("_roomButtons", new[] { Room("Beach"), Room("Reef") }).Set("_backButton", Button("Back", map, "Back", map.OnReturnBtnClick))
+				.Set("_mapNavigator", navigator).Set("_pawnModel", pawn.gameObject).Set("_pawnMovingParent", rooms);
+		}
+
+		/// <summary>The ending summary: the character played, the time and the clues found; closing it returns to the main menu.</summary>
+		private static SummaryCanvas Summary(GameCanvas canvas)
+		{
+			SummaryCanvas summary = Hidden(UI<SummaryCanvas>("Summary", canvas));
+			LocalizeStringEvent Line(string name, string key)
+			{
+				var text = Text(name, summary, "");
+				var e = text.gameObject.AddComponent<LocalizeStringEvent>();
+				e.OnUpdateString.AddListener(v => text.SetText(v));
+				e.StringReference = new LocalizedString("UI", key);
+				return e;
+			}
+			return summary.Set("_selectedCharacter", Line("Character", "Summary_Character")).Set("_gameTime", Line("Time", "Summary_Time")).Set("_clues", Line("Clues", "Summary_Clues"))
+				.Set("_closeButton", Button("Close", summary, "Close", canvas.ReturnToMainMenu)).Set("_backgroundImage", summary.gameObject.AddComponent<Image>())
+				.Set("_endBackgroundSprites", new SummaryCanvas.EndStatePlayerSprite[0]);
+		}
+
+		/// <summary>The level: the beach, where the play starts, and the reef beyond it.</summary>
+		private static GGJLevel Level()
+		{
+			GGJLevel level = new GameObject("Level").AddComponent<GGJLevel>();
+			InvestigationSpaceLocation Location(string name)
+			{
+				InvestigationSpaceLocation location = new GameObject(name).AddComponent<InvestigationSpaceLocation>();
+				location.transform.SetParent(level.transform);
+				Transform Spot(string spot) { var t = new GameObject(spot).transform; t.SetParent(location.transform); return t; }
+				return location.Set("_playerLocation", Spot("PlayerSpot")).Set("_npcLocation", new[] { Spot("AllySpot"), Spot("NPC2Spot"), Spot("NPC3Spot") })
+					.Set("_events", new System.Collections.Generic.List<string>()).Set("_lightsGoToEnable", new GameObject[0]).Set("_triggers", new Collider[0])
+					.Set("<Items>k__BackingField", new System.Collections.Generic.List<BaseItem>());
+			}
+			InvestigationSpaceLocation beach = Location("Beach"), reef = Location("Reef");
+			beach.Set("<AccessibleLocation>k__BackingField", new[] { reef });
+			reef.Set("<AccessibleLocation>k__BackingField", new[] { beach });
+			return level.Set("spawnLocation", beach).Set("_ScenarioLocation", new[] { beach, reef });
+		}
+
+		/// <summary>A character's profile: its attributes and skills.</summary>
+		private static CharacterProfileData Profile() => ScriptableObject.CreateInstance<CharacterProfileData>()
+			.Set("_strength", new AttributeData(Attribute.AttributeType.Strength, 40)).Set("_endurance", new AttributeData(Attribute.AttributeType.Endurance, 45))
+			.Set("_dexterity", new AttributeData(Attribute.AttributeType.Dexterity, 30)).Set("_agility", new AttributeData(Attribute.AttributeType.Agility, 50))
+			.Set("_mind", new AttributeData(Attribute.AttributeType.Mind, 35)).Set("_melee", new SkillData(Skill.SkillType.Melee, Exp.Amateur))
+			.Set("_shooting", new SkillData(Skill.SkillType.Shooting, Exp.Untrained)).Set("_stealth", new SkillData(Skill.SkillType.Stealth, Exp.Expert));
+
+		/// <summary>The player's frame on the HUD: face, health and moral gauges.</summary>
+		private static PlayerFrameUI Frame(Component hud)
+		{
+			PlayerFrameUI frame = UI<PlayerFrameUI>("PlayerFrame", hud);
+			OWHGauge Gauge(string name)
+			{
+				OWHGauge gauge = UI<OWHGauge>(name, frame);
+				return gauge.Set("_text", Text("Value", gauge, "0")).Set("_fillImg", UI<Image>("Fill", gauge)).Set("_backgroundImage", gauge.gameObject.AddComponent<Image>())
+					.Set("_states", new[] { new OWHGauge.GaugeState { threshold = 1f } });
+			}
+			return frame.Set("_characterFace", UI<Image>("Face", frame)).Set("_healthGauge", Gauge("Health")).Set("_moralGauge", Gauge("Moral"));
+		}
+
+		private static NPCBrain Brain(string name) => ScriptableObject.CreateInstance<NPCBrain>().Set("_name", name)
+			.Set("_personalityTraits", new System.Collections.Generic.List<PersonalityTrait>());
+
+		/// <summary>The character manager with the player on stage and, as addressable assets, the player's data and the NPC prefabs.</summary>
+		private static CharacterManager Cast(Camera camera, Component hud)
+		{
+			var prefabs = new GameObject("Prefabs");
+			prefabs.SetActive(false);
+			var players = new GameObject("Players");
+			var go = new GameObject("Player");
+			go.transform.SetParent(players.transform);
+			var controller = go.AddComponent<PlayerCharacterController>().Set("_characterController", go.AddComponent<CharacterController>())
+				.Set("_agent", go.AddComponent<NavMeshAgent>()).Set("_navMeshObstacle", go.AddComponent<NavMeshObstacle>()).Set("_animator", go.AddComponent<Animator>());
+			var volume = go.AddComponent<Volume>();
+			volume.sharedProfile = ScriptableObject.CreateInstance<VolumeProfile>();
+			volume.sharedProfile.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
+			OWHPlayerCharacter player = go.AddComponent<OWHPlayerCharacter>().Set("_controller", controller).Set("_volumeProfile", volume).Set("_cameraTransform", camera.transform)
+				.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_frame", Frame(hud))
+				.Set("_cameraController", new GameObject("FPCamera").AddComponent<CinemachineFPController>().Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
+			var model = new GameObject("Model");
+			model.transform.SetParent(prefabs.transform);
+			model.AddComponent<Animator>();
+			model.AddComponent<AnimationUtility>();
+			new GameObject("mixamorig:Jaw").transform.SetParent(model.transform);
+			Addressables.Register(Character.Scare + "Data", ScriptableObject.CreateInstance<CharacterData>().Set("_entity", Brain("Scare")).Set("_profileData", Profile())
+				.Set("_model", model).Set("_character", Character.Scare));
+			foreach (Character npc in Npcs)
+			{
+				var prefab = new GameObject(npc.ToString());
+				prefab.transform.SetParent(prefabs.transform);
+				prefab.AddComponent<OWHAICharacter>().Set("_entity", Brain(npc.ToString())).Set("_profileData", Profile()).Set("_charEnum", npc)
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", prefab.AddComponent<Animator>())
+					.Set("_blendShapeWeight", prefab.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", prefab.AddComponent<SkinnedMeshRenderer>()));
+				Addressables.Register("AI" + npc, prefab);
+			}
+			return new GameObject("CharacterManager").AddComponent<CharacterManager>().Set("_player", player).Set("_npcSpawn", new GameObject("NPCs").transform)
+				.Set("_groundTextures", new CharacterManager.GroundTexture[0]);
+		}
+	}
+}
