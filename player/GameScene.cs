@@ -37,11 +37,13 @@ namespace SELVILIN.Player
 			var hud = UI<Canvas>("HUD", null);
 			CharacterManager cast = Cast(camera, hud);
 			var story = new GameObject("StoryManager").AddComponent<StoryManager>().Set("_storyAsset", new TextAsset("") { name = "MAIN" })
-				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast);
+				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast)
+				.Set("_narrator", new GameObject("Narrator").AddComponent<Narrator>());
 			GGJLevel level = Level();
 			story.Set("_level", level);
+			var (world, time) = World();
 			GGJCh1EventManager events = new GameObject("EventManager").AddComponent<GGJCh1EventManager>().Set("_level", level)
-				.Set("_storyManager", story).Set("_gameManager", manager);
+				.Set("_storyManager", story).Set("_gameManager", manager).Set("_worldManager", world).Set("_timeManager", time);
 			GGJCh1ProgressionManager progression = new GameObject("ProgressionManager").AddComponent<GGJCh1ProgressionManager>().Set("_storyManager", story)
 				.Set("_characterManager", cast).Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]).Set("_manorLevel", level);
 			story.Set("_eventManager", events).Set("_storyProgressionManager", progression);
@@ -85,6 +87,8 @@ namespace SELVILIN.Player
 			Button("QuitGame", pause.transform, "Quit", canvas.Quit);
 			var inputManager = new GameObject("InputManager").AddComponent<GGJ.InputManager>().Set("_characterController", player.GetComponent<PlayerCharacterController>())
 				.Set("_gameCanvas", canvas).Set("_gameManager", manager).Set("_camera", camera).Set("_cameraTransform", camera.transform);
+			foreach (GGJ.InputManager.CursorType type in System.Enum.GetValues(typeof(GGJ.InputManager.CursorType)))
+				inputManager.Set("_" + type.ToString().ToLower() + "Cursor", new GGJ.InputManager.CursorData().Set("<Texture>k__BackingField", new Texture2D(32, 32)).Set("<CursorType>k__BackingField", type));
 			var frameParent = Hidden(UI<Image>("CharacterSheet", canvas));
 			return canvas.Set("_gameManager", manager).Set("_sceneTransition", transition).Set("_dialogWindow", DialogWindow(canvas, player))
 				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
@@ -105,13 +109,14 @@ namespace SELVILIN.Player
 		{
 			OWHDialogWindow window = Hidden(UI<OWHDialogWindow>("DialogWindow", parent));
 			var lines = UI<VerticalLayoutGroup>("Lines", window);
+			((RectTransform)lines.transform).sizeDelta = new Vector2(600, 0); // nothing is laid out here: the lines never overflow
 			var choices = Hidden(UI<VerticalLayoutGroup>("Choices", window));
 			var prefabs = new GameObject("DialogPrefabs");
 			prefabs.SetActive(false);
 			TextMeshProUGUI line = Text("Line", prefabs.transform, "");
 			ChoiceBtn choice = UI<ChoiceBtn>("Choice", prefabs.transform);
 			choice.Set("_text", Text("Text", choice, "")).Set("_iconImg", UI<Image>("Icon", choice));
-			Selectable next = Button("Continue", window, "Continue", null);
+			Selectable next = Button("Continue", window, "Continue", window.ContinueStory);
 			var history = UI<DialogHistory>("History", window);
 			history.Set("_content", UI<VerticalLayoutGroup>("Content", history).transform).Set("_button", UI<Button>("HistoryButton", history)).Set("_scrollBar", UI<Scrollbar>("Scrollbar", history));
 			var timed = Hidden(UI<Image>("TimedChoice", window));
@@ -119,8 +124,16 @@ namespace SELVILIN.Player
 				.Set("_choicePrefab", choice.gameObject).Set("_textParentGroup", lines.transform).Set("_choicesPanel", choices.gameObject)
 				.Set("_continueGrp", next).Set("_dialogGrp", lines.gameObject.AddComponent<Selectable>()).Set("_scrollbar", UI<Scrollbar>("Scrollbar", window))
 				.Set("_timedChoiceImage", timed).Set("_timedChoiceBackground", timed.gameObject).Set("_choicesRightSelectable", next)
-				.Set("_testPreview", Hidden(UI<SELVILIN.RPG.RPGTestPreview>("TestPreview", window))).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0])
+				.Set("_testPreview", TestPreview(window)).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0])
 				.Set("_history", history).Set("_spiritFace", Hidden(UI<Image>("SpiritFace", window)).gameObject).Set("_typeWritterDisplay", false);
+		}
+
+		/// <summary>The skill-check preview beside a line or choice: its bonus and malus lists and its second card.</summary>
+		private static SELVILIN.RPG.RPGTestPreview TestPreview(Component parent)
+		{
+			var preview = Hidden(UI<SELVILIN.RPG.RPGTestPreview>("TestPreview", parent));
+			RectTransform Part(string name) => UI<VerticalLayoutGroup>(name, preview).GetComponent<RectTransform>();
+			return preview.Set("_bonusModifierParent", Part("Bonus")).Set("_malusModifierParent", Part("Malus")).Set("_secondCardTransform", Part("SecondCard"));
 		}
 
 		/// <summary>The map: a room button for the beach and one for the reef, the pawns and the back button.</summary>
@@ -137,7 +150,7 @@ namespace SELVILIN.Player
 			{
 				MapLocationBtn room = UI<MapLocationBtn>(name, rooms);
 				return room.Set("<Location>k__BackingField", GameObject.Find(name).GetComponent<InvestigationSpaceLocation>()).Set("<PawnsParent>k__BackingField", room.transform)
-					.Set("_roomTitleGo", Text("Title", room, name).gameObject);
+					.Set("_roomTitleGo", Text("Title", room, name).gameObject).Set("CancelEvent", new UnityEngine.Events.UnityEvent());
 			}
 			var pawn = UI<Image>("Pawn", rooms);
 			return map.Set("_roomButtons", new[] { Room("Beach"), Room("Reef") }).Set("_backButton", Button("Back", map, "Back", map.OnReturnBtnClick))
@@ -159,6 +172,21 @@ namespace SELVILIN.Player
 			return summary.Set("_selectedCharacter", Line("Character", "Summary_Character")).Set("_gameTime", Line("Time", "Summary_Time")).Set("_clues", Line("Clues", "Summary_Clues"))
 				.Set("_closeButton", Button("Close", summary, "Close", canvas.ReturnToMainMenu)).Set("_backgroundImage", summary.gameObject.AddComponent<Image>())
 				.Set("_endBackgroundSprites", new SummaryCanvas.EndStatePlayerSprite[0]);
+		}
+
+		/// <summary>The world (sky, weather, sun and moon) and the game time, which stops while a dialog is open.</summary>
+		private static (WorldManager, TimeManager) World()
+		{
+			var sun = new GameObject("Sun").AddComponent<SunMove>().Set("_model", new SolarModel())
+				.Set("_sunLight", new LightIntensityController().Set("_light", new GameObject("SunLight").AddComponent<Light>()))
+				.Set("_moonLight", new LightIntensityController().Set("_light", new GameObject("MoonLight").AddComponent<Light>()));
+			var world = new GameObject("WorldManager").AddComponent<WorldManager>().Set("_sky", new GameObject("Sky").AddComponent<Gaia.PWSkyStandalone>())
+				.Set("_pWWeather", new GameObject("Weather").AddComponent<Gaia.ProceduralWorldsGlobalWeather>()).Set("_sun", sun);
+			var time = new GameObject("TimeManager").AddComponent<TimeManager>().Set("TimeMultiplicator", 1).Set("_worldManager", world)
+				.Set("GameTime", (SerializableDate)new System.DateTime(1900, 6, 21, 9, 0, 0));
+			foreach (var field in typeof(TimeManager).GetFields())
+				if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(field.FieldType)) field.SetValue(time, System.Activator.CreateInstance(field.FieldType));
+			return (world, time);
 		}
 
 		/// <summary>The level: the beach, where the play starts, and the reef beyond it.</summary>
@@ -186,6 +214,13 @@ namespace SELVILIN.Player
 			.Set("_dexterity", new AttributeData(Attribute.AttributeType.Dexterity, 30)).Set("_agility", new AttributeData(Attribute.AttributeType.Agility, 50))
 			.Set("_mind", new AttributeData(Attribute.AttributeType.Mind, 35)).Set("_melee", new SkillData(Skill.SkillType.Melee, Exp.Amateur))
 			.Set("_shooting", new SkillData(Skill.SkillType.Shooting, Exp.Untrained)).Set("_stealth", new SkillData(Skill.SkillType.Stealth, Exp.Expert));
+
+		private static CinemachineFPController FPCamera(GameObject player)
+		{
+			var go = new GameObject("FPCamera");
+			go.transform.SetParent(player.transform);
+			return go.AddComponent<CinemachineFPController>().Set("_cinemachineCamera", go.AddComponent<Unity.Cinemachine.CinemachineCamera>());
+		}
 
 		/// <summary>The player's frame on the HUD: face, health and moral gauges.</summary>
 		private static PlayerFrameUI Frame(Component hud)
@@ -218,7 +253,7 @@ namespace SELVILIN.Player
 			volume.sharedProfile.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
 			OWHPlayerCharacter player = go.AddComponent<OWHPlayerCharacter>().Set("_controller", controller).Set("_volumeProfile", volume).Set("_cameraTransform", camera.transform)
 				.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_frame", Frame(hud))
-				.Set("_cameraController", new GameObject("FPCamera").AddComponent<CinemachineFPController>().Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
+				.Set("_cameraController", FPCamera(go).Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			var model = new GameObject("Model");
 			model.transform.SetParent(prefabs.transform);
 			model.AddComponent<Animator>();
@@ -230,8 +265,10 @@ namespace SELVILIN.Player
 			{
 				var prefab = new GameObject(npc.ToString());
 				prefab.transform.SetParent(prefabs.transform);
+				prefab.AddComponent<AICharacterController>().Set("_characterController", prefab.AddComponent<CharacterController>()).Set("_agent", prefab.AddComponent<NavMeshAgent>())
+					.Set("_navMeshObstacle", prefab.AddComponent<NavMeshObstacle>()).Set("_animator", prefab.AddComponent<Animator>());
 				prefab.AddComponent<OWHAICharacter>().Set("_entity", Brain(npc.ToString())).Set("_profileData", Profile()).Set("_charEnum", npc)
-					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", prefab.AddComponent<Animator>())
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", prefab.GetComponent<Animator>())
 					.Set("_blendShapeWeight", prefab.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", prefab.AddComponent<SkinnedMeshRenderer>()));
 				Addressables.Register("AI" + npc, prefab);
 			}

@@ -44,7 +44,7 @@ namespace UnityEngine.Localization.Settings
 		public static LocalesProvider AvailableLocales => Instance._locales;
 		public static LocalizedStringDatabase StringDatabase => Instance._database;
 
-		/// <summary>Completes on the next frame, once the settings are loaded.</summary>
+		/// <summary>Completes on the next frame, once the settings are loaded; as in Unity, the start locale's selection is then announced.</summary>
 		public static AsyncOperationHandle<LocalizationSettings> InitializationOperation
 		{
 			get
@@ -54,7 +54,7 @@ namespace UnityEngine.Localization.Settings
 				{
 					s._initStarted = true;
 					s._init = AsyncOperationHandle<LocalizationSettings>.Create();
-					Engine.PostToMain(() => s._init.Complete(s));
+					Engine.PostToMain(() => { s._init.Complete(s); s._selectedLocaleChanged?.Invoke(s._selected); });
 				}
 				return s._init;
 			}
