@@ -1,9 +1,13 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using FMOD.StandIn;
 using Ink;
 using SELVILIN.Extensions;
 using SELVILIN.Graph;
+using SELVILIN.OWH;
+using SELVILIN.Story;
 using static SELVILIN.Story.StoryCharacter;
 using TMPro;
 using UnityEngine;
@@ -163,6 +167,214 @@ namespace SELVILIN.Tests
 			Assert.Same(clue, refs.GetClue("Obj_Clue_" + guid));
 			Assert.Same(fear, refs.GetEmotionalEvent(guid));
 			Assert.Null(refs.GetClue("Obj_Clue_" + guid.Replace('0', 'f')));
+		}
+
+		public class Events : BaseEventManager
+		{
+			public string Heard;
+			public void Open(string pWho) => Heard = pWho;
+			public async Task Wait() { await Awaitable.NextFrameAsync(); Heard += " waited"; }
+			public void Fail() => throw new System.InvalidOperationException("jammed");
+		}
+
+		[Fact]
+		public void NamedSceneEventFiresOnceUntilTurnedBackOn()
+		{
+			int fired = 0;
+			var door = new UnityEngine.Events.UnityEvent();
+			door.AddListener(() => fired++);
+			var events = Scene.Add<BaseEventManager>().Set("_events", new[] { new BaseEventManager.NamedEvent { Name = "Door", Active = true, Event = door } });
+			var twin = Scene.Add<BaseEventManager>();
+			Engine.Step();
+			Assert.True(BaseEventManager.Instance == events && twin == null);
+
+			Assert.True(events.InvokeUnityEvent("Door", true));
+			Assert.False(events.InvokeUnityEvent("Door", true));
+			events.SetUnityEventActive("Door", true);
+			Assert.True(events.InvokeUnityEvent("Door", true));
+			Assert.True(events.InvokeUnityEvent("Door", false));
+			Assert.False(events.InvokeUnityEvent("Window", false));
+			Assert.Equal(3, fired);
+		}
+
+		[Fact]
+		public void InkCallsEventMethodsByNameAndWaitsForTheirTasks()
+		{
+			var stage = Part017StoryTests.Stage();
+			var events = Scene.Add<Events>();
+			stage.Story.Set("_eventManager", events);
+
+			stage.Story.ReadDiverts("Events_Call");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 300));
+			Assert.Equal("Margaret waited", events.Heard);
+		}
+
+		[Fact]
+		public void EventMethodsThatFailOrDoNotExistAreLoggedAndDone()
+		{
+			var events = Scene.Add<Events>();
+			Assert.True(events.InvokeEventReflexivityAsync("Missing").IsCompleted);
+			Assert.True(events.InvokeEventReflexivityAsync("Fail").IsCompleted);
+			Assert.True(events.InvokeEventReflexivityAsync("Open").IsCompleted);
+			Assert.Contains(Logs, l => l.type == LogType.Error && l.text.Contains("Missing. Is it a valid name"));
+			Assert.Contains(Logs, l => l.type == LogType.Error && l.text.Contains("jammed"));
+			Assert.Contains(Logs, l => l.type == LogType.Error && l.text.Contains("for the function Open"));
+		}
+
+		[Fact]
+		public void InspectorWiredHelpersReadAKnotAndContinueIt()
+		{
+			var stage = Part017StoryTests.Stage();
+			var events = Scene.Add<Events>();
+			var door = new GameObject("Door");
+			door.SetActive(false);
+
+			events.SetInkDivert("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			events.ContinueDialog();
+			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 500));
+			events.ActivateGo(door);
+			Assert.True(door.activeSelf);
+		}
+
+		sealed class CastEvents : EventCharacter3DManager<CharacterManager, OWHPlayerCharacter, OWHAICharacter, OWHCharacter>
+		{
+			public OWHPlayerCharacter Player => _player;
+		}
+
+		[Fact]
+		public void EventManagerTakesThePlayerOfItsCharacterManager()
+		{
+			var stage = Part017StoryTests.Stage();
+			var events = Scene.Add<CastEvents>();
+			events.Init(GameObject.Find("CharacterManager").GetComponent<CharacterManager>());
+			Assert.Same(stage.Player, events.Player);
+		}
+
+		sealed class Progression : Story3DProgressionManager<CharacterManager, OWHPlayerCharacter, OWHAICharacter, OWHCharacter, SpaceLocation3D>
+		{
+			public readonly List<string> Hooks = new List<string>();
+			protected override void Ch1Start() => Hooks.Add("Ch1");
+			protected override void Ch1Sc1Start() => Hooks.Add("Sc1");
+			protected override void Ch1Sc2Start() => Hooks.Add("Sc2");
+			protected override void Ch1Sc3Start() => Hooks.Add("Sc3");
+			public override Task StoryDeadEnd() => Task.CompletedTask;
+		}
+
+		/// <summary>A serialized struct whose fields are auto-properties, filled as a scene file would.</summary>
+		private static T Filled<T>(params (string field, object value)[] pFields) where T : struct
+		{
+			object box = default(T);
+			foreach (var (field, value) in pFields) box.Set($"<{field}>k__BackingField", value);
+			return (T)box;
+		}
+
+		/// <summary>The story stage with a progression over it: Margaret starts scene 2 of chapter 1 in the salon, and
+		/// talking to a character in that scene reads Talk_{character}.</summary>
+		private static (Part017StoryTests.StoryStage stage, Progression progression, Transform seat) Chapter()
+		{
+			var stage = Part017StoryTests.Stage();
+			var seat = new GameObject("Seat").transform;
+			var salon = Scene.Add<SpaceLocation3D>("Salon").Set("_playerLocation", new GameObject("Door").transform).Set("_npcLocation", new[] { seat })
+				.Set("_events", new List<string>()).Set("_lightsGoToEnable", new GameObject[0]);
+			var sc2 = new StoryPoint(StoryChapter.CH1, StoryScene.Sc2);
+			var clue = ScriptableObject.CreateInstance<SELVILIN.Clues.Clue>();
+			clue.ID = 12;
+			var progression = Scene.Add<Progression>().Set("_storyManager", stage.Story).Set("_characterManager", GameObject.Find("CharacterManager").GetComponent<CharacterManager>())
+				.Set("_storyPath", Filled<Progression.StoryPaths>(("Paths", new[] { Filled<Progression.StoryPath>(("StoryPoint", sc2), ("DivertPatern", "Talk_{0}")) })))
+				.Set("_characterStartSceneLocations", new[] { Filled<Progression.CharacterStoryPointLocation<SpaceLocation3D>>(("Character", CharacterEnum.Margaret),
+					("StoryPointsLocation", new[] { Filled<Progression.StoryPointLocation<SpaceLocation3D>>(("StoryPoint", sc2), ("Location", salon)) })) })
+				.Set("_cluesForNPC", new SELVILIN.Clues.NPCCluesReaction().Set("CluesForNPC", new[] { new SELVILIN.Clues.NPCClues().Set("<Character>k__BackingField", CharacterEnum.Margaret)
+					.Set("<CluesRelated>k__BackingField", new[] { clue }) }));
+			return (stage, progression, seat);
+		}
+
+		[Fact]
+		public void ChapterStartRunsItsHooksAndPutsNpcsAtTheSceneStart()
+		{
+			var (stage, progression, seat) = Chapter();
+
+			Await(progression.InitStoryPoint(new StoryPoint(StoryChapter.CH1, StoryScene.Sc1)).ContinueWith(_ => 0));
+			Assert.Equal(new[] { "Ch1", "Sc1" }, progression.Hooks);
+			Assert.Null(stage.Ally.transform.parent);
+
+			Await(progression.NextScene().ContinueWith(_ => 0));
+			Assert.Equal((StoryScene.Sc2, StoryScene.Sc2), (progression.CurrentScene, stage.Story.CurrentScene));
+			Assert.Same(seat, stage.Ally.transform.parent);
+		}
+
+		[Fact]
+		public void StoryPointOfANewChapterStartsTheChapterAndItsScene()
+		{
+			var (stage, progression, seat) = Chapter();
+
+			Await(progression.ChangeStoryPoint(new StoryPoint(StoryChapter.CH1, StoryScene.Sc2)).ContinueWith(_ => 0));
+			Assert.Equal(new[] { "Ch1", "Sc2" }, progression.Hooks);
+			Assert.Equal(StoryScene.Sc2, stage.Story.CurrentScene);
+			Assert.Same(seat, stage.Ally.transform.parent);
+		}
+
+		[Fact]
+		public void TalkingToACharacterReadsItsKnotForTheStoryPoint()
+		{
+			var (stage, progression, _) = Chapter();
+			Assert.True(progression.TalkTo(CharacterEnum.Margaret).IsCompleted);
+			Assert.Contains(Logs, l => l.type == LogType.Error && l.text.Contains("Can't find story path for character Margaret"));
+
+			Await(progression.InitStoryPoint(new StoryPoint(StoryChapter.CH1, StoryScene.Sc2)).ContinueWith(_ => 0));
+			progression.TalkTo(CharacterEnum.Margaret);
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
+		}
+
+		[Fact]
+		public void AskingAnNpcAboutAClueReadsItsStitchWithWhetherItWasAskedBefore()
+		{
+			var (stage, progression, _) = Chapter();
+
+			progression.ReadClueDivert(CharacterEnum.Margaret, 12);
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			Assert.True(progression.NPCAskedAboutClue(CharacterEnum.Margaret, 12));
+			progression.ReadClueDivert(CharacterEnum.Margaret, 12);
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
+		}
+
+		[Fact]
+		public void WorldStoryTriggerReadsItsKnotAndClickedTriggersOnlyRunTheirListeners()
+		{
+			var stage = Part017StoryTests.Stage();
+			var player = stage.Player.GetComponent<PlayerCharacterController>();
+			var crate = new GameObject("Crate");
+			var trigger = Scene.Add<StoryTextTrigger>().Set("_type", StoryTrigger.StoryTriggerType.ReadDivert).Set("_value", "Talk_Margaret").Set("_toDestroyOnTriggerGo", new[] { crate });
+			int heard = 0;
+			trigger.OnTrigger = new UnityEngine.Events.UnityEvent<PlayerCharacterController>();
+			trigger.OnTrigger.AddListener(p => heard++);
+
+			trigger.Trigger(player);
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
+			Assert.True(crate == null && heard == 1);
+
+			trigger.Set("_type", StoryTrigger.StoryTriggerType.Inspect).Set("_toDestroyOnTriggerGo", new GameObject[0]);
+			trigger.Trigger(player);
+			Assert.Equal(2, heard);
+		}
+
+		[Fact]
+		public void PressOnTheDialogPanelClicksContinueAndLeavingItHidesTheTestPreview()
+		{
+			var preview = new GameObject("Preview", typeof(RectTransform)).AddComponent<SELVILIN.RPG.RPGTestPreview>().Set("_secondCardTransform", new GameObject("Card", typeof(RectTransform)).transform)
+				.Set("_bonusModifierParent", new GameObject("Bonus", typeof(RectTransform)).transform).Set("_malusModifierParent", new GameObject("Malus", typeof(RectTransform)).transform);
+			var next = Scene.Add<Button>("Next");
+			int clicks = 0;
+			next.onClick.AddListener(() => clicks++);
+			var panel = Scene.Add<DialogGroup>().Set("_continueBtn", next).Set("_dialogWindow", Scene.Add<BaseDialogWindow>().Set("_testPreview", preview));
+			panel.transform.position = new Vector3(500, 500, 0);
+
+			UIInput.Click(panel.gameObject);
+			Assert.Equal((1, false), (clicks, preview.gameObject.activeSelf));
+			panel.interactable = false;
+			UIInput.Click(panel.gameObject);
+			Assert.Equal(1, clicks);
 		}
 	}
 }

@@ -135,7 +135,7 @@ namespace SELVILIN.Tests
 
 		/// <summary>The story scene: the story manager with its dialog window, narrator, character manager, transition
 		/// screen and a cast of a player (Henry) and an ally (Margaret), each character as its prefab holds it.</summary>
-		sealed class StoryStage
+		internal sealed class StoryStage
 		{
 			public StoryManager Story;
 			public DialogWindow Window;
@@ -172,7 +172,7 @@ namespace SELVILIN.Tests
 			}
 		}
 
-		static StoryStage Stage()
+		internal static StoryStage Stage()
 		{
 			var lStage = new StoryStage();
 			Scene.Localization();

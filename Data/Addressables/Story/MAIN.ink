@@ -1,4 +1,5 @@
 INCLUDE Intro.ink
+INCLUDE Events.ink
 EXTERNAL SetSpeakerNarrator(msgType, receiverType)
 EXTERNAL SetSpeaker(character, msgType, receiverType)
 EXTERNAL PlaySFX(sound)
