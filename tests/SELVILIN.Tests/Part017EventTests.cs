@@ -324,6 +324,9 @@ namespace SELVILIN.Tests
 			Await(progression.InitStoryPoint(new StoryPoint(StoryChapter.CH1, StoryScene.Sc2)).ContinueWith(_ => 0));
 			progression.TalkTo(CharacterEnum.Margaret);
 			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
+			// Ink's SetSpeaker reached the window (Margaret's tag) and the character manager (she talks to the player).
+			Assert.Contains("MARGARET", stage.Window.CurrentText);
+			Assert.Contains(Logs, l => l.text.Contains("ChangeSpeakerCharacter Speaker: Margaret Receiver Type:Player Message Type:Talk"));
 		}
 
 		[Fact]
