@@ -28,15 +28,16 @@ namespace SELVILIN.OWH
                 await Awaitable.NextFrameAsync();
             }
 
-            _cancellationTokenSource = new CancellationTokenSource();
+            CancellationTokenSource lCts = _cancellationTokenSource = new CancellationTokenSource();
 
             // The cancel action is Complete, so a superseded animation is expected to jump to its
             // end value instead of stopping midway.
             await ImgAsync.FillUpdateAsync(_fillImg, pFillValue, _duration, cancelAtion: CancelAction.Complete, _cancellationTokenSource.Token);
 
-            // Clears the source after completion so the next call starts without waiting an extra
-            // frame.
-            _cancellationTokenSource = null;
+            // Clears its own source after completion so the next call starts without waiting an
+            // extra frame; a newer call's source stays for the call after it to cancel.
+            if (_cancellationTokenSource == lCts)
+                _cancellationTokenSource = null;
         }
     }
 }

@@ -19,11 +19,12 @@ namespace SELVILIN.OWH
                 await Awaitable.NextFrameAsync();
             }
 
-            _cancellationTokenSource = new CancellationTokenSource();
+            CancellationTokenSource lCts = _cancellationTokenSource = new CancellationTokenSource();
 
             await TextMeshProAsync.SwapTexts(_text, pText, _duration, cancelAtion: CancelAction.Complete, _cancellationTokenSource.Token);
 
-            _cancellationTokenSource = null;
+            if (_cancellationTokenSource == lCts)
+                _cancellationTokenSource = null;
         }
 
         public virtual async Task SetTextAndValueAsync(string[] pText, float pFillValue)
@@ -34,14 +35,15 @@ namespace SELVILIN.OWH
                 await Awaitable.NextFrameAsync();
             }
 
-            _cancellationTokenSource = new CancellationTokenSource();
+            CancellationTokenSource lCts = _cancellationTokenSource = new CancellationTokenSource();
 
             // The text swap runs without being awaited, sharing the token so one cancel stops both
             // animations.
             _ = TextMeshProAsync.SwapTexts(_text, pText, _duration, cancelAtion: CancelAction.Complete, _cancellationTokenSource.Token);
             await ImgAsync.FillUpdateAsync(_fillImg, pFillValue, _duration, cancelAtion: CancelAction.Complete, _cancellationTokenSource.Token);
 
-            _cancellationTokenSource = null;
+            if (_cancellationTokenSource == lCts)
+                _cancellationTokenSource = null;
         }
 
         public string[] GetNumberSuite(int pTarget)

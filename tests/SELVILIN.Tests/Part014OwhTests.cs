@@ -533,6 +533,22 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
+		public void EachNewValueCompletesTheOneRunningBeforeIt()
+		{
+			var (gauge, text, fill, _) = Gauge();
+			Task first = gauge.UpdateValue(6, 0.6f);
+			Engine.Step(5);
+			Task second = gauge.UpdateValue(2, 0.1f);
+			Engine.Step(5);
+
+			Task third = gauge.UpdateValue(9, 0.9f);
+			Engine.Step();
+			Assert.Equal((true, true), (first.IsCompleted, second.IsCompleted));
+			Assert.Equal(0.1f, fill.fillAmount, 4);
+			Assert.True(Engine.RunUntil(() => third.IsCompleted, 80));
+		}
+
+		[Fact]
 		public void NewValueCompletesTheRunningOneAndLowValuesTakeTheLowestBackground()
 		{
 			var (gauge, text, fill, background) = Gauge();
