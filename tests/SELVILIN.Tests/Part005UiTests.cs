@@ -197,14 +197,15 @@ namespace SELVILIN.Tests
 		{
 			TextMeshProUGUI title, message;
 			ConfirmWindow window;
-			Scene.Localization();
+			var texts = Scene.Localization();
 			using (Engine.Loading())
 				window = Scene.Add<ConfirmWindow>().Set("_titleTxt", title = Scene.Add<TextMeshProUGUI>()).Set("_msgTxt", message = Scene.Add<TextMeshProUGUI>());
 			window.gameObject.SetActive(false);
 
 			Task<int> choice = window.DisplayConfirm("DefinitiveAction", "ConfirmLevelUpTxt");
 			Engine.Step(3);
-			Assert.Equal((true, false, "Definitive action", "Spend your experience on these levels?"), (window.gameObject.activeSelf, choice.IsCompleted, title.text, message.text));
+			Assert.NotEqual("DefinitiveAction", title.text);
+			Assert.Equal((true, false, texts.UI("DefinitiveAction"), texts.UI("ConfirmLevelUpTxt")), (window.gameObject.activeSelf, choice.IsCompleted, title.text, message.text));
 			window.OnBtnClick(1);
 			Assert.True(Engine.RunUntil(() => choice.IsCompleted, 3));
 			Assert.Equal((1, false), (choice.Result, window.gameObject.activeSelf));

@@ -194,7 +194,7 @@ namespace SELVILIN.Tests
 		}
 		/// <summary>The player's inventory screen as a scene holds it: the two inventories, the cursor, the event system
 		/// and the input controller with the screen's actions on Q, E, PageUp and PageDown.</summary>
-		private class PlayerScreen : InventoryCanvas
+		internal class PlayerScreen : InventoryCanvas
 		{
 			public readonly List<InventoryItemUI> Consumed = new List<InventoryItemUI>();
 			public SquareSelectionCursor Cursor;

@@ -183,7 +183,7 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>The player as the game scene holds it, loaded from its character data.</summary>
-		private static CharacterData PlayerData()
+		internal static CharacterData PlayerData()
 		{
 			var model = new GameObject("Model");
 			model.AddComponent<Animator>();

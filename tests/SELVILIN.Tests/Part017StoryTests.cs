@@ -73,7 +73,7 @@ namespace SELVILIN.Tests
 			Assert.False(pool.Peek().activeSelf);
 		}
 
-		static (ChangeSceneTransition, Image, TextMeshProUGUI) Transition(List<bool> pTriggers)
+		internal static (ChangeSceneTransition, Image, TextMeshProUGUI) Transition(List<bool> pTriggers)
 		{
 			Part001AudioTests.Audio();
 			var (lBlack, lText) = (Scene.Add<Image>(), Scene.Add<TextMeshProUGUI>());
@@ -172,42 +172,48 @@ namespace SELVILIN.Tests
 			}
 		}
 
-		static StoryStage Stage()
+		/// <summary>The story manager of a cast, with its time, dialog window (its lines and choices), narrator and transition screen.</summary>
+		internal static StoryManager Story(CharacterManager lCharacters, out DialogWindow pWindow, out RectTransform pLines, out GameObject pChoices)
 		{
-			var lStage = new StoryStage();
-			Scene.Localization();
-			Part001AudioTests.Audio();
-			Scene.Add<EventSystem>();
 			using (Engine.Loading())
 			{
 				var lTime = Scene.Add<TimeManager>().Set("GameTime", (SerializableDate)new System.DateTime(1920, 6, 1, 8, 0, 0));
 				foreach (var lField in typeof(TimeManager).GetFields())
 					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(lField.FieldType)) lField.SetValue(lTime, System.Activator.CreateInstance(lField.FieldType));
 			}
-			lStage.Player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
-			lStage.Ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
-			var lCharacters = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
 
 			var lLine = Scene.Add<TextMeshProUGUI>("Line");
 			var lChoice = Scene.Add<ChoiceBtn>("Choice").Set("_text", Scene.Add<TextMeshProUGUI>("ChoiceText")).Set("_iconImg", Scene.Add<Image>("Icon"));
-			lStage.Lines = (RectTransform)new GameObject("Lines", typeof(RectTransform)).transform;
-			lStage.Choices = new GameObject("Choices", typeof(RectTransform));
+			pLines = (RectTransform)new GameObject("Lines", typeof(RectTransform)).transform;
+			pChoices = new GameObject("Choices", typeof(RectTransform));
 			var lPreview = Scene.Add<SELVILIN.RPG.RPGTestPreview>().Set("_secondCardTransform", new GameObject("Card", typeof(RectTransform)).transform)
 				.Set("_bonusModifierParent", new GameObject("Bonus", typeof(RectTransform)).transform).Set("_malusModifierParent", new GameObject("Malus", typeof(RectTransform)).transform);
 			var lCamera = Scene.Add<CameraController>();
 			lCamera.enabled = false;
 			using (Engine.Loading())
-				lStage.Window = Scene.Add<DialogWindow>().Set("_cameraController", lCamera).Set("_textPrefab", lLine.gameObject).Set("_choicePrefab", lChoice.gameObject)
-					.Set("_textParentGroup", lStage.Lines).Set("_choicesPanel", lStage.Choices).Set("_continueGrp", Scene.Add<Button>("Continue")).Set("_dialogGrp", Scene.Add<Button>("Dialog"))
+				pWindow = Scene.Add<DialogWindow>().Set("_cameraController", lCamera).Set("_textPrefab", lLine.gameObject).Set("_choicePrefab", lChoice.gameObject)
+					.Set("_textParentGroup", pLines).Set("_choicesPanel", pChoices).Set("_continueGrp", Scene.Add<Button>("Continue")).Set("_dialogGrp", Scene.Add<Button>("Dialog"))
 					.Set("_scrollbar", Scene.Add<Scrollbar>()).Set("_timedChoiceImage", Scene.Add<Image>("Timer")).Set("_timedChoiceBackground", new GameObject("TimerBack"))
 					.Set("_testPreview", lPreview).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0]).Set("_currentFace", Scene.Add<Image>("Face"));
-			lStage.Window.gameObject.SetActive(false);
+			pWindow.gameObject.SetActive(false);
 			var (lTransition, _, _) = Transition(new List<bool>());
 			var lAsset = new TextAsset("") { name = "MAIN" };
 			using (Engine.Loading())
-				lStage.Story = Scene.Add<StoryManager>().Set("_storyAsset", lAsset).Set("_dialogWindow", lStage.Window).Set("_nPCFiles", new NPCStoryFile[0])
+				return Scene.Add<StoryManager>().Set("_storyAsset", lAsset).Set("_dialogWindow", pWindow).Set("_nPCFiles", new NPCStoryFile[0])
 					.Set("_playerFiles", new string[0]).Set("_narrator", Scene.Add<Narrator>()).Set("_characterManager", lCharacters).Set("_sceneTransition", lTransition)
 					.Set("_tvDistinctions", new CharactersRelationByLocale[0]);
+		}
+
+		static StoryStage Stage()
+		{
+			var lStage = new StoryStage();
+			Scene.Localization();
+			Part001AudioTests.Audio();
+			Scene.Add<EventSystem>();
+			lStage.Player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
+			lStage.Ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
+			var lCharacters = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
+			lStage.Story = Story(lCharacters, out lStage.Window, out lStage.Lines, out lStage.Choices);
 			Assert.True(Engine.RunUntil(() => lStage.Story.IsReady, 20));
 			var lInit = lStage.Story.InitStory(lStage.Player, new OWHAICharacter[] { lStage.Ally }, StoryChapter.CHAPITRE1, StoryScene.Intro);
 			Assert.True(StepUntil(() => lInit.IsCompleted));

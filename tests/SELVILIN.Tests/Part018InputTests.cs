@@ -45,7 +45,7 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>The game's action asset: the "InputManager" map UserInputController binds, and a "HUD" map.</summary>
-		private static InputActionAsset Actions()
+		internal static InputActionAsset Actions()
 		{
 			const string KM = "KeyboardAndMouse", PAD = "Gamepad";
 			var asset = ScriptableObject.CreateInstance<InputActionAsset>();

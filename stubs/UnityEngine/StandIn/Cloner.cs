@@ -116,6 +116,7 @@ namespace UnityEngine.StandIn
 			if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType) return value;
 			if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
 			if (map.TryGetValue(value, out object done)) return done;
+			if (value is Array multi && multi.Rank > 1) return null; // Unity does not serialize multidimensional arrays
 			if (value is Array arr)
 			{
 				var copy = (Array)arr.Clone();

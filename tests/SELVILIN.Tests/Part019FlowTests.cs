@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using SELVILIN.Clues;
+using SELVILIN.Extensions;
+using SELVILIN.GGJ;
+using SELVILIN.OWH;
+using SELVILIN.Story;
+using SELVILIN.UserInputs;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.UI;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using CharacterEnum = SELVILIN.Story.StoryCharacter.CharacterEnum;
+
+namespace SELVILIN.Tests
+{
+	public class Part019FlowTests : EngineTest
+	{
+		internal sealed class GameStage
+		{
+			public GameManager Manager;
+			public GameCanvas Canvas;
+			public OWHPlayerCharacter Player;
+			public CharacterManager Cast;
+			public DialogWindow Window;
+			public RectTransform Lines;
+			public GameObject Hud, GameMenu;
+		}
+
+		private static T On<T>(string pName, Transform pParent, bool pActive = true) where T : Component
+		{
+			var go = new GameObject(pName, typeof(RectTransform));
+			go.SetActive(pActive);
+			go.transform.SetParent(pParent, false);
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>The Game scene: the global managers, the cast (the player Margaret, whose data and whose ally Henry's
+		/// prefab are Addressables), the story, level, events and progression, the game canvas and the game manager.</summary>
+		internal static GameStage Game()
+		{
+			var stage = new GameStage { Player = Part014OwhTests.Player(out _, false) };
+			stage.Player.GetComponent<PlayerCharacterController>().Set("_animator", stage.Player.gameObject.AddComponent<Animator>());
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			var prefabs = new GameObject("Prefabs");
+			prefabs.SetActive(false);
+			CharacterData data = Part014OwhTests.PlayerData();
+			data.Model.transform.SetParent(prefabs.transform);
+			Addressables.Register("MargaretData", data);
+			Addressables.Register("AIHenry", Part017StoryTests.Character<OWHAICharacter, AICharacterController>(CharacterEnum.Henry, "Henry", true).gameObject);
+			GameObject.Find("Henry").transform.SetParent(prefabs.transform);
+			InputActionAsset asset = Part018InputTests.Actions();
+			foreach (var (action, key) in new[] { ("Select", "tab"), ("Inventory", "i"), ("Character", "c"), ("Journal", "j"), ("Map", "m") })
+				asset.FindActionMap("HUD").AddAction(action, InputActionType.Button, "<Keyboard>/" + key);
+			asset.AddActionMap("UI").AddAction("Cancel", InputActionType.Button, "<Keyboard>/backspace");
+			asset.AddActionMap("OWHUI");
+			using (Engine.Loading())
+			{
+				var input = Scene.Add<PlayerInput>().Set("m_Actions", asset);
+				input.gameObject.AddComponent<UserInputController>().Set("_input", input);
+			}
+
+			stage.Cast = Scene.Add<CharacterManager>().Set("_player", stage.Player).Set("_npcSpawn", new GameObject("NPCs").transform).Set("_talkToAllTransfrom", new GameObject("TalkToAll").transform)
+				.Set("_groundTextures", new CharacterManager.GroundTexture[0]);
+			StoryManager story = Part017StoryTests.Story(stage.Cast, out stage.Window, out stage.Lines, out _);
+			var transition = (ChangeSceneTransition)typeof(StoryManager).GetField("_sceneTransition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(story);
+			var level = Scene.Add<GGJLevel>().Set("_ScenarioLocation", new InvestigationSpaceLocation[0]);
+			GGJCh1ProgressionManager progression;
+			GGJCh1EventManager events;
+			using (Engine.Loading())
+			{
+				progression = Scene.Add<GGJCh1ProgressionManager>().Set("_characterManager", stage.Cast).Set("_storyManager", story)
+					.Set("_cluesForNPC", new NPCCluesReaction().Set("CluesForNPC", new NPCClues[0]))
+					.Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]);
+				events = Scene.Add<GGJCh1EventManager>().Set("_storyManager", story).Set("_level", level).Set("_events", new BaseEventManager.NamedEvent[0]);
+			}
+
+			var canvasGo = new GameObject("GameCanvas", typeof(RectTransform));
+			canvasGo.SetActive(false);
+			Transform c = canvasGo.transform;
+			stage.Manager = Scene.Add<GameManager>();
+			var map = On<MapCanvas>("Map", c, false);
+			map.gameObject.AddComponent<GraphicRaycaster>();
+			map.Set("_roomButtons", new MapLocationBtn[0]).Set("_mapNavigator", On<Map2DNavigator>("Navigator", c, false))
+				.Set("_pawnModel", On<Image>("Pawn", map.transform).gameObject).Set("_pawnMovingParent", On<RectTransform>("Moving", map.transform));
+			var summary = On<SummaryCanvas>("Summary", c, false);
+			var buttons = new[] { "InventoryBtn", "CharacterBtn", "DiaryBtn", "MapBtn" };
+			stage.Hud = new GameObject("HUD");
+			stage.Hud.SetActive(false);
+			stage.Hud.transform.SetParent(c);
+			stage.GameMenu = On<Button>("GameMenu", c, false).gameObject;
+			InputManager inputManager;
+			using (Engine.Loading())
+				inputManager = On<InputManager>("InputManager", c).Set("_characterController", stage.Player.GetComponent<PlayerCharacterController>())
+					.Set("_gameManager", stage.Manager).Set("_camera", Camera.main)
+					.Set("_defaultCursor", new InputManager.CursorData());
+			stage.Canvas = canvasGo.AddComponent<GameCanvas>().Set("_gameManager", stage.Manager).Set("_sceneTransition", transition).Set("_dialogWindow", stage.Window)
+				.Set("_settingMenu", Part019MenuTests.Settings(canvasGo)).Set("_inventoryCanvas", On<Part010InventoryTests.PlayerScreen>("Inventory", c, false))
+				.Set("_characterInfoFrameParent", new GameObject("CharacterInfo")).Set("_characterInfoFrame", On<OWHCharacterInfoFrame>("CharacterFrame", c, false))
+				.Set("_diaryCanvas", On<DiaryCanvas>("Diary", c)).Set("_player", stage.Player).Set("_tutorialFrame", On<TutorialFrame>("Tutorial", c, false))
+				.Set("_mapCanvas", map).Set("_summaryCanvas", summary).Set("_searchButtonTextHelp", On<TextMeshProUGUI>("SearchHelp", c))
+				.Set("_inputManager", inputManager).Set("_inputModule", On<InputSystemUIInputModule>("InputModule", c)).Set("_hUD", stage.Hud)
+				.Set("_hUDActionButtons", System.Array.ConvertAll(buttons, b => On<Button>(b, stage.Hud.transform)))
+				.Set("_inventoryNewImgGo", new GameObject("InventoryNew")).Set("_characterNewImgGo", new GameObject("CharacterNew"))
+				.Set("_diaryNewImgGo", new GameObject("DiaryNew")).Set("_mapNewImgGo", new GameObject("MapNew"))
+				.Set("_gameMenuFirstBtn", stage.GameMenu).Set("_gameMenuGo", stage.GameMenu).Set("_endingKeys", new GameStateKeys[0]);
+			inputManager.Set("_gameCanvas", stage.Canvas);
+			events.Set("_gameCanvas", stage.Canvas).Set("_gameManager", stage.Manager);
+			stage.Manager.Set("_gameCanvas", stage.Canvas).Set("_characterManager", stage.Cast).Set("_storyManager", story).Set("_progressionManager", progression)
+				.Set("_eventManager", events).Set("_level", level).Set("_npcs", new[] { CharacterEnum.Henry })
+				.Set("_startSettings", new NewGameSettings(CharacterEnum.Margaret, StoryChapter.CHAPITRE1, true, true));
+			return stage;
+		}
+
+		[Fact]
+		public void GameManagerSetsTheChapterUpThenStartsThePlayAndTheStory()
+		{
+			var game = Game();
+			Engine.Step();
+
+			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
+			Assert.Equal(GameState.SC1_CHA1, game.Manager.State);
+			Assert.True(StepUntil(() => setUp.IsCompleted));
+			setUp.GetAwaiter().GetResult();
+			Assert.Equal(GameState.INVESTIGATION, game.Manager.State);
+			Assert.Equal((CharacterEnum.Margaret, "Henry"), (game.Player.CharEnum, game.Cast.NPC1.Name));
+			Assert.True(game.Canvas.gameObject.activeSelf);
+
+			var start = game.Manager.SetGameState(GameState.START);
+			Assert.True(StepUntil(() => start.IsCompleted));
+			start.GetAwaiter().GetResult();
+			Assert.True(game.Hud.activeSelf);
+			Assert.Equal(OWHPlayerCharacter.PlayerMode.Investigation, game.Player.Mode);
+			Assert.True(Engine.RunUntil(() => game.Window.gameObject.activeSelf && game.Lines.childCount > 0, 300));
+			Assert.Equal("", string.Join("\n", Logs.FindAll(l => l.type == LogType.Exception).ConvertAll(l => l.text)));
+		}
+	}
+}
