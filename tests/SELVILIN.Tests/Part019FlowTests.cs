@@ -11,6 +11,9 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.UI;
+using UnityEngine.SceneManagement;
+using SELVILIN.UI;
+using FMOD.StandIn;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -41,7 +44,7 @@ namespace SELVILIN.Tests
 
 		/// <summary>The Game scene: the global managers, the cast (the player Margaret, whose data and whose ally Henry's
 		/// prefab are Addressables), the story, level, events and progression, the game canvas and the game manager.</summary>
-		internal static GameStage Game()
+		internal static GameStage Game(bool pManagerActive = true)
 		{
 			var stage = new GameStage { Player = Part014OwhTests.Player(out _, false) };
 			stage.Player.GetComponent<PlayerCharacterController>().Set("_animator", stage.Player.gameObject.AddComponent<Animator>());
@@ -82,7 +85,9 @@ namespace SELVILIN.Tests
 			var canvasGo = new GameObject("GameCanvas", typeof(RectTransform));
 			canvasGo.SetActive(false);
 			Transform c = canvasGo.transform;
-			stage.Manager = Scene.Add<GameManager>();
+			var managerGo = new GameObject("GameManager");
+			managerGo.SetActive(pManagerActive);
+			stage.Manager = managerGo.AddComponent<GameManager>();
 			var map = On<MapCanvas>("Map", c, false);
 			map.gameObject.AddComponent<GraphicRaycaster>();
 			map.Set("_roomButtons", new MapLocationBtn[0]).Set("_mapNavigator", On<Map2DNavigator>("Navigator", c, false))
@@ -137,6 +142,44 @@ namespace SELVILIN.Tests
 			Assert.Equal(OWHPlayerCharacter.PlayerMode.Investigation, game.Player.Mode);
 			Assert.True(Engine.RunUntil(() => game.Window.gameObject.activeSelf && game.Lines.childCount > 0, 300));
 			Assert.Equal("", string.Join("\n", Logs.FindAll(l => l.type == LogType.Exception).ConvertAll(l => l.text)));
+		}
+	
+		/// <summary>The loading screen's scene: the screen (hidden) with its continue text, logo and progress bar.</summary>
+		internal static void RegisterLoadingScreen()
+		{
+			Engine.RegisterScene("LoadingScreen", scene =>
+			{
+				var go = new GameObject("LoadingCanvas", typeof(RectTransform));
+				go.SetActive(false);
+				go.AddComponent<LoadingScreen>().Set("_continueText", On<TextMeshProUGUI>("Continue", go.transform, false).gameObject)
+					.Set("_logoSprite", On<Image>("Logo", go.transform)).Set("_progressBar", On<Image>("Progress", go.transform));
+			});
+		}
+
+		[Fact]
+		public void LoadingScreenLoadsTheGameShowsContinueAndAnyKeyHandsOver()
+		{
+			var game = Game(false);
+			AudioManager.Instance.PlayMainMenuMusic();
+			RegisterLoadingScreen();
+			Engine.RegisterScene("Game", scene => game.Manager.gameObject.SetActive(true));
+			SceneManager.LoadSceneAsync("LoadingScreen", LoadSceneMode.Additive);
+			Engine.Step();
+			LoadingScreen screen = SceneManager.GetSceneByName("LoadingScreen").GetRootGameObjects()[0].GetComponent<LoadingScreen>();
+			var settings = new NewGameSettings(CharacterEnum.Margaret, StoryChapter.First, false, true);
+
+			screen.StartNewGame(settings);
+			GameObject continueText = screen.transform.Find("Continue").gameObject;
+			DeviceInput.PressAndRelease("<Keyboard>/space");
+			Assert.True(StepUntil(() => continueText.activeSelf));
+			Assert.Equal((GameState.INVESTIGATION, 1f), (game.Manager.State, screen.transform.Find("Progress").GetComponent<Image>().fillAmount));
+			Assert.Same(settings, game.Manager.StartSettings);
+			Assert.False(game.Hud.activeSelf);
+
+			DeviceInput.PressAndRelease("<Keyboard>/space");
+			Assert.True(Engine.RunUntil(() => game.Hud.activeSelf, 100));
+			Assert.True(screen == null);
+			Assert.NotEqual(FMOD.Studio.PLAYBACK_STATE.PLAYING, Device.Last("event:/MUSIC/Title").State);
 		}
 	}
 }
