@@ -11,6 +11,7 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.UI;
+using UnityEngine.Localization.Components;
 using UnityEngine.SceneManagement;
 using SELVILIN.UI;
 using FMOD.StandIn;
@@ -180,6 +181,47 @@ namespace SELVILIN.Tests
 			Assert.True(Engine.RunUntil(() => game.Hud.activeSelf, 100));
 			Assert.True(screen == null);
 			Assert.NotEqual(FMOD.Studio.PLAYBACK_STATE.PLAYING, Device.Last("event:/MUSIC/Title").State);
+		}
+	
+		[Fact]
+		public void MainMenuShowsItsVersionPlaysItsMusicTogglesSettingsAndPlayHandsANewGameToTheLoadingScreen()
+		{
+			Part019MenuTests.Managers();
+			TextMeshProUGUI version = null;
+			LocalizeStringEvent strip = null;
+			Engine.RegisterScene("MainMenu", scene =>
+			{
+				var canvas = new GameObject("MenuCanvas", typeof(RectTransform));
+				version = On<TextMeshProUGUI>("Version", canvas.transform);
+				strip = On<LocalizeStringEvent>("Strip", canvas.transform);
+				canvas.AddComponent<BaseMainMenuCanvas>().Set("_VesionTxt", version).Set("_localizedStrip", strip)
+					.Set("_settingsMenu", Part019MenuTests.Settings(canvas)).Set("_welcomeKey", "MainMenuWelcome").Set("_settingsKey", "MainMenuSettings");
+			});
+			RegisterLoadingScreen();
+			Engine.RegisterScene("Game", scene => { });
+			SceneManager.LoadSceneAsync("MainMenu", LoadSceneMode.Additive);
+			Engine.Step();
+			SceneManager.SetActiveScene(SceneManager.GetSceneByName("MainMenu"));
+			Engine.Step();
+			var menu = SceneManager.GetSceneByName("MainMenu").GetRootGameObjects()[0].GetComponent<BaseMainMenuCanvas>();
+
+			Assert.Equal("V: " + Application.version, version.text);
+			Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, Device.Last("event:/MUSIC/Title").State);
+			menu.OnSettingsButtonClick();
+			Assert.Equal("MainMenuSettings", strip.StringReference.TableEntryReference.Key);
+			Assert.True(menu.transform.Find("Settings").gameObject.activeSelf);
+			menu.OnCreditsBtnClick();
+			Assert.Equal("MainMenuWelcome", strip.StringReference.TableEntryReference.Key);
+			Assert.False(menu.transform.Find("Settings").gameObject.activeSelf);
+
+			menu.OnFollowUsButtonClick();
+			Assert.Contains(Logs, l => l.text == "OpenURL: https://followus.example");
+			menu.OnPlayButtonClick();
+			Assert.True(Engine.RunUntil(() => !SceneManager.GetSceneByName("MainMenu").IsValid(), 20));
+			var screen = SceneManager.GetSceneByName("LoadingScreen").GetRootGameObjects()[0];
+			Assert.True(Engine.RunUntil(() => screen.activeSelf, 20));
+			menu.OnQuitButtonClick();
+			Assert.True(Engine.QuitRequested);
 		}
 	}
 }
