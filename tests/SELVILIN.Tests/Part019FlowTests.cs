@@ -223,5 +223,30 @@ namespace SELVILIN.Tests
 			menu.OnQuitButtonClick();
 			Assert.True(Engine.QuitRequested);
 		}
+	
+		[Fact]
+		public void DebugStartOfTheGameSceneBringsTheGlobalManagersAndPlaysStraightAway()
+		{
+			var game = Game(false);
+			Object.Destroy(SELVILIN.User.UserData.Instance.gameObject);
+			Engine.Step();
+			var globals = new GameObject("GlobalManagers");
+			globals.SetActive(false);
+			globals.AddComponent<SELVILIN.User.UserData>();
+			var audio = new GameObject("AudioManagerPrefab");
+			audio.SetActive(false);
+			audio.transform.SetParent(globals.transform);
+			var settings = new DebugStartGameSetting().Set("<Character>k__BackingField", CharacterEnum.Margaret)
+				.Set("<Chapter>k__BackingField", StoryChapter.CH1).Set("<DisplayHUD>k__BackingField", true);
+			using (Engine.Loading())
+				Scene.Add<DebugManager>().Set("_globalManagerGo", globals).Set("_gameManagerPrefab", game.Manager.gameObject)
+					.Set("_audioManagerPrefab", audio).Set("_startGameSettings", settings);
+
+			Assert.True(globals.activeSelf && audio.activeSelf && audio.transform.parent == null);
+			Assert.True(StepUntil(() => game.Hud.activeSelf));
+			Assert.Same(settings, game.Manager.StartSettings);
+			Assert.Equal(GameState.INVESTIGATION, game.Manager.State);
+			Assert.True(Engine.RunUntil(() => game.Lines.childCount > 0, 300));
+		}
 	}
 }
