@@ -233,6 +233,18 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
+		public void PlayerTellsOfEachItemPutInItsInventory()
+		{
+			var player = Player(out _);
+			int added = 0;
+			player.OnItemAdded += () => added++;
+
+			player.AddItemToInventory(Part010InventoryTests.Item(Part010InventoryTests.Data(7, 5), 2));
+			player.AddItemToInventory(Part010InventoryTests.Item(Part010InventoryTests.Data(8, 5), 4), 1);
+			Assert.Equal((1, 2), (player.ItemCountByID[8], added));
+		}
+
+		[Fact]
 		public void CredibilityChangesAreNotifiedAndZeroIsRaised()
 		{
 			var player = Player(out RectTransform notifications);
@@ -518,6 +530,22 @@ namespace SELVILIN.Tests
 			Assert.InRange(fill.fillAmount, 0.35f, 0.55f);
 			Assert.True(Engine.RunUntil(() => update.IsCompleted, 40));
 			Assert.Equal(("6", 0.6f), (text.text, fill.fillAmount));
+		}
+
+		[Fact]
+		public void EachNewValueCompletesTheOneRunningBeforeIt()
+		{
+			var (gauge, text, fill, _) = Gauge();
+			Task first = gauge.UpdateValue(6, 0.6f);
+			Engine.Step(5);
+			Task second = gauge.UpdateValue(2, 0.1f);
+			Engine.Step(5);
+
+			Task third = gauge.UpdateValue(9, 0.9f);
+			Engine.Step();
+			Assert.Equal((true, true), (first.IsCompleted, second.IsCompleted));
+			Assert.Equal(0.1f, fill.fillAmount, 4);
+			Assert.True(Engine.RunUntil(() => third.IsCompleted, 80));
 		}
 
 		[Fact]
