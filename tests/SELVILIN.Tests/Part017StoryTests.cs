@@ -176,7 +176,7 @@ namespace SELVILIN.Tests
 		{
 			var lStage = new StoryStage();
 			Scene.Localization();
-			Part001AudioTests.Audio();
+			Part001AudioTests.Audio().Set("_dialogKeys", new string[0]);
 			Scene.Add<EventSystem>();
 			using (Engine.Loading())
 			{
@@ -189,8 +189,11 @@ namespace SELVILIN.Tests
 			var lCharacters = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
 
 			var lLine = Scene.Add<TextMeshProUGUI>("Line");
-			var lChoice = Scene.Add<ChoiceBtn>("Choice").Set("_text", Scene.Add<TextMeshProUGUI>("ChoiceText")).Set("_iconImg", Scene.Add<Image>("Icon"));
+			var lChoiceText = Scene.Add<TextMeshProUGUI>("ChoiceText");
+			var lChoice = Scene.Add<ChoiceBtn>("Choice").Set("_text", lChoiceText).Set("_iconImg", Scene.Add<Image>("Icon"));
+			lChoiceText.transform.SetParent(lChoice.transform);
 			lStage.Lines = (RectTransform)new GameObject("Lines", typeof(RectTransform)).transform;
+			lStage.Lines.sizeDelta = new Vector2(400, 40);
 			lStage.Choices = new GameObject("Choices", typeof(RectTransform));
 			var lPreview = Scene.Add<SELVILIN.RPG.RPGTestPreview>().Set("_secondCardTransform", new GameObject("Card", typeof(RectTransform)).transform)
 				.Set("_bonusModifierParent", new GameObject("Bonus", typeof(RectTransform)).transform).Set("_malusModifierParent", new GameObject("Malus", typeof(RectTransform)).transform);
@@ -230,6 +233,116 @@ namespace SELVILIN.Tests
 			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 300));
 			Assert.Equal(1, stage.Story.GetVar<int>("Trust"));
 			Assert.DoesNotContain(Logs, l => l.type == LogType.Exception || l.type == LogType.Error);
+		}
+		[Fact]
+		public void InkSetsTheSpeakerWhoseTaggedLineTypesOutUntilAKeySkipsIt()
+		{
+			var stage = Stage();
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Shown.Length == 2, 20));
+			Engine.Step(3);
+
+			var line = stage.Lines.GetComponentsInChildren<TextMeshProUGUI>()[1];
+			Assert.StartsWith("<b><color=#FFFFFF>MARGARET</color></b>\n", line.text);
+			Assert.InRange(line.maxVisibleCharacters, 1, 40);
+			Assert.Equal((Speaker.SpeakerType.Character, StoryCharacter.CharacterEnum.Margaret, DialogMessageType.Talk, DialogMessageReceiverType.Player),
+				(stage.Story.CurrentSpeaker.Type, stage.Story.CurrentSpeaker.Value, stage.Story.CurrentSpeaker.Message.Type, stage.Story.CurrentSpeaker.Message.ReceiverType));
+			DeviceInput.PressAndRelease("<Keyboard>/space");
+			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 3));
+		}
+
+		[Fact]
+		public void QueuedSoundPlaysJustBeforeItsLineShows()
+		{
+			var stage = Stage();
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			Assert.Null(FMOD.StandIn.Device.Last("event:/SFX/ChestOpen"));
+
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Shown.Length == 2, 20));
+			Assert.NotNull(FMOD.StandIn.Device.Last("event:/SFX/ChestOpen"));
+		}
+
+		[Fact]
+		public void TimedChoiceTakesAShownReplyWhenTheTimeRunsOutAndTheStoryStops()
+		{
+			var stage = Stage();
+			stage.Story.ReadDiverts("Rush");
+			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 300));
+			Assert.True(stage.Player.InDialog);
+
+			Assert.True(Engine.RunUntil(() => !stage.Window.gameObject.activeSelf, 200));
+			Assert.False(stage.Player.InDialog);
+			Assert.Equal(1, stage.Story.VisitCount("Rush"));
+		}
+
+		[Fact]
+		public void LinesAndRepliesAreReadFromTheStoryTable()
+		{
+			var stage = Stage();
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 500));
+			Engine.Step(100);
+
+			Assert.Equal(new[] { "1. Trust her", "2. Leave" }, System.Array.ConvertAll(stage.Choices.GetComponentsInChildren<ChoiceBtn>(), c => c.TextMesh.text));
+		}
+
+		[Fact]
+		public void InkChangesTheActorRunsASkillCheckGivesXpAndFinishesTheStory()
+		{
+			var stage = Stage();
+			int finished = 0;
+			var onFinish = new UnityEngine.Events.UnityEvent();
+			onFinish.AddListener(() => finished++);
+			stage.Story.Set("_onStoryFinish", onFinish);
+
+			stage.Story.ReadDiverts("Meeting");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Margaret waits."), 300));
+			Assert.Contains(stage.Story.GetVar<bool>("LastSimpleTestResult") ? "<color=#0000FF>" : "<color=#FF0000>", stage.Window.CurrentText);
+			Assert.Equal(10, stage.Ally.Profile.Xp);
+
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => !stage.Window.gameObject.activeSelf, 100));
+			Assert.Equal(1, finished);
+		}
+
+		[Fact]
+		public void SideFlowReadsABubbleWithoutMovingTheDialog()
+		{
+			var stage = Stage();
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+
+			Assert.Equal(new[] { "I trust you.", "Hello." }, stage.Story.GetTexts("Bubble"));
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 500));
+			Assert.Contains("Margaret looks at him.", stage.Window.CurrentText);
+		}
+
+		[Fact]
+		public void StoryStateIsReadAndChangedFromCode()
+		{
+			var stage = Stage();
+			var seen = new List<object>();
+			stage.Story.ObserveVariable<int>("Trust", (n, v) => seen.Add(v));
+
+			stage.Story.SetVar("Trust", 4);
+			Assert.Equal((4, 8, StoryChapter.CHAPITRE1, StoryScene.Intro), (stage.Story.GetVar<int>("Trust"), stage.Story.EvaluateInkFunction<int>("twice", new object[] { 4 }),
+				stage.Story.CurrentChapter, stage.Story.CurrentScene));
+			stage.Story.CurrentScene = StoryScene.Sc1;
+			Assert.Equal((StoryScene.Sc1, "Henry", "Margaret"), (stage.Story.CurrentScene, stage.Story.GetCharacterVar<OWHCharacter>("PC").Name, stage.Story.GetCharacterVar<OWHCharacter>("Ally").Name));
+
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 500));
+			stage.Window.SetChoice(0);
+			Assert.True(Engine.RunUntil(() => seen.Contains(5), 300));
 		}
 	}
 }

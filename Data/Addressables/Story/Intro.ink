@@ -20,3 +20,14 @@ Intro_02
 Intro_Trust
 Intro_02
 -> DONE
+
+=== Meeting ===
+~ Actor = (Margaret)
+~ EarnXP("Margaret", 10)
+~ StrengthSimpleTest("Margaret", "VeryEasy")
+Intro_01
+~ StoryFinish()
+-> END
+
+=== function twice(x) ===
+~ return x * 2
