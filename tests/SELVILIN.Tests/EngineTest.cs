@@ -14,8 +14,20 @@ namespace SELVILIN.Tests
 		// The test runner's own context, given back at the end: its later awaits must not post to the engine.
 		private readonly System.Threading.SynchronizationContext _runnerContext = System.Threading.SynchronizationContext.Current;
 
+		/// <summary>The run's own player data folder, not the one the player and other runs on this machine share.</summary>
+		private static readonly string DataRoot = System.IO.Directory.CreateTempSubdirectory("selvilin-tests-").FullName;
+
+		static EngineTest()
+		{
+			Environment.SetEnvironmentVariable("SELVILIN_DATA", DataRoot);
+			// Fades hold a pool thread per step until their token is cancelled (AsyncUtility.WaitUntilCancellationRequested),
+			// so the pool's slow thread injection must not hold back the HTTP and file work of later tests.
+			System.Threading.ThreadPool.SetMinThreads(256, 256);
+		}
+
 		protected EngineTest()
 		{
+			if (System.IO.Directory.Exists(DataRoot)) System.IO.Directory.Delete(DataRoot, true);
 			Debug.WriteToConsole = false;
 			Engine.Reset();
 			Application.logMessageReceived += Keep;

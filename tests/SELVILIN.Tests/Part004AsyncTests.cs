@@ -104,7 +104,7 @@ namespace SELVILIN.Tests
 		{
 			var source = new Texture2D(3, 2);
 			source.SetPixel(2, 1, Color.red);
-			string path = Path.Combine(Path.GetTempPath(), "selvilin_async_test.png").Replace('\\', '/');
+			string path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "selvilin_async_test.png").Replace('\\', '/');
 			File.WriteAllBytes(path, source.EncodeToPNG());
 			try
 			{

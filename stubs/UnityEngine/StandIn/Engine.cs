@@ -21,7 +21,7 @@ namespace UnityEngine.StandIn
 		private static readonly List<(Awaitable awaitable, int frame)> _fixedWaits = new List<(Awaitable, int)>();
 		private static readonly List<(Awaitable awaitable, int frame)> _endOfFrameWaits = new List<(Awaitable, int)>();
 		private static readonly List<Behaviour> _pending = new List<Behaviour>();
-		private static readonly EngineContext _context = new EngineContext();
+		private static EngineContext _context = new EngineContext();
 		private static int _deferDepth;
 		private static bool _endOfFramePassed;
 
@@ -46,7 +46,8 @@ namespace UnityEngine.StandIn
 			ScriptableObject.Live.Clear();
 			_behaviours.Clear(); _coroutines.Clear(); _destroyQueue.Clear();
 			_updateWaits.Clear(); _fixedWaits.Clear(); _endOfFrameWaits.Clear(); _pending.Clear();
-			_context.Clear();
+			// A fresh context: continuations of earlier runs' awaits, resumed later by pool threads, post to the old one and never run.
+			_context.Clear(); _context = new EngineContext(); UseThisThread();
 			_deferDepth = 0; InFrame = false; QuitRequested = false;
 			Time.ResetClock();
 			Triggers.Reset();
