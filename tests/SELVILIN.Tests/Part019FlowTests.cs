@@ -94,6 +94,9 @@ namespace SELVILIN.Tests
 			map.Set("_roomButtons", new MapLocationBtn[0]).Set("_mapNavigator", On<Map2DNavigator>("Navigator", c, false))
 				.Set("_pawnModel", On<Image>("Pawn", map.transform).gameObject).Set("_pawnMovingParent", On<RectTransform>("Moving", map.transform));
 			var summary = On<SummaryCanvas>("Summary", c, false);
+			summary.Set("_selectedCharacter", On<LocalizeStringEvent>("Character", summary.transform)).Set("_gameTime", On<LocalizeStringEvent>("Time", summary.transform))
+				.Set("_clues", On<LocalizeStringEvent>("Clues", summary.transform)).Set("_closeButton", On<Button>("Close", summary.transform))
+				.Set("_backgroundImage", summary.gameObject.AddComponent<Image>()).Set("_endBackgroundSprites", new SummaryCanvas.EndStatePlayerSprite[0]);
 			var buttons = new[] { "InventoryBtn", "CharacterBtn", "DiaryBtn", "MapBtn" };
 			stage.Hud = new GameObject("HUD");
 			stage.Hud.SetActive(false);
@@ -113,7 +116,9 @@ namespace SELVILIN.Tests
 				.Set("_hUDActionButtons", System.Array.ConvertAll(buttons, b => On<Button>(b, stage.Hud.transform)))
 				.Set("_inventoryNewImgGo", new GameObject("InventoryNew")).Set("_characterNewImgGo", new GameObject("CharacterNew"))
 				.Set("_diaryNewImgGo", new GameObject("DiaryNew")).Set("_mapNewImgGo", new GameObject("MapNew"))
-				.Set("_gameMenuFirstBtn", stage.GameMenu).Set("_gameMenuGo", stage.GameMenu).Set("_endingKeys", new GameStateKeys[0]);
+				.Set("_gameMenuFirstBtn", stage.GameMenu).Set("_gameMenuGo", stage.GameMenu)
+				.Set("_endingKeys", new[] { (GameStateKeys)((object)new GameStateKeys()).Set("<State>k__BackingField", GameManager.EndState.ReefPlank).Set("<LocalizationKey>k__BackingField", "StartTransition") });
+			summary.transform.Find("Close").GetComponent<Button>().onClick.AddListener(stage.Canvas.ReturnToMainMenu);
 			inputManager.Set("_gameCanvas", stage.Canvas);
 			events.Set("_gameCanvas", stage.Canvas).Set("_gameManager", stage.Manager);
 			stage.Manager.Set("_gameCanvas", stage.Canvas).Set("_characterManager", stage.Cast).Set("_storyManager", story).Set("_progressionManager", progression)
@@ -247,6 +252,41 @@ namespace SELVILIN.Tests
 			Assert.Same(settings, game.Manager.StartSettings);
 			Assert.Equal(GameState.INVESTIGATION, game.Manager.State);
 			Assert.True(Engine.RunUntil(() => game.Lines.childCount > 0, 300));
+		}
+	
+		/// <summary>The game set up and started, its story begun.</summary>
+		private static GameStage Started()
+		{
+			var game = Game();
+			Engine.Step();
+			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
+			Assert.True(StepUntil(() => setUp.IsCompleted));
+			var start = game.Manager.SetGameState(GameState.START);
+			Assert.True(StepUntil(() => start.IsCompleted));
+			start.GetAwaiter().GetResult();
+			return game;
+		}
+
+		[Fact]
+		public void EndingCaptionsTheLastSceneShowsTheSummaryAndClosingItReturnsToTheMenu()
+		{
+			var game = Started();
+			Engine.RegisterScene("MainMenu", scene => new GameObject("Menu"));
+			var scene = game.Manager.ChangeScene(StoryScene.ReefPlank);
+			Engine.Step(110);
+
+			var end = game.Manager.FinishGame();
+			var summary = game.Canvas.transform.Find("Summary");
+			Assert.True(Engine.RunUntil(() => summary.gameObject.activeSelf, 300));
+			Assert.Equal(OWHPlayerCharacter.PlayerMode.Talk, game.Player.Mode);
+			Assert.Equal(new object[] { "0m 2s" }, ((LocalizeStringEvent)summary.Find("Time").GetComponent<LocalizeStringEvent>()).StringReference.Arguments);
+			DeviceInput.PressAndRelease("<Keyboard>/space");
+			Assert.True(StepUntil(() => end.IsCompleted));
+			Assert.Equal(summary.Find("Close").gameObject, EventSystem.current.currentSelectedGameObject);
+
+			UIInput.Submit();
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10));
+			Assert.True(GameManager.Instance == null);
 		}
 	}
 }

@@ -5,7 +5,7 @@ EXTERNAL PlaySFX(sound)
 EXTERNAL SetTimedChoice(seconds)
 LIST CharacterEnum = Character1, Girl, Man, Woman, Margaret, Albert, Henry, John, Eleanor, Thomas, Player, Host, Scare
 LIST StoryChapter = CHAPITRE1, CH1, Chapter0, ChapterA, First
-LIST StoryScene = Intro, Sc1, Sc2, Sc3, EndScene
+LIST StoryScene = Intro, Sc1, Sc2, Sc3, EndScene, MURDER, ReefPlant, ReefPlank
 VAR PC = ()
 VAR Ally = ()
 VAR NPC = ()
