@@ -10,6 +10,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using Xunit;
 
@@ -343,6 +344,88 @@ namespace SELVILIN.Tests
 			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 500));
 			stage.Window.SetChoice(0);
 			Assert.True(Engine.RunUntil(() => seen.Contains(5), 300));
+		}
+		[Fact]
+		public void InteractiveTriggerFadesItsOutlineInAndOut()
+		{
+			var outline = Scene.Add<SELVILIN.Story.Outline>();
+			var trigger = Scene.Add<InteractiveStoryTextTrigger>().Set("_outline", outline);
+
+			trigger.StartOutline();
+			Engine.Step(10);
+			Assert.InRange(outline.Visibility, 0.3f, 0.5f);
+			Assert.True(Engine.RunUntil(() => outline.Visibility == 1f, 30));
+			Assert.Equal(2f, outline.Width);
+
+			trigger.StopOutline();
+			Assert.True(Engine.RunUntil(() => outline.Visibility == 0f, 11));
+		}
+
+		[Fact]
+		public void InkSourceAnalysisFindsVariablesExternalsFunctionsListsAndKnots()
+		{
+			string path = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(path, "EXTERNAL PlaySFX(sound)\nLIST Mood = (Calm, Angry)\nVAR Trust = 3\nVAR Ratio = 0.5\nVAR Named = \"Rose\"\nVAR Met = true\n"
+				+ "=== Prologue ===\nHello\n-> END\n=== function twice(x) ===\n~ return x * 2\n");
+
+			InkUtility.ExtractAllData(path, (g, t) => null, out var properties, out var externals, out var functions, out var lists);
+			Assert.Equal(new[] { "Trust", "Ratio", "Named", "Met" }, System.Array.ConvertAll(properties, p => p.PrintedValue));
+			Assert.Equal(new[] { SELVILIN.Graph.IValuable.ValuableType.Int, SELVILIN.Graph.IValuable.ValuableType.Float, SELVILIN.Graph.IValuable.ValuableType.String, SELVILIN.Graph.IValuable.ValuableType.Bool },
+				System.Array.ConvertAll(properties, p => p.ValueType));
+			Assert.Equal(new[] { "PlaySFX" }, externals);
+			Assert.Equal(("twice", 1), (functions[0].FunctionName, functions[0].Parameters.Count));
+			Assert.Equal(new[] { "Mood", "Calm", "Angry" }, lists[0]);
+			Assert.Contains(InkUtility.ExtractDestination(path, pKnotsOnly: true).Keys, k => k[0] == "Prologue");
+		}
+
+		[Fact]
+		public void DialogFontScaleAppliesToShownLines()
+		{
+			var stage = Stage();
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+
+			stage.Window.SetFontScale(2f);
+			Assert.Equal(50f, stage.Lines.GetComponentInChildren<TextMeshProUGUI>().fontSize);
+		}
+
+		[Fact]
+		public void AutoContinueShowsEveryLineInTurnWithoutInput()
+		{
+			var stage = Stage();
+			stage.Story.Set("<AutoContinue>k__BackingField", true);
+			var read = stage.Story.ReadDiverts("Bubble");
+
+			Assert.True(Engine.RunUntil(() => read.IsCompleted, 300));
+			Assert.Equal(new[] { "I trust you.", "Hello." }, System.Array.ConvertAll(stage.Lines.GetComponentsInChildren<TextMeshProUGUI>(true), t => t.text.Substring(t.text.LastIndexOf((char)10) + 1)));
+		}
+
+		[Fact]
+		public void TVDistinctionHoldsForTheListedSpeakerAndReceiverInTheSelectedLanguage()
+		{
+			var stage = Stage();
+			var relation = (CharactersRelation)((object)default(CharactersRelation)).Set("<Character1>k__BackingField", StoryCharacter.CharacterEnum.Henry)
+				.Set("<Character2>k__BackingField", StoryCharacter.CharacterEnum.Margaret);
+			var english = (CharactersRelationByLocale)((object)default(CharactersRelationByLocale)).Set("<CharacterRelations>k__BackingField", new[] { relation })
+				.Set("<Locale>k__BackingField", UnityEngine.Localization.Settings.LocalizationSettings.SelectedLocale);
+			stage.Story.Set("_tvDistinctions", new[] { english });
+
+			Assert.Equal((true, false, false), (stage.Story.GetTVDistinction("Henry", "Margaret"), stage.Story.GetTVDistinction("Margaret", "Henry"), stage.Story.GetTVDistinction("Henry", "Nobody")));
+		}
+
+		[Fact]
+		public void DestroyedStoryManagerNoLongerFollowsTheInkActor()
+		{
+			var stage = Stage();
+			var actor = (UnityEngine.Localization.SmartFormat.PersistentVariables.StringVariable)SELVILIN.Localization.LocalizationManager
+				.GetCharacterNestedVar(SELVILIN.Localization.LocalizationManager.ACTOR_NESTED_GROUP_NAME).Value[SELVILIN.Localization.LocalizationManager.NAME_VAR_NAME];
+			var ink = (Ink.Runtime.Story)typeof(StoryManager).GetField("_inkStory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(stage.Story);
+
+			Object.Destroy(stage.Story.gameObject);
+			Engine.Step();
+			ink.variablesState["Actor"] = stage.Story.CastToInkList(StoryCharacter.CharacterEnum.Margaret);
+			Assert.Null(StoryManager.Instance);
+			Assert.NotEqual("Margaret", actor.Value);
 		}
 	}
 }

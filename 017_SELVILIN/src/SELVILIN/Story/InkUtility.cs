@@ -40,7 +40,7 @@ namespace SELVILIN.Story
 
         private static string XmlCommentPatern => "^///(?<Xml>.*)$";
         private static string FunctionPatern => "^\\s*[=]{2,3}\\s*(?:function\\s+)" + NameRegex("functionName") + "[(]" + ParamsRegex("parameterName") + "[)]";
-        private static string ListPatern => "^\\s*LIST\\s*" + NameRegex("listName") + "=\\s*[(](" + NameRegex("listValues") + ",?\\s*)[)]+";
+        private static string ListPatern => "^\\s*LIST\\s*" + NameRegex("listName") + "=\\s*[(](" + NameRegex("listValues") + ",?\\s*)+[)]";
         private static string ExternalFunctionPatern => "^\\s*EXTERNAL\\s*" + NameRegex("functionName") + "\\((\\s*\\w+\\s*,?\\s*)*\\)";
 
         /// <summary>
