@@ -183,7 +183,7 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>The player as the game scene holds it, loaded from its character data.</summary>
-		private static CharacterData PlayerData()
+		internal static CharacterData PlayerData()
 		{
 			var model = new GameObject("Model");
 			model.AddComponent<Animator>();
@@ -530,6 +530,22 @@ namespace SELVILIN.Tests
 			Assert.InRange(fill.fillAmount, 0.35f, 0.55f);
 			Assert.True(Engine.RunUntil(() => update.IsCompleted, 40));
 			Assert.Equal(("6", 0.6f), (text.text, fill.fillAmount));
+		}
+
+		[Fact]
+		public void EachNewValueCompletesTheOneRunningBeforeIt()
+		{
+			var (gauge, text, fill, _) = Gauge();
+			Task first = gauge.UpdateValue(6, 0.6f);
+			Engine.Step(5);
+			Task second = gauge.UpdateValue(2, 0.1f);
+			Engine.Step(5);
+
+			Task third = gauge.UpdateValue(9, 0.9f);
+			Engine.Step();
+			Assert.Equal((true, true), (first.IsCompleted, second.IsCompleted));
+			Assert.Equal(0.1f, fill.fillAmount, 4);
+			Assert.True(Engine.RunUntil(() => third.IsCompleted, 80));
 		}
 
 		[Fact]
