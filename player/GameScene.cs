@@ -92,7 +92,7 @@ namespace SELVILIN.Player
 			var frameParent = Hidden(UI<Image>("CharacterSheet", canvas));
 			return canvas.Set("_gameManager", manager).Set("_sceneTransition", transition).Set("_dialogWindow", DialogWindow(canvas, player))
 				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
-				.Set("_characterInfoFrame", UI<OWHCharacterInfoFrame>("CharacterInfoFrame", frameParent)).Set("_diaryCanvas", Hidden(UI<DiaryCanvas>("Diary", canvas)))
+				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Hidden(UI<DiaryCanvas>("Diary", canvas)))
 				.Set("_player", player).Set("_tutorialFrame", Hidden(UI<TutorialFrame>("Tutorial", canvas))).Set("_mapCanvas", Map(canvas))
 				.Set("_summaryCanvas", Summary(canvas)).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
 				.Set("_searchButtonSpriteHelp", search.gameObject.AddComponent<InputActionControlSprite>()).Set("_inputManager", inputManager)
@@ -102,6 +102,37 @@ namespace SELVILIN.Player
 				.Set("_gameMenuFirstBtn", resume.gameObject).Set("_gameMenuGo", pause)
 				.Set("_endingKeys", new[] { Value<GameStateKeys>(("State", GameManager.EndState.ReefPlant), ("LocalizationKey", "Ending_ReefPlant")),
 					Value<GameStateKeys>(("State", GameManager.EndState.ReefPlank), ("LocalizationKey", "Ending_ReefPlank")) });
+		}
+
+		/// <summary>The character sheet: the attributes and skills with their level-up buttons, the secondary values, the biography.</summary>
+		private static OWHCharacterInfoFrame CharacterSheet(Component parent)
+		{
+			new GameObject("StaticReferences").AddComponent<StaticReferenceManager>().Set("_data", ScriptableObject.CreateInstance<GameData>()
+				.Set("_skillIcons", new GameData.SkillIcon[0]).Set("_attributeIcons", new GameData.AttributeIcon[0]));
+			OWHCharacterInfoFrame sheet = UI<OWHCharacterInfoFrame>("CharacterInfoFrame", parent);
+			I Icon<I>(string name, Component under) where I : SELVILIN.RPG.RPGIcon
+			{
+				I icon = UI<I>(name, under).Set("_iconImage", UI<Image>("Icon", under)).Set("_valueTxt", Text("Value", under, ""));
+				icon.Set("_increaseLvl", Button("Increase", icon, "+", null)).Set("_decreaseLvl", Button("Decrease", icon, "-", null));
+				return icon is GGJSkillIcon ? icon.Set("_expertiseStars", new[] { new GameObject("Star1"), new GameObject("Star2"), new GameObject("Star3"), new GameObject("Star4") }) : icon;
+			}
+			var stats = UI<VerticalLayoutGroup>("AttributesAndSkills", sheet);
+			RPGSecondaryAttributeLayout Row(string name)
+			{
+				var row = UI<RPGSecondaryAttributeLayout>(name, sheet);
+				return row.Set("_containerConditionTrue", row.transform).Set("_containerConditionFalse", row.transform).Set("_textValue", Text("Value", row, ""));
+			}
+			var confirm = Hidden(UI<ConfirmWindow>("Confirm", sheet));
+			confirm.Set("_titleTxt", Text("Title", confirm, "")).Set("_msgTxt", Text("Message", confirm, ""));
+			var biography = Text("Biography", sheet, "");
+			var bio = biography.gameObject.AddComponent<LocalizeStringEvent>();
+			bio.OnUpdateString.AddListener(v => biography.SetText(v));
+			return sheet.Set("_nameTxt", Text("Name", sheet, "")).Set("_confirmWindow", confirm)
+				.Set("_attributes", System.Array.ConvertAll(new int[7], i => Icon<GGAttributeIcon>("Attribute", stats)))
+				.Set("_skill", System.Array.ConvertAll(new int[14], i => Icon<GGJSkillIcon>("Skill", stats))).Set("_characterPortrait", UI<Image>("Portrait", sheet))
+				.Set("_frameMode", OWHCharacterInfoFrame.FrameMode.SpendingXP).Set("_confirmButton", Button("ConfirmLevelUp", sheet, "Confirm", sheet.ConfirmLevelUp))
+				.Set("_backButton", Button("SheetBack", sheet, "Back", null)).Set("_biographyLocalizeStringEvent", bio).Set("_physicalLayout", Row("Physical"))
+				.Set("_resistanceLayout", Row("Resistance")).Set("_hpLayout", Row("HP")).Set("_xpLayout", Row("XP")).Set("_attributesAndSkills", stats);
 		}
 
 		/// <summary>The dialog window: the lines, the story choices (numbered "1. ...") and the continue button.</summary>
@@ -149,6 +180,7 @@ namespace SELVILIN.Player
 			MapLocationBtn Room(string name)
 			{
 				MapLocationBtn room = UI<MapLocationBtn>(name, rooms);
+				room.targetGraphic = room.gameObject.AddComponent<Image>();
 				return room.Set("<Location>k__BackingField", GameObject.Find(name).GetComponent<InvestigationSpaceLocation>()).Set("<PawnsParent>k__BackingField", room.transform)
 					.Set("_roomTitleGo", Text("Title", room, name).gameObject).Set("CancelEvent", new UnityEngine.Events.UnityEvent());
 			}
