@@ -51,6 +51,9 @@ namespace SELVILIN.Player
 			manager.Set("_characterManager", cast).Set("_npcs", Npcs).Set("_storyManager", story).Set("_level", level).Set("_eventManager", events)
 				.Set("_progressionManager", progression).Set("_gameCanvas", canvas);
 			events.Set("_gameCanvas", canvas);
+			var finish = new UnityEngine.Events.UnityEvent();
+			finish.AddListener(() => _ = manager.FinishGame());
+			story.Set("_onStoryFinish", finish);
 			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", canvas.GetComponentInChildren<GGJ.InputManager>(true));
 			story.Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
 		}
@@ -100,7 +103,7 @@ namespace SELVILIN.Player
 				.Set("_hUD", hud.gameObject).Set("_hUDActionButtons", new[] { inventory, sheet, diary, map, search })
 				.Set("_inventoryNewImgGo", Badge(inventory)).Set("_characterNewImgGo", Badge(sheet)).Set("_diaryNewImgGo", Badge(diary)).Set("_mapNewImgGo", Badge(map))
 				.Set("_gameMenuFirstBtn", resume.gameObject).Set("_gameMenuGo", pause)
-				.Set("_endingKeys", new[] { Value<GameStateKeys>(("State", GameManager.EndState.ReefPlant), ("LocalizationKey", "Ending_ReefPlant")),
+				.Set("_endingKeys", new[] { Value<GameStateKeys>(("State", GameManager.EndState.None), ("LocalizationKey", "Ending_None")), Value<GameStateKeys>(("State", GameManager.EndState.ReefPlant), ("LocalizationKey", "Ending_ReefPlant")),
 					Value<GameStateKeys>(("State", GameManager.EndState.ReefPlank), ("LocalizationKey", "Ending_ReefPlank")) });
 		}
 
