@@ -35,7 +35,8 @@ namespace SELVILIN.Player
 			camera.tag = "MainCamera";
 			var manager = new GameObject("GameManager").AddComponent<GameManager>();
 			var hud = UI<Canvas>("HUD", null);
-			CharacterManager cast = Cast(camera, hud);
+			Theater theater = Theater(camera);
+			CharacterManager cast = Cast(camera, hud, theater.characterLoaderManager);
 			var story = new GameObject("StoryManager").AddComponent<StoryManager>().Set("_storyAsset", new TextAsset("") { name = "MAIN" })
 				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast)
 				.Set("_narrator", new GameObject("Narrator").AddComponent<Narrator>());
@@ -43,7 +44,7 @@ namespace SELVILIN.Player
 			story.Set("_level", level);
 			var (world, time) = World();
 			GGJCh1EventManager events = new GameObject("EventManager").AddComponent<GGJCh1EventManager>().Set("_level", level)
-				.Set("_storyManager", story).Set("_gameManager", manager).Set("_worldManager", world).Set("_timeManager", time);
+				.Set("_storyManager", story).Set("_gameManager", manager).Set("_worldManager", world).Set("_timeManager", time).Set("_theaterScene", theater);
 			GGJCh1ProgressionManager progression = new GameObject("ProgressionManager").AddComponent<GGJCh1ProgressionManager>().Set("_storyManager", story)
 				.Set("_characterManager", cast).Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]).Set("_manorLevel", level);
 			story.Set("_eventManager", events).Set("_storyProgressionManager", progression);
@@ -209,6 +210,58 @@ namespace SELVILIN.Player
 				.Set("_endBackgroundSprites", new SummaryCanvas.EndStatePlayerSprite[0]);
 		}
 
+		/// <summary>The theatre: curtain, camera views, the cast's folders, and its stages as addressable prefabs "Scene0".."Scene3" (the beach, the reef),
+		/// each with its spots for the cast and its spotlights.</summary>
+		private static Theater Theater(Camera camera)
+		{
+			var theater = new GameObject("Theater").AddComponent<Theater>();
+			Transform Place(string name, Transform parent, Vector3 at) { var t = new GameObject(name).transform; t.SetParent(parent); t.position = at; return t; }
+			var loader = theater.gameObject.AddComponent<CharacterLoaderManager>();
+			loader.PlayerFolder = Place("PlayerFolder", theater.transform, Vector3.zero).gameObject;
+			loader.NPCFolder = Place("NPCFolder", theater.transform, Vector3.zero).gameObject;
+			var curtain = new GameObject("Curtain").AddComponent<Curtain>();
+			curtain.Transforms = new System.Collections.Generic.List<Transform> { Place("CurtainOpen", theater.transform, new Vector3(0, 8, 0)), Place("CurtainClosed", theater.transform, Vector3.zero) };
+			var views = new GameObject("CameraManager").AddComponent<CameraManager>();
+			views.mainCamera = camera;
+			views.mainTransform = Place("MainView", theater.transform, new Vector3(0, 3, -10));
+			views.sceneChangementTransform = Place("SceneChangeView", theater.transform, new Vector3(0, 6, -14));
+			theater.characterLoaderManager = loader;
+			theater.Curtain = curtain;
+			theater.CameraManager = views;
+			var prefabs = new GameObject("Stages");
+			prefabs.SetActive(false);
+			for (int i = 0; i < 4; i++)
+			{
+				var stage = new GameObject("Scene" + i);
+				stage.transform.SetParent(prefabs.transform);
+				var spawns = new System.Collections.Generic.List<CharacterSpawn>();
+				for (int c = 0; c <= Npcs.Length; c++)
+				{
+					var spawn = Place("Spawn" + c, stage.transform, new Vector3(c * 2, 0, i)).gameObject.AddComponent<CharacterSpawn>();
+					spawn.CharacterIndex = c;
+					spawns.Add(spawn);
+				}
+				stage.AddComponent<TheaterScene>().CharacterSpawns = spawns;
+				var lights = Place("Lights", stage.transform, Vector3.zero).gameObject.AddComponent<TheatreLights>();
+				lights.spotlights = new System.Collections.Generic.List<EnumSpotlightPair>();
+				foreach (ETheatreLights key in System.Enum.GetValues(typeof(ETheatreLights)))
+				{
+					var spot = Place(key.ToString(), lights.transform, new Vector3(0, 10, 0)).gameObject.AddComponent<Light>();
+					spot.intensity = 0;
+					lights.spotlights.Add(new EnumSpotlightPair { key = key, value = spot.gameObject, preferedIntensity = 30, preferedFade = 1 });
+				}
+				Collider[] Props(string name, int count) => System.Array.ConvertAll(new int[count], n => (Collider)Place(name + n, stage.transform, Vector3.zero).gameObject.AddComponent<BoxCollider>());
+				if (i == 0)
+					stage.AddComponent<Beach>().Set("Choice1Colliders", Props("Fishnet", 1)).Set("Choice2Colliders", Props("CoconutTree", 1))
+						.Set("_coconutInTree", Place("CoconutInTree", stage.transform, Vector3.up).gameObject).Set("_coconutOnGround", Hidden(Place("CoconutOnGround", stage.transform, Vector3.zero)).gameObject)
+						.Set("_coconutColliders", Props("Coconut", 1));
+				else if (i == 1)
+					stage.AddComponent<Reef>().Set("Choice3Colliders", Props("Plant", 1)).Set("Choice4Colliders", Props("Plank", 1));
+				Addressables.Register(stage.name, stage);
+			}
+			return theater;
+		}
+
 		/// <summary>The world (sky, weather, sun and moon) and the game time, which stops while a dialog is open.</summary>
 		private static (WorldManager, TimeManager) World()
 		{
@@ -274,13 +327,12 @@ namespace SELVILIN.Player
 			.Set("_personalityTraits", new System.Collections.Generic.List<PersonalityTrait>());
 
 		/// <summary>The character manager with the player on stage and, as addressable assets, the player's data and the NPC prefabs.</summary>
-		private static CharacterManager Cast(Camera camera, Component hud)
+		private static CharacterManager Cast(Camera camera, Component hud, CharacterLoaderManager stage)
 		{
 			var prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
-			var players = new GameObject("Players");
 			var go = new GameObject("Player");
-			go.transform.SetParent(players.transform);
+			go.transform.SetParent(stage.PlayerFolder.transform);
 			var controller = go.AddComponent<PlayerCharacterController>().Set("_characterController", go.AddComponent<CharacterController>())
 				.Set("_agent", go.AddComponent<NavMeshAgent>()).Set("_navMeshObstacle", go.AddComponent<NavMeshObstacle>()).Set("_animator", go.AddComponent<Animator>());
 			var volume = go.AddComponent<Volume>();
@@ -307,7 +359,7 @@ namespace SELVILIN.Player
 					.Set("_blendShapeWeight", prefab.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", prefab.AddComponent<SkinnedMeshRenderer>()));
 				Addressables.Register("AI" + npc, prefab);
 			}
-			return new GameObject("CharacterManager").AddComponent<CharacterManager>().Set("_player", player).Set("_npcSpawn", new GameObject("NPCs").transform)
+			return new GameObject("CharacterManager").AddComponent<CharacterManager>().Set("_player", player).Set("_npcSpawn", stage.NPCFolder.transform)
 				.Set("_groundTextures", new CharacterManager.GroundTexture[0]);
 		}
 	}
