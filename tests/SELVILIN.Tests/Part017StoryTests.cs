@@ -427,5 +427,39 @@ namespace SELVILIN.Tests
 			Assert.Null(StoryManager.Instance);
 			Assert.NotEqual("Margaret", actor.Value);
 		}
+		static InvestigationSpaceLocation Room(string pName)
+		{
+			var lRoom = Scene.Add<InvestigationSpaceLocation>(pName).Set("_playerLocation", new GameObject(pName + "Player").transform)
+				.Set("_npcLocation", new[] { new GameObject(pName + "Npc").transform }).Set("_events", new List<string>())
+				.Set("_lightsGoToEnable", new[] { new GameObject(pName + "Light") }).Set("<Items>k__BackingField", new List<BaseItem>());
+			return lRoom;
+		}
+
+		static GameObject Light(InvestigationSpaceLocation pRoom) => ((GameObject[])typeof(SpaceLocation3D).GetField("_lightsGoToEnable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pRoom))[0];
+
+		[Fact]
+		public void GroupTravelsRoomByRoomAlongTheCheapestPathAndATravelToTheCurrentRoomEndsAtOnce()
+		{
+			var player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
+			var ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
+			var (hall, corridor, library) = (Room("Hall"), Room("Corridor"), Room("Library"));
+			hall.Set("<AccessibleLocation>k__BackingField", new[] { corridor });
+			corridor.Set("<AccessibleLocation>k__BackingField", new[] { hall, library });
+			library.Set("<AccessibleLocation>k__BackingField", new[] { corridor });
+			var level = Scene.Add<InvestigationLevel>().Set("_ScenarioLocation", new[] { hall, corridor, library });
+
+			level.Moove("Hall", player, ally);
+			Assert.Equal((hall, "HallPlayer", "HallNpc", true), (level.CurrentLocation, player.transform.parent.name, ally.transform.parent.name, hall.Visited));
+
+			var travel = level.GoTo(library, player, ally);
+			Assert.Equal(corridor, level.TravelNextPoint());
+			Assert.False(travel.IsCompleted);
+			Assert.Equal(library, level.TravelNextPoint());
+			Assert.True(Engine.RunUntil(() => travel.IsCompleted, 5));
+			Assert.Equal((library, "LibraryPlayer", false, true), (level.CurrentLocation, player.transform.parent.name, Light(hall).activeSelf, Light(library).activeSelf));
+
+			Assert.True(Engine.RunUntil(() => level.GoTo(library, player).IsCompleted, 3));
+			Assert.Equal(library, level.CurrentLocation);
+		}
 	}
 }
