@@ -74,7 +74,7 @@ namespace SELVILIN.Tests
 			Assert.False(pool.Peek().activeSelf);
 		}
 
-		static (ChangeSceneTransition, Image, TextMeshProUGUI) Transition(List<bool> pTriggers)
+		internal static (ChangeSceneTransition, Image, TextMeshProUGUI) Transition(List<bool> pTriggers)
 		{
 			Part001AudioTests.Audio();
 			var (lBlack, lText) = (Scene.Add<Image>(), Scene.Add<TextMeshProUGUI>());
@@ -136,7 +136,7 @@ namespace SELVILIN.Tests
 
 		/// <summary>The story scene: the story manager with its dialog window, narrator, character manager, transition
 		/// screen and a cast of a player (Henry) and an ally (Margaret), each character as its prefab holds it.</summary>
-		sealed class StoryStage
+		internal sealed class StoryStage
 		{
 			public StoryManager Story;
 			public DialogWindow Window;
@@ -148,13 +148,13 @@ namespace SELVILIN.Tests
 			public string[] Shown => System.Array.ConvertAll(Lines.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text);
 		}
 
-		static CharacterProfileData ProfileData() => ScriptableObject.CreateInstance<CharacterProfileData>()
+		internal static CharacterProfileData ProfileData() => ScriptableObject.CreateInstance<CharacterProfileData>()
 			.Set("_strength", new AttributeData(Attribute.AttributeType.Strength, 40)).Set("_endurance", new AttributeData(Attribute.AttributeType.Endurance, 40))
 			.Set("_dexterity", new AttributeData(Attribute.AttributeType.Dexterity, 40)).Set("_agility", new AttributeData(Attribute.AttributeType.Agility, 40))
 			.Set("_mind", new AttributeData(Attribute.AttributeType.Mind, 40)).Set("_melee", new SkillData(Skill.SkillType.Melee, SELVILIN.RPG.SkillExpertise.Expertise.Untrained))
 			.Set("_shooting", new SkillData(Skill.SkillType.Shooting, SELVILIN.RPG.SkillExpertise.Expertise.Untrained)).Set("_stealth", new SkillData(Skill.SkillType.Stealth, SELVILIN.RPG.SkillExpertise.Expertise.Untrained));
 
-		static T Character<T, C>(StoryCharacter.CharacterEnum pCharacter, string pName, bool pMale) where T : OWHCharacter where C : BaseCharacterController
+		internal static T Character<T, C>(StoryCharacter.CharacterEnum pCharacter, string pName, bool pMale) where T : OWHCharacter where C : BaseCharacterController
 		{
 			var lBag = ScriptableObject.CreateInstance<BagData>().Set("_xSlotCapacity", (byte)2).Set("_ySlotCapacity", (byte)2);
 			var lController = Part006CharacterTests.Character<C>(Vector3.zero, pName);
@@ -173,45 +173,51 @@ namespace SELVILIN.Tests
 			}
 		}
 
-		static StoryStage Stage()
+		/// <summary>The story manager of a cast, with its time, dialog window (its lines and choices), narrator and transition screen.</summary>
+		internal static StoryManager Story(CharacterManager lCharacters, out DialogWindow pWindow, out RectTransform pLines, out GameObject pChoices)
 		{
-			var lStage = new StoryStage();
-			Scene.Localization();
-			Part001AudioTests.Audio().Set("_dialogKeys", new string[0]);
-			Scene.Add<EventSystem>();
 			using (Engine.Loading())
 			{
 				var lTime = Scene.Add<TimeManager>().Set("GameTime", (SerializableDate)new System.DateTime(1920, 6, 1, 8, 0, 0));
 				foreach (var lField in typeof(TimeManager).GetFields())
 					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(lField.FieldType)) lField.SetValue(lTime, System.Activator.CreateInstance(lField.FieldType));
 			}
-			lStage.Player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
-			lStage.Ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
-			var lCharacters = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
 
 			var lLine = Scene.Add<TextMeshProUGUI>("Line");
 			var lChoiceText = Scene.Add<TextMeshProUGUI>("ChoiceText");
 			var lChoice = Scene.Add<ChoiceBtn>("Choice").Set("_text", lChoiceText).Set("_iconImg", Scene.Add<Image>("Icon"));
 			lChoiceText.transform.SetParent(lChoice.transform);
-			lStage.Lines = (RectTransform)new GameObject("Lines", typeof(RectTransform)).transform;
-			lStage.Lines.sizeDelta = new Vector2(400, 40);
-			lStage.Choices = new GameObject("Choices", typeof(RectTransform));
+			pLines = (RectTransform)new GameObject("Lines", typeof(RectTransform)).transform;
+			pLines.sizeDelta = new Vector2(400, 40);
+			pChoices = new GameObject("Choices", typeof(RectTransform));
 			var lPreview = Scene.Add<SELVILIN.RPG.RPGTestPreview>().Set("_secondCardTransform", new GameObject("Card", typeof(RectTransform)).transform)
 				.Set("_bonusModifierParent", new GameObject("Bonus", typeof(RectTransform)).transform).Set("_malusModifierParent", new GameObject("Malus", typeof(RectTransform)).transform);
 			var lCamera = Scene.Add<CameraController>();
 			lCamera.enabled = false;
 			using (Engine.Loading())
-				lStage.Window = Scene.Add<DialogWindow>().Set("_cameraController", lCamera).Set("_textPrefab", lLine.gameObject).Set("_choicePrefab", lChoice.gameObject)
-					.Set("_textParentGroup", lStage.Lines).Set("_choicesPanel", lStage.Choices).Set("_continueGrp", Scene.Add<Button>("Continue")).Set("_dialogGrp", Scene.Add<Button>("Dialog"))
+				pWindow = Scene.Add<DialogWindow>().Set("_cameraController", lCamera).Set("_textPrefab", lLine.gameObject).Set("_choicePrefab", lChoice.gameObject)
+					.Set("_textParentGroup", pLines).Set("_choicesPanel", pChoices).Set("_continueGrp", Scene.Add<Button>("Continue")).Set("_dialogGrp", Scene.Add<Button>("Dialog"))
 					.Set("_scrollbar", Scene.Add<Scrollbar>()).Set("_timedChoiceImage", Scene.Add<Image>("Timer")).Set("_timedChoiceBackground", new GameObject("TimerBack"))
 					.Set("_testPreview", lPreview).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0]).Set("_currentFace", Scene.Add<Image>("Face"));
-			lStage.Window.gameObject.SetActive(false);
+			pWindow.gameObject.SetActive(false);
 			var (lTransition, _, _) = Transition(new List<bool>());
 			var lAsset = new TextAsset("") { name = "MAIN" };
 			using (Engine.Loading())
-				lStage.Story = Scene.Add<StoryManager>().Set("_storyAsset", lAsset).Set("_dialogWindow", lStage.Window).Set("_nPCFiles", new NPCStoryFile[0])
+				return Scene.Add<StoryManager>().Set("_storyAsset", lAsset).Set("_dialogWindow", pWindow).Set("_nPCFiles", new NPCStoryFile[0])
 					.Set("_playerFiles", new string[0]).Set("_narrator", Scene.Add<Narrator>()).Set("_characterManager", lCharacters).Set("_sceneTransition", lTransition)
 					.Set("_tvDistinctions", new CharactersRelationByLocale[0]);
+		}
+
+		internal static StoryStage Stage()
+		{
+			var lStage = new StoryStage();
+			Scene.Localization();
+			Part001AudioTests.Audio().Set("_dialogKeys", new string[0]);
+			Scene.Add<EventSystem>();
+			lStage.Player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
+			lStage.Ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
+			var lCharacters = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
+			lStage.Story = Story(lCharacters, out lStage.Window, out lStage.Lines, out lStage.Choices);
 			Assert.True(Engine.RunUntil(() => lStage.Story.IsReady, 20));
 			var lInit = lStage.Story.InitStory(lStage.Player, new OWHAICharacter[] { lStage.Ally }, StoryChapter.CHAPITRE1, StoryScene.Intro);
 			Assert.True(StepUntil(() => lInit.IsCompleted));

@@ -1,4 +1,5 @@
 INCLUDE Intro.ink
+INCLUDE Events.ink
 EXTERNAL SetSpeakerNarrator(msgType, receiverType)
 EXTERNAL SetSpeaker(character, msgType, receiverType)
 EXTERNAL PlaySFX(sound)
@@ -8,7 +9,7 @@ EXTERNAL StrengthSimpleTest(character, difficulty)
 EXTERNAL StoryFinish()
 LIST CharacterEnum = Character1, Girl, Man, Woman, Margaret, Albert, Henry, John, Eleanor, Thomas, Player, Host, Scare
 LIST StoryChapter = CHAPITRE1, CH1, Chapter0, ChapterA, First
-LIST StoryScene = Intro, Sc1, Sc2, Sc3, EndScene
+LIST StoryScene = Intro, Sc1, Sc2, Sc3, EndScene, MURDER, ReefPlant, ReefPlank
 VAR PC = ()
 VAR Ally = ()
 VAR NPC = ()
