@@ -467,5 +467,21 @@ namespace SELVILIN.Tests
 			Assert.True(Engine.RunUntil(() => level.GoTo(library, player).IsCompleted, 3));
 			Assert.Equal(library, level.CurrentLocation);
 		}
+		[Fact]
+		public void InkGivesThePlayerAClueAndThenFindsItInHisHands()
+		{
+			var stage = Stage();
+			var clue = ScriptableObject.CreateInstance<SELVILIN.Clues.Clue>();
+			clue.ID = 12;
+			stage.Player.Set("_notificationDisplayer", Part001UiTests.Notifications(out _));
+			stage.Story.Set("_guidObjectReferences", ScriptableObject.CreateInstance<StoryGuidObjectReferences>()
+				.Set("_clueReference", new[] { new GuidObject<SELVILIN.Clues.Clue>("0123456789abcdef0123456789abcdef", clue) }));
+
+			stage.Story.ReadDiverts("Evidence");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			Assert.True(stage.Player.HaveClue(clue));
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
+		}
 	}
 }

@@ -31,3 +31,9 @@ Intro_01
 
 === function twice(x) ===
 ~ return x * 2
+
+=== Evidence ===
+~ AddClue("Obj_Clue_0123456789abcdef0123456789abcdef")
+Intro_02
+{HaveClue("Obj_Clue_0123456789abcdef0123456789abcdef"): Intro_Trust}
+-> END

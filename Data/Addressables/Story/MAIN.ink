@@ -7,6 +7,8 @@ EXTERNAL SetTimedChoice(seconds)
 EXTERNAL EarnXP(character, xp)
 EXTERNAL StrengthSimpleTest(character, difficulty)
 EXTERNAL StoryFinish()
+EXTERNAL AddClue(clue)
+EXTERNAL HaveClue(clue)
 LIST CharacterEnum = Character1, Girl, Man, Woman, Margaret, Albert, Henry, John, Eleanor, Thomas, Player, Host, Scare
 LIST StoryChapter = CHAPITRE1, CH1, Chapter0, ChapterA, First
 LIST StoryScene = Intro, Sc1, Sc2, Sc3, EndScene, MURDER, ReefPlant, ReefPlank
