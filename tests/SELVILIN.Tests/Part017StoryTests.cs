@@ -483,5 +483,35 @@ namespace SELVILIN.Tests
 			stage.Window.ContinueStory();
 			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
 		}
+		[Fact]
+		public void OwhDialogWindowMovesOldLinesIntoItsHistoryLockedWhileTyping()
+		{
+			var stage = Stage();
+			OWHDialogWindow window;
+			var content = new GameObject("History", typeof(RectTransform)).transform;
+			var history = Scene.Add<DialogHistory>().Set("_content", content).Set("_button", Scene.Add<Button>("HistoryBtn")).Set("_scrollBar", Scene.Add<Scrollbar>());
+			using (Engine.Loading())
+			{
+				window = Scene.Add<OWHDialogWindow>().Set("_history", history).Set("_spiritFace", new GameObject("Spirit"));
+				foreach (var field in typeof(BaseDialogWindow).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+					if (field.IsDefined(typeof(SerializeField), false)) field.SetValue(window, field.GetValue(stage.Window));
+			}
+			window.gameObject.SetActive(false);
+			stage.Story.Set("_dialogWindow", window);
+
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => window.CurrentText.EndsWith("Hello."), 200));
+			Assert.False(history.Interractable);
+			Assert.True(Engine.RunUntil(() => history.Interractable, 100));
+			window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => content.childCount == 1, 20));
+			Assert.EndsWith("Hello.", content.GetComponentInChildren<TextMeshProUGUI>(true).text);
+
+			Assert.True(Engine.RunUntil(() => window.HasChoice, 300));
+			history.Show();
+			window.ContinueStory();
+			Assert.False(history.gameObject.activeSelf);
+			Assert.True(window.HasChoice);
+		}
 	}
 }
