@@ -417,6 +417,9 @@ namespace SELVILIN.Tests
 			stage.Story.Set("_tvDistinctions", new[] { english });
 
 			Assert.Equal((true, false, false), (stage.Story.GetTVDistinction("Henry", "Margaret"), stage.Story.GetTVDistinction("Margaret", "Henry"), stage.Story.GetTVDistinction("Henry", "Nobody")));
+			Assert.Equal("Good day, Margaret.", SELVILIN.Localization.LocalizationManager.Instance.GetLocalizedString("MAIN", "Intro_Greeting"));
+			stage.Story.Set("_tvDistinctions", new CharactersRelationByLocale[0]);
+			Assert.Equal("Hi, Margaret.", SELVILIN.Localization.LocalizationManager.Instance.GetLocalizedString("MAIN", "Intro_Greeting"));
 		}
 
 		[Fact]
