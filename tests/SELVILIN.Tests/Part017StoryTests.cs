@@ -516,5 +516,35 @@ namespace SELVILIN.Tests
 			Assert.False(history.gameObject.activeSelf);
 			Assert.True(window.HasChoice);
 		}
+		[Fact]
+		public void StoryThatFailsToCompileFallsBackToItsCompiledAssetWithTheCastStillBound()
+		{
+			string folder = System.IO.Directory.CreateTempSubdirectory().FullName;
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "Story"));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "Story", "MAIN.ink"), "-> nowhere\n");
+			string shipped = UnityEngine.AddressableAssets.Addressables.DataFolder;
+			UnityEngine.AddressableAssets.Addressables.DataFolder = folder;
+			try
+			{
+				Scene.Localization();
+				Part001AudioTests.Audio().Set("_dialogKeys", new string[0]);
+				Scene.Add<EventSystem>();
+				var player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
+				var ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
+				var story = Story(Scene.Add<CharacterManager>().Set("_player", player).Set("_npcCharacters", new[] { ally }), out var window, out _, out _)
+					.Set("_storyAsset", new TextAsset("{\"inkVersion\":21,\"root\":[[\"done\",[\"done\",{\"#n\":\"g-0\"}],null],\"done\",{\"Prologue\":[\"^Intro_02\",\"\\n\",\"end\",null],\"global decl\":[\"ev\",{\"list\":{},\"origins\":[\"CharacterEnum\"]},{\"VAR=\":\"CharacterEnum\"},{\"list\":{},\"origins\":[\"StoryChapter\"]},{\"VAR=\":\"StoryChapter\"},{\"list\":{},\"origins\":[\"StoryScene\"]},{\"VAR=\":\"StoryScene\"},{\"list\":{}},{\"VAR=\":\"PC\"},{\"list\":{}},{\"VAR=\":\"Ally\"},{\"list\":{}},{\"VAR=\":\"NPC\"},{\"list\":{}},{\"VAR=\":\"Actor\"},{\"list\":{}},{\"VAR=\":\"Chapter\"},{\"list\":{}},{\"VAR=\":\"Scene\"},\"/ev\",\"end\",null]}],\"listDefs\":{\"CharacterEnum\":{\"Margaret\":1,\"Henry\":2},\"StoryChapter\":{\"CHAPITRE1\":1},\"StoryScene\":{\"Intro\":1}}}") { name = "MAIN" });
+				Assert.True(Engine.RunUntil(() => story.IsReady, 20));
+				var init = story.InitStory(player, new OWHAICharacter[] { ally }, StoryChapter.CHAPITRE1, StoryScene.Intro);
+				Assert.True(StepUntil(() => init.IsCompleted));
+				Assert.Equal(("Henry", "Margaret"), (story.GetCharacterVar<OWHCharacter>("PC").Name, story.GetCharacterVar<OWHCharacter>("Ally").Name));
+				story.ReadDiverts("Prologue");
+				Assert.True(Engine.RunUntil(() => window.CurrentText.EndsWith("Hello."), 200));
+				Assert.True(player.InDialog);
+			}
+			finally
+			{
+				UnityEngine.AddressableAssets.Addressables.DataFolder = shipped;
+			}
+		}
 	}
 }
