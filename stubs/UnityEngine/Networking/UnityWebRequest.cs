@@ -83,6 +83,7 @@ namespace UnityEngine.Networking
 				}
 				else message.Headers.TryAddWithoutValidation(h.Key, h.Value);
 			}
+			Action<Action> postToMain = Engine.RunPoster();
 			Task.Run(async () =>
 			{
 				try
@@ -93,7 +94,7 @@ namespace UnityEngine.Networking
 						.ToDictionary(h => h.Key, h => string.Join(", ", h.Value), StringComparer.OrdinalIgnoreCase);
 					long code = (long)response.StatusCode;
 					string status = $"HTTP/{response.Version} {code} {response.ReasonPhrase}";
-					Engine.PostToMain(() =>
+					postToMain(() =>
 					{
 						responseCode = code;
 						_responseHeaders = headers;
@@ -105,7 +106,7 @@ namespace UnityEngine.Networking
 				}
 				catch (Exception e)
 				{
-					Engine.PostToMain(() => { result = Result.ConnectionError; error = e.Message; op.Complete(); });
+					postToMain(() => { result = Result.ConnectionError; error = e.Message; op.Complete(); });
 				}
 			});
 			return op;

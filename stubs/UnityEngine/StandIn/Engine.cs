@@ -132,6 +132,8 @@ namespace UnityEngine.StandIn
 
 		/// <summary>Runs the action on the engine's thread, with the posted work of the next frame.</summary>
 		public static void PostToMain(Action action) => _context.Post(_ => action(), null);
+		/// <summary>PostToMain for work that ends on another thread: it posts to this run's context, so after a Reset the work never runs.</summary>
+		internal static Action<Action> RunPoster() { EngineContext c = _context; return a => c.Post(_ => a(), null); }
 
 		internal static void Register(Behaviour b) { if (!_behaviours.Contains(b)) _behaviours.Add(b); }
 		internal static void QueueDestroy(Object o) { if (!_destroyQueue.Contains(o)) _destroyQueue.Add(o); }
