@@ -109,7 +109,7 @@ namespace SELVILIN.Tests
 					.Set("_defaultCursor", new InputManager.CursorData());
 			stage.Canvas = canvasGo.AddComponent<GameCanvas>().Set("_gameManager", stage.Manager).Set("_sceneTransition", transition).Set("_dialogWindow", stage.Window)
 				.Set("_settingMenu", Part019MenuTests.Settings(canvasGo)).Set("_inventoryCanvas", On<Part010InventoryTests.PlayerScreen>("Inventory", c, false))
-				.Set("_characterInfoFrameParent", new GameObject("CharacterInfo")).Set("_characterInfoFrame", On<OWHCharacterInfoFrame>("CharacterFrame", c, false))
+				.Set("_characterInfoFrameParent", On<RectTransform>("CharacterInfo", c, false).gameObject).Set("_characterInfoFrame", On<OWHCharacterInfoFrame>("CharacterFrame", c, false))
 				.Set("_diaryCanvas", On<DiaryCanvas>("Diary", c)).Set("_player", stage.Player).Set("_tutorialFrame", On<TutorialFrame>("Tutorial", c, false))
 				.Set("_mapCanvas", map).Set("_summaryCanvas", summary).Set("_searchButtonTextHelp", On<TextMeshProUGUI>("SearchHelp", c))
 				.Set("_inputManager", inputManager).Set("_inputModule", On<InputSystemUIInputModule>("InputModule", c)).Set("_hUD", stage.Hud)
@@ -287,6 +287,38 @@ namespace SELVILIN.Tests
 			UIInput.Submit();
 			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10));
 			Assert.True(GameManager.Instance == null);
+		}
+	
+		[Fact]
+		public void HudKeysOpenOneMenuAtATimeOutsideDialogsAndThePauseMenuPausesTheGame()
+		{
+			var game = Started();
+			var diary = game.Canvas.transform.Find("Diary").gameObject;
+			var actions = SELVILIN.UserInputs.UserInputController.Instance.Input.actions;
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.False(diary.activeSelf);
+			var close = game.Window.Close();
+			Assert.True(StepUntil(() => close.IsCompleted));
+			var mode = game.Player.Mode;
+
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.True(diary.activeSelf);
+			Assert.True(Engine.RunUntil(() => game.Player.Mode == OWHPlayerCharacter.PlayerMode.InMenu, 60));
+			Assert.False(actions.FindActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP).enabled);
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.False(diary.activeSelf);
+			Assert.True(Engine.RunUntil(() => game.Player.Mode == mode, 60));
+			Assert.True(actions.FindActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP).enabled);
+
+			DeviceInput.PressAndRelease("<Keyboard>/escape");
+			Engine.Step();
+			Assert.Equal((GameState.Menu, true), (game.Manager.State, game.GameMenu.activeSelf));
+			Assert.Equal(game.GameMenu, EventSystem.current.currentSelectedGameObject);
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.False(diary.activeSelf);
+			game.Canvas.CloseGameMenu();
+			Engine.Step();
+			Assert.Equal((GameState.Exploration, false), (game.Manager.State, game.GameMenu.activeSelf));
 		}
 	}
 }
