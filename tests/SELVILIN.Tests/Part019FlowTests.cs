@@ -33,6 +33,8 @@ namespace SELVILIN.Tests
 			public DialogWindow Window;
 			public RectTransform Lines;
 			public GameObject Hud, GameMenu;
+			public GGJCh1EventManager Events;
+			public GGJCh1ProgressionManager Progression;
 		}
 
 		private static T On<T>(string pName, Transform pParent, bool pActive = true) where T : Component
@@ -121,6 +123,7 @@ namespace SELVILIN.Tests
 			summary.transform.Find("Close").GetComponent<Button>().onClick.AddListener(stage.Canvas.ReturnToMainMenu);
 			inputManager.Set("_gameCanvas", stage.Canvas);
 			events.Set("_gameCanvas", stage.Canvas).Set("_gameManager", stage.Manager);
+			(stage.Events, stage.Progression) = (events, progression);
 			stage.Manager.Set("_gameCanvas", stage.Canvas).Set("_characterManager", stage.Cast).Set("_storyManager", story).Set("_progressionManager", progression)
 				.Set("_eventManager", events).Set("_level", level).Set("_npcs", new[] { CharacterEnum.Henry })
 				.Set("_startSettings", new NewGameSettings(CharacterEnum.Margaret, StoryChapter.CHAPITRE1, true, true));
@@ -255,7 +258,7 @@ namespace SELVILIN.Tests
 		}
 	
 		/// <summary>The game set up and started, its story begun.</summary>
-		private static GameStage Started()
+		internal static GameStage Started()
 		{
 			var game = Game();
 			Engine.Step();

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using SELVILIN.Extensions;
+using SELVILIN.GGJ;
+using UnityEngine.SceneManagement;
 using SELVILIN.OWH;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -163,6 +166,70 @@ namespace SELVILIN.Tests
 
 			Transform follow = lights.transform.Find("BeachFollowPlayer");
 			Assert.True(Vector3.Angle(follow.forward, new Vector3(4, -10, 0)) < 0.1f);
+		}
+	
+		private static Collider[] Colliders(GameObject pStage, string pName, int pCount)
+		{
+			var colliders = new Collider[pCount];
+			for (int i = 0; i < pCount; i++)
+			{
+				colliders[i] = new GameObject(pName + i).AddComponent<BoxCollider>();
+				colliders[i].enabled = false;
+				colliders[i].transform.SetParent(pStage.transform);
+			}
+			return colliders;
+		}
+
+		[Fact]
+		public void InkEventsOpenTheCurtainLightTheChoicesChangeTheSceneAndEndTheGame()
+		{
+			var game = Part019FlowTests.Started();
+			GameObject beachStage = Stage(0, (0, Vector3.zero)), reefStage = Stage(1);
+			var inTree = new GameObject("CoconutInTree");
+			var onGround = new GameObject("CoconutOnGround");
+			onGround.SetActive(false);
+			inTree.transform.SetParent(beachStage.transform);
+			onGround.transform.SetParent(beachStage.transform);
+			var beach = beachStage.AddComponent<Beach>();
+			beach.Choice1Colliders = Colliders(beachStage, "Choice1", 2);
+			beach.Choice2Colliders = Colliders(beachStage, "Choice2", 1);
+			beach.Set("_coconutInTree", inTree).Set("_coconutOnGround", onGround).Set("_coconutColliders", Colliders(beachStage, "Coconut", 1));
+			var reef = reefStage.AddComponent<Reef>();
+			reef.Choice3Colliders = Colliders(reefStage, "Choice3", 1);
+			reef.Choice4Colliders = Colliders(reefStage, "Choice4", 1);
+			Theater();
+			GGJCh1EventManager events = game.Events.Set("_theaterScene", _theater);
+			System.Threading.Tasks.Task Ink(string pEvent) => events.InvokeEventReflexivityAsync(pEvent);
+			Light Spot(string pName) => _theater.currentScene.transform.Find("Lights/" + pName).GetComponent<Light>();
+
+			var curtain = Ink("OpenCurtain");
+			Assert.True(Engine.RunUntil(() => curtain.IsCompleted, 20));
+			Assert.Equal("Scene0(Clone)", _theater.currentScene.name);
+			Ink("ActivateChoice1");
+			Engine.Step(60);
+			Transform stage = _theater.currentScene.transform;
+			Assert.True(stage.Find("Choice10").GetComponent<Collider>().enabled && stage.Find("Choice11").GetComponent<Collider>().enabled);
+			Assert.Equal(30f, Spot("BeachFishnet").intensity);
+			Ink("ActivateChoice2");
+			Ink("TakeCoconut");
+			Engine.Step(60);
+			Assert.Equal(StoryScene.MURDER, game.Progression.CurrentScene);
+			Assert.Equal((0f, 30f), (Spot("BeachFishnet").intensity, Spot("BeachCoconutTree").intensity));
+			Assert.True(stage.Find("Choice20").GetComponent<Collider>().enabled);
+			Assert.Equal((false, true, false), (stage.Find("CoconutInTree").gameObject.activeSelf, stage.Find("CoconutOnGround").gameObject.activeSelf, stage.Find("Coconut0").GetComponent<Collider>().enabled));
+
+			Ink("GoToReefScreen");
+			Assert.True(Engine.RunUntil(() => _theater.currentScene.name == "Scene1(Clone)", 200));
+			Ink("ActivateChoice4");
+			Assert.Equal(StoryScene.ReefPlank, game.Progression.CurrentScene);
+			Assert.Equal((false, true), (_theater.currentScene.transform.Find("Choice30").GetComponent<Collider>().enabled, _theater.currentScene.transform.Find("Choice40").GetComponent<Collider>().enabled));
+
+			Engine.RegisterScene("MainMenu", scene => { });
+			Ink("EndGame");
+			Engine.Step(5);
+			Assert.NotEqual("MainMenu", SceneManager.GetActiveScene().name);
+			var close = game.Window.Close();
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 200));
 		}
 	}
 }
