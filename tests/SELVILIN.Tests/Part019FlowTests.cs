@@ -51,6 +51,7 @@ namespace SELVILIN.Tests
 		{
 			var stage = new GameStage { Player = Part014OwhTests.Player(out _, false) };
 			stage.Player.GetComponent<PlayerCharacterController>().Set("_animator", stage.Player.gameObject.AddComponent<Animator>());
+			stage.Player.GetComponent<CharacterController>().center = new Vector3(0, 1, 0);
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 			var prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
@@ -81,7 +82,9 @@ namespace SELVILIN.Tests
 			{
 				progression = Scene.Add<GGJCh1ProgressionManager>().Set("_characterManager", stage.Cast).Set("_storyManager", story)
 					.Set("_cluesForNPC", new NPCCluesReaction().Set("CluesForNPC", new NPCClues[0]))
-					.Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]);
+					.Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0])
+					.Set("_storyPath", ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPaths()).Set("<Paths>k__BackingField", new[] { (StoryProgressionManager<InvestigationSpaceLocation>.StoryPath)((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPath())
+						.Set("<StoryPoint>k__BackingField", new StoryPoint(StoryChapter.CH1, StoryScene.Sc1)).Set("<DivertPatern>k__BackingField", "Bubble") }));
 				events = Scene.Add<GGJCh1EventManager>().Set("_storyManager", story).Set("_level", level).Set("_events", new BaseEventManager.NamedEvent[0]);
 			}
 
@@ -108,7 +111,8 @@ namespace SELVILIN.Tests
 			using (Engine.Loading())
 				inputManager = On<InputManager>("InputManager", c).Set("_characterController", stage.Player.GetComponent<PlayerCharacterController>())
 					.Set("_gameManager", stage.Manager).Set("_camera", Camera.main)
-					.Set("_defaultCursor", new InputManager.CursorData());
+					.Set("_defaultCursor", new InputManager.CursorData()).Set("_talkCursor", new InputManager.CursorData().Set("<CursorType>k__BackingField", InputManager.CursorType.Talk))
+					.Set("_lookLayers", (LayerMask)~0).Set("_blockingLookLayers", (LayerMask)~0);
 			stage.Canvas = canvasGo.AddComponent<GameCanvas>().Set("_gameManager", stage.Manager).Set("_sceneTransition", transition).Set("_dialogWindow", stage.Window)
 				.Set("_settingMenu", Part019MenuTests.Settings(canvasGo)).Set("_inventoryCanvas", On<Part010InventoryTests.PlayerScreen>("Inventory", c, false))
 				.Set("_characterInfoFrameParent", On<RectTransform>("CharacterInfo", c, false).gameObject).Set("_characterInfoFrame", On<OWHCharacterInfoFrame>("CharacterFrame", c, false))
@@ -322,6 +326,30 @@ namespace SELVILIN.Tests
 			game.Canvas.CloseGameMenu();
 			Engine.Step();
 			Assert.Equal((GameState.Exploration, false), (game.Manager.State, game.GameMenu.activeSelf));
+		}
+	
+		[Fact]
+		public void PointingAtAnNpcShowsTheTalkCursorAndClickingWalksUpAndTalks()
+		{
+			var game = Game();
+			Engine.Step();
+			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
+			Assert.True(StepUntil(() => setUp.IsCompleted));
+			game.Player.SetMode(OWHPlayerCharacter.PlayerMode.Investigation);
+			Engine.Step(2);
+			OWHAICharacter henry = game.Cast.NPC1;
+			henry.transform.SetParent(null);
+			henry.transform.position = new Vector3(0, 0, 6);
+			Camera.main.transform.SetPositionAndRotation(new Vector3(10, 1, 6), Quaternion.Euler(0, -90, 0));
+			var input = game.Canvas.transform.Find("InputManager").GetComponent<InputManager>();
+			int lines = game.Lines.childCount;
+
+			input.CheckMouseHoverState(new Vector2(Screen.width / 2f, Screen.height / 2f), false);
+			Assert.Same(henry.gameObject, input.ObjectLooked);
+			Assert.Equal((float)InputManager.CursorType.Talk, AudioManager.Instance.CusorType);
+			input.HandleAction();
+			Assert.True(Engine.RunUntil(() => game.Lines.childCount > lines && game.Window.gameObject.activeSelf, 600));
+			Assert.InRange(Vector3.Distance(game.Player.transform.position, henry.transform.position), 0.9f, 1.2f);
 		}
 	}
 }
