@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Gamekit3D;
 using SELVILIN.AI;
@@ -112,6 +113,41 @@ namespace SELVILIN.Tests
 			target.transform.position = new Vector3(0, 0, -20);
 			Assert.True(Engine.RunUntil(() => { follower.FindTarget(); return target.Followers.Count == 0; }, 60));
 			Assert.InRange(Time.time, 0.5f, 0.6f);
+		}
+	
+		/// <summary>An agent at the origin sent to (6,0,0) over a link from (2,0,0) to (4,0,0), its crossing heights kept.</summary>
+		private static (NavMeshAgent, List<float>) Jumper(OffMeshLinkMoveMethod pMethod)
+		{
+			var link = Scene.Add<OffMeshLink>();
+			(link.startTransform, link.endTransform) = (new GameObject("Start").transform, new GameObject("End").transform);
+			link.startTransform.position = new Vector3(2, 0, 0);
+			link.endTransform.position = new Vector3(4, 0, 0);
+			var agent = Scene.Add<NavMeshAgent>("Agent");
+			agent.gameObject.AddComponent<AgentLinkMover>().Set("_method", pMethod);
+			Engine.Step();
+			agent.SetDestination(new Vector3(6, 0, 0));
+			var heights = new List<float>();
+			while (agent.transform.position != new Vector3(6, 0, 0) && heights.Count < 300) { Engine.Step(); heights.Add(agent.transform.position.y); }
+			return (agent, heights);
+		}
+
+		[Fact]
+		public void AgentJumpsALinkOnAParabolaTwoUnitsHighThenWalksOn()
+		{
+			var (agent, heights) = Jumper(OffMeshLinkMoveMethod.Parabola);
+			Assert.Equal(new Vector3(6, 0, 0), agent.transform.position);
+			Assert.InRange(heights.Max(), 1.9f, 2f);
+			Assert.InRange(heights.Count(h => h > 0), 20, 26);
+			Assert.False(agent.isOnOffMeshLink);
+		}
+
+		[Fact]
+		public void AgentCrossesALinkAtItsSpeedOnTheGroundWithNormalSpeed()
+		{
+			var (agent, heights) = Jumper(OffMeshLinkMoveMethod.NormalSpeed);
+			Assert.Equal(new Vector3(6, 0, 0), agent.transform.position);
+			Assert.Equal(0f, heights.Max());
+			Assert.False(agent.autoTraverseOffMeshLink);
 		}
 	}
 }

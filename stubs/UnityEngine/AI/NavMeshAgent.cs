@@ -1,5 +1,6 @@
 // Stand-in for Unity's NavMeshAgent (UnityEngine.AI is not available here): no navmesh; a path is the
-// straight line to the destination, walked frame by frame at the agent's speed, the agent turning to face it.
+// straight line to the destination (by way of an OffMeshLink when one lies on the way), walked frame by frame at
+// the agent's speed, the agent turning to face it.
 namespace UnityEngine.AI
 {
 	public struct OffMeshLinkData
@@ -18,8 +19,8 @@ namespace UnityEngine.AI
 		public float baseOffset { get; set; }
 		public int areaMask { get; set; } = NavMesh.AllAreas;
 		public bool autoTraverseOffMeshLink { get; set; } = true;
-		public bool isOnOffMeshLink => false;
-		public OffMeshLinkData currentOffMeshLinkData => default;
+		public bool isOnOffMeshLink { get; private set; }
+		public OffMeshLinkData currentOffMeshLinkData { get; private set; }
 		public Vector3 velocity { get; set; }
 		public bool hasPath { get; private set; }
 		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, _destination) : 0f;
@@ -55,7 +56,13 @@ namespace UnityEngine.AI
 			return true;
 		}
 
-		public void CompleteOffMeshLink() { }
+		/// <summary>Ends the crossing of the link: the agent stands at its end and walks on.</summary>
+		public void CompleteOffMeshLink()
+		{
+			if (!isOnOffMeshLink) return;
+			isOnOffMeshLink = false;
+			transform.position = currentOffMeshLinkData.endPos + Vector3.up * baseOffset;
+		}
 
 		private void OnDisable() => ResetPath();
 
@@ -63,11 +70,27 @@ namespace UnityEngine.AI
 		/// a little inside it, or on the destination); the path stays until reset.</summary>
 		private void Update()
 		{
+			if (isOnOffMeshLink)
+			{
+				// Unity's own traversal crosses at the agent's speed and completes the link.
+				if (autoTraverseOffMeshLink && (transform.position = Vector3.MoveTowards(transform.position, currentOffMeshLinkData.endPos, speed * Time.deltaTime)) == currentOffMeshLinkData.endPos)
+					CompleteOffMeshLink();
+				return;
+			}
 			if (!hasPath) return;
-			Vector3 from = transform.position, to = _destination - from;
+			// A path to a point nearer a link's end than its start goes by the link: first to its start.
+			OffMeshLink link = OffMeshLink.On(transform.position, _destination);
+			if (link != null && Vector3.Distance(transform.position, link.startTransform.position) < 1e-3f)
+			{
+				isOnOffMeshLink = true;
+				currentOffMeshLinkData = new OffMeshLinkData { startPos = link.startTransform.position, endPos = link.endTransform.position };
+				return;
+			}
+			Vector3 target = link != null ? link.startTransform.position : _destination;
+			Vector3 from = transform.position, to = target - from;
 			float dist = to.magnitude, step = speed * Time.deltaTime;
-			if (dist <= stoppingDistance || step <= 0f) { velocity = Vector3.zero; return; }
-			transform.position = step >= dist ? _destination : from + to * (step / dist);
+			if ((link == null && dist <= stoppingDistance) || step <= 0f) { velocity = Vector3.zero; return; }
+			transform.position = step >= dist ? target : from + to * (step / dist);
 			velocity = (transform.position - from) / Time.deltaTime;
 			if (new Vector3(to.x, 0f, to.z).sqrMagnitude > 1e-8f) transform.forward = new Vector3(to.x, 0f, to.z);
 		}
@@ -75,4 +98,24 @@ namespace UnityEngine.AI
 
 	/// <summary>Stand-in for Unity's NavMeshObstacle: only its enabled state.</summary>
 	public class NavMeshObstacle : Behaviour { }
+
+	/// <summary>Stand-in for Unity's OffMeshLink: a link from its start to its end point that agents take on the way.</summary>
+	public class OffMeshLink : Behaviour
+	{
+		public Transform startTransform;
+		public Transform endTransform;
+		public bool activated = true;
+
+		/// <summary>The active link an agent at pFrom goes by to reach pTo: it is nearer its start, the point nearer its end.</summary>
+		internal static OffMeshLink On(Vector3 pFrom, Vector3 pTo)
+		{
+			foreach (OffMeshLink link in FindAll<OffMeshLink>())
+			{
+				if (!link.activated) continue;
+				Vector3 start = link.startTransform.position, end = link.endTransform.position;
+				if (Vector3.Distance(pFrom, start) < Vector3.Distance(pFrom, end) && Vector3.Distance(pTo, end) < Vector3.Distance(pTo, start)) return link;
+			}
+			return null;
+		}
+	}
 }
