@@ -37,11 +37,13 @@ namespace SELVILIN.Player
 			var hud = UI<Canvas>("HUD", null);
 			CharacterManager cast = Cast(camera, hud);
 			var story = new GameObject("StoryManager").AddComponent<StoryManager>().Set("_storyAsset", new TextAsset("") { name = "MAIN" })
-				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast);
+				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast)
+				.Set("_narrator", new GameObject("Narrator").AddComponent<Narrator>());
 			GGJLevel level = Level();
 			story.Set("_level", level);
+			var (world, time) = World();
 			GGJCh1EventManager events = new GameObject("EventManager").AddComponent<GGJCh1EventManager>().Set("_level", level)
-				.Set("_storyManager", story).Set("_gameManager", manager);
+				.Set("_storyManager", story).Set("_gameManager", manager).Set("_worldManager", world).Set("_timeManager", time);
 			GGJCh1ProgressionManager progression = new GameObject("ProgressionManager").AddComponent<GGJCh1ProgressionManager>().Set("_storyManager", story)
 				.Set("_characterManager", cast).Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]).Set("_manorLevel", level);
 			story.Set("_eventManager", events).Set("_storyProgressionManager", progression);
@@ -85,10 +87,12 @@ namespace SELVILIN.Player
 			Button("QuitGame", pause.transform, "Quit", canvas.Quit);
 			var inputManager = new GameObject("InputManager").AddComponent<GGJ.InputManager>().Set("_characterController", player.GetComponent<PlayerCharacterController>())
 				.Set("_gameCanvas", canvas).Set("_gameManager", manager).Set("_camera", camera).Set("_cameraTransform", camera.transform);
+			foreach (GGJ.InputManager.CursorType type in System.Enum.GetValues(typeof(GGJ.InputManager.CursorType)))
+				inputManager.Set("_" + type.ToString().ToLower() + "Cursor", new GGJ.InputManager.CursorData().Set("<Texture>k__BackingField", new Texture2D(32, 32)).Set("<CursorType>k__BackingField", type));
 			var frameParent = Hidden(UI<Image>("CharacterSheet", canvas));
 			return canvas.Set("_gameManager", manager).Set("_sceneTransition", transition).Set("_dialogWindow", DialogWindow(canvas, player))
 				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
-				.Set("_characterInfoFrame", UI<OWHCharacterInfoFrame>("CharacterInfoFrame", frameParent)).Set("_diaryCanvas", Hidden(UI<DiaryCanvas>("Diary", canvas)))
+				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Hidden(UI<DiaryCanvas>("Diary", canvas)))
 				.Set("_player", player).Set("_tutorialFrame", Hidden(UI<TutorialFrame>("Tutorial", canvas))).Set("_mapCanvas", Map(canvas))
 				.Set("_summaryCanvas", Summary(canvas)).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
 				.Set("_searchButtonSpriteHelp", search.gameObject.AddComponent<InputActionControlSprite>()).Set("_inputManager", inputManager)
@@ -100,18 +104,50 @@ namespace SELVILIN.Player
 					Value<GameStateKeys>(("State", GameManager.EndState.ReefPlank), ("LocalizationKey", "Ending_ReefPlank")) });
 		}
 
+		/// <summary>The character sheet: the attributes and skills with their level-up buttons, the secondary values, the biography.</summary>
+		private static OWHCharacterInfoFrame CharacterSheet(Component parent)
+		{
+			new GameObject("StaticReferences").AddComponent<StaticReferenceManager>().Set("_data", ScriptableObject.CreateInstance<GameData>()
+				.Set("_skillIcons", new GameData.SkillIcon[0]).Set("_attributeIcons", new GameData.AttributeIcon[0]));
+			OWHCharacterInfoFrame sheet = UI<OWHCharacterInfoFrame>("CharacterInfoFrame", parent);
+			I Icon<I>(string name, Component under) where I : SELVILIN.RPG.RPGIcon
+			{
+				I icon = UI<I>(name, under).Set("_iconImage", UI<Image>("Icon", under)).Set("_valueTxt", Text("Value", under, ""));
+				icon.Set("_increaseLvl", Button("Increase", icon, "+", null)).Set("_decreaseLvl", Button("Decrease", icon, "-", null));
+				return icon is GGJSkillIcon ? icon.Set("_expertiseStars", new[] { new GameObject("Star1"), new GameObject("Star2"), new GameObject("Star3"), new GameObject("Star4") }) : icon;
+			}
+			var stats = UI<VerticalLayoutGroup>("AttributesAndSkills", sheet);
+			RPGSecondaryAttributeLayout Row(string name)
+			{
+				var row = UI<RPGSecondaryAttributeLayout>(name, sheet);
+				return row.Set("_containerConditionTrue", row.transform).Set("_containerConditionFalse", row.transform).Set("_textValue", Text("Value", row, ""));
+			}
+			var confirm = Hidden(UI<ConfirmWindow>("Confirm", sheet));
+			confirm.Set("_titleTxt", Text("Title", confirm, "")).Set("_msgTxt", Text("Message", confirm, ""));
+			var biography = Text("Biography", sheet, "");
+			var bio = biography.gameObject.AddComponent<LocalizeStringEvent>();
+			bio.OnUpdateString.AddListener(v => biography.SetText(v));
+			return sheet.Set("_nameTxt", Text("Name", sheet, "")).Set("_confirmWindow", confirm)
+				.Set("_attributes", System.Array.ConvertAll(new int[7], i => Icon<GGAttributeIcon>("Attribute", stats)))
+				.Set("_skill", System.Array.ConvertAll(new int[14], i => Icon<GGJSkillIcon>("Skill", stats))).Set("_characterPortrait", UI<Image>("Portrait", sheet))
+				.Set("_frameMode", OWHCharacterInfoFrame.FrameMode.SpendingXP).Set("_confirmButton", Button("ConfirmLevelUp", sheet, "Confirm", sheet.ConfirmLevelUp))
+				.Set("_backButton", Button("SheetBack", sheet, "Back", null)).Set("_biographyLocalizeStringEvent", bio).Set("_physicalLayout", Row("Physical"))
+				.Set("_resistanceLayout", Row("Resistance")).Set("_hpLayout", Row("HP")).Set("_xpLayout", Row("XP")).Set("_attributesAndSkills", stats);
+		}
+
 		/// <summary>The dialog window: the lines, the story choices (numbered "1. ...") and the continue button.</summary>
 		private static OWHDialogWindow DialogWindow(Component parent, OWHPlayerCharacter player)
 		{
 			OWHDialogWindow window = Hidden(UI<OWHDialogWindow>("DialogWindow", parent));
 			var lines = UI<VerticalLayoutGroup>("Lines", window);
+			((RectTransform)lines.transform).sizeDelta = new Vector2(600, 0); // nothing is laid out here: the lines never overflow
 			var choices = Hidden(UI<VerticalLayoutGroup>("Choices", window));
 			var prefabs = new GameObject("DialogPrefabs");
 			prefabs.SetActive(false);
 			TextMeshProUGUI line = Text("Line", prefabs.transform, "");
 			ChoiceBtn choice = UI<ChoiceBtn>("Choice", prefabs.transform);
 			choice.Set("_text", Text("Text", choice, "")).Set("_iconImg", UI<Image>("Icon", choice));
-			Selectable next = Button("Continue", window, "Continue", null);
+			Selectable next = Button("Continue", window, "Continue", window.ContinueStory);
 			var history = UI<DialogHistory>("History", window);
 			history.Set("_content", UI<VerticalLayoutGroup>("Content", history).transform).Set("_button", UI<Button>("HistoryButton", history)).Set("_scrollBar", UI<Scrollbar>("Scrollbar", history));
 			var timed = Hidden(UI<Image>("TimedChoice", window));
@@ -119,8 +155,16 @@ namespace SELVILIN.Player
 				.Set("_choicePrefab", choice.gameObject).Set("_textParentGroup", lines.transform).Set("_choicesPanel", choices.gameObject)
 				.Set("_continueGrp", next).Set("_dialogGrp", lines.gameObject.AddComponent<Selectable>()).Set("_scrollbar", UI<Scrollbar>("Scrollbar", window))
 				.Set("_timedChoiceImage", timed).Set("_timedChoiceBackground", timed.gameObject).Set("_choicesRightSelectable", next)
-				.Set("_testPreview", Hidden(UI<SELVILIN.RPG.RPGTestPreview>("TestPreview", window))).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0])
+				.Set("_testPreview", TestPreview(window)).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0])
 				.Set("_history", history).Set("_spiritFace", Hidden(UI<Image>("SpiritFace", window)).gameObject).Set("_typeWritterDisplay", false);
+		}
+
+		/// <summary>The skill-check preview beside a line or choice: its bonus and malus lists and its second card.</summary>
+		private static SELVILIN.RPG.RPGTestPreview TestPreview(Component parent)
+		{
+			var preview = Hidden(UI<SELVILIN.RPG.RPGTestPreview>("TestPreview", parent));
+			RectTransform Part(string name) => UI<VerticalLayoutGroup>(name, preview).GetComponent<RectTransform>();
+			return preview.Set("_bonusModifierParent", Part("Bonus")).Set("_malusModifierParent", Part("Malus")).Set("_secondCardTransform", Part("SecondCard"));
 		}
 
 		/// <summary>The map: a room button for the beach and one for the reef, the pawns and the back button.</summary>
@@ -136,8 +180,9 @@ namespace SELVILIN.Player
 			MapLocationBtn Room(string name)
 			{
 				MapLocationBtn room = UI<MapLocationBtn>(name, rooms);
+				room.targetGraphic = room.gameObject.AddComponent<Image>();
 				return room.Set("<Location>k__BackingField", GameObject.Find(name).GetComponent<InvestigationSpaceLocation>()).Set("<PawnsParent>k__BackingField", room.transform)
-					.Set("_roomTitleGo", Text("Title", room, name).gameObject);
+					.Set("_roomTitleGo", Text("Title", room, name).gameObject).Set("CancelEvent", new UnityEngine.Events.UnityEvent());
 			}
 			var pawn = UI<Image>("Pawn", rooms);
 			return map.Set("_roomButtons", new[] { Room("Beach"), Room("Reef") }).Set("_backButton", Button("Back", map, "Back", map.OnReturnBtnClick))
@@ -159,6 +204,21 @@ namespace SELVILIN.Player
 			return summary.Set("_selectedCharacter", Line("Character", "Summary_Character")).Set("_gameTime", Line("Time", "Summary_Time")).Set("_clues", Line("Clues", "Summary_Clues"))
 				.Set("_closeButton", Button("Close", summary, "Close", canvas.ReturnToMainMenu)).Set("_backgroundImage", summary.gameObject.AddComponent<Image>())
 				.Set("_endBackgroundSprites", new SummaryCanvas.EndStatePlayerSprite[0]);
+		}
+
+		/// <summary>The world (sky, weather, sun and moon) and the game time, which stops while a dialog is open.</summary>
+		private static (WorldManager, TimeManager) World()
+		{
+			var sun = new GameObject("Sun").AddComponent<SunMove>().Set("_model", new SolarModel())
+				.Set("_sunLight", new LightIntensityController().Set("_light", new GameObject("SunLight").AddComponent<Light>()))
+				.Set("_moonLight", new LightIntensityController().Set("_light", new GameObject("MoonLight").AddComponent<Light>()));
+			var world = new GameObject("WorldManager").AddComponent<WorldManager>().Set("_sky", new GameObject("Sky").AddComponent<Gaia.PWSkyStandalone>())
+				.Set("_pWWeather", new GameObject("Weather").AddComponent<Gaia.ProceduralWorldsGlobalWeather>()).Set("_sun", sun);
+			var time = new GameObject("TimeManager").AddComponent<TimeManager>().Set("TimeMultiplicator", 1).Set("_worldManager", world)
+				.Set("GameTime", (SerializableDate)new System.DateTime(1900, 6, 21, 9, 0, 0));
+			foreach (var field in typeof(TimeManager).GetFields())
+				if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(field.FieldType)) field.SetValue(time, System.Activator.CreateInstance(field.FieldType));
+			return (world, time);
 		}
 
 		/// <summary>The level: the beach, where the play starts, and the reef beyond it.</summary>
@@ -186,6 +246,13 @@ namespace SELVILIN.Player
 			.Set("_dexterity", new AttributeData(Attribute.AttributeType.Dexterity, 30)).Set("_agility", new AttributeData(Attribute.AttributeType.Agility, 50))
 			.Set("_mind", new AttributeData(Attribute.AttributeType.Mind, 35)).Set("_melee", new SkillData(Skill.SkillType.Melee, Exp.Amateur))
 			.Set("_shooting", new SkillData(Skill.SkillType.Shooting, Exp.Untrained)).Set("_stealth", new SkillData(Skill.SkillType.Stealth, Exp.Expert));
+
+		private static CinemachineFPController FPCamera(GameObject player)
+		{
+			var go = new GameObject("FPCamera");
+			go.transform.SetParent(player.transform);
+			return go.AddComponent<CinemachineFPController>().Set("_cinemachineCamera", go.AddComponent<Unity.Cinemachine.CinemachineCamera>());
+		}
 
 		/// <summary>The player's frame on the HUD: face, health and moral gauges.</summary>
 		private static PlayerFrameUI Frame(Component hud)
@@ -218,7 +285,7 @@ namespace SELVILIN.Player
 			volume.sharedProfile.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
 			OWHPlayerCharacter player = go.AddComponent<OWHPlayerCharacter>().Set("_controller", controller).Set("_volumeProfile", volume).Set("_cameraTransform", camera.transform)
 				.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_frame", Frame(hud))
-				.Set("_cameraController", new GameObject("FPCamera").AddComponent<CinemachineFPController>().Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
+				.Set("_cameraController", FPCamera(go).Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			var model = new GameObject("Model");
 			model.transform.SetParent(prefabs.transform);
 			model.AddComponent<Animator>();
@@ -230,8 +297,10 @@ namespace SELVILIN.Player
 			{
 				var prefab = new GameObject(npc.ToString());
 				prefab.transform.SetParent(prefabs.transform);
+				prefab.AddComponent<AICharacterController>().Set("_characterController", prefab.AddComponent<CharacterController>()).Set("_agent", prefab.AddComponent<NavMeshAgent>())
+					.Set("_navMeshObstacle", prefab.AddComponent<NavMeshObstacle>()).Set("_animator", prefab.AddComponent<Animator>());
 				prefab.AddComponent<OWHAICharacter>().Set("_entity", Brain(npc.ToString())).Set("_profileData", Profile()).Set("_charEnum", npc)
-					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", prefab.AddComponent<Animator>())
+					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", prefab.GetComponent<Animator>())
 					.Set("_blendShapeWeight", prefab.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", prefab.AddComponent<SkinnedMeshRenderer>()));
 				Addressables.Register("AI" + npc, prefab);
 			}
