@@ -9,7 +9,7 @@ namespace StandIn.Servers
 {
 	public sealed class LoopbackServer : IDisposable
 	{
-		private readonly HttpListener _listener = new HttpListener();
+		private readonly HttpListener _listener;
 		private readonly Action<HttpListenerContext> _handle;
 
 		/// <summary>Base address, ending with a slash, e.g. http://127.0.0.1:41234/</summary>
@@ -18,13 +18,19 @@ namespace StandIn.Servers
 		public LoopbackServer(Action<HttpListenerContext> handle)
 		{
 			_handle = handle;
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			Url = $"http://127.0.0.1:{port}/";
-			_listener.Prefixes.Add(Url);
-			_listener.Start();
+			for (int attempt = 1; ; attempt++)
+			{
+				var probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				Url = $"http://127.0.0.1:{port}/";
+				_listener = new HttpListener();
+				_listener.Prefixes.Add(Url);
+				// Another process on the machine may take the port between the probe and the start: then take another.
+				try { _listener.Start(); break; }
+				catch (HttpListenerException) when (attempt < 5) { _listener.Close(); }
+			}
 			Task.Run(Serve);
 		}
 
