@@ -75,7 +75,20 @@ namespace SELVILIN.Tests
 				.Set("_groundTextures", new CharacterManager.GroundTexture[0]);
 			StoryManager story = Part017StoryTests.Story(stage.Cast, out stage.Window, out stage.Lines, out _);
 			var transition = (ChangeSceneTransition)typeof(StoryManager).GetField("_sceneTransition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(story);
-			var level = Scene.Add<GGJLevel>().Set("_ScenarioLocation", new InvestigationSpaceLocation[0]);
+			var level = Scene.Add<GGJLevel>();
+			InvestigationSpaceLocation Location(string pName, float pX)
+			{
+				var location = new GameObject(pName).AddComponent<InvestigationSpaceLocation>();
+				location.transform.SetParent(level.transform);
+				location.transform.position = new Vector3(pX, 0, 20);
+				Transform Spot(string pSpot) { var t = new GameObject(pSpot).transform; t.SetParent(location.transform, false); return t; }
+				return location.Set("_playerLocation", Spot("PlayerSpot")).Set("_npcLocation", new[] { Spot("AllySpot") }).Set("_events", new List<string>())
+					.Set("_lightsGoToEnable", new GameObject[0]).Set("_triggers", new Collider[0]).Set("<Items>k__BackingField", new List<BaseItem>());
+			}
+			InvestigationSpaceLocation beach = Location("Beach", 0), reef = Location("Reef", 6);
+			beach.Set("<AccessibleLocation>k__BackingField", new[] { reef });
+			reef.Set("<AccessibleLocation>k__BackingField", new[] { beach });
+			level.Set("spawnLocation", beach).Set("_ScenarioLocation", new[] { beach, reef });
 			GGJCh1ProgressionManager progression;
 			GGJCh1EventManager events;
 			using (Engine.Loading())
@@ -96,8 +109,20 @@ namespace SELVILIN.Tests
 			stage.Manager = managerGo.AddComponent<GameManager>();
 			var map = On<MapCanvas>("Map", c, false);
 			map.gameObject.AddComponent<GraphicRaycaster>();
-			map.Set("_roomButtons", new MapLocationBtn[0]).Set("_mapNavigator", On<Map2DNavigator>("Navigator", c, false))
-				.Set("_pawnModel", On<Image>("Pawn", map.transform).gameObject).Set("_pawnMovingParent", On<RectTransform>("Moving", map.transform));
+			var rooms = On<RectTransform>("Rooms", map.transform);
+			var navigator = On<Map2DNavigator>("Navigator", map.transform).Set("_mapParent", rooms).Set("_floorBackgrounds", new[] { rooms })
+				.Set("_moveAction", new InputActionProperty(new InputAction("Move", binding: "<Gamepad>/leftStick")))
+				.Set("_zoomAction", new InputActionProperty(new InputAction("Zoom", binding: "<Gamepad>/rightTrigger")));
+			MapLocationBtn Room(InvestigationSpaceLocation pLocation, float pX)
+			{
+				var room = On<MapLocationBtn>(pLocation.name, rooms);
+				room.GetComponent<RectTransform>().anchoredPosition = new Vector2(pX, 0);
+				room.image = room.gameObject.AddComponent<Image>();
+				room.Set("CancelEvent", new UnityEngine.Events.UnityEvent());
+				return room.Set("<Location>k__BackingField", pLocation).Set("<PawnsParent>k__BackingField", room.transform).Set("_roomTitleGo", On<TextMeshProUGUI>("Title", room.transform).gameObject);
+			}
+			map.Set("_roomButtons", new[] { Room(beach, 0), Room(reef, 300) }).Set("_mapNavigator", navigator).Set("_moveDuration", 0.2f).Set("_crossWaitDuration", 0.1f)
+				.Set("_moveCurve", AnimationCurve.Linear(0, 0, 1, 1)).Set("_pawnModel", On<Image>("Pawn", rooms).gameObject).Set("_pawnMovingParent", rooms);
 			var summary = On<SummaryCanvas>("Summary", c, false);
 			summary.Set("_selectedCharacter", On<LocalizeStringEvent>("Character", summary.transform)).Set("_gameTime", On<LocalizeStringEvent>("Time", summary.transform))
 				.Set("_clues", On<LocalizeStringEvent>("Clues", summary.transform)).Set("_closeButton", On<Button>("Close", summary.transform))
@@ -350,6 +375,28 @@ namespace SELVILIN.Tests
 			input.HandleAction();
 			Assert.True(Engine.RunUntil(() => game.Lines.childCount > lines && game.Window.gameObject.activeSelf, 600));
 			Assert.InRange(Vector3.Distance(game.Player.transform.position, henry.transform.position), 0.9f, 1.2f);
+		}
+	
+		[Fact]
+		public void MapOpensOnTheNearestOpenRoomAndSubmittingItTakesThePlayerAndAllyThere()
+		{
+			var game = Game();
+			Engine.Step();
+			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
+			Assert.True(StepUntil(() => setUp.IsCompleted));
+			game.Events.TeleportPCGroupAtStart();
+			Engine.Step(2);
+			var map = game.Canvas.transform.Find("Map");
+			var reef = map.Find("Rooms/Reef").GetComponent<MapLocationBtn>();
+
+			game.Canvas.ChangeMapState();
+			Engine.Step(2);
+			Assert.True(map.gameObject.activeSelf);
+			Assert.Equal(reef.gameObject, EventSystem.current.currentSelectedGameObject);
+			map.GetComponent<MapCanvas>().SubmitLocation(reef);
+			Assert.True(Engine.RunUntil(() => game.Manager.Level.CurrentLocation == reef.Location, 600));
+			Assert.Equal(reef.Location.transform.Find("PlayerSpot").position, game.Player.transform.position);
+			Assert.Equal(reef.Location.transform.Find("AllySpot").position, game.Cast.NPC1.transform.position);
 		}
 	}
 }
