@@ -33,6 +33,8 @@ namespace SELVILIN.Tests
 			public DialogWindow Window;
 			public RectTransform Lines;
 			public GameObject Hud, GameMenu;
+			public GGJCh1EventManager Events;
+			public GGJCh1ProgressionManager Progression;
 		}
 
 		private static T On<T>(string pName, Transform pParent, bool pActive = true) where T : Component
@@ -49,6 +51,7 @@ namespace SELVILIN.Tests
 		{
 			var stage = new GameStage { Player = Part014OwhTests.Player(out _, false) };
 			stage.Player.GetComponent<PlayerCharacterController>().Set("_animator", stage.Player.gameObject.AddComponent<Animator>());
+			stage.Player.GetComponent<CharacterController>().center = new Vector3(0, 1, 0);
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 			var prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
@@ -72,14 +75,29 @@ namespace SELVILIN.Tests
 				.Set("_groundTextures", new CharacterManager.GroundTexture[0]);
 			StoryManager story = Part017StoryTests.Story(stage.Cast, out stage.Window, out stage.Lines, out _);
 			var transition = (ChangeSceneTransition)typeof(StoryManager).GetField("_sceneTransition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(story);
-			var level = Scene.Add<GGJLevel>().Set("_ScenarioLocation", new InvestigationSpaceLocation[0]);
+			var level = Scene.Add<GGJLevel>();
+			InvestigationSpaceLocation Location(string pName, float pX)
+			{
+				var location = new GameObject(pName).AddComponent<InvestigationSpaceLocation>();
+				location.transform.SetParent(level.transform);
+				location.transform.position = new Vector3(pX, 0, 20);
+				Transform Spot(string pSpot) { var t = new GameObject(pSpot).transform; t.SetParent(location.transform, false); return t; }
+				return location.Set("_playerLocation", Spot("PlayerSpot")).Set("_npcLocation", new[] { Spot("AllySpot") }).Set("_events", new List<string>())
+					.Set("_lightsGoToEnable", new GameObject[0]).Set("_triggers", new Collider[0]).Set("<Items>k__BackingField", new List<BaseItem>());
+			}
+			InvestigationSpaceLocation beach = Location("Beach", 0), reef = Location("Reef", 6);
+			beach.Set("<AccessibleLocation>k__BackingField", new[] { reef });
+			reef.Set("<AccessibleLocation>k__BackingField", new[] { beach });
+			level.Set("spawnLocation", beach).Set("_ScenarioLocation", new[] { beach, reef });
 			GGJCh1ProgressionManager progression;
 			GGJCh1EventManager events;
 			using (Engine.Loading())
 			{
 				progression = Scene.Add<GGJCh1ProgressionManager>().Set("_characterManager", stage.Cast).Set("_storyManager", story)
 					.Set("_cluesForNPC", new NPCCluesReaction().Set("CluesForNPC", new NPCClues[0]))
-					.Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]);
+					.Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0])
+					.Set("_storyPath", ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPaths()).Set("<Paths>k__BackingField", new[] { (StoryProgressionManager<InvestigationSpaceLocation>.StoryPath)((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPath())
+						.Set("<StoryPoint>k__BackingField", new StoryPoint(StoryChapter.CH1, StoryScene.Sc1)).Set("<DivertPatern>k__BackingField", "Bubble") }));
 				events = Scene.Add<GGJCh1EventManager>().Set("_storyManager", story).Set("_level", level).Set("_events", new BaseEventManager.NamedEvent[0]);
 			}
 
@@ -91,8 +109,20 @@ namespace SELVILIN.Tests
 			stage.Manager = managerGo.AddComponent<GameManager>();
 			var map = On<MapCanvas>("Map", c, false);
 			map.gameObject.AddComponent<GraphicRaycaster>();
-			map.Set("_roomButtons", new MapLocationBtn[0]).Set("_mapNavigator", On<Map2DNavigator>("Navigator", c, false))
-				.Set("_pawnModel", On<Image>("Pawn", map.transform).gameObject).Set("_pawnMovingParent", On<RectTransform>("Moving", map.transform));
+			var rooms = On<RectTransform>("Rooms", map.transform);
+			var navigator = On<Map2DNavigator>("Navigator", map.transform).Set("_mapParent", rooms).Set("_floorBackgrounds", new[] { rooms })
+				.Set("_moveAction", new InputActionProperty(new InputAction("Move", binding: "<Gamepad>/leftStick")))
+				.Set("_zoomAction", new InputActionProperty(new InputAction("Zoom", binding: "<Gamepad>/rightTrigger")));
+			MapLocationBtn Room(InvestigationSpaceLocation pLocation, float pX)
+			{
+				var room = On<MapLocationBtn>(pLocation.name, rooms);
+				room.GetComponent<RectTransform>().anchoredPosition = new Vector2(pX, 0);
+				room.image = room.gameObject.AddComponent<Image>();
+				room.Set("CancelEvent", new UnityEngine.Events.UnityEvent());
+				return room.Set("<Location>k__BackingField", pLocation).Set("<PawnsParent>k__BackingField", room.transform).Set("_roomTitleGo", On<TextMeshProUGUI>("Title", room.transform).gameObject);
+			}
+			map.Set("_roomButtons", new[] { Room(beach, 0), Room(reef, 300) }).Set("_mapNavigator", navigator).Set("_moveDuration", 0.2f).Set("_crossWaitDuration", 0.1f)
+				.Set("_moveCurve", AnimationCurve.Linear(0, 0, 1, 1)).Set("_pawnModel", On<Image>("Pawn", rooms).gameObject).Set("_pawnMovingParent", rooms);
 			var summary = On<SummaryCanvas>("Summary", c, false);
 			summary.Set("_selectedCharacter", On<LocalizeStringEvent>("Character", summary.transform)).Set("_gameTime", On<LocalizeStringEvent>("Time", summary.transform))
 				.Set("_clues", On<LocalizeStringEvent>("Clues", summary.transform)).Set("_closeButton", On<Button>("Close", summary.transform))
@@ -106,10 +136,11 @@ namespace SELVILIN.Tests
 			using (Engine.Loading())
 				inputManager = On<InputManager>("InputManager", c).Set("_characterController", stage.Player.GetComponent<PlayerCharacterController>())
 					.Set("_gameManager", stage.Manager).Set("_camera", Camera.main)
-					.Set("_defaultCursor", new InputManager.CursorData());
+					.Set("_defaultCursor", new InputManager.CursorData()).Set("_talkCursor", new InputManager.CursorData().Set("<CursorType>k__BackingField", InputManager.CursorType.Talk))
+					.Set("_lookLayers", (LayerMask)~0).Set("_blockingLookLayers", (LayerMask)~0);
 			stage.Canvas = canvasGo.AddComponent<GameCanvas>().Set("_gameManager", stage.Manager).Set("_sceneTransition", transition).Set("_dialogWindow", stage.Window)
 				.Set("_settingMenu", Part019MenuTests.Settings(canvasGo)).Set("_inventoryCanvas", On<Part010InventoryTests.PlayerScreen>("Inventory", c, false))
-				.Set("_characterInfoFrameParent", new GameObject("CharacterInfo")).Set("_characterInfoFrame", On<OWHCharacterInfoFrame>("CharacterFrame", c, false))
+				.Set("_characterInfoFrameParent", On<RectTransform>("CharacterInfo", c, false).gameObject).Set("_characterInfoFrame", On<OWHCharacterInfoFrame>("CharacterFrame", c, false))
 				.Set("_diaryCanvas", On<DiaryCanvas>("Diary", c)).Set("_player", stage.Player).Set("_tutorialFrame", On<TutorialFrame>("Tutorial", c, false))
 				.Set("_mapCanvas", map).Set("_summaryCanvas", summary).Set("_searchButtonTextHelp", On<TextMeshProUGUI>("SearchHelp", c))
 				.Set("_inputManager", inputManager).Set("_inputModule", On<InputSystemUIInputModule>("InputModule", c)).Set("_hUD", stage.Hud)
@@ -121,6 +152,7 @@ namespace SELVILIN.Tests
 			summary.transform.Find("Close").GetComponent<Button>().onClick.AddListener(stage.Canvas.ReturnToMainMenu);
 			inputManager.Set("_gameCanvas", stage.Canvas);
 			events.Set("_gameCanvas", stage.Canvas).Set("_gameManager", stage.Manager);
+			(stage.Events, stage.Progression) = (events, progression);
 			stage.Manager.Set("_gameCanvas", stage.Canvas).Set("_characterManager", stage.Cast).Set("_storyManager", story).Set("_progressionManager", progression)
 				.Set("_eventManager", events).Set("_level", level).Set("_npcs", new[] { CharacterEnum.Henry })
 				.Set("_startSettings", new NewGameSettings(CharacterEnum.Margaret, StoryChapter.CHAPITRE1, true, true));
@@ -255,7 +287,7 @@ namespace SELVILIN.Tests
 		}
 	
 		/// <summary>The game set up and started, its story begun.</summary>
-		private static GameStage Started()
+		internal static GameStage Started()
 		{
 			var game = Game();
 			Engine.Step();
@@ -287,6 +319,84 @@ namespace SELVILIN.Tests
 			UIInput.Submit();
 			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10));
 			Assert.True(GameManager.Instance == null);
+		}
+	
+		[Fact]
+		public void HudKeysOpenOneMenuAtATimeOutsideDialogsAndThePauseMenuPausesTheGame()
+		{
+			var game = Started();
+			var diary = game.Canvas.transform.Find("Diary").gameObject;
+			var actions = SELVILIN.UserInputs.UserInputController.Instance.Input.actions;
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.False(diary.activeSelf);
+			var close = game.Window.Close();
+			Assert.True(StepUntil(() => close.IsCompleted));
+			var mode = game.Player.Mode;
+
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.True(diary.activeSelf);
+			Assert.True(Engine.RunUntil(() => game.Player.Mode == OWHPlayerCharacter.PlayerMode.InMenu, 60));
+			Assert.False(actions.FindActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP).enabled);
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.False(diary.activeSelf);
+			Assert.True(Engine.RunUntil(() => game.Player.Mode == mode, 60));
+			Assert.True(actions.FindActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP).enabled);
+
+			DeviceInput.PressAndRelease("<Keyboard>/escape");
+			Engine.Step();
+			Assert.Equal((GameState.Menu, true), (game.Manager.State, game.GameMenu.activeSelf));
+			Assert.Equal(game.GameMenu, EventSystem.current.currentSelectedGameObject);
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.False(diary.activeSelf);
+			game.Canvas.CloseGameMenu();
+			Engine.Step();
+			Assert.Equal((GameState.Exploration, false), (game.Manager.State, game.GameMenu.activeSelf));
+		}
+	
+		[Fact]
+		public void PointingAtAnNpcShowsTheTalkCursorAndClickingWalksUpAndTalks()
+		{
+			var game = Game();
+			Engine.Step();
+			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
+			Assert.True(StepUntil(() => setUp.IsCompleted));
+			game.Player.SetMode(OWHPlayerCharacter.PlayerMode.Investigation);
+			Engine.Step(2);
+			OWHAICharacter henry = game.Cast.NPC1;
+			henry.transform.SetParent(null);
+			henry.transform.position = new Vector3(0, 0, 6);
+			Camera.main.transform.SetPositionAndRotation(new Vector3(10, 1, 6), Quaternion.Euler(0, -90, 0));
+			var input = game.Canvas.transform.Find("InputManager").GetComponent<InputManager>();
+			int lines = game.Lines.childCount;
+
+			input.CheckMouseHoverState(new Vector2(Screen.width / 2f, Screen.height / 2f), false);
+			Assert.Same(henry.gameObject, input.ObjectLooked);
+			Assert.Equal((float)InputManager.CursorType.Talk, AudioManager.Instance.CusorType);
+			input.HandleAction();
+			Assert.True(Engine.RunUntil(() => game.Lines.childCount > lines && game.Window.gameObject.activeSelf, 600));
+			Assert.InRange(Vector3.Distance(game.Player.transform.position, henry.transform.position), 0.9f, 1.2f);
+		}
+	
+		[Fact]
+		public void MapOpensOnTheNearestOpenRoomAndSubmittingItTakesThePlayerAndAllyThere()
+		{
+			var game = Game();
+			Engine.Step();
+			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
+			Assert.True(StepUntil(() => setUp.IsCompleted));
+			game.Events.TeleportPCGroupAtStart();
+			Engine.Step(2);
+			var map = game.Canvas.transform.Find("Map");
+			var reef = map.Find("Rooms/Reef").GetComponent<MapLocationBtn>();
+
+			game.Canvas.ChangeMapState();
+			Engine.Step(2);
+			Assert.True(map.gameObject.activeSelf);
+			Assert.Equal(reef.gameObject, EventSystem.current.currentSelectedGameObject);
+			map.GetComponent<MapCanvas>().SubmitLocation(reef);
+			Assert.True(Engine.RunUntil(() => game.Manager.Level.CurrentLocation == reef.Location, 600));
+			Assert.Equal(reef.Location.transform.Find("PlayerSpot").position, game.Player.transform.position);
+			Assert.Equal(reef.Location.transform.Find("AllySpot").position, game.Cast.NPC1.transform.position);
 		}
 	}
 }
