@@ -96,7 +96,7 @@ namespace SELVILIN.Player
 			var frameParent = Hidden(UI<Image>("CharacterSheet", canvas));
 			return canvas.Set("_gameManager", manager).Set("_sceneTransition", transition).Set("_dialogWindow", DialogWindow(canvas, player))
 				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
-				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Hidden(UI<DiaryCanvas>("Diary", canvas)))
+				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Diary(canvas))
 				.Set("_player", player).Set("_tutorialFrame", Hidden(UI<TutorialFrame>("Tutorial", canvas))).Set("_mapCanvas", Map(canvas))
 				.Set("_summaryCanvas", Summary(canvas)).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
 				.Set("_searchButtonSpriteHelp", search.gameObject.AddComponent<InputActionControlSprite>()).Set("_inputManager", inputManager)
@@ -137,6 +137,13 @@ namespace SELVILIN.Player
 				.Set("_frameMode", OWHCharacterInfoFrame.FrameMode.SpendingXP).Set("_confirmButton", Button("ConfirmLevelUp", sheet, "Confirm", sheet.ConfirmLevelUp))
 				.Set("_backButton", Button("SheetBack", sheet, "Back", null)).Set("_biographyLocalizeStringEvent", bio).Set("_physicalLayout", Row("Physical"))
 				.Set("_resistanceLayout", Row("Resistance")).Set("_hpLayout", Row("HP")).Set("_xpLayout", Row("XP")).Set("_attributesAndSkills", stats);
+		}
+
+		private static DiaryCanvas Diary(Component parent)
+		{
+			DiaryCanvas diary = Hidden(UI<DiaryCanvas>("DiaryCanvas", parent));
+			Text("Title", diary, "Diary");
+			return diary;
 		}
 
 		/// <summary>The dialog window: the lines, the story choices (numbered "1. ...") and the continue button.</summary>

@@ -58,7 +58,7 @@ namespace SELVILIN.Tests
 				Assert.Contains("Line_Txt \"I trust you.\"", Type("choose 1", "screen"));
 
 				// The curtain and a spotlight, as the story calls the chapter's events by name.
-				foreach (string name in new[] { "OpenCurtain", "SpotlightFishnetOn" })
+				foreach (string name in new[] { "OpenCurtain", "SpotlightFishnetOn", "TeleportPCGroupAtStart" })
 				{
 					var call = BaseEventManager.Instance.InvokeEventReflexivityAsync(name);
 					Assert.True(UnityEngine.StandIn.Engine.RunUntil(() => call.IsCompletedSuccessfully, 300));
@@ -66,7 +66,9 @@ namespace SELVILIN.Tests
 				Assert.Contains("[lights on BeachFishnet", Type("frames 100", "screen"));
 
 				Assert.Contains("CharacterInfoFrame", Type("key c", "screen"));
-				Assert.Contains("GameMenu", Type("key c", "key p", "screen"));
+				Assert.Contains("Beach [button]", Type("key c", "key m", "frames 5", "screen"));
+				Assert.Contains("DiaryCanvas", Type("key m", "key j", "screen"));
+				Assert.Contains("GameMenu", Type("key j", "key p", "screen"));
 				Type("key p");
 
 				// The story's end: the summary, then back to the main menu.
