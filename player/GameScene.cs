@@ -28,7 +28,7 @@ namespace SELVILIN.Player
 		/// <summary>The player's character (Scare) and the NPCs of chapter 1: the ally first.</summary>
 		private static readonly Character[] Npcs = { Character.Margaret, Character.Albert, Character.Henry };
 
-		static partial void GameObjects()
+		private static void GameObjects()
 		{
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 			Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
@@ -55,7 +55,7 @@ namespace SELVILIN.Player
 			var finish = new UnityEngine.Events.UnityEvent();
 			finish.AddListener(() => _ = manager.FinishGame());
 			story.Set("_onStoryFinish", finish);
-			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", canvas.GetComponentInChildren<GGJ.InputManager>(true));
+			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", GameObject.Find("InputManager").GetComponent<GGJ.InputManager>());
 			story.Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
 		}
 

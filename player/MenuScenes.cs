@@ -44,7 +44,7 @@ namespace SELVILIN.Player
 		}
 
 		/// <summary>The menu canvas: version, localized strip, the buttons and the (hidden) settings window.</summary>
-		static partial void MenuCanvas()
+		private static void MenuCanvas()
 		{
 			Canvas canvas = UI<Canvas>("MenuCanvas", null);
 			BaseMainMenuCanvas menu = canvas.gameObject.AddComponent<BaseMainMenuCanvas>();
@@ -92,7 +92,7 @@ namespace SELVILIN.Player
 		}
 
 		/// <summary>The loading screen: logo, progress bar and the "continue" text shown once the next scene is ready.</summary>
-		static partial void LoadingCanvas()
+		private static void LoadingCanvas()
 		{
 			Canvas canvas = UI<Canvas>("LoadingCanvas", null);
 			TextMeshProUGUI continueText = Text("Continue", canvas, "Press any key to continue");

@@ -32,11 +32,6 @@ namespace SELVILIN.Player
 			Engine.RegisterScene("Game", scene => GameObjects());
 		}
 
-		// Written in the files of the scenes (the player's .csproj holds a file out while the game classes it uses are missing).
-		static partial void MenuCanvas();
-		static partial void LoadingCanvas();
-		static partial void GameObjects();
-
 		/// <summary>The global managers, kept across scenes (each makes itself DontDestroyOnLoad): user data,
 		/// localization, audio and the input controller with the game's actions.</summary>
 		private static void Globals()
