@@ -57,7 +57,7 @@ namespace SELVILIN.Tests
 				Assert.Equal("Choose a number from 1 to 2", Type("choose 5").Trim());
 				Assert.Contains("Line_Txt \"I trust you.\"", Type("choose 1", "screen"));
 
-				// The curtain and a spotlight, as the story calls the chapter's events by name.
+				// The chapter's events, as the story calls them by name: the curtain, a spotlight, the party placed on the beach.
 				foreach (string name in new[] { "OpenCurtain", "SpotlightFishnetOn", "TeleportPCGroupAtStart" })
 				{
 					var call = BaseEventManager.Instance.InvokeEventReflexivityAsync(name);
