@@ -394,7 +394,8 @@ namespace SELVILIN.Tests
 			Assert.True(map.gameObject.activeSelf);
 			Assert.Equal(reef.gameObject, EventSystem.current.currentSelectedGameObject);
 			map.GetComponent<MapCanvas>().SubmitLocation(reef);
-			Assert.True(Engine.RunUntil(() => game.Manager.Level.CurrentLocation == reef.Location, 600));
+			Assert.True(Engine.RunUntil(() => !map.gameObject.activeSelf, 600));
+			Assert.Same(reef.Location, game.Manager.Level.CurrentLocation);
 			Assert.Equal(reef.Location.transform.Find("PlayerSpot").position, game.Player.transform.position);
 			Assert.Equal(reef.Location.transform.Find("AllySpot").position, game.Cast.NPC1.transform.position);
 		}
