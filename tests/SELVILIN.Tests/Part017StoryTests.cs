@@ -417,6 +417,9 @@ namespace SELVILIN.Tests
 			stage.Story.Set("_tvDistinctions", new[] { english });
 
 			Assert.Equal((true, false, false), (stage.Story.GetTVDistinction("Henry", "Margaret"), stage.Story.GetTVDistinction("Margaret", "Henry"), stage.Story.GetTVDistinction("Henry", "Nobody")));
+			Assert.Equal("Good day, Margaret.", SELVILIN.Localization.LocalizationManager.Instance.GetLocalizedString("MAIN", "Intro_Greeting"));
+			stage.Story.Set("_tvDistinctions", new CharactersRelationByLocale[0]);
+			Assert.Equal("Hi, Margaret.", SELVILIN.Localization.LocalizationManager.Instance.GetLocalizedString("MAIN", "Intro_Greeting"));
 		}
 
 		[Fact]
@@ -432,6 +435,116 @@ namespace SELVILIN.Tests
 			ink.variablesState["Actor"] = stage.Story.CastToInkList(StoryCharacter.CharacterEnum.Margaret);
 			Assert.Null(StoryManager.Instance);
 			Assert.NotEqual("Margaret", actor.Value);
+		}
+		static InvestigationSpaceLocation Room(string pName)
+		{
+			var lRoom = Scene.Add<InvestigationSpaceLocation>(pName).Set("_playerLocation", new GameObject(pName + "Player").transform)
+				.Set("_npcLocation", new[] { new GameObject(pName + "Npc").transform }).Set("_events", new List<string>())
+				.Set("_lightsGoToEnable", new[] { new GameObject(pName + "Light") }).Set("<Items>k__BackingField", new List<BaseItem>());
+			return lRoom;
+		}
+
+		static GameObject Light(InvestigationSpaceLocation pRoom) => ((GameObject[])typeof(SpaceLocation3D).GetField("_lightsGoToEnable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pRoom))[0];
+
+		[Fact]
+		public void GroupTravelsRoomByRoomAlongTheCheapestPathAndATravelToTheCurrentRoomEndsAtOnce()
+		{
+			var player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
+			var ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
+			var (hall, corridor, library) = (Room("Hall"), Room("Corridor"), Room("Library"));
+			hall.Set("<AccessibleLocation>k__BackingField", new[] { corridor });
+			corridor.Set("<AccessibleLocation>k__BackingField", new[] { hall, library });
+			library.Set("<AccessibleLocation>k__BackingField", new[] { corridor });
+			var level = Scene.Add<InvestigationLevel>().Set("_ScenarioLocation", new[] { hall, corridor, library });
+
+			level.Moove("Hall", player, ally);
+			Assert.Equal((hall, "HallPlayer", "HallNpc", true), (level.CurrentLocation, player.transform.parent.name, ally.transform.parent.name, hall.Visited));
+
+			var travel = level.GoTo(library, player, ally);
+			Assert.Equal(corridor, level.TravelNextPoint());
+			Assert.False(travel.IsCompleted);
+			Assert.Equal(library, level.TravelNextPoint());
+			Assert.True(Engine.RunUntil(() => travel.IsCompleted, 5));
+			Assert.Equal((library, "LibraryPlayer", false, true), (level.CurrentLocation, player.transform.parent.name, Light(hall).activeSelf, Light(library).activeSelf));
+
+			Assert.True(Engine.RunUntil(() => level.GoTo(library, player).IsCompleted, 3));
+			Assert.Equal(library, level.CurrentLocation);
+		}
+		[Fact]
+		public void InkGivesThePlayerAClueAndThenFindsItInHisHands()
+		{
+			var stage = Stage();
+			var clue = ScriptableObject.CreateInstance<SELVILIN.Clues.Clue>();
+			clue.ID = 12;
+			stage.Player.Set("_notificationDisplayer", Part001UiTests.Notifications(out _));
+			stage.Story.Set("_guidObjectReferences", ScriptableObject.CreateInstance<StoryGuidObjectReferences>()
+				.Set("_clueReference", new[] { new GuidObject<SELVILIN.Clues.Clue>("0123456789abcdef0123456789abcdef", clue) }));
+
+			stage.Story.ReadDiverts("Evidence");
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			Assert.True(stage.Player.HaveClue(clue));
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
+		}
+		[Fact]
+		public void OwhDialogWindowMovesOldLinesIntoItsHistoryLockedWhileTyping()
+		{
+			var stage = Stage();
+			OWHDialogWindow window;
+			var content = new GameObject("History", typeof(RectTransform)).transform;
+			var history = Scene.Add<DialogHistory>().Set("_content", content).Set("_button", Scene.Add<Button>("HistoryBtn")).Set("_scrollBar", Scene.Add<Scrollbar>());
+			using (Engine.Loading())
+			{
+				window = Scene.Add<OWHDialogWindow>().Set("_history", history).Set("_spiritFace", new GameObject("Spirit"));
+				foreach (var field in typeof(BaseDialogWindow).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+					if (field.IsDefined(typeof(SerializeField), false)) field.SetValue(window, field.GetValue(stage.Window));
+			}
+			window.gameObject.SetActive(false);
+			stage.Story.Set("_dialogWindow", window);
+
+			stage.Story.ReadDiverts("Prologue");
+			Assert.True(Engine.RunUntil(() => window.CurrentText.EndsWith("Hello."), 200));
+			Assert.False(history.Interractable);
+			Assert.True(Engine.RunUntil(() => history.Interractable, 100));
+			window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => content.childCount == 1, 20));
+			Assert.EndsWith("Hello.", content.GetComponentInChildren<TextMeshProUGUI>(true).text);
+
+			Assert.True(Engine.RunUntil(() => window.HasChoice, 300));
+			history.Show();
+			window.ContinueStory();
+			Assert.False(history.gameObject.activeSelf);
+			Assert.True(window.HasChoice);
+		}
+		[Fact]
+		public void StoryThatFailsToCompileFallsBackToItsCompiledAssetWithTheCastStillBound()
+		{
+			string folder = System.IO.Directory.CreateTempSubdirectory().FullName;
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "Story"));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "Story", "MAIN.ink"), "-> nowhere\n");
+			string shipped = UnityEngine.AddressableAssets.Addressables.DataFolder;
+			UnityEngine.AddressableAssets.Addressables.DataFolder = folder;
+			try
+			{
+				Scene.Localization();
+				Part001AudioTests.Audio().Set("_dialogKeys", new string[0]);
+				Scene.Add<EventSystem>();
+				var player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
+				var ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
+				var story = Story(Scene.Add<CharacterManager>().Set("_player", player).Set("_npcCharacters", new[] { ally }), out var window, out _, out _)
+					.Set("_storyAsset", new TextAsset("{\"inkVersion\":21,\"root\":[[\"done\",[\"done\",{\"#n\":\"g-0\"}],null],\"done\",{\"Prologue\":[\"^Intro_02\",\"\\n\",\"end\",null],\"global decl\":[\"ev\",{\"list\":{},\"origins\":[\"CharacterEnum\"]},{\"VAR=\":\"CharacterEnum\"},{\"list\":{},\"origins\":[\"StoryChapter\"]},{\"VAR=\":\"StoryChapter\"},{\"list\":{},\"origins\":[\"StoryScene\"]},{\"VAR=\":\"StoryScene\"},{\"list\":{}},{\"VAR=\":\"PC\"},{\"list\":{}},{\"VAR=\":\"Ally\"},{\"list\":{}},{\"VAR=\":\"NPC\"},{\"list\":{}},{\"VAR=\":\"Actor\"},{\"list\":{}},{\"VAR=\":\"Chapter\"},{\"list\":{}},{\"VAR=\":\"Scene\"},\"/ev\",\"end\",null]}],\"listDefs\":{\"CharacterEnum\":{\"Margaret\":1,\"Henry\":2},\"StoryChapter\":{\"CHAPITRE1\":1},\"StoryScene\":{\"Intro\":1}}}") { name = "MAIN" });
+				Assert.True(Engine.RunUntil(() => story.IsReady, 20));
+				var init = story.InitStory(player, new OWHAICharacter[] { ally }, StoryChapter.CHAPITRE1, StoryScene.Intro);
+				Assert.True(StepUntil(() => init.IsCompleted));
+				Assert.Equal(("Henry", "Margaret"), (story.GetCharacterVar<OWHCharacter>("PC").Name, story.GetCharacterVar<OWHCharacter>("Ally").Name));
+				story.ReadDiverts("Prologue");
+				Assert.True(Engine.RunUntil(() => window.CurrentText.EndsWith("Hello."), 200));
+				Assert.True(player.InDialog);
+			}
+			finally
+			{
+				UnityEngine.AddressableAssets.Addressables.DataFolder = shipped;
+			}
 		}
 	}
 }
