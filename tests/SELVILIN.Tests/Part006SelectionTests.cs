@@ -65,7 +65,7 @@ namespace SELVILIN.Tests
 						.Set("_eventSystem", Scene.Add<EventSystem>()).Set("_selectedTransform", spot).Set("_choosedTransform", exit)
 						.Set("_fadeImage", new GameObject("Fade").AddComponent<Image>()).Set("_previousBuildIndex", s.buildIndex - 1).Set("_nextSceneBuildIndex", s.buildIndex + 1)
 						.Set("_characterMask", (LayerMask)(-1)).Set("_characterInfoFrame", frame).Set("_confirmCharacterFrame", _confirm)
-						.Set("_characters", new[] { Choice("Anna", _anna), Choice("Ben", _ben) }).Set("_raycaster", canvas.GetComponent<GraphicRaycaster>());
+						.Set("_characters", new[] { Choice<BaseCharacterChoose>("Anna", _anna), Choice<BaseCharacterChoose>("Ben", _ben) }).Set("_raycaster", canvas.GetComponent<GraphicRaycaster>());
 				}
 			});
 			Engine.RegisterScene("Game", s => new GameObject("Game"));
@@ -73,7 +73,7 @@ namespace SELVILIN.Tests
 			Engine.Step(2);
 		}
 
-		private static PlayerCharacterController Selectable(string pName, float pX)
+		internal static PlayerCharacterController Selectable(string pName, float pX)
 		{
 			var character = Part006CharacterTests.Character<PlayerCharacterController>(new Vector3(pX, 0, 0), pName);
 			character.GetComponent<CharacterController>().radius = 0.3f;
@@ -85,12 +85,12 @@ namespace SELVILIN.Tests
 			return character;
 		}
 
-		private static BaseCharacterChoose Choice(string pName, BaseCharacterController pController)
+		internal static C Choice<C>(string pName, BaseCharacterController pController) where C : BaseCharacterChoose, new()
 		{
 			var origin = new GameObject(pName + "Origin").transform;
 			origin.position = pController.transform.position;
 			origin.forward = pController.transform.forward;
-			return new BaseCharacterChoose().Set("<Name>k__BackingField", pName).Set("<Controller>k__BackingField", pController)
+			return new C().Set("<Name>k__BackingField", pName).Set("<Controller>k__BackingField", pController)
 				.Set("<OriginTransform>k__BackingField", origin);
 		}
 

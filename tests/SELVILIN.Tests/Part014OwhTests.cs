@@ -407,29 +407,32 @@ namespace SELVILIN.Tests
 			return icon is GGJSkillIcon ? icon.Set("_expertiseStars", Enumerable.Range(0, 4).Select(_ => new GameObject("Star")).ToArray()) : icon;
 		}
 
-		[Fact]
-		public void CharacterSheetReservesXpForPendingLevelsAndConfirmsThemOnTheProfile()
+		/// <summary>019's character sheet, spending XP, with its icons, confirm window and secondary rows (xp the last).</summary>
+		internal static OWHCharacterInfoFrame Sheet(out GGAttributeIcon[] attributes, out GGJSkillIcon[] skills, out ConfirmWindow confirm, out TextMeshProUGUI xp)
 		{
-			OWHPlayerCharacter player = Player(out _);
-			player.Profile.EarnExp(600);
-			GGAttributeIcon[] attributes;
-			GGJSkillIcon[] skills;
-			ConfirmWindow confirm;
-			TextMeshProUGUI xp = null;
-			OWHCharacterInfoFrame sheet;
 			using (Engine.Loading())
 			{
 				Scene.Add<StaticReferenceManager>().Set("_data", ScriptableObject.CreateInstance<GameData>().Set("_skillIcons", new GameData.SkillIcon[0]).Set("_attributeIcons", new GameData.AttributeIcon[0]));
 				attributes = Enumerable.Range(0, 7).Select(_ => Icon<GGAttributeIcon>()).ToArray();
 				skills = Enumerable.Range(0, 14).Select(_ => Icon<GGJSkillIcon>()).ToArray();
 				confirm = Scene.Add<ConfirmWindow>().Set("_titleTxt", Scene.Add<TextMeshProUGUI>()).Set("_msgTxt", Scene.Add<TextMeshProUGUI>());
+				TextMeshProUGUI text = null;
 				RPGSecondaryAttributeLayout[] rows = Enumerable.Range(0, 4).Select(_ => Scene.Add<RPGSecondaryAttributeLayout>().Set("_containerConditionTrue", new GameObject().transform)
-					.Set("_containerConditionFalse", new GameObject().transform).Set("_textValue", xp = Scene.Add<TextMeshProUGUI>())).ToArray();
-				sheet = Scene.Add<OWHCharacterInfoFrame>().Set("_nameTxt", Scene.Add<TextMeshProUGUI>()).Set("_confirmWindow", confirm).Set("_attributes", attributes).Set("_skill", skills)
+					.Set("_containerConditionFalse", new GameObject().transform).Set("_textValue", text = Scene.Add<TextMeshProUGUI>())).ToArray();
+				xp = text;
+				return new GameObject("Sheet", typeof(RectTransform)).AddComponent<OWHCharacterInfoFrame>().Set("_nameTxt", Scene.Add<TextMeshProUGUI>()).Set("_confirmWindow", confirm).Set("_attributes", attributes).Set("_skill", skills)
 					.Set("_characterPortrait", Scene.Add<Image>()).Set("_frameMode", OWHCharacterInfoFrame.FrameMode.SpendingXP).Set("_confirmButton", Scene.Add<Button>())
 					.Set("_backButton", Scene.Add<Button>()).Set("_biographyLocalizeStringEvent", Scene.Add<LocalizeStringEvent>()).Set("_physicalLayout", rows[0])
 					.Set("_resistanceLayout", rows[1]).Set("_hpLayout", rows[2]).Set("_xpLayout", rows[3]).Set("_attributesAndSkills", Scene.Add<VerticalLayoutGroup>());
 			}
+		}
+
+		[Fact]
+		public void CharacterSheetReservesXpForPendingLevelsAndConfirmsThemOnTheProfile()
+		{
+			OWHPlayerCharacter player = Player(out _);
+			player.Profile.EarnExp(600);
+			OWHCharacterInfoFrame sheet = Sheet(out GGAttributeIcon[] attributes, out GGJSkillIcon[] skills, out ConfirmWindow confirm, out TextMeshProUGUI xp);
 			confirm.gameObject.SetActive(false);
 			Engine.Step();
 
