@@ -98,7 +98,7 @@ namespace SELVILIN.Player
 				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
 				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Diary(canvas))
 				.Set("_player", player).Set("_tutorialFrame", Hidden(UI<TutorialFrame>("Tutorial", canvas))).Set("_mapCanvas", Map(canvas))
-				.Set("_summaryCanvas", Summary(canvas)).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
+				.Set("_summaryCanvas", Summary(canvas)).Set("_inventoryCanvas", Hidden(UI<GGJInventoryCanvas>("InventoryScreen", canvas))).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
 				.Set("_searchButtonSpriteHelp", search.gameObject.AddComponent<InputActionControlSprite>()).Set("_inputManager", inputManager)
 				.Set("_inputModule", new GameObject("UIInputModule").AddComponent<UnityEngine.InputSystem.UI.InputSystemUIInputModule>())
 				.Set("_hUD", hud.gameObject).Set("_hUDActionButtons", new[] { inventory, sheet, diary, map, search })
