@@ -48,6 +48,10 @@ namespace SELVILIN.Player
 			GGJCh1ProgressionManager progression = new GameObject("ProgressionManager").AddComponent<GGJCh1ProgressionManager>().Set("_storyManager", story)
 				.Set("_characterManager", cast).Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]).Set("_manorLevel", level);
 			story.Set("_eventManager", events).Set("_storyProgressionManager", progression);
+			// Entering the reef (its location's event) reads the story's Meeting, which finishes the story.
+			var meeting = new UnityEngine.Events.UnityEvent();
+			meeting.AddListener(() => events.SetInkDivert("Meeting"));
+			events.Set("_events", new[] { new BaseEventManager.NamedEvent { Name = "Meeting", Active = true, Event = meeting } });
 			GameCanvas canvas = Canvas(manager, cast.Player, camera);
 			manager.Set("_characterManager", cast).Set("_npcs", Npcs).Set("_storyManager", story).Set("_level", level).Set("_eventManager", events)
 				.Set("_progressionManager", progression).Set("_gameCanvas", canvas);
@@ -192,7 +196,8 @@ namespace SELVILIN.Player
 			{
 				MapLocationBtn room = UI<MapLocationBtn>(name, rooms);
 				room.targetGraphic = room.gameObject.AddComponent<Image>();
-				return room.Set("<Location>k__BackingField", GameObject.Find(name).GetComponent<InvestigationSpaceLocation>()).Set("<PawnsParent>k__BackingField", room.transform)
+				room.onClick.AddListener(() => map.SubmitLocation(room));
+				return room.Set("<Location>k__BackingField", GameObject.Find(name).GetComponent<InvestigationSpaceLocation>()).Set("<PawnsParent>k__BackingField", UI<RectTransform>("Pawns", room))
 					.Set("_roomTitleGo", Text("Title", room, name).gameObject).Set("CancelEvent", new UnityEngine.Events.UnityEvent());
 			}
 			var pawn = UI<Image>("Pawn", rooms);
@@ -297,7 +302,7 @@ namespace SELVILIN.Player
 					.Set("_events", new System.Collections.Generic.List<string>()).Set("_lightsGoToEnable", new GameObject[0]).Set("_triggers", new Collider[0])
 					.Set("<Items>k__BackingField", new System.Collections.Generic.List<BaseItem>());
 			}
-			InvestigationSpaceLocation beach = Location("Beach"), reef = Location("Reef");
+			InvestigationSpaceLocation beach = Location("Beach"), reef = Location("Reef").Set("_events", new System.Collections.Generic.List<string> { "Meeting" });
 			beach.Set("<AccessibleLocation>k__BackingField", new[] { reef });
 			reef.Set("<AccessibleLocation>k__BackingField", new[] { beach });
 			return level.Set("spawnLocation", beach).Set("_ScenarioLocation", new[] { beach, reef });

@@ -42,24 +42,21 @@ namespace SELVILIN.Tests
 			Assert.Equal("Choose a number from 1 to 2", Type("choose 5").Trim());
 			Assert.Contains("Line_Txt \"I trust you.\"", Type("choose 1", "screen"));
 
-			// The chapter's events, as the story calls them by name: the curtain, a spotlight, the party placed on the beach.
-			foreach (string name in new[] { "OpenCurtain", "SpotlightFishnetOn", "TeleportPCGroupAtStart" })
-			{
-				var call = BaseEventManager.Instance.InvokeEventReflexivityAsync(name);
-				Assert.True(UnityEngine.StandIn.Engine.RunUntil(() => call.IsCompletedSuccessfully, 300));
-			}
-			Assert.Contains("[lights on BeachFishnet", Type("frames 100", "screen"));
+			// The story's own calls, before its next line: the curtain, a spotlight, the party placed on the beach.
+			string curtain = Type("frames 100", "click Continue", "frames 10", "screen");
+			Assert.Contains("The curtain rises on the beach.", curtain);
+			Assert.Contains("[lights on BeachFishnet", curtain);
 
-			Assert.Contains("CharacterInfoFrame", Type("key c", "screen"));
+			Assert.Contains("CharacterInfoFrame", Type("frames 100", "key c", "screen"));
 			Assert.Contains("Beach [button]", Type("key c", "key m", "frames 5", "screen"));
 			Assert.Contains("DiaryCanvas", Type("key m", "key j", "screen"));
 			Assert.Contains("InventoryScreen", Type("key j", "key i", "screen"));
 			Assert.Contains("GameMenu", Type("key i", "key p", "screen"));
-			Type("key p");
+			Type("click Resume");
 
-			// The story's end: the summary, then back to the main menu.
-			_ = GameManager.Instance.FinishGame();
-			Assert.Contains("Character \"Played as Scare\"", Type("frames 200", "screen"));
+			// The party goes to the reef on the map; there the story reads its Meeting, whose end (StoryFinish) shows the summary.
+			Assert.Contains("Strength [very easy", Type("key m", "frames 5", "submit", "frames 400", "screen"));
+			Assert.Contains("Character \"Played as Scare\"", Type("click Continue", "frames 200", "screen"));
 			Assert.StartsWith("[scene MainMenu]", Type("click Close", "frames 5", "screen"));
 			Assert.False(Program.Run("quit"));
 			Assert.True(UnityEngine.StandIn.Engine.QuitRequested);

@@ -8,7 +8,12 @@ Intro_01
   ~ Trust = Trust + 1
   Intro_Trust
 * [Intro_Choice_Leave]
-- -> END
+- ~ InvokeEvent("OpenCurtain")
+~ InvokeEvent("SpotlightFishnetOn")
+~ InvokeEvent("TeleportPCGroupAtStart")
+~ SetSpeakerNarrator("Dialog", "Player")
+Intro_Curtain
+-> END
 
 === Rush ===
 ~ SetTimedChoice(1)
