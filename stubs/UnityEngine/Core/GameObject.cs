@@ -89,6 +89,7 @@ namespace UnityEngine
 			}
 			if (typeof(Transform).IsAssignableFrom(type)) return transform;
 			var comp = (Component)Activator.CreateInstance(type, true);
+			Serialized.Defaults(comp);
 			Attach(comp);
 			if (comp is Behaviour b && activeInHierarchy) Lifecycle.Activate(b);
 			return comp;

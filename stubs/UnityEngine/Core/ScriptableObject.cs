@@ -14,6 +14,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Serialized.Defaults(so);
 			so.Born();
 			return so;
 		}

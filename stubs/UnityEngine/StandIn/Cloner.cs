@@ -85,7 +85,7 @@ namespace UnityEngine.StandIn
 				if (pair.Key is Component c && !(c is Transform)) CopyFields(pair.Key, pair.Value, map);
 		}
 
-		private static bool IsCore(Type t) => t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject) || t == typeof(object);
+		internal static bool IsCore(Type t) => t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject) || t == typeof(object);
 
 		private static void CopyFields(object src, object dst, Dictionary<object, object> map)
 		{
@@ -101,7 +101,7 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		private static bool IsSerialized(FieldInfo f)
+		internal static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsNotSerialized || f.IsLiteral) return false;
 			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && f.GetCustomAttribute<SerializeReference>() == null) return false;
