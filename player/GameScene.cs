@@ -30,7 +30,7 @@ namespace SELVILIN.Player
 
 		private static void GameObjects()
 		{
-			new GameObject("EventSystem").AddComponent<EventSystem>();
+			var eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
 			Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
 			camera.tag = "MainCamera";
 			var manager = new GameObject("GameManager").AddComponent<GameManager>();
@@ -52,7 +52,7 @@ namespace SELVILIN.Player
 			var meeting = new UnityEngine.Events.UnityEvent();
 			meeting.AddListener(() => events.SetInkDivert("Meeting"));
 			events.Set("_events", new[] { new BaseEventManager.NamedEvent { Name = "Meeting", Active = true, Event = meeting } });
-			GameCanvas canvas = Canvas(manager, cast.Player, camera);
+			GameCanvas canvas = Canvas(manager, cast.Player, camera, eventSystem);
 			manager.Set("_characterManager", cast).Set("_npcs", Npcs).Set("_storyManager", story).Set("_level", level).Set("_eventManager", events)
 				.Set("_progressionManager", progression).Set("_gameCanvas", canvas);
 			events.Set("_gameCanvas", canvas);
@@ -74,7 +74,7 @@ namespace SELVILIN.Player
 		}
 
 		/// <summary>The game canvas, shown once the game starts: HUD, pause menu, dialog, transition, map, diary, character sheet, summary.</summary>
-		private static GameCanvas Canvas(GameManager manager, OWHPlayerCharacter player, Camera camera)
+		private static GameCanvas Canvas(GameManager manager, OWHPlayerCharacter player, Camera camera, EventSystem eventSystem)
 		{
 			GameCanvas canvas = Hidden(UI<GameCanvas>("GameCanvas", null));
 			var transition = Hidden(UI<ChangeSceneTransition>("Transition", canvas));
@@ -102,7 +102,7 @@ namespace SELVILIN.Player
 				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
 				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Diary(canvas))
 				.Set("_player", player).Set("_tutorialFrame", Hidden(UI<TutorialFrame>("Tutorial", canvas))).Set("_mapCanvas", Map(canvas))
-				.Set("_summaryCanvas", Summary(canvas)).Set("_inventoryCanvas", Hidden(UI<GGJInventoryCanvas>("InventoryScreen", canvas))).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
+				.Set("_summaryCanvas", Summary(canvas)).Set("_inventoryCanvas", InventoryScreen(canvas, player, eventSystem)).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
 				.Set("_searchButtonSpriteHelp", search.gameObject.AddComponent<InputActionControlSprite>()).Set("_inputManager", inputManager)
 				.Set("_inputModule", new GameObject("UIInputModule").AddComponent<UnityEngine.InputSystem.UI.InputSystemUIInputModule>())
 				.Set("_hUD", hud.gameObject).Set("_hUDActionButtons", new[] { inventory, sheet, diary, map, search })
@@ -110,6 +110,24 @@ namespace SELVILIN.Player
 				.Set("_gameMenuFirstBtn", resume.gameObject).Set("_gameMenuGo", pause)
 				.Set("_endingKeys", new[] { Value<GameStateKeys>(("State", GameManager.EndState.None), ("LocalizationKey", "Ending_None")), Value<GameStateKeys>(("State", GameManager.EndState.ReefPlant), ("LocalizationKey", "Ending_ReefPlant")),
 					Value<GameStateKeys>(("State", GameManager.EndState.ReefPlank), ("LocalizationKey", "Ending_ReefPlank")) });
+		}
+
+		/// <summary>The inventory screen: the player's bag as a grid of cells with its items, the selection cursor; the bag shows on it.</summary>
+		private static GGJInventoryCanvas InventoryScreen(Component parent, OWHPlayerCharacter player, EventSystem eventSystem)
+		{
+			GGJInventoryCanvas screen = Hidden(UI<GGJInventoryCanvas>("InventoryScreen", parent));
+			var prefabs = new GameObject("InventoryPrefabs");
+			prefabs.SetActive(false);
+			InventorySlotUI slot = UI<InventorySlotUI>("Cell", prefabs.transform);
+			slot.targetGraphic = slot.gameObject.AddComponent<Image>();
+			InventoryItemUI item = UI<InventoryItemUI>("Item", prefabs.transform);
+			item.Set("_imgTransform", UI<Image>("Image", item).rectTransform).Set("_text", Text("Quantity", item, ""));
+			var grid = UI<InventoryUI>("Bag", screen);
+			grid.Set("_slotPrefab", slot).Set("_itemPrefab", item).Set("_slotsParent", UI<RectTransform>("Cells", grid)).Set("_itemsParent", UI<RectTransform>("Items", grid))
+				.Set("_slotSize", new Vector2(64, 64));
+			((OWHInventory)typeof(OWHCharacter).GetField("_inventory", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(player)).Set("_displayer", grid);
+			var cursor = UI<SquareSelectionCursor>("Cursor", screen);
+			return screen.Set("_characterInventoryUI", grid).Set("_cursor", cursor.Set("_image", cursor.gameObject.AddComponent<Image>())).Set("_eventSystem", eventSystem);
 		}
 
 		/// <summary>The character sheet: the attributes and skills with their level-up buttons, the secondary values, the biography.</summary>
@@ -121,7 +139,7 @@ namespace SELVILIN.Player
 			I Icon<I>(string name, Component under) where I : SELVILIN.RPG.RPGIcon
 			{
 				I icon = UI<I>(name, under).Set("_iconImage", UI<Image>("Icon", under)).Set("_valueTxt", Text("Value", under, ""));
-				icon.Set("_increaseLvl", Button("Increase", icon, "+", null)).Set("_decreaseLvl", Button("Decrease", icon, "-", null));
+				icon.Set("_increaseLvl", Button("Increase", icon, "+", icon.IncreaseLevel)).Set("_decreaseLvl", Button("Decrease", icon, "-", icon.DecreaseLevel));
 				return icon is GGJSkillIcon ? icon.Set("_expertiseStars", new[] { new GameObject("Star1"), new GameObject("Star2"), new GameObject("Star3"), new GameObject("Star4") }) : icon;
 			}
 			var stats = UI<VerticalLayoutGroup>("AttributesAndSkills", sheet);
@@ -132,6 +150,12 @@ namespace SELVILIN.Player
 			}
 			var confirm = Hidden(UI<ConfirmWindow>("Confirm", sheet));
 			confirm.Set("_titleTxt", Text("Title", confirm, "")).Set("_msgTxt", Text("Message", confirm, ""));
+			var tooltip = Hidden(UI<TooltipWindow>("TooltipWindow", null));
+			var tooltipText = Text("Content", tooltip, "");
+			var content = tooltipText.gameObject.AddComponent<LocalizeStringEvent>();
+			content.StringReference = new LocalizedString("RPG", "");
+			content.OnUpdateString.AddListener(v => tooltipText.SetText(v));
+			tooltip.Set("_titleIcon", UI<Image>("Icon", tooltip)).Set("_title", Text("Title", tooltip, "")).Set("_contentLocalizeStringEvent", content);
 			var biography = Text("Biography", sheet, "");
 			var bio = biography.gameObject.AddComponent<LocalizeStringEvent>();
 			bio.OnUpdateString.AddListener(v => biography.SetText(v));
@@ -139,7 +163,7 @@ namespace SELVILIN.Player
 				.Set("_attributes", System.Array.ConvertAll(new int[7], i => Icon<GGAttributeIcon>("Attribute", stats)))
 				.Set("_skill", System.Array.ConvertAll(new int[14], i => Icon<GGJSkillIcon>("Skill", stats))).Set("_characterPortrait", UI<Image>("Portrait", sheet))
 				.Set("_frameMode", OWHCharacterInfoFrame.FrameMode.SpendingXP).Set("_confirmButton", Button("ConfirmLevelUp", sheet, "Confirm", sheet.ConfirmLevelUp))
-				.Set("_backButton", Button("SheetBack", sheet, "Back", null)).Set("_biographyLocalizeStringEvent", bio).Set("_physicalLayout", Row("Physical"))
+				.Set("_backButton", Button("SheetBack", sheet, "Back", null)).Set("_tooltipWindowPrefab", tooltip.gameObject).Set("_biographyLocalizeStringEvent", bio).Set("_physicalLayout", Row("Physical"))
 				.Set("_resistanceLayout", Row("Resistance")).Set("_hpLayout", Row("HP")).Set("_xpLayout", Row("XP")).Set("_attributesAndSkills", stats);
 		}
 
