@@ -61,6 +61,68 @@ namespace SELVILIN.Player
 			story.Set("_onStoryFinish", finish);
 			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", GameObject.Find("InputManager").GetComponent<GGJ.InputManager>());
 			story.Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
+			StoryReferences(story, canvas, progression);
+		}
+
+		/// <summary>A text whose string is the localized entry, kept up to date.</summary>
+		private static LocalizeStringEvent Localized(string name, Component parent, string table, string key)
+		{
+			var text = Text(name, parent, "");
+			var e = text.gameObject.AddComponent<LocalizeStringEvent>();
+			e.OnUpdateString.AddListener(v => text.SetText(v));
+			e.StringReference = new LocalizedString(table, key);
+			return e;
+		}
+
+		/// <summary>The story's references: the tutorials, the roll screen, the clues it names, the talk paths and the clues each NPC reacts to,
+		/// the player's notifications.</summary>
+		private static void StoryReferences(StoryManager story, GameCanvas canvas, GGJCh1ProgressionManager progression)
+		{
+			var frame = canvas.GetComponentInChildren<TutorialFrame>(true);
+			frame.Set("_image", UI<Image>("Image", frame)).Set("_title", Text("Title", frame, "")).Set("_description", Text("Description", frame, ""))
+				.Set("_pageCountTxt", Text("Pages", frame, "")).Set("_leftArrow", Button("Previous", frame, "<", frame.PreviousPage)).Set("_rightArrow", Button("Next", frame, ">", frame.NextPage))
+				.Set("_closeButtonTxt", Text("Close", frame, "")).Set("_defaultSelectedGameObject", UI<TutorialButton>("TutorialButton", frame).Set("_frame", frame).gameObject);
+			TutorialEntry Entry(int id, int pages) => ScriptableObject.CreateInstance<TutorialEntry>().Set("_id", id).Set("_pages", pages).Set("_sprites", System.Array.ConvertAll(new int[pages], n => Sprite.Blank("Tutorial" + id)));
+			var tutorials = new GameObject("TutorialManager").AddComponent<TutorialManager>().Set("_frame", frame)
+				.Set("_collection", ScriptableObject.CreateInstance<TutorialCollection>().Set("_tutorialEntries", new System.Collections.Generic.List<TutorialEntry> { Entry(0, 1), Entry(TutorialManager.TUTORIAL_INVENTORY, 2) }));
+			var rpgData = ScriptableObject.CreateInstance<SELVILIN.RPG.RPGData>();
+			F Card<F>(string name, Component parent) where F : SELVILIN.RPG.RPGFrame
+			{
+				F card = UI<F>(name, parent);
+				return card.Set("_testTarget", Text("Target", card, "")).Set("_testIconImg", UI<Image>("Icon", card)).Set("_textBackgroundImg", UI<Image>("Background", card))
+					.Set("_textWithBackground", Localized("Result", card, "RPG", "")).Set("_coloredTxt", Text("Colored", card, "")).Set("_rpgData", rpgData);
+			}
+			var rolls = Hidden(UI<SELVILIN.RPG.RPGRollDisplayer>("RollScreen", canvas));
+			Transform prefabs = new GameObject("StoryPrefabs").transform;
+			prefabs.gameObject.SetActive(false);
+			var rollPrefab = Card<SELVILIN.RPG.RPGRollFrame>("Roll", prefabs);
+			Sprite[] Faces(string name) => System.Array.ConvertAll(new int[10], n => Sprite.Blank(name + n));
+			rollPrefab.Set("_unitImage", UI<Image>("Unit", rollPrefab)).Set("_dozenImage", UI<Image>("Dozen", rollPrefab)).Set("_titleText", Localized("Title", rollPrefab, "RPG", ""))
+				.Set("_targetValueText", Localized("TargetValue", rollPrefab, "RPG", "")).Set("_translateCurve", AnimationCurve.Linear(0, 0, 1, 1))
+				.Set("_unitDiceSprites", Faces("Unit")).Set("_dozenDiceSprites", Faces("Dozen"));
+			var reroll = Hidden(UI<Image>("Reroll", rolls));
+			rolls.Set("_reRoolBarImage", UI<Image>("Bar", reroll)).Set("_rerollStringEvent", Localized("RerollText", reroll, "RPG", "")).Set("_rerollParentGo", reroll.gameObject)
+				.Set("_continueBtn", Button("RollContinue", rolls, "Continue", rolls.OnContinueBtnClick)).Set("_reRollBtn", Button("Reroll", reroll, "Reroll", rolls.OnRerollBtnClick))
+				.Set("_rpgRollPrefab", rollPrefab.gameObject).Set("_rpgData", rpgData);
+			var preview = canvas.GetComponentInChildren<SELVILIN.RPG.RPGTestPreview>(true);
+			var previewCard = Card<SELVILIN.RPG.RPGTestPreviewFrame>("Card", preview);
+			previewCard.Set("_bonusLocalizeString", Localized("BonusText", previewCard, "RPG", "ModifierAssist")).Set("_malusLocalizeString", Localized("MalusText", previewCard, "RPG", "ModifierDifficulty"));
+			var modifier = UI<SELVILIN.RPG.RPGModifierDisplay>("Modifier", prefabs);
+			preview.Set("_rpgFrame", previewCard).Set("_modifierPrefab", modifier.Set("_valueTxt", Text("Value", modifier, "")).Set("_ReasonTxt", Text("Reason", modifier, "")).gameObject);
+			var clue = ScriptableObject.CreateInstance<SELVILIN.Clues.Clue>();
+			clue.ID = 12;
+			story.Set("_tutorialManager", tutorials).Set("_testRollDiplayer", rolls).Set("_guidObjectReferences", ScriptableObject.CreateInstance<StoryGuidObjectReferences>()
+				.Set("_clueReference", new[] { new GuidObject<SELVILIN.Clues.Clue>("0123456789abcdef0123456789abcdef", clue) }));
+			object Path(StoryScene scene) => ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPath()).Set("<StoryPoint>k__BackingField", new StoryPoint(StoryChapter.CH1, scene))
+				.Set("<DivertPatern>k__BackingField", "Talk_{0}");
+			var paths = System.Array.ConvertAll(new[] { StoryScene.Sc1, StoryScene.MURDER, StoryScene.ReefPlant, StoryScene.ReefPlank }, scene => (StoryProgressionManager<InvestigationSpaceLocation>.StoryPath)Path(scene));
+			progression.Set("_storyPath", ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPaths()).Set("<Paths>k__BackingField", paths))
+				.Set("_cluesForNPC", new SELVILIN.Clues.NPCCluesReaction().Set("CluesForNPC", new[] { new SELVILIN.Clues.NPCClues().Set("<Character>k__BackingField", Character.Margaret)
+					.Set("<CluesRelated>k__BackingField", new[] { clue }) }));
+			var model = Hidden(UI<UINotification>("Notification", canvas));
+			model.Set("_image", UI<Image>("Icon", model)).Set("_text", Text("Text", model, "")).Set("_canvasGroup", model.gameObject.AddComponent<CanvasGroup>());
+			GameObject.Find("Player").GetComponent<OWHPlayerCharacter>().Set("_notificationDisplayer", UI<NotificationDisplayer>("Notifications", canvas).Set("_notificationModel", model.gameObject)
+				.Set("_notificationParent", UI<RectTransform>("NotificationList", canvas)));
 		}
 
 		private static T Hidden<T>(T component) where T : Component { component.gameObject.SetActive(false); return component; }
@@ -186,13 +248,13 @@ namespace SELVILIN.Player
 			TextMeshProUGUI line = Text("Line", prefabs.transform, "");
 			ChoiceBtn choice = UI<ChoiceBtn>("Choice", prefabs.transform);
 			choice.Set("_text", Text("Text", choice, "")).Set("_iconImg", UI<Image>("Icon", choice));
-			Selectable next = Button("Continue", window, "Continue", window.ContinueStory);
+			Button next = Button("Continue", window, "Continue", window.ContinueStory);
 			var history = UI<DialogHistory>("History", window);
 			history.Set("_content", UI<VerticalLayoutGroup>("Content", history).transform).Set("_button", UI<Button>("HistoryButton", history)).Set("_scrollBar", UI<Scrollbar>("Scrollbar", history));
 			var timed = Hidden(UI<Image>("TimedChoice", window));
 			return window.Set("_cameraController", player.GetComponentInChildren<CinemachineFPController>(true)).Set("_textPrefab", line.gameObject)
 				.Set("_choicePrefab", choice.gameObject).Set("_textParentGroup", lines.transform).Set("_choicesPanel", choices.gameObject)
-				.Set("_continueGrp", next).Set("_dialogGrp", lines.gameObject.AddComponent<Selectable>()).Set("_scrollbar", UI<Scrollbar>("Scrollbar", window))
+				.Set("_continueGrp", next).Set("_dialogGrp", lines.gameObject.AddComponent<DialogGroup>().Set("_continueBtn", next).Set("_dialogWindow", window)).Set("_scrollbar", UI<Scrollbar>("Scrollbar", window))
 				.Set("_timedChoiceImage", timed).Set("_timedChoiceBackground", timed.gameObject).Set("_choicesRightSelectable", next)
 				.Set("_testPreview", TestPreview(window)).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0])
 				.Set("_history", history).Set("_spiritFace", Hidden(UI<Image>("SpiritFace", window)).gameObject).Set("_typeWritterDisplay", false);
@@ -278,6 +340,8 @@ namespace SELVILIN.Player
 					spawns.Add(spawn);
 				}
 				stage.AddComponent<TheaterScene>().CharacterSpawns = spawns;
+				var floor = Place("Floor", stage.transform, new Vector3(0, -0.5f, 0)).gameObject.AddComponent<BoxCollider>();
+				floor.transform.localScale = new Vector3(100, 1, 100);
 				var lights = Place("Lights", stage.transform, Vector3.zero).gameObject.AddComponent<TheatreLights>();
 				lights.spotlights = new System.Collections.Generic.List<EnumSpotlightPair>();
 				foreach (ETheatreLights key in System.Enum.GetValues(typeof(ETheatreLights)))
@@ -367,6 +431,9 @@ namespace SELVILIN.Player
 		{
 			var prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
+			var bubble = UI<SELVILIN.UI.DialogBubble>("Bubble", prefabs.transform);
+			bubble.Set("_text", Text("Text", bubble, "")).Set("_image", bubble.gameObject.AddComponent<Image>()).Set("_contentSizeFitter", bubble.gameObject.AddComponent<ContentSizeFitter>());
+			var bubbles = UI<BubbleCanvas>("Bubbles", hud).Set("_bubblePrefab", bubble.gameObject).Set("_camera", camera);
 			var go = new GameObject("Player");
 			go.transform.SetParent(stage.PlayerFolder.transform);
 			var controller = go.AddComponent<PlayerCharacterController>().Set("_characterController", go.AddComponent<CharacterController>())
@@ -374,7 +441,7 @@ namespace SELVILIN.Player
 			var volume = go.AddComponent<Volume>();
 			volume.sharedProfile = ScriptableObject.CreateInstance<VolumeProfile>();
 			volume.sharedProfile.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
-			OWHPlayerCharacter player = go.AddComponent<OWHPlayerCharacter>().Set("_controller", controller).Set("_volumeProfile", volume).Set("_cameraTransform", camera.transform)
+			OWHPlayerCharacter player = go.AddComponent<OWHPlayerCharacter>().Set("_controller", controller).Set("_bubbleCanvas", bubbles).Set("_volumeProfile", volume).Set("_cameraTransform", camera.transform)
 				.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_frame", Frame(hud))
 				.Set("_cameraController", FPCamera(go).Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			var model = new GameObject("Model");
@@ -390,13 +457,13 @@ namespace SELVILIN.Player
 				prefab.transform.SetParent(prefabs.transform);
 				prefab.AddComponent<AICharacterController>().Set("_characterController", prefab.AddComponent<CharacterController>()).Set("_agent", prefab.AddComponent<NavMeshAgent>())
 					.Set("_navMeshObstacle", prefab.AddComponent<NavMeshObstacle>()).Set("_animator", prefab.AddComponent<Animator>());
-				prefab.AddComponent<OWHAICharacter>().Set("_entity", Brain(npc.ToString())).Set("_profileData", Profile()).Set("_charEnum", npc)
+				prefab.AddComponent<OWHAICharacter>().Set("_entity", Brain(npc.ToString())).Set("_bubbleCanvas", bubbles).Set("_profileData", Profile()).Set("_charEnum", npc)
 					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", prefab.GetComponent<Animator>())
 					.Set("_blendShapeWeight", prefab.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", prefab.AddComponent<SkinnedMeshRenderer>()));
 				Addressables.Register("AI" + npc, prefab);
 			}
 			return new GameObject("CharacterManager").AddComponent<CharacterManager>().Set("_player", player).Set("_npcSpawn", stage.NPCFolder.transform)
-				.Set("_groundTextures", new CharacterManager.GroundTexture[0]);
+				.Set("_groundTextures", new CharacterManager.GroundTexture[0]).Set("_talkToAllTransfrom", new GameObject("TalkToAll").transform);
 		}
 	}
 }

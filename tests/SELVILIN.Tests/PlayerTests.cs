@@ -48,10 +48,10 @@ namespace SELVILIN.Tests
 			Assert.Contains("[lights on BeachFishnet", curtain);
 
 			Assert.Contains("CharacterInfoFrame", Type("frames 100", "key c", "screen"));
-			Assert.Contains("Beach [button]", Type("key c", "key m", "frames 5", "screen"));
+			Assert.Contains("Beach [button]", Type("key escape", "key m", "frames 5", "screen"));
 			Assert.Contains("DiaryCanvas", Type("key m", "key j", "screen"));
-			Assert.Contains("InventoryScreen", Type("key j", "key i", "screen"));
-			Assert.Contains("GameMenu", Type("key i", "key p", "screen"));
+			Assert.Contains("Cell(Clone) <selected> [selectable]", Type("key j", "key i", "frames 5", "screen"));
+			Assert.Contains("GameMenu", Type("key e", "key q", "key i", "key p", "screen"));
 			Type("click Resume");
 
 			// The party goes to the reef on the map; there the story reads its Meeting, whose end (StoryFinish) shows the summary.
@@ -60,6 +60,7 @@ namespace SELVILIN.Tests
 			Assert.StartsWith("[scene MainMenu]", Type("click Close", "frames 5", "screen"));
 			Assert.False(Program.Run("quit"));
 			Assert.True(UnityEngine.StandIn.Engine.QuitRequested);
+			Assert.DoesNotContain(Logs, l => l.type == UnityEngine.LogType.Error || l.type == UnityEngine.LogType.Exception);
 		}
 
 		[Fact]
