@@ -1,3 +1,4 @@
+using System.Linq;
 using SELVILIN.OWH;
 using UnityEngine;
 using UnityEngine.AI;
@@ -7,20 +8,29 @@ public class CharacterLoaderManager : MonoBehaviour
     public GameObject PlayerFolder;
     public GameObject NPCFolder;
 
+    // The cast as first found in the folders: a travel then moves them under a location's spots.
+    private Transform _player;
+    private Transform[] _npcs;
+
     public void LoadCharacters(TheaterScene currentScene)
     {
+        if (_player == null)
+        {
+            _player = PlayerFolder.transform.GetChild(0);
+            _npcs = NPCFolder.transform.Cast<Transform>().ToArray();
+        }
         // Every NPC is hidden first so only those listed by the new scene show; the player is
         // never hidden here.
-        foreach (Transform t in NPCFolder.transform)
+        foreach (Transform t in _npcs)
         {
             t.gameObject.SetActive(false);    
         }
 
         foreach (CharacterSpawn characterSpawn in currentScene.CharacterSpawns)
         {
-            // CharacterIndex equal to childCount passes and maps to the last NPC child, so valid
-            // values are 0..childCount.
-            if (characterSpawn.CharacterIndex > NPCFolder.transform.childCount || characterSpawn.CharacterIndex < 0) {
+            // CharacterIndex equal to the NPC count passes and maps to the last NPC, so valid
+            // values are 0..count.
+            if (characterSpawn.CharacterIndex > _npcs.Length || characterSpawn.CharacterIndex < 0) {
                 Debug.LogError("Player Index do not exist (ignored)");
                 continue; 
             }
@@ -28,12 +38,12 @@ public class CharacterLoaderManager : MonoBehaviour
             GameObject g;
             if (characterSpawn.CharacterIndex == 0)
             {
-                // Index 0 always takes the first child of PlayerFolder.
-                g = PlayerFolder.transform.GetChild(0).gameObject;
+                // Index 0 always takes the player, first child of PlayerFolder.
+                g = _player.gameObject;
             }
             else
             {
-                g = NPCFolder.transform.GetChild(characterSpawn.CharacterIndex - 1).gameObject;
+                g = _npcs[characterSpawn.CharacterIndex - 1].gameObject;
             }
             // Place character
             PlaceCharacter(g, characterSpawn);

@@ -143,6 +143,14 @@ namespace SELVILIN.Tests
 			Assert.Equal(new Vector3(-3, 0, 0), npcs.GetChild(1).position);
 			Assert.Equal(new[] { false, true, false }, new[] { npcs.GetChild(0).gameObject.activeSelf, npcs.GetChild(1).gameObject.activeSelf, npcs.GetChild(2).gameObject.activeSelf });
 			Assert.True(npcs.GetChild(1).GetComponent<NavMeshAgent>().enabled);
+
+			// A travel puts the player and the NPC under a location's spot; the next stage still finds them.
+			Transform spot = new GameObject("Spot").transform, npc = npcs.GetChild(1);
+			player.SetParent(spot);
+			npc.SetParent(spot);
+			player.position = npc.position = Vector3.zero;
+			_loader.LoadCharacters(stage);
+			Assert.Equal((new Vector3(1, 0, 2), new Vector3(-3, 0, 0)), (player.position, npc.position));
 		}
 
 		[Fact]
