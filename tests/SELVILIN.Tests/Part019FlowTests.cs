@@ -250,6 +250,13 @@ namespace SELVILIN.Tests
 			menu.OnCreditsBtnClick();
 			Assert.Equal("MainMenuWelcome", strip.StringReference.TableEntryReference.Key);
 			Assert.False(menu.transform.Find("Settings").gameObject.activeSelf);
+			menu.OnSettingsButtonClick();
+			menu.transform.Find("Settings/Music").GetComponent<Slider>().value = 0.3f;
+			var french = UnityEngine.Localization.Settings.LocalizationSettings.AvailableLocales.GetLocale("fr");
+			UnityEngine.Localization.Settings.LocalizationSettings.SelectedLocale = french;
+			menu.transform.Find("Settings").GetComponent<BaseSettingsMenu>().OnApplySettingButtonClick();
+			Assert.Equal("MainMenuWelcome", strip.StringReference.TableEntryReference.Key);
+			Assert.Equal((0.3f, french), (AudioManager.Instance.MusicVolume, UnityEngine.Localization.Settings.LocalizationSettings.SelectedLocale));
 
 			menu.OnFollowUsButtonClick();
 			Assert.Contains(Logs, l => l.text == "OpenURL: https://followus.example");

@@ -87,7 +87,7 @@ namespace SELVILIN.Tests
 			menu.OnApplySettingButtonClick();
 			Assert.Equal(0.3f, UserData.Instance.Pref.Options.MusicVolume);
 			Assert.False(menu.IsDisplayed);
-			Assert.Equal(new[] { true }, shown);
+			Assert.Equal(new[] { true, false }, shown);
 		}
 
 		[Fact]

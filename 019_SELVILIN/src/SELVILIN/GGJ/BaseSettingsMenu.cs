@@ -132,9 +132,8 @@ namespace SELVILIN.GGJ
                 UITextScale = UserData.Instance.Pref.Options.UITextScale,
             });
             EventSystem.current.SetSelectedGameObject(_deactivateSelectedGo);
-            // This deactivates directly instead of calling Hide, so no revert runs and
-            // ActiveTrigger is not raised with false.
-            gameObject.SetActive(false);
+            // The base Hide raises ActiveTrigger with false but runs no revert of the applied options.
+            base.Hide();
         }
 
         public async override void Display()
