@@ -223,6 +223,13 @@ namespace SELVILIN.Tests
 			Ink("ActivateChoice4");
 			Assert.Equal(StoryScene.ReefPlank, game.Progression.CurrentScene);
 			Assert.Equal((false, true), (_theater.currentScene.transform.Find("Choice30").GetComponent<Collider>().enabled, _theater.currentScene.transform.Find("Choice40").GetComponent<Collider>().enabled));
+			Engine.Step(60);
+			Assert.Equal(30f, Spot("BeachCoconutTree").intensity);
+			_theater.SetLight(ETheatreLights.BeachCoconutTree, false);
+			Engine.Step(60);
+			Ink("ActivateChoice3");
+			Engine.Step(60);
+			Assert.Equal((true, 30f), (_theater.currentScene.transform.Find("Choice30").GetComponent<Collider>().enabled, Spot("BeachCoconutTree").intensity));
 
 			Engine.RegisterScene("MainMenu", scene => { });
 			Ink("EndGame");

@@ -113,6 +113,7 @@ namespace SELVILIN.GGJ
             // The reef is the stage loaded by GoToReefScreen.
             _reef = _theaterScene.GetComponentInChildren<Reef>();
             ActivateTriggers(_reef.Choice3Colliders, true);
+            SpotlightCoconutTreeOn();
         }
 
         public void ActivateChoice4()
@@ -121,6 +122,7 @@ namespace SELVILIN.GGJ
 
             _reef = _theaterScene.GetComponentInChildren<Reef>();
             ActivateTriggers(_reef.Choice4Colliders, true);
+            SpotlightCoconutTreeOn();
         }
 
         public void SpotlightPlayerOn()
