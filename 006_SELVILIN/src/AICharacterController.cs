@@ -60,7 +60,7 @@ public class AICharacterController : BaseCharacterController
                 return;
             }
         }
-        else if(_moveValue.x != 0 || _moveValue.z != 0 || !_isGrounded)
+        else if(_moveValue.x != 0 || _moveValue.z != 0 || _moveValue.y > 0 || !_isGrounded)
         {
             _collisionFlags = _characterController.Move(_moveValue * Time.fixedDeltaTime);
         }

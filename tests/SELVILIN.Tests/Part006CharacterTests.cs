@@ -88,15 +88,18 @@ namespace SELVILIN.Tests
 			Assert.True(player.transform.forward == Vector3.right);
 		}
 
-		[Fact]
-		public void JumpRisesAfterTheWarmUpAndLandsAfterTheJump()
+		[Theory]
+		[InlineData(true, false)]
+		[InlineData(false, false)]
+		[InlineData(false, true)]
+		public void JumpRisesAfterTheWarmUpAndLandsAfterTheJump(bool pWalking, bool pAi)
 		{
-			var player = Character<PlayerCharacterController>(Vector3.zero);
+			BaseCharacterController player = pAi ? Character<AICharacterController>(Vector3.zero) : Character<PlayerCharacterController>(Vector3.zero);
 			player.Animator.AddState("unarmed jump warmup", 0.2f).AddState("unarmed jump", 0.5f)
 				.AddTransition("Idle", "unarmed jump warmup", "Jump", duration: 0).AddTransition("unarmed jump warmup", "unarmed jump")
 				.AddTransition("unarmed jump", "Idle");
 			Engine.Step();
-			player.SetMoove(new Vector3(0, 0, 0.5f));
+			if (pWalking) ((PlayerCharacterController)player).SetMoove(new Vector3(0, 0, 0.5f));
 			player.Jump();
 
 			Engine.Step(8);
