@@ -44,7 +44,8 @@ namespace SELVILIN.Tests
 			public override void HandleSecondaryHand() => Calls.Add("SecondaryHand");
 		}
 
-		/// <summary>The game's action asset: the "InputManager" map UserInputController binds, and a "HUD" map.</summary>
+		/// <summary>The game's action asset: the "InputManager" map UserInputController binds (PrimaryContact before PrimaryTap,
+		/// as in the player's), and a "HUD" map.</summary>
 		internal static InputActionAsset Actions()
 		{
 			const string KM = "KeyboardAndMouse", PAD = "Gamepad";
@@ -53,8 +54,8 @@ namespace SELVILIN.Tests
 			asset.AddControlScheme(PAD, "Gamepad");
 			asset.AddControlScheme(UserInputController.MOBILE_CONTROL_SCHEME_NAME, "Touchscreen");
 			InputActionMap map = asset.AddActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP);
-			map.AddAction("PrimaryTap", InputActionType.Button, LEFT, "Tap,MultiTap(tapCount=2)", KM);
 			map.AddAction("PrimaryContact", InputActionType.Button, LEFT, groups: KM);
+			map.AddAction("PrimaryTap", InputActionType.Button, LEFT, "Tap,MultiTap(tapCount=2)", KM);
 			map.AddAction("PrimaryPosition", InputActionType.PassThrough, "<Pointer>/position", groups: KM);
 			map.AddAction("RightMouseClick", InputActionType.Button, "<Mouse>/rightButton", groups: KM);
 			map.AddAction("MiddleMouseHold", InputActionType.Button, "<Mouse>/middleButton", groups: KM);
@@ -120,6 +121,8 @@ namespace SELVILIN.Tests
 			Assert.False(swipingAt25);
 			Assert.Equal(new[] { "StartSwipe 130,100", "Swiping 160,100" }, manager.Calls);
 			Assert.Equal(new Vector2(160, 100), controller.LastReleasePosition);
+			Click(new Vector2(50, 50));
+			Assert.Contains("Tap 50,50", manager.Calls);
 		}
 
 		[Fact]

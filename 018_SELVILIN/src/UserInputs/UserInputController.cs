@@ -118,6 +118,11 @@ namespace SELVILIN.UserInputs
         /// that began over UI is never forwarded to the game.
         /// </summary>
         private bool _startTouchOnUI;
+        /// <summary>
+        /// Set when a touch becomes a swipe and cleared when the next touch begins, so TapScreen
+        /// still sees it when the touch's end is handled before the tap.
+        /// </summary>
+        private bool _touchSwiped;
         private readonly List<BaseControlSprite<InputActionEnum>> _controlsSprites =
             new List<BaseControlSprite<InputActionEnum>>();
 
@@ -423,6 +428,7 @@ namespace SELVILIN.UserInputs
         #region Callback Methods
         private void StartTouchScreen(InputAction.CallbackContext ctx)
         {
+            _touchSwiped = false;
             _startTouchOnUI = CanvasRayCastHit();
 
             if (!_startTouchOnUI)
@@ -451,7 +457,7 @@ namespace SELVILIN.UserInputs
 
         private void TapScreen(InputAction.CallbackContext ctx)
         {
-            if (!_startTouchOnUI && !IsSwipping)
+            if (!_startTouchOnUI && !_touchSwiped)
             {
                 if (ctx.interaction is MultiTapInteraction)
                 {
@@ -479,6 +485,7 @@ namespace SELVILIN.UserInputs
                 if ((ctx.ReadValue<Vector2>() - LastTouchPosition).magnitude > MinSwipeDistance)
                 {
                     IsSwipping = true;
+                    _touchSwiped = true;
                     LastTouchPosition = ctx.ReadValue<Vector2>();
 
                     _baseInputManager.HandleStartSwipe(LastTouchPosition);
