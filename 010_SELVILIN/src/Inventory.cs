@@ -211,7 +211,7 @@ public class Inventory
     
     public int AddItem(BaseItem pItem)
     {
-        return AddItem(pItem, pItem.Quantity);
+        return AddItem(pItem, pItem != null ? pItem.Quantity : 0);
     }
 
     /// <summary>

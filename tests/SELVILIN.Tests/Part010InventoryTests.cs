@@ -109,6 +109,8 @@ namespace SELVILIN.Tests
 			Assert.Equal(new[] { 0, 5, 4, 1 }, inventory.Items.Select(i => i.Item.Quantity).Prepend(ground.Quantity));
 			Assert.Equal((9, 1, 6.5f), (inventory.ItemCountByID[7], inventory.ItemCountByID[8], inventory.Weight));
 			Assert.Equal(new[] { "Carried" }, inventory.Items.Select(i => i.Item.transform.parent.name).Distinct());
+			Assert.Equal(0, inventory.AddItem(null));
+			Assert.Contains((LogType.Error, "Item is null"), Logs);
 		}
 
 		[Fact]
