@@ -70,7 +70,7 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
-		public void AnUnreadableSaveGivesFreshPreferences()
+		public void AnUnreadableOrEmptySaveGivesFreshPreferences()
 		{
 			WriteSave(AppUtility.LastSaveFormat, "not a preference");
 
@@ -78,6 +78,11 @@ namespace SELVILIN.Tests
 
 			Assert.Equal((true, SystemLanguage.English), (data.IsReady, data.Pref.Language));
 			Assert.Contains(Logs, l => l.type == LogType.Exception && l.text.Contains("InvalidCast"));
+
+			Engine.Reset();
+			File.WriteAllBytes(AppUtility.SaveUserFilePath, new byte[0]);
+			data = NewUserData();
+			Assert.Equal((true, SystemLanguage.English), (data.IsReady, data.Pref.Language));
 		}
 
 		[Fact]

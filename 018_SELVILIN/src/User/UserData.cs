@@ -98,11 +98,11 @@ namespace SELVILIN.User
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 FileStream file = File.Open(AppUtility.SaveUserFilePath, FileMode.Open);
-                CurrentSaveFormat = (int)formatter.Deserialize(file);
-                if (AppUtility.LastSaveFormat > CurrentSaveFormat)
-                    return LoadSaveNewVersion(file);
                 try
                 {
+                    CurrentSaveFormat = (int)formatter.Deserialize(file);
+                    if (AppUtility.LastSaveFormat > CurrentSaveFormat)
+                        return LoadSaveNewVersion(file);
                     Pref = (UserPref)formatter.Deserialize(file);
 
                 }
