@@ -64,9 +64,9 @@ namespace SELVILIN.Player
 			asset.FindActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP).AddAction("PrimaryTap", B, "<Mouse>/leftButton", "Tap", UserInputController.KEYBOARD_CONTROL_SCHEME_NAME);
 			asset["Moove"].AddCompositeBinding("2DVector", UserInputController.KEYBOARD_CONTROL_SCHEME_NAME)
 				.With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s").With("Left", "<Keyboard>/a").With("Right", "<Keyboard>/d");
-			Map("HUD", ("Start", B, "<Keyboard>/p"), ("Select", B, "<Keyboard>/tab"), ("Inventory", B, "<Keyboard>/i"),
+			Map("HUD", ("Select", B, "<Keyboard>/tab"), ("Inventory", B, "<Keyboard>/i"),
 				("Character", B, "<Keyboard>/c"), ("Journal", B, "<Keyboard>/j"), ("Map", B, "<Keyboard>/m"));
-			Map("UI", ("Cancel", B, "<Keyboard>/escape"));
+			Map("UI", ("Cancel", B, "<Keyboard>/escape"), ("Start", B, "<Keyboard>/p"));
 			Map("OWHUI", ("FastAction1", B, "<Keyboard>/q"), ("FastAction2", B, "<Keyboard>/e"), ("PreviousPage", B, "<Keyboard>/pageUp"), ("NextPage", B, "<Keyboard>/pageDown"));
 			return asset;
 		}
