@@ -1,5 +1,6 @@
 // The main menu (with its settings window) and the loading screen, as their scene files hold them.
 using SELVILIN.GGJ;
+using SELVILIN.Localization;
 using SELVILIN.UI;
 using SELVILIN.User;
 using TMPro;
@@ -74,8 +75,7 @@ namespace SELVILIN.Player
 			tabs.Set("_tabs", new[] { audioTab });
 			audioTab.Set("_tabGroup", tabs).Set("_goToDisplay", page.gameObject).Set("_navigationMapOnSelect", new NavigationMap[0]);
 			var language = UI<TMP_Dropdown>("Language", page);
-			language.options.Add(new TMP_Dropdown.OptionData("English"));
-			language.options.Add(new TMP_Dropdown.OptionData("Français"));
+			language.gameObject.AddComponent<TMPLocaleDropdown>();
 			Slider master = Slider("MasterVolume", page, settings.OnMasterVolumeSliderChange);
 			audioTab.GoToSelectOnAction = master.gameObject;
 			settings.Set("_startTabButton", audioTab).Set("_defaultOptions", new Options()).Set("_deactivateSelectedGo", deselectTo)

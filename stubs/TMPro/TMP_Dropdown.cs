@@ -1,5 +1,5 @@
 // Stand-in for TextMesh Pro's dropdown and input field (TMPro is not available here): options, value,
-// caption and text held as values, with their change events.
+// caption and text held as values, with their change events; an open dropdown lists its options as toggles to choose from.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -53,11 +53,38 @@ namespace TMPro
 		public void AddOptions(List<string> newOptions) { foreach (string s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
 		public void AddOptions(List<Sprite> newOptions) { foreach (Sprite s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
 
-		public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
-		public void Hide() => IsExpanded = false;
+		private GameObject _list;
+
+		/// <summary>Opens the list as Unity does: under "Dropdown List", an "Item i: text" toggle for each option, one under the
+		/// other, the current one selected; choosing one sets the value, closes the list and selects the dropdown again.</summary>
+		public void Show()
+		{
+			if (!IsActive() || !IsInteractable() || _list != null) return;
+			IsExpanded = true;
+			_list = new GameObject("Dropdown List", typeof(RectTransform));
+			_list.transform.SetParent(transform, false);
+			for (int i = 0; i < options.Count; i++)
+			{
+				Toggle item = new GameObject("Item " + i + ": " + options[i].text, typeof(RectTransform)).AddComponent<Toggle>();
+				item.transform.SetParent(_list.transform, false);
+				item.transform.localPosition = new Vector3(0f, -20f * (i + 1), 0f);
+				item.isOn = i == _value;
+				int index = i;
+				item.onValueChanged.AddListener(_ => { value = index; Hide(); Select(); });
+				if (i == _value) item.Select();
+			}
+		}
+
+		public void Hide()
+		{
+			IsExpanded = false;
+			if (_list != null) Destroy(_list);
+			_list = null;
+		}
 		public virtual void OnPointerClick(PointerEventData eventData) => Show();
 		public virtual void OnSubmit(BaseEventData eventData) => Show();
 		public virtual void OnCancel(BaseEventData eventData) => Hide();
+		protected override void OnDisable() { base.OnDisable(); Hide(); }
 	}
 
 	public class TMP_InputField : Selectable, ISubmitHandler
