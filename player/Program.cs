@@ -130,7 +130,7 @@ namespace SELVILIN.Player
 			string[] lit = Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects())
 				.SelectMany(g => g.GetComponentsInChildren<Light>()).Where(l => l.isActiveAndEnabled && l.intensity > 0).Select(l => l.name).ToArray();
 			if (lit.Length > 0) lines.Add("[lights on " + string.Join(", ", lit) + "]");
-			string[] playing = FMOD.StandIn.Device.Events.Where(e => e.State == FMOD.Studio.PLAYBACK_STATE.PLAYING).Select(e => e.Path).Distinct().ToArray();
+			string[] playing = FMOD.StandIn.Device.Events.Where(e => e.State == FMOD.Studio.PLAYBACK_STATE.PLAYING).Select(e => e.ProgrammerSound == null ? e.Path : e.Path + " " + e.ProgrammerSound).Distinct().ToArray();
 			if (playing.Length > 0) lines.Add("[playing " + string.Join(", ", playing) + "]");
 			return string.Join(Environment.NewLine, lines);
 		}

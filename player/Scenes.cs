@@ -1,5 +1,8 @@
 // The scenes of the build, in build-index order, each created in code with the objects and references
 // that its jobs need, as the scene file would hold them.
+using System;
+using System.IO;
+using System.Linq;
 using SELVILIN.Localization;
 using SELVILIN.User;
 using SELVILIN.UserInputs;
@@ -40,10 +43,20 @@ namespace SELVILIN.Player
 			new GameObject("Localization").AddComponent<LocalizationManager>().Set("_uiTableName", "UI").Set("_rpgTableName", "RPG");
 			new GameObject("AudioManager").AddComponent<AudioManager>().Set("_titleScreen", "event:/MUSIC/Title").Set("_titleScreenToggle", "Character")
 				.Set("_cursorEvent", "event:/UI/Cursor").Set("_cursorType", "CursorType").Set("_typeWritting", "event:/UI/Type")
-				.Set("_combatEvent", "event:/MUSIC/Combat").Set("_angryAlphaMale", "event:/MUSIC/Monkeys");
+				.Set("_combatEvent", "event:/MUSIC/Combat").Set("_angryAlphaMale", "event:/MUSIC/Monkeys")
+				.Set("_audioChapters", new[] { AudioChapter() }).Set("_actualChapter", "Chapter0").Set("_dialogEventPath", "event:/DIALOG/Line");
 			var input = new GameObject("Input").AddComponent<PlayerInput>().Set("m_Actions", GameActions())
 				.Set("m_DefaultControlScheme", UserInputController.KEYBOARD_CONTROL_SCHEME_NAME);
 			input.gameObject.AddComponent<UserInputController>().Set("_input", input);
+		}
+
+		/// <summary>The chapter's dialogue banks: each keys file of Audio/ (a key a line) is named after its FMOD bank, whose audio table holds those keys.</summary>
+		private static AudioManager.AudioChapter AudioChapter()
+		{
+			TextAsset[] keys = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Audio")).OrderBy(f => f)
+				.Select(f => new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
+			foreach (TextAsset bank in keys) FMOD.StandIn.Device.AudioTable(bank.name, bank.text.Split("\r\n"));
+			return Value<AudioManager.AudioChapter>(("DialogBank", keys.Select(k => Value<AudioManager.DialogBank>(("KeysFile", k))).ToArray()));
 		}
 
 		/// <summary>The game's input actions, as its .inputactions asset holds them, for keyboard and mouse.</summary>

@@ -95,6 +95,8 @@ public class GameManager : MonoBehaviour
         _characterManager.LoadCharacters();
         OWHPlayerCharacter lPlayer = _characterManager.Player;
         OWHAICharacter[] lNpcs = _characterManager.NPC;
+        // The cast's voices: their global banks and the chapter's lines in the selected language.
+        AudioManager.Instance.LoadCharacter(Array.ConvertAll(lNpcs, x => x.CharEnum.ToString()), lPlayer.CharEnum.ToString());
 
         await _storyManager.InitStory(lPlayer, lNpcs, StartSettings.Chapter, _startScene);
         _level.Init();
