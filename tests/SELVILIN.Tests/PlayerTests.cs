@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using FMOD.StandIn;
 using SELVILIN.Player;
 using SELVILIN.User;
 using Xunit;
@@ -60,6 +62,24 @@ namespace SELVILIN.Tests
 			Assert.StartsWith("[scene MainMenu]", Type("click Close", "frames 5", "screen"));
 			Assert.False(Program.Run("quit"));
 			Assert.True(UnityEngine.StandIn.Engine.QuitRequested);
+		}
+
+		[Fact]
+		public void TheLanguageChosenInTheSettingsSpeaksInTheMenuAndTheVoicesAndPTogglesThePause()
+		{
+			Program.Start();
+			Assert.Contains("Language [dropdown English|Français = 0]", Type("click Settings", "screen"));
+			Assert.Contains("Strip \"Paramètres\"", Type("select Language", "submit", "move down", "submit", "screen"));
+
+			string story = Type("click Apply", "click Play", "frames 150", "key space", "frames 300", "screen");
+			Assert.Contains("Line_Txt \"NARRATEUR\nBonjour.\"", story.Replace("\r", ""));
+			Assert.Contains("[playing event:/DIALOG/Line Intro_02]", story);
+			Assert.Contains("[playing event:/DIALOG/Line Intro_01]", Type("click Continue", "frames 100", "screen"));
+			Assert.Superset(new HashSet<string> { "Scare_Global", "Margaret_Global", "Narrator_Chapter0_fr", "Margaret_Chapter0_fr" }, Device.LoadedBanks);
+			Assert.DoesNotContain("Narrator_Chapter0_en", Device.LoadedBanks);
+
+			Assert.Contains("GameMenu", Type("key p", "screen"));
+			Assert.DoesNotContain("GameMenu", Type("key p", "screen"));
 		}
 
 		[Fact]
