@@ -36,7 +36,8 @@ namespace SELVILIN.Player
 			var manager = new GameObject("GameManager").AddComponent<GameManager>();
 			var hud = UI<Canvas>("HUD", null);
 			Theater theater = Theater(camera);
-			CharacterManager cast = Cast(camera, hud, theater.characterLoaderManager);
+			var brains = new System.Collections.Generic.Dictionary<Character, NPCBrain>();
+			CharacterManager cast = Cast(camera, hud, theater.characterLoaderManager, brains);
 			var story = new GameObject("StoryManager").AddComponent<StoryManager>().Set("_storyAsset", new TextAsset("") { name = "MAIN" })
 				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast)
 				.Set("_narrator", new GameObject("Narrator").AddComponent<Narrator>());
@@ -48,10 +49,10 @@ namespace SELVILIN.Player
 			GGJCh1ProgressionManager progression = new GameObject("ProgressionManager").AddComponent<GGJCh1ProgressionManager>().Set("_storyManager", story)
 				.Set("_characterManager", cast).Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]).Set("_manorLevel", level);
 			story.Set("_eventManager", events).Set("_storyProgressionManager", progression);
-			// Entering the reef (its location's event) reads the story's Meeting, which finishes the story.
-			var meeting = new UnityEngine.Events.UnityEvent();
-			meeting.AddListener(() => events.SetInkDivert("Meeting"));
-			events.Set("_events", new[] { new BaseEventManager.NamedEvent { Name = "Meeting", Active = true, Event = meeting } });
+			// Entering the reef (its location's event) reads the story's Reef knot.
+			var reef = new UnityEngine.Events.UnityEvent();
+			reef.AddListener(() => events.SetInkDivert("Reef"));
+			events.Set("_events", new[] { new BaseEventManager.NamedEvent { Name = "Reef", Active = true, Event = reef } });
 			GameCanvas canvas = Canvas(manager, cast.Player, camera, eventSystem);
 			manager.Set("_characterManager", cast).Set("_npcs", Npcs).Set("_storyManager", story).Set("_level", level).Set("_eventManager", events)
 				.Set("_progressionManager", progression).Set("_gameCanvas", canvas);
@@ -61,7 +62,7 @@ namespace SELVILIN.Player
 			story.Set("_onStoryFinish", finish);
 			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", GameObject.Find("InputManager").GetComponent<GGJ.InputManager>());
 			story.Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
-			StoryReferences(story, canvas, progression);
+			StoryReferences(story, canvas, progression, brains[Character.Margaret]);
 		}
 
 		/// <summary>A text whose string is the localized entry, kept up to date.</summary>
@@ -76,7 +77,7 @@ namespace SELVILIN.Player
 
 		/// <summary>The story's references: the tutorials, the roll screen, the clues it names, the talk paths and the clues each NPC reacts to,
 		/// the player's notifications.</summary>
-		private static void StoryReferences(StoryManager story, GameCanvas canvas, GGJCh1ProgressionManager progression)
+		private static void StoryReferences(StoryManager story, GameCanvas canvas, GGJCh1ProgressionManager progression, NPCBrain margaret)
 		{
 			var frame = canvas.GetComponentInChildren<TutorialFrame>(true);
 			frame.Set("_image", UI<Image>("Image", frame)).Set("_title", Text("Title", frame, "")).Set("_description", Text("Description", frame, ""))
@@ -100,7 +101,7 @@ namespace SELVILIN.Player
 			rollPrefab.Set("_unitImage", UI<Image>("Unit", rollPrefab)).Set("_dozenImage", UI<Image>("Dozen", rollPrefab)).Set("_titleText", Localized("Title", rollPrefab, "RPG", ""))
 				.Set("_targetValueText", Localized("TargetValue", rollPrefab, "RPG", "")).Set("_translateCurve", AnimationCurve.Linear(0, 0, 1, 1))
 				.Set("_unitDiceSprites", Faces("Unit")).Set("_dozenDiceSprites", Faces("Dozen"));
-			var reroll = Hidden(UI<Image>("Reroll", rolls));
+			var reroll = Hidden(UI<Image>("RerollBar", rolls));
 			rolls.Set("_reRoolBarImage", UI<Image>("Bar", reroll)).Set("_rerollStringEvent", Localized("RerollText", reroll, "RPG", "")).Set("_rerollParentGo", reroll.gameObject)
 				.Set("_continueBtn", Button("RollContinue", rolls, "Continue", rolls.OnContinueBtnClick)).Set("_reRollBtn", Button("Reroll", reroll, "Reroll", rolls.OnRerollBtnClick))
 				.Set("_rpgRollPrefab", rollPrefab.gameObject).Set("_rpgData", rpgData);
@@ -112,9 +113,13 @@ namespace SELVILIN.Player
 			var clue = ScriptableObject.CreateInstance<SELVILIN.Clues.Clue>();
 			clue.ID = 12;
 			story.Set("_tutorialManager", tutorials).Set("_testRollDiplayer", rolls).Set("_guidObjectReferences", ScriptableObject.CreateInstance<StoryGuidObjectReferences>()
-				.Set("_clueReference", new[] { new GuidObject<SELVILIN.Clues.Clue>("0123456789abcdef0123456789abcdef", clue) }));
+				.Set("_clueReference", new[] { new GuidObject<SELVILIN.Clues.Clue>("0123456789abcdef0123456789abcdef", clue) })
+				.Set("_itemReference", new[] { new GuidObject<BaseItemData>("0123456789abcdef0123456789abcd21", Item("Coconut", null, Vector3.zero, 21, BaseItem.ItemType.Consumable)) })
+				// A wave: harm that may come to Margaret herself.
+				.Set("_emotionalEventReference", new[] { new GuidObject<BaseEmotionalEventData>("0123456789abcdef0123456789abcd30", ScriptableObject.CreateInstance<BaseEmotionalEventData>()
+					.Set("_patient", margaret).Set("_action", ScriptableObject.CreateInstance<Action>().Set("_effect", -0.2f)).Set("_certainty", 0.5f)) }));
 			object Path(StoryScene scene) => ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPath()).Set("<StoryPoint>k__BackingField", new StoryPoint(StoryChapter.CH1, scene))
-				.Set("<DivertPatern>k__BackingField", "Talk_{0}");
+				.Set("<DivertPatern>k__BackingField", scene == StoryScene.MURDER ? "Beach_{0}" : "Talk_{0}");
 			var paths = System.Array.ConvertAll(new[] { StoryScene.Sc1, StoryScene.MURDER, StoryScene.ReefPlant, StoryScene.ReefPlank }, scene => (StoryProgressionManager<InvestigationSpaceLocation>.StoryPath)Path(scene));
 			progression.Set("_storyPath", ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPaths()).Set("<Paths>k__BackingField", paths))
 				.Set("_cluesForNPC", new SELVILIN.Clues.NPCCluesReaction().Set("CluesForNPC", new[] { new SELVILIN.Clues.NPCClues().Set("<Character>k__BackingField", Character.Margaret)
@@ -126,6 +131,28 @@ namespace SELVILIN.Player
 		}
 
 		private static T Hidden<T>(T component) where T : Component { component.gameObject.SetActive(false); return component; }
+
+		/// <summary>The layer of what the exploration looks at: props, items and NPCs.</summary>
+		private const int LookLayer = 6;
+
+		/// <summary>An item's data and the prefab its copies are made from; with a parent, one such item lies there in the world.</summary>
+		private static OWHItemData Item(string name, Transform parent, Vector3 at, uint id, BaseItem.ItemType type)
+		{
+			var prefabs = new GameObject(name + "Prefab");
+			prefabs.SetActive(false);
+			OWHItemData data = ScriptableObject.CreateInstance<OWHItemData>().Set("_id", id).Set("_stackNumber", 5).Set("_subType", type).Set("_sprite", Sprite.Blank(name));
+			Transform ItemOn(Transform under)
+			{
+				var go = new GameObject(name) { layer = LookLayer };
+				go.transform.SetParent(under);
+				go.AddComponent<BoxCollider>();
+				go.AddComponent<OWHItem>().Set("_data", data).Set("_quantity", 1);
+				return go.transform;
+			}
+			data.Set("_prefab", ItemOn(prefabs.transform).gameObject);
+			if (parent != null) ItemOn(parent).position = at;
+			return data;
+		}
 
 		/// <summary>A struct value with its [field: SerializeField] properties set.</summary>
 		private static T Value<T>(params (string property, object value)[] values) where T : struct
@@ -156,13 +183,14 @@ namespace SELVILIN.Player
 			Button("MainMenu", pause.transform, "Main menu", canvas.ReturnToMainMenu);
 			Button("QuitGame", pause.transform, "Quit", canvas.Quit);
 			var inputManager = new GameObject("InputManager").AddComponent<GGJ.InputManager>().Set("_characterController", player.GetComponent<PlayerCharacterController>())
-				.Set("_gameCanvas", canvas).Set("_gameManager", manager).Set("_camera", camera).Set("_cameraTransform", camera.transform);
+				.Set("_gameCanvas", canvas).Set("_gameManager", manager).Set("_camera", camera).Set("_cameraTransform", camera.transform)
+				.Set("_lookLayers", (LayerMask)(1 << LookLayer)).Set("_blockingLookLayers", (LayerMask)(1 | 1 << LookLayer));
 			foreach (GGJ.InputManager.CursorType type in System.Enum.GetValues(typeof(GGJ.InputManager.CursorType)))
 				inputManager.Set("_" + type.ToString().ToLower() + "Cursor", new GGJ.InputManager.CursorData().Set("<Texture>k__BackingField", new Texture2D(32, 32)).Set("<CursorType>k__BackingField", type));
 			var frameParent = Hidden(UI<Image>("CharacterSheet", canvas));
 			return canvas.Set("_gameManager", manager).Set("_sceneTransition", transition).Set("_dialogWindow", DialogWindow(canvas, player))
 				.Set("_settingMenu", SettingsWindow(canvas, resume.gameObject)).Set("_characterInfoFrameParent", frameParent.gameObject)
-				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Diary(canvas))
+				.Set("_characterInfoFrame", CharacterSheet(frameParent)).Set("_diaryCanvas", Diary(canvas, player))
 				.Set("_player", player).Set("_tutorialFrame", Hidden(UI<TutorialFrame>("Tutorial", canvas))).Set("_mapCanvas", Map(canvas))
 				.Set("_summaryCanvas", Summary(canvas)).Set("_inventoryCanvas", InventoryScreen(canvas, player, eventSystem)).Set("_helpShortcutsGo", UI<Image>("Shortcuts", hud).gameObject).Set("_searchButtonTextHelp", Text("Help", search, ""))
 				.Set("_searchButtonSpriteHelp", search.gameObject.AddComponent<InputActionControlSprite>()).Set("_inputManager", inputManager)
@@ -229,11 +257,11 @@ namespace SELVILIN.Player
 				.Set("_resistanceLayout", Row("Resistance")).Set("_hpLayout", Row("HP")).Set("_xpLayout", Row("XP")).Set("_attributesAndSkills", stats);
 		}
 
-		private static DiaryCanvas Diary(Component parent)
+		private static DiaryCanvas Diary(Component parent, OWHPlayerCharacter player)
 		{
 			DiaryCanvas diary = Hidden(UI<DiaryCanvas>("DiaryCanvas", parent));
 			Text("Title", diary, "Diary");
-			return diary;
+			return diary.Set("_player", player).Set("_entriesTxt", Text("Entries", diary, ""));
 		}
 
 		/// <summary>The dialog window: the lines, the story choices (numbered "1. ...") and the continue button.</summary>
@@ -252,6 +280,7 @@ namespace SELVILIN.Player
 			var history = UI<DialogHistory>("History", window);
 			history.Set("_content", UI<VerticalLayoutGroup>("Content", history).transform).Set("_button", UI<Button>("HistoryButton", history)).Set("_scrollBar", UI<Scrollbar>("Scrollbar", history));
 			var timed = Hidden(UI<Image>("TimedChoice", window));
+			timed.sprite = Sprite.Blank("Timer");
 			return window.Set("_cameraController", player.GetComponentInChildren<CinemachineFPController>(true)).Set("_textPrefab", line.gameObject)
 				.Set("_choicePrefab", choice.gameObject).Set("_textParentGroup", lines.transform).Set("_choicesPanel", choices.gameObject)
 				.Set("_continueGrp", next).Set("_dialogGrp", lines.gameObject.AddComponent<DialogGroup>().Set("_continueBtn", next).Set("_dialogWindow", window)).Set("_scrollbar", UI<Scrollbar>("Scrollbar", window))
@@ -340,7 +369,7 @@ namespace SELVILIN.Player
 					spawns.Add(spawn);
 				}
 				stage.AddComponent<TheaterScene>().CharacterSpawns = spawns;
-				var floor = Place("Floor", stage.transform, new Vector3(0, -0.5f, 0)).gameObject.AddComponent<BoxCollider>();
+				var floor = Place("Floor", stage.transform, new Vector3(0, -1.5f, 0)).gameObject.AddComponent<BoxCollider>();
 				floor.transform.localScale = new Vector3(100, 1, 100);
 				var lights = Place("Lights", stage.transform, Vector3.zero).gameObject.AddComponent<TheatreLights>();
 				lights.spotlights = new System.Collections.Generic.List<EnumSpotlightPair>();
@@ -350,13 +379,36 @@ namespace SELVILIN.Player
 					spot.intensity = 0;
 					lights.spotlights.Add(new EnumSpotlightPair { key = key, value = spot.gameObject, preferedIntensity = 30, preferedFade = 1 });
 				}
-				Collider[] Props(string name, int count) => System.Array.ConvertAll(new int[count], n => (Collider)Place(name + n, stage.transform, Vector3.zero).gameObject.AddComponent<BoxCollider>());
+				// A prop the exploration looks at: inspecting it walks the player there and reads its knot; the story's events enable it.
+				Collider[] Prop(string name, Vector3 at, string knot, bool enabled = false)
+				{
+					GameObject prop = Place(name, stage.transform, at).gameObject;
+					prop.layer = LookLayer;
+					var inspect = prop.AddComponent<StoryTextTrigger>().Set("_type", StoryTrigger.StoryTriggerType.Inspect).Set("_value", knot);
+					var read = prop.AddComponent<StoryTextTrigger>().Set("_type", StoryTrigger.StoryTriggerType.ReadDivert).Set("_value", knot);
+					inspect.OnTrigger.AddListener(c => read.TriggerSwitch());
+					var box = prop.AddComponent<BoxCollider>();
+					box.enabled = enabled;
+					return new Collider[] { box };
+				}
 				if (i == 0)
-					stage.AddComponent<Beach>().Set("Choice1Colliders", Props("Fishnet", 1)).Set("Choice2Colliders", Props("CoconutTree", 1))
-						.Set("_coconutInTree", Place("CoconutInTree", stage.transform, Vector3.up).gameObject).Set("_coconutOnGround", Hidden(Place("CoconutOnGround", stage.transform, Vector3.zero)).gameObject)
-						.Set("_coconutColliders", Props("Coconut", 1));
+				{
+					Collider[] tree = Prop("CoconutTree", new Vector3(3, 1, 4), "CoconutTree");
+					var coconut = Hidden(Place("Coconut", stage.transform, new Vector3(2, 0.5f, 3)));
+					Prop("Coconut", Vector3.zero, "Coconut", true)[0].transform.SetParent(coconut, false);
+					stage.AddComponent<Beach>().Set("Choice1Colliders", Prop("Fishnet", new Vector3(-3, 0.5f, 3), "Fishnet")).Set("Choice2Colliders", tree)
+						.Set("_coconutInTree", Place("CoconutInTree", stage.transform, new Vector3(3, 2.5f, 4)).gameObject).Set("_coconutOnGround", coconut.gameObject)
+						.Set("_coconutColliders", tree);
+					// Walking up to the tree, the player thinks aloud.
+					var thought = Place("TreeThought", stage.transform, new Vector3(1.5f, 0.5f, 3.6f)).gameObject;
+					thought.layer = 2;
+					thought.AddComponent<StoryTextTrigger>().Set("_type", StoryTrigger.StoryTriggerType.TalkBubble).Set("_value", "Bubble_Tree").DestroyOnTrigger = true;
+					thought.AddComponent<BoxCollider>().isTrigger = true;
+					thought.transform.localScale = new Vector3(1.5f, 1, 1.5f);
+					Item("Shell", stage.transform, new Vector3(-1, 0.25f, 2), 20, BaseItem.ItemType.Material);
+				}
 				else if (i == 1)
-					stage.AddComponent<Reef>().Set("Choice3Colliders", Props("Plant", 1)).Set("Choice4Colliders", Props("Plank", 1));
+					stage.AddComponent<Reef>().Set("Choice3Colliders", Prop("Plant", new Vector3(-2, 0.5f, 3), "Plant")).Set("Choice4Colliders", Prop("Plank", new Vector3(2, 0.25f, 3), "Plank"));
 				Addressables.Register(stage.name, stage);
 			}
 			return theater;
@@ -385,12 +437,12 @@ namespace SELVILIN.Player
 			{
 				InvestigationSpaceLocation location = new GameObject(name).AddComponent<InvestigationSpaceLocation>();
 				location.transform.SetParent(level.transform);
-				Transform Spot(string spot) { var t = new GameObject(spot).transform; t.SetParent(location.transform); return t; }
-				return location.Set("_playerLocation", Spot("PlayerSpot")).Set("_npcLocation", new[] { Spot("AllySpot"), Spot("NPC2Spot"), Spot("NPC3Spot") })
+				Transform Spot(string spot, float x) { var t = new GameObject(spot).transform; t.SetParent(location.transform); t.position = new Vector3(x, 0, -2); return t; }
+				return location.Set("_playerLocation", Spot("PlayerSpot", 0)).Set("_npcLocation", new[] { Spot("AllySpot", 1.5f), Spot("NPC2Spot", 3), Spot("NPC3Spot", 4.5f) })
 					.Set("_events", new System.Collections.Generic.List<string>()).Set("_lightsGoToEnable", new GameObject[0]).Set("_triggers", new Collider[0])
 					.Set("<Items>k__BackingField", new System.Collections.Generic.List<BaseItem>());
 			}
-			InvestigationSpaceLocation beach = Location("Beach"), reef = Location("Reef").Set("_events", new System.Collections.Generic.List<string> { "Meeting" });
+			InvestigationSpaceLocation beach = Location("Beach"), reef = Location("Reef").Set("_events", new System.Collections.Generic.List<string> { "Reef" });
 			beach.Set("<AccessibleLocation>k__BackingField", new[] { reef });
 			reef.Set("<AccessibleLocation>k__BackingField", new[] { beach });
 			return level.Set("spawnLocation", beach).Set("_ScenarioLocation", new[] { beach, reef });
@@ -423,11 +475,14 @@ namespace SELVILIN.Player
 			return frame.Set("_characterFace", UI<Image>("Face", frame)).Set("_healthGauge", Gauge("Health")).Set("_moralGauge", Gauge("Moral"));
 		}
 
+		/// <summary>A character's brain: its moral code and how events and time weigh on its emotions.</summary>
 		private static NPCBrain Brain(string name) => ScriptableObject.CreateInstance<NPCBrain>().Set("_name", name)
-			.Set("_personalityTraits", new System.Collections.Generic.List<PersonalityTrait>());
+			.Set("_personalityTraits", new System.Collections.Generic.List<PersonalityTrait>()).Set("_moralCode", ScriptableObject.CreateInstance<NPCMoralCode>())
+			.Set("_influenceOnEmotion", AnimationCurve.Linear(-1f, 0f, 1f, 2f)).Set("_influenceOnPositiveEmotionDecrease", AnimationCurve.Linear(0f, 0f, 1f, 0.5f))
+			.Set("_influenceOnNegativeEmotionDecrease", AnimationCurve.Linear(0f, 0f, 1f, 0.5f));
 
 		/// <summary>The character manager with the player on stage and, as addressable assets, the player's data and the NPC prefabs.</summary>
-		private static CharacterManager Cast(Camera camera, Component hud, CharacterLoaderManager stage)
+		private static CharacterManager Cast(Camera camera, Component hud, CharacterLoaderManager stage, System.Collections.Generic.Dictionary<Character, NPCBrain> brains)
 		{
 			var prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
@@ -446,7 +501,9 @@ namespace SELVILIN.Player
 				.Set("_cameraController", FPCamera(go).Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			var model = new GameObject("Model");
 			model.transform.SetParent(prefabs.transform);
-			model.AddComponent<Animator>();
+			// The model's animator holds the pick-up states that collecting waits for.
+			model.AddComponent<Animator>().AddState("Idle").AddState("PickUpGroundStart", 0.2f).AddState("PickUpGroundEnd", 0.2f)
+				.AddTransition(null, "PickUpGroundStart", "GatherGround").AddTransition("PickUpGroundStart", "PickUpGroundEnd").AddTransition("PickUpGroundEnd", "Idle");
 			model.AddComponent<AnimationUtility>();
 			new GameObject("mixamorig:Jaw").transform.SetParent(model.transform);
 			Addressables.Register(Character.Scare + "Data", ScriptableObject.CreateInstance<CharacterData>().Set("_entity", Brain("Scare")).Set("_profileData", Profile())
@@ -455,9 +512,14 @@ namespace SELVILIN.Player
 			{
 				var prefab = new GameObject(npc.ToString());
 				prefab.transform.SetParent(prefabs.transform);
-				prefab.AddComponent<AICharacterController>().Set("_characterController", prefab.AddComponent<CharacterController>()).Set("_agent", prefab.AddComponent<NavMeshAgent>())
+				prefab.layer = LookLayer;
+				prefab.AddComponent<BoxCollider>();
+				var head = new GameObject("Head").transform;
+				head.SetParent(prefab.transform);
+				head.localPosition = new Vector3(0, 1.6f, 0);
+				prefab.AddComponent<AICharacterController>().Set("<TargetToBeLooked>k__BackingField", head).Set("_characterController", prefab.AddComponent<CharacterController>()).Set("_agent", prefab.AddComponent<NavMeshAgent>())
 					.Set("_navMeshObstacle", prefab.AddComponent<NavMeshObstacle>()).Set("_animator", prefab.AddComponent<Animator>());
-				prefab.AddComponent<OWHAICharacter>().Set("_entity", Brain(npc.ToString())).Set("_bubbleCanvas", bubbles).Set("_profileData", Profile()).Set("_charEnum", npc)
+				prefab.AddComponent<OWHAICharacter>().Set("_entity", brains[npc] = Brain(npc.ToString())).Set("_bubbleCanvas", bubbles).Set("_profileData", Profile()).Set("_charEnum", npc)
 					.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_animator", prefab.GetComponent<Animator>())
 					.Set("_blendShapeWeight", prefab.AddComponent<BlendShapeWeight>().Set("skinnedMeshRenderer", prefab.AddComponent<SkinnedMeshRenderer>()));
 				Addressables.Register("AI" + npc, prefab);

@@ -21,7 +21,7 @@ namespace SELVILIN.Player
 		public static int Main(string[] args)
 		{
 			Start();
-			Console.WriteLine("SELVILIN player. Commands: frames <n>, screen, click <object>, select <object>, type <text>, submit, cancel, move <left|right|up|down>, key <name>, choose <n>, quit");
+			Console.WriteLine("SELVILIN player. Commands: frames <n>, screen, click <object>, select <object>, type <text>, submit, cancel, move <left|right|up|down>, key <name>, point <object>, choose <n>, quit");
 			string line;
 			while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 			{
@@ -80,6 +80,16 @@ namespace SELVILIN.Player
 				case "key":
 					Key(arg);
 					break;
+				case "point":
+				{
+					// The mouse moves over a world object, to where the game camera shows it.
+					GameObject target = UIInput.Find(arg) ?? UIInput.Find(arg + "(Clone)");
+					Collider collider = target != null ? target.GetComponent<Collider>() : null;
+					if (collider == null || Camera.main == null) { Out.WriteLine("Nothing in the world is called " + arg); break; }
+					DeviceInput.MovePointer(Camera.main.WorldToScreenPoint(collider.bounds.center));
+					Engine.Step();
+					break;
+				}
 				case "choose":
 				{
 					ChoiceBtn[] choices = Choices();
@@ -132,6 +142,8 @@ namespace SELVILIN.Player
 			if (lit.Length > 0) lines.Add("[lights on " + string.Join(", ", lit) + "]");
 			string[] playing = FMOD.StandIn.Device.Events.Where(e => e.State == FMOD.Studio.PLAYBACK_STATE.PLAYING).Select(e => e.ProgrammerSound == null ? e.Path : e.Path + " " + e.ProgrammerSound).Distinct().ToArray();
 			if (playing.Length > 0) lines.Add("[playing " + string.Join(", ", playing) + "]");
+			GameObject looked = GameObject.Find("InputManager")?.GetComponent<SELVILIN.GGJ.InputManager>()?.ObjectLooked;
+			if (looked != null) lines.Add("[looking at " + looked.name + "]");
 			return string.Join(Environment.NewLine, lines);
 		}
 
@@ -159,6 +171,7 @@ namespace SELVILIN.Player
 					case TMP_Dropdown drop: s += " [dropdown " + string.Join("|", drop.options.Select(o => o.text)) + " = " + drop.value + "]"; break;
 					case Slider slider: s += " [slider " + slider.value + "]"; break;
 					case Toggle toggle: s += " [toggle " + (toggle.isOn ? "on" : "off") + "]"; break;
+					case Image image when image.sprite != null && image.sprite.name != "": s += " [image " + image.sprite.name + "]"; break;
 					case Selectable sel: s += sel.IsInteractable() ? " [" + (sel is Button ? "button" : "selectable") + "]" : " [disabled]"; break;
 				}
 			return s;

@@ -3,6 +3,7 @@ using System.IO;
 using FMOD.StandIn;
 using SELVILIN.Player;
 using SELVILIN.User;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace SELVILIN.Tests
@@ -18,6 +19,29 @@ namespace SELVILIN.Tests
 			_out.GetStringBuilder().Clear();
 			foreach (string line in lines) Program.Run(line);
 			return _out.ToString();
+		}
+
+		/// <summary>Types the lines, then runs frames until the screen shows the text; returns that screen.</summary>
+		private string Until(string shown, params string[] lines)
+		{
+			Type(lines);
+			for (int i = 0; i < 1500 && !Program.Screen().Contains(shown); i++) UnityEngine.StandIn.Engine.Step();
+			string screen = Program.Screen();
+			Assert.Contains(shown, screen);
+			return screen;
+		}
+
+		/// <summary>Once the dialog's continue button is there, clicks it and runs frames until the screen shows the text.</summary>
+		private string Continue(string shown)
+		{
+			Until("Continue <selected> [button]");
+			return Until(shown, "click Continue");
+		}
+
+		/// <summary>Dice that always roll 20.</summary>
+		private class Twenty : System.Random
+		{
+			public override int Next(int minValue, int maxValue) => 20;
 		}
 
 		[Fact]
@@ -56,10 +80,46 @@ namespace SELVILIN.Tests
 			Assert.Contains("GameMenu", Type("key e", "key q", "key i", "key p", "screen"));
 			Type("click Resume");
 
-			// The party goes to the reef on the map; there the story reads its Meeting, whose end (StoryFinish) shows the summary.
-			Assert.Contains("Strength [very easy", Type("key m", "frames 5", "submit", "frames 400", "screen"));
-			Assert.Contains("Character \"Played as Scare\"", Type("click Continue", "frames 200", "screen"));
-			Assert.StartsWith("[scene MainMenu]", Type("click Close", "frames 5", "screen"));
+			// The chapter, clicked through as a person would: the fishnet the Prologue lit, with the welcome tutorial, a roll
+			// that fails (the dice are made to) and offers a reroll, the clue found.
+			Assert.Contains("[looking at Fishnet]", Type("frames 100", "point Fishnet", "screen"));
+			Until("Explore the island.", "key <Mouse>/leftButton");
+			Until("An old fishnet hangs from the rocks.", "cancel");
+			var player = UnityEngine.StandIn.UIInput.Find("Player").GetComponent<SELVILIN.OWH.OWHPlayerCharacter>();
+			player.Profile.Set("_diceTests", new SELVILIN.RPG.Dice100(new Twenty()));
+			Continue("Reroll [button]");
+			Until("Mind [very hard : failure] Something was caught in its mesh", "click RollContinue");
+			Continue("Text \"New clue: Torn letter\"");
+			// The coconut tree: a thought on the way, the coconut falls on the player's head; the coconut, then a shell, go into the bag.
+			Continue("[looking at Fishnet]");
+			Type("frames 100", "point CoconutTree");
+			Until("Text \"What a tall tree.\"", "key <Mouse>/leftButton");
+			Continue("It lies at your feet now.");
+			Type("frames 100", "point Coconut");
+			Until("Your items are here.", "key <Mouse>/leftButton");
+			Type("cancel", "frames 300", "point Shell", "key <Mouse>/leftButton", "frames 300");
+			string bag = Until("[image Shell]", "key i");
+			Assert.Contains("[image Coconut]", bag);
+			Assert.Matches("Health\\s+Value \"10\"", bag);
+			Assert.DoesNotContain("[image Coconut]", Type("key q", "screen"));
+			// Margaret: her introduction, the greeting, a wave that frightens her, a timed choice where going costs the player some moral.
+			Type("key i", "frames 100", "point Margaret");
+			Until("Hi, Margaret.", "key <Mouse>/leftButton");
+			Continue("A wave crashes right behind her.");
+			Continue("The sea frightens me.");
+			Assert.Contains("TimedChoice [image Timer]", Continue("Text \"1. Go to the reef\""));
+			Until("Follow me.", "choose 1");
+			Continue("[lights on SunLight");
+			Assert.Matches("Moral\\s+Value \"8\"", Until("Margaret: Margaret saw more than she says." + System.Environment.NewLine + "Torn letter: A letter torn in two.", "frames 300", "key j"));
+			// The reef: the map takes the party there, its plant and plank, then the meeting ends the story with its summary.
+			Until("A strange plant grows", "key j", "key m", "frames 5", "submit");
+			Type("frames 300", "point Plant");
+			Until("The plant hides a plank", "key <Mouse>/leftButton");
+			Type("frames 300", "point Plank");
+			Until("The plank bears a name.", "key <Mouse>/leftButton");
+			Continue("Strength [very easy");
+			Assert.Contains("Clues \"Clues found: 1\"", Continue("Character \"Played as Scare\""));
+			Until("[scene MainMenu]", "click Close");
 			Assert.False(Program.Run("quit"));
 			Assert.True(UnityEngine.StandIn.Engine.QuitRequested);
 			Assert.DoesNotContain(Logs, l => l.type == UnityEngine.LogType.Error || l.type == UnityEngine.LogType.Exception);

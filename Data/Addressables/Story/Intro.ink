@@ -9,7 +9,7 @@ Intro_01
   Intro_Trust
 * [Intro_Choice_Leave]
 - ~ InvokeEvent("OpenCurtain")
-~ InvokeEvent("SpotlightFishnetOn")
+~ InvokeEvent("ActivateChoice1")
 ~ InvokeEvent("TeleportPCGroupAtStart")
 ~ SetSpeakerNarrator("Dialog", "Player")
 Intro_Curtain

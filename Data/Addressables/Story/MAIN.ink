@@ -1,5 +1,6 @@
 INCLUDE Intro.ink
 INCLUDE Events.ink
+INCLUDE Chapter1.ink
 EXTERNAL SetSpeakerNarrator(msgType, receiverType)
 EXTERNAL SetSpeaker(character, msgType, receiverType)
 EXTERNAL PlaySFX(sound)

@@ -23,7 +23,9 @@ namespace UnityEngine.AI
 		public OffMeshLinkData currentOffMeshLinkData { get; private set; }
 		public Vector3 velocity { get; set; }
 		public bool hasPath { get; private set; }
-		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, _destination) : 0f;
+		/// <summary>The distance left to the destination; an agent standing on it (within float rounding of its
+		/// parents' transforms) has none left.</summary>
+		public float remainingDistance => hasPath && Vector3.Distance(transform.position, _destination) > 1e-4f ? Vector3.Distance(transform.position, _destination) : 0f;
 
 		/// <summary>Setting it starts a path; as in Unity, only an enabled agent takes one.</summary>
 		public Vector3 destination
