@@ -324,14 +324,7 @@ namespace SELVILIN.Player
 		private static SummaryCanvas Summary(GameCanvas canvas)
 		{
 			SummaryCanvas summary = Hidden(UI<SummaryCanvas>("Summary", canvas));
-			LocalizeStringEvent Line(string name, string key)
-			{
-				var text = Text(name, summary, "");
-				var e = text.gameObject.AddComponent<LocalizeStringEvent>();
-				e.OnUpdateString.AddListener(v => text.SetText(v));
-				e.StringReference = new LocalizedString("UI", key);
-				return e;
-			}
+			LocalizeStringEvent Line(string name, string key) => Localized(name, summary, "UI", key);
 			return summary.Set("_selectedCharacter", Line("Character", "Summary_Character")).Set("_gameTime", Line("Time", "Summary_Time")).Set("_clues", Line("Clues", "Summary_Clues"))
 				.Set("_closeButton", Button("Close", summary, "Close", canvas.ReturnToMainMenu)).Set("_backgroundImage", summary.gameObject.AddComponent<Image>())
 				.Set("_endBackgroundSprites", new SummaryCanvas.EndStatePlayerSprite[0]);
