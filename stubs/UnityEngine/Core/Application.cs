@@ -1,7 +1,6 @@
-// Stand-in for Unity's Application, Screen and PlayerPrefs (UnityEngine is not available here).
+// Stand-in for Unity's Application and Screen (UnityEngine is not available here).
 // Paths point at folders on this machine; SELVILIN_DATA moves the player's data folder.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine.StandIn;
 
@@ -50,17 +49,5 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1920;
 		public static int height { get; set; } = 1080;
-	}
-
-	/// <summary>Preferences kept in memory for the run, as the player keeps them until Save.</summary>
-	public static class PlayerPrefs
-	{
-		private static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-		public static void SetInt(string key, int value) => _values[key] = value;
-		public static void SetFloat(string key, float value) => _values[key] = value;
-		public static int GetInt(string key, int defaultValue = 0) => _values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => _values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => _values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-		public static void Save() { }
 	}
 }

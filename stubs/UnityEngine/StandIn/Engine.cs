@@ -267,7 +267,6 @@ namespace UnityEngine.StandIn
 				if (Thread.CurrentThread.ManagedThreadId == MainThreadId) d(state);
 				else Post(d, state);
 			}
-			public override SynchronizationContext CreateCopy() => this;
 
 			/// <summary>Runs what was posted until now; false when nothing was waiting.</summary>
 			public bool RunPending()
