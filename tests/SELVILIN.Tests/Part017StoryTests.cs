@@ -361,7 +361,6 @@ namespace SELVILIN.Tests
 			Engine.Step(10);
 			Assert.InRange(outline.Visibility, 0.3f, 0.5f);
 			Assert.True(Engine.RunUntil(() => outline.Visibility == 1f, 30));
-			Assert.Equal(2f, outline.Width);
 
 			trigger.StopOutline();
 			Assert.True(Engine.RunUntil(() => outline.Visibility == 0f, 11));

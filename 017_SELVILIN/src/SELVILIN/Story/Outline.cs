@@ -3,17 +3,15 @@ using UnityEngine;
 namespace SELVILIN.Story
 {
     /// <summary>
-    /// Outline around an interactive object. Its visibility goes from 0 (hidden) to 1 (its full width) and back,
+    /// Outline around an interactive object. Its visibility goes from 0 (hidden) to 1 (fully shown) and back,
     /// at the speed given to the fades (in units per second).
     /// </summary>
     public class Outline : MonoBehaviour
     {
-        [SerializeField] private float _width = 2f;
         private float _target;
         private float _speed;
 
         public float Visibility { get; private set; }
-        public float Width => _width * Visibility;
 
         public void FadeIn(float pSpeed)
         {
