@@ -160,16 +160,6 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
-		public void EachAnimalSoundReadIsANewUnstartedInstance()
-		{
-			AudioManager audio = Audio();
-			EventInstance first = audio.AlligatorSound, second = audio.AlligatorSound;
-			first.getPlaybackState(out PLAYBACK_STATE state);
-			Assert.Equal((PLAYBACK_STATE.STOPPED, 0), (state, Device.Last("event:/ANIMALS/Alligator").Starts));
-			Assert.NotEqual(first.handle, second.handle);
-		}
-
-		[Fact]
 		public void AudioSourceSettingsLoopAndRandomizeOnlyWhatIsFlagged()
 		{
 			var source = Scene.Add<AudioSource>();

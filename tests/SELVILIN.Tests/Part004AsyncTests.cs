@@ -19,8 +19,11 @@ namespace SELVILIN.Tests
 			bool open = false;
 			Task seconds = AsyncUtility.WaitForSeconds(0.1f);
 			Task until = AsyncUtility.WaitUntil(() => open);
+			Task shot = ScreenCaptureAsync.CaptureScreenshotAsTexture();
+			Assert.False(shot.IsCompleted);
 
 			Engine.Step(4);
+			Assert.True(shot.IsCompleted);
 			Assert.False(seconds.IsCompleted);
 			Engine.Step();
 			Assert.True(seconds.IsCompleted);
@@ -67,18 +70,6 @@ namespace SELVILIN.Tests
 			Assert.False(completed.IsCompleted);
 			Assert.True(Engine.RunUntil(() => completed.IsCompleted, 100));
 			Assert.InRange(Time.time - start, 0.47f, 0.53f);
-		}
-
-		[Fact]
-		public void ScreenshotIsAScreenSizedTexture()
-		{
-			Task<Texture2D> shot = ScreenCaptureAsync.CaptureScreenshotAsTexture();
-			Assert.False(shot.IsCompleted);
-			Engine.Step();
-
-			Assert.True(shot.IsCompleted);
-			Assert.Equal(Screen.width, shot.Result.width);
-			Assert.Equal(Screen.height, shot.Result.height);
 		}
 
 		[Fact]

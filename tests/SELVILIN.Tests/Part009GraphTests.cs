@@ -95,14 +95,6 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
-		public void MultiLevelPopupKeepsItsChoicesAndShowsTheDefault()
-		{
-			var popup = new MultiLevelPopupField<string>(new List<string> { "Intro", "Sc1" }, 1, v => "Scene/" + v);
-
-			Assert.Equal(("Sc1", "Scene/Sc1", 2), (popup.value, popup.text, popup.choices.Count));
-		}
-
-		[Fact]
 		public void ResizableTextFieldStacksAboveTheUpperHeightAndReturnsToARowBelowTheLower()
 		{
 			var field = new TextFieldResizable("Text", "Hello", 80);

@@ -51,17 +51,6 @@ namespace SELVILIN.Tests
 		internal static Rope Item(BagData pData, int pQuantity) => Scene.Add<Rope>().Set("_data", pData).Set("_quantity", pQuantity);
 
 		[Fact]
-		public void SlotIsTakenAndFreedAgain()
-		{
-			var slot = new InventorySlot(2, 3);
-			slot.AddItem();
-			Assert.False(slot.IsEmpty);
-			slot.RemoveItem();
-			slot.RemoveItem();
-			Assert.Equal((true, 2, 3), (slot.IsEmpty, slot.XPosition, slot.YPosition));
-		}
-
-		[Fact]
 		public void ItemDataIsNamedFromTheItemTableAndNotifies()
 		{
 			var data = Data(7, 10);

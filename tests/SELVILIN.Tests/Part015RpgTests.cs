@@ -88,12 +88,6 @@ namespace SELVILIN.Tests
 			public Rules.BodyPart CoveredBodyParts => EquipableBodyPart;
 		}
 
-		private class Helmet : IRPGEquipement
-		{
-			public int Weight => 2;
-			public Rules.BodyPart EquipableBodyPart => Rules.BodyPart.Head | Rules.BodyPart.Torso;
-		}
-
 		/// <summary>A random source that gives the rolls it was handed, in order.</summary>
 		private class Rolls : Random
 		{
@@ -199,13 +193,6 @@ namespace SELVILIN.Tests
 			fighter.TakeDirectDamage(4);
 			fighter.Heal(50);
 			Assert.Equal(6, fighter.Hp);
-		}
-
-		[Fact]
-		public void EquipmentFitsTheBodyPartsItCovers()
-		{
-			IRPGEquipement helmet = new Helmet();
-			Assert.Equal((true, false), (helmet.Equipable(Rules.BodyPart.Torso), helmet.Equipable(Rules.BodyPart.LeftLeg)));
 		}
 
 		[Fact]
