@@ -1,6 +1,6 @@
 // Stand-in for Demigiant DOTween (DG.Tweening; the package is not available here): a tween moves its value from the
 // current one to the end value over its duration (Ease.OutQuad, DOTween's default), one step per frame, driven by a
-// "[DOTween]" object as DOTween's own; it then completes and can be awaited. Only the shortcuts the project calls.
+// "[DOTween]" object as DOTween's own; it then completes. Only the shortcuts the project calls.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -8,8 +8,6 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public delegate void TweenCallback();
-
 	public class Tween
 	{
 		private readonly TaskCompletionSource<bool> _done = new TaskCompletionSource<bool>();
@@ -17,20 +15,16 @@ namespace DG.Tweening
 		internal Action<float> Setter;
 		internal float From, To, Duration, Elapsed;
 
-		public TweenCallback onComplete;
-		public bool IsComplete() => _done.Task.IsCompleted;
 		public bool IsActive() => !_done.Task.IsCompleted;
 
 		/// <summary>Ends the tween; with complete true it first jumps to its end value.</summary>
 		public void Kill(bool complete = false)
 		{
 			if (!IsActive()) return;
-			if (complete) { Setter(To); onComplete?.Invoke(); }
+			if (complete) Setter(To);
 			DOTween.Running.Remove(this);
 			_done.TrySetResult(complete);
 		}
-
-		public Task AsyncWaitForCompletion() => _done.Task;
 
 		/// <summary>One frame of the tween; true once it has reached its end.</summary>
 		internal bool Advance(float pDelta)

@@ -17,7 +17,6 @@ namespace UnityEngine.Localization.Tables
 		public string Key { get; internal set; }
 		public string Value { get; set; }
 		public List<IMetadata> MetadataEntries { get; } = new List<IMetadata>();
-		public T GetMetadata<T>() where T : IMetadata => MetadataEntries.OfType<T>().FirstOrDefault();
 		public void AddMetadata(IMetadata metadata) => MetadataEntries.Add(metadata);
 	}
 

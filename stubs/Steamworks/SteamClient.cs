@@ -12,7 +12,6 @@ namespace Steamworks
 		internal static readonly HashSet<string> Unlocked = new HashSet<string>();
 
 		public static bool IsValid { get; private set; }
-		public static uint AppId { get; private set; }
 		public static string Name => IsValid ? Environment.UserName : null;
 		public static FriendState State => IsValid ? FriendState.Online : FriendState.Offline;
 
@@ -20,7 +19,6 @@ namespace Steamworks
 		public static void Init(uint appid)
 		{
 			if (appid == 0) throw new Exception("Steam: no app id given (0), the client can't start");
-			AppId = appid;
 			IsValid = true;
 		}
 
@@ -28,7 +26,6 @@ namespace Steamworks
 		public static void Shutdown()
 		{
 			IsValid = false;
-			AppId = 0;
 			Unlocked.Clear();
 		}
 	}

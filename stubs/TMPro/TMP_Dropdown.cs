@@ -26,9 +26,6 @@ namespace TMPro
 
 		public List<OptionData> options { get; set; } = new List<OptionData>();
 		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-		public TMP_Text captionText { get; set; }
-		public Image captionImage { get; set; }
-		public bool IsExpanded { get; private set; }
 
 		public int value { get => _value; set => Set(value, true); }
 		public void SetValueWithoutNotify(int input) => Set(input, false);
@@ -38,20 +35,12 @@ namespace TMPro
 			int v = options.Count == 0 ? 0 : Mathf.Clamp(input, 0, options.Count - 1);
 			if (v == _value) return;
 			_value = v;
-			RefreshShownValue();
 			if (notify) onValueChanged.Invoke(v);
 		}
 
-		public void RefreshShownValue()
-		{
-			OptionData shown = _value >= 0 && _value < options.Count ? options[_value] : null;
-			if (captionText != null) captionText.text = shown?.text ?? "";
-			if (captionImage != null) captionImage.sprite = shown?.image;
-		}
-
-		public void AddOptions(List<OptionData> newOptions) { options.AddRange(newOptions); RefreshShownValue(); }
-		public void AddOptions(List<string> newOptions) { foreach (string s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
-		public void AddOptions(List<Sprite> newOptions) { foreach (Sprite s in newOptions) options.Add(new OptionData(s)); RefreshShownValue(); }
+		public void AddOptions(List<OptionData> newOptions) => options.AddRange(newOptions);
+		public void AddOptions(List<string> newOptions) { foreach (string s in newOptions) options.Add(new OptionData(s)); }
+		public void AddOptions(List<Sprite> newOptions) { foreach (Sprite s in newOptions) options.Add(new OptionData(s)); }
 
 		private GameObject _list;
 
@@ -60,7 +49,6 @@ namespace TMPro
 		public void Show()
 		{
 			if (!IsActive() || !IsInteractable() || _list != null) return;
-			IsExpanded = true;
 			_list = new GameObject("Dropdown List", typeof(RectTransform));
 			_list.transform.SetParent(transform, false);
 			for (int i = 0; i < options.Count; i++)
@@ -77,7 +65,6 @@ namespace TMPro
 
 		public void Hide()
 		{
-			IsExpanded = false;
 			if (_list != null) Destroy(_list);
 			_list = null;
 		}
@@ -97,13 +84,9 @@ namespace TMPro
 		private string _text = "";
 
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
 		public SelectionEvent onSelect { get; set; } = new SelectionEvent();
-		public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
 		public TMP_Text textComponent { get; set; }
 		public Graphic placeholder { get; set; }
-		public int characterLimit { get; set; }
 		public ContentType contentType { get; set; }
 		public bool isFocused { get; private set; }
 
@@ -112,20 +95,18 @@ namespace TMPro
 		private void Set(string input, bool notify)
 		{
 			string v = input ?? "";
-			if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
 			if (v == _text) return;
 			_text = v;
 			if (textComponent != null) textComponent.text = v;
 			if (notify) onValueChanged.Invoke(v);
 		}
 
-		public void DeactivateInputField(bool clearSelection = false) { if (!isFocused) return; isFocused = false; onEndEdit.Invoke(_text); }
+		public void DeactivateInputField(bool clearSelection = false) => isFocused = false;
 		public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); isFocused = true; onSelect.Invoke(_text); }
-		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); onDeselect.Invoke(_text); }
+		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
 		public virtual void OnSubmit(BaseEventData eventData)
 		{
 			if (!IsActive() || !IsInteractable()) return;
-			onSubmit.Invoke(_text);
 			DeactivateInputField();
 		}
 	}

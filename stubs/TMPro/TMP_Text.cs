@@ -17,8 +17,6 @@ namespace TMPro
 	public class TMP_TextInfo
 	{
 		public int characterCount;
-		public int lineCount;
-		public int wordCount;
 		public TMP_LinkInfo[] linkInfo;
 	}
 
@@ -30,19 +28,18 @@ namespace TMPro
 		public float alpha { get => color.a; set { Color c = color; c.a = value; color = c; } }
 		public float fontSize { get; set; } = 36f;
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-		public bool richText { get; set; } = true;
 		public Vector4 margin { get; set; }
 		public int maxVisibleCharacters { get; set; } = 99999;
 		public bool isTextTruncated => TMP_TextUtilities.Overflows(this);
 
 		/// <summary>The text without its rich-text tags, as TMP shows it.</summary>
-		public string GetParsedText() => richText ? Regex.Replace(_text, "<[^>]+>", "") : _text;
+		public string GetParsedText() => Regex.Replace(_text, "<[^>]+>", "");
 		public TMP_TextInfo textInfo
 		{
 			get
 			{
 				string parsed = GetParsedText();
-				return new TMP_TextInfo { characterCount = parsed.Length, lineCount = parsed.Length == 0 ? 0 : parsed.Split('\n').Length, wordCount = parsed.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length, linkInfo = richText ? TMP_TextUtilities.Links(_text) : new TMP_LinkInfo[0] };
+				return new TMP_TextInfo { characterCount = parsed.Length, linkInfo = TMP_TextUtilities.Links(_text) };
 			}
 		}
 

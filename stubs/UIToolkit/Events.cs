@@ -14,19 +14,7 @@ namespace UnityEngine.UIElements
 		public static T GetPooled() => new T();
 	}
 
-	public class GeometryChangedEvent : EventBase<GeometryChangedEvent>
-	{
-		public Rect oldRect { get; private set; }
-		public Rect newRect { get; private set; }
-
-		public static GeometryChangedEvent GetPooled(Rect pOldRect, Rect pNewRect)
-		{
-			GeometryChangedEvent lEvent = GetPooled();
-			lEvent.oldRect = pOldRect;
-			lEvent.newRect = pNewRect;
-			return lEvent;
-		}
-	}
+	public class GeometryChangedEvent : EventBase<GeometryChangedEvent> { }
 
 	public class MouseEnterEvent : EventBase<MouseEnterEvent> { }
 	public class MouseLeaveEvent : EventBase<MouseLeaveEvent> { }

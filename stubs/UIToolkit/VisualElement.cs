@@ -58,9 +58,8 @@ namespace UnityEngine.UIElements
 		public void SetLayout(Rect pRect)
 		{
 			if (pRect == _layout) return;
-			Rect lOld = _layout;
 			_layout = pRect;
-			SendEvent(GeometryChangedEvent.GetPooled(lOld, pRect));
+			SendEvent(GeometryChangedEvent.GetPooled());
 		}
 
 		private class ResolvedStyle : IResolvedStyle

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		public static event Action quitting;
 
 		private static string _dataRoot;
 		private static string DataRoot => _dataRoot ??= Environment.GetEnvironmentVariable("SELVILIN_DATA") ?? Path.Combine(Path.GetTempPath(), "selvilin-player");
@@ -35,7 +34,6 @@ namespace UnityEngine
 		{
 			if (Engine.QuitRequested) return;
 			Engine.QuitRequested = true;
-			quitting?.Invoke();
 			Engine.SendToAll("OnApplicationQuit");
 		}
 

@@ -16,7 +16,6 @@ namespace UnityEngine
 		private Quaternion _localRotation = Quaternion.identity;
 		private Vector3 _localScale = Vector3.one;
 
-		public bool hasChanged { get; set; }
 
 		internal virtual void TakeOver(Transform old)
 		{
@@ -54,7 +53,6 @@ namespace UnityEngine
 				Vector3 ps = p != null ? p.lossyScale : Vector3.one;
 				_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			hasChanged = true;
 			bool nowActive = gameObject.activeInHierarchy;
 			if (wasActive != nowActive) gameObject.PropagateActive(nowActive);
 		}
@@ -84,9 +82,9 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Vector3 localPosition { get => _localPosition; set { _localPosition = value; hasChanged = true; } }
-		public Quaternion localRotation { get => _localRotation; set { _localRotation = value.normalized; hasChanged = true; } }
-		public Vector3 localScale { get => _localScale; set { _localScale = value; hasChanged = true; } }
+		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+		public Quaternion localRotation { get => _localRotation; set => _localRotation = value.normalized; }
+		public Vector3 localScale { get => _localScale; set => _localScale = value; }
 		public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
 		public Vector3 position

@@ -5,14 +5,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    // Evaluate clamps outside the key range; preWrapMode/postWrapMode are stored but not applied.
+    // Evaluate clamps outside the key range.
     [Serializable]
     public class AnimationCurve : IEquatable<AnimationCurve>
     {
         private readonly List<Keyframe> m_Keys = new List<Keyframe>();
-
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 
         public AnimationCurve() { }
 

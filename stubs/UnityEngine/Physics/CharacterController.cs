@@ -15,7 +15,6 @@ namespace UnityEngine
 		public CharacterController controller { get; internal set; }
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
-		public Vector3 moveDirection { get; internal set; }
 		public GameObject gameObject => collider.gameObject;
 	}
 
@@ -28,7 +27,6 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public bool isGrounded { get; private set; }
 		public Vector3 velocity { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
 
 		protected internal override Bounds LocalBounds => new Bounds(center, new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius));
 
@@ -50,7 +48,7 @@ namespace UnityEngine
 				{
 					transform.position = start + side * Entry(b.center - side, b.extents, side, wall.bounds);
 					flags |= CollisionFlags.Sides;
-					hits.Add(Hit(wall, wall.bounds.ClosestPoint(b.center), side));
+					hits.Add(Hit(wall, wall.bounds.ClosestPoint(b.center)));
 				}
 			}
 
@@ -64,7 +62,7 @@ namespace UnityEngine
 				{
 					dy = ground.bounds.max.y - cb.min.y;
 					flags |= CollisionFlags.Below;
-					hits.Add(Hit(ground, new Vector3(cb.center.x, ground.bounds.max.y, cb.center.z), Vector3.down));
+					hits.Add(Hit(ground, new Vector3(cb.center.x, ground.bounds.max.y, cb.center.z)));
 				}
 			}
 			else
@@ -75,13 +73,12 @@ namespace UnityEngine
 				{
 					dy = Mathf.Max(0f, ceiling.bounds.min.y - cb.max.y);
 					flags |= CollisionFlags.Above;
-					hits.Add(Hit(ceiling, new Vector3(cb.center.x, ceiling.bounds.min.y, cb.center.z), Vector3.up));
+					hits.Add(Hit(ceiling, new Vector3(cb.center.x, ceiling.bounds.min.y, cb.center.z)));
 				}
 			}
 			transform.position += new Vector3(0f, dy, 0f);
 
 			isGrounded = (flags & CollisionFlags.Below) != 0;
-			collisionFlags = flags;
 			// As in Unity, the hits are reported during the move, while velocity still holds the last move's.
 			foreach (ControllerColliderHit hit in hits)
 				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
@@ -91,8 +88,8 @@ namespace UnityEngine
 			return flags;
 		}
 
-		private ControllerColliderHit Hit(Collider c, Vector3 point, Vector3 dir) =>
-			new ControllerColliderHit { controller = this, collider = c, point = point, moveDirection = dir.normalized };
+		private ControllerColliderHit Hit(Collider c, Vector3 point) =>
+			new ControllerColliderHit { controller = this, collider = c, point = point };
 
 		private bool Own(Transform t)
 		{

@@ -26,7 +26,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public static bool queriesHitTriggers { get; set; } = true;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
@@ -48,7 +47,7 @@ namespace UnityEngine
 		private static IEnumerable<RaycastHit> Hits(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction triggers)
 		{
 			Vector3 dir = direction.normalized;
-			bool hitTriggers = triggers == QueryTriggerInteraction.Collide || (triggers == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+			bool hitTriggers = triggers != QueryTriggerInteraction.Ignore;
 			var hits = new List<RaycastHit>();
 			foreach (Collider c in Object.FindAll<Collider>())
 			{

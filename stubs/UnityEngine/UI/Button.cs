@@ -54,7 +54,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1f;
-		public bool wholeNumbers { get; set; }
 		public Direction direction { get; set; }
 		public virtual float value { get => _value; set => Set(value, true); }
 		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
@@ -62,7 +61,6 @@ namespace UnityEngine.UI
 		protected virtual void Set(float input, bool sendCallback)
 		{
 			float v = Mathf.Clamp(input, minValue, maxValue);
-			if (wholeNumbers) v = Mathf.Round(v);
 			if (_value == v) return;
 			_value = v;
 			if (sendCallback) onValueChanged.Invoke(v);
@@ -70,7 +68,7 @@ namespace UnityEngine.UI
 
 		public override void OnMove(AxisEventData eventData)
 		{
-			float step = wholeNumbers ? 1f : (maxValue - minValue) * 0.1f;
+			float step = (maxValue - minValue) * 0.1f;
 			if (eventData.moveDir == MoveDirection.Left) value -= step;
 			else if (eventData.moveDir == MoveDirection.Right) value += step;
 			else base.OnMove(eventData);
@@ -85,14 +83,12 @@ namespace UnityEngine.UI
 		public Direction direction { get; set; }
 		public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
 		public float size { get; set; } = 0.2f;
-		public int numberOfSteps { get; set; }
 		public float value
 		{
 			get => _value;
 			set
 			{
 				float v = Mathf.Clamp01(value);
-				if (numberOfSteps > 1) v = Mathf.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
 				if (_value == v) return;
 				_value = v;
 				onValueChanged.Invoke(v);

@@ -32,8 +32,7 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData : AbstractEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { currentEventSystem = eventSystem; }
-		public EventSystem currentEventSystem { get; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -74,13 +73,11 @@ namespace UnityEngine.EventSystems
 		private bool _selecting;
 
 		public static EventSystem current { get => _systems.Count > 0 && _systems[0] ? _systems[0] : null; set { if (value == null) return; _systems.Remove(value); _systems.Insert(0, value); } }
-		public GameObject firstSelectedGameObject { get; set; }
 		public GameObject currentSelectedGameObject => _selected ? _selected : null;
 		public bool alreadySelecting => _selecting;
 
 		protected override void OnEnable() { _systems.RemoveAll(s => !s); if (!_systems.Contains(this)) _systems.Add(this); }
 		protected override void OnDisable() => _systems.Remove(this);
-		protected override void Start() { if (firstSelectedGameObject) SetSelectedGameObject(firstSelectedGameObject); }
 
 		public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)

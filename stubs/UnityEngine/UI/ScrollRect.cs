@@ -16,7 +16,6 @@ namespace UnityEngine.UI
 		private RectTransform ViewRect => _viewport != null ? _viewport : transform as RectTransform;
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
-		public float scrollSensitivity { get; set; } = 1f;
 		public Vector2 velocity { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
@@ -66,8 +65,8 @@ namespace UnityEngine.UI
 			Vector2 delta = data.scrollDelta;
 			delta.y *= -1f;
 			Vector3 lp = content.localPosition;
-			if (horizontal) lp.x -= delta.x * scrollSensitivity;
-			if (vertical) lp.y -= delta.y * scrollSensitivity;
+			if (horizontal) lp.x -= delta.x;
+			if (vertical) lp.y -= delta.y;
 			content.localPosition = lp;
 			onValueChanged.Invoke(normalizedPosition);
 		}

@@ -1,6 +1,5 @@
 // Stand-in for Unity's VideoPlayer and VideoClip (UnityEngine is not available here): nothing is shown;
-// a playing clip's time runs with the frames, and when its length has run loopPointReached is raised
-// and the player stops (or starts over when looping).
+// a playing clip's time runs with the frames, and when its length has run the player stops.
 namespace UnityEngine.Video
 {
 	public class VideoClip : Object
@@ -11,12 +10,7 @@ namespace UnityEngine.Video
 
 	public class VideoPlayer : Behaviour
 	{
-		public delegate void EventHandler(VideoPlayer source);
-
-		public event EventHandler loopPointReached;
-
 		public VideoClip clip { get; set; }
-		public bool isLooping { get; set; }
 		public bool isPlaying { get; private set; }
 		public double time { get; set; }
 
@@ -32,10 +26,7 @@ namespace UnityEngine.Video
 		{
 			if (!isPlaying) return;
 			time += Time.unscaledDeltaTime;
-			if (time < clip.length) return;
-			if (isLooping) time = 0;
-			else Stop();
-			loopPointReached?.Invoke(this);
+			if (time >= clip.length) Stop();
 		}
 	}
 }
