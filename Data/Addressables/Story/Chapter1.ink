@@ -59,7 +59,10 @@ Margaret_Wave
 
 === Reef ===
 ~ SetSpeakerNarrator("Dialog", "Player")
-~ InvokeEvent("ActivateChoice3")
+// The reef's set is on stage only once Margaret has led the party there.
+{Beach_Margaret:
+  ~ InvokeEvent("ActivateChoice3")
+}
 Reef_01
 -> END
 
