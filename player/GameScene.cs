@@ -62,7 +62,7 @@ namespace SELVILIN.Player
 			story.Set("_onStoryFinish", finish);
 			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", GameObject.Find("InputManager").GetComponent<GGJ.InputManager>());
 			story.Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
-			StoryReferences(story, canvas, progression, brains[Character.Margaret]);
+			StoryReferences(story, canvas, progression, cast.Player, brains[Character.Margaret]);
 		}
 
 		/// <summary>A text whose string is the localized entry, kept up to date.</summary>
@@ -77,7 +77,7 @@ namespace SELVILIN.Player
 
 		/// <summary>The story's references: the tutorials, the roll screen, the clues it names, the talk paths and the clues each NPC reacts to,
 		/// the player's notifications.</summary>
-		private static void StoryReferences(StoryManager story, GameCanvas canvas, GGJCh1ProgressionManager progression, NPCBrain margaret)
+		private static void StoryReferences(StoryManager story, GameCanvas canvas, GGJCh1ProgressionManager progression, OWHPlayerCharacter player, NPCBrain margaret)
 		{
 			var frame = canvas.GetComponentInChildren<TutorialFrame>(true);
 			frame.Set("_image", UI<Image>("Image", frame)).Set("_title", Text("Title", frame, "")).Set("_description", Text("Description", frame, ""))
@@ -126,7 +126,7 @@ namespace SELVILIN.Player
 					.Set("<CluesRelated>k__BackingField", new[] { clue }) }));
 			var model = Hidden(UI<UINotification>("Notification", canvas));
 			model.Set("_image", UI<Image>("Icon", model)).Set("_text", Text("Text", model, "")).Set("_canvasGroup", model.gameObject.AddComponent<CanvasGroup>());
-			GameObject.Find("Player").GetComponent<OWHPlayerCharacter>().Set("_notificationDisplayer", UI<NotificationDisplayer>("Notifications", canvas).Set("_notificationModel", model.gameObject)
+			player.Set("_notificationDisplayer", UI<NotificationDisplayer>("Notifications", canvas).Set("_notificationModel", model.gameObject)
 				.Set("_notificationParent", UI<RectTransform>("NotificationList", canvas)));
 		}
 

@@ -25,7 +25,7 @@ namespace SELVILIN.Tests
 		private string Until(string shown, params string[] lines)
 		{
 			Type(lines);
-			for (int i = 0; i < 1500 && !Program.Screen().Contains(shown); i++) UnityEngine.StandIn.Engine.Step();
+			Engine.RunUntil(() => Program.Screen().Contains(shown), 1500);
 			string screen = Program.Screen();
 			Assert.Contains(shown, screen);
 			return screen;

@@ -25,7 +25,7 @@ namespace UnityEngine.AI
 		public bool hasPath { get; private set; }
 		/// <summary>The distance left to the destination; an agent standing on it (within float rounding of its
 		/// parents' transforms) has none left.</summary>
-		public float remainingDistance => hasPath && Vector3.Distance(transform.position, _destination) > 1e-4f ? Vector3.Distance(transform.position, _destination) : 0f;
+		public float remainingDistance { get { float d = hasPath ? Vector3.Distance(transform.position, _destination) : 0f; return d > 1e-4f ? d : 0f; } }
 
 		/// <summary>Setting it starts a path; as in Unity, only an enabled agent takes one.</summary>
 		public Vector3 destination

@@ -16,7 +16,6 @@ namespace UnityEngine
 		private Quaternion _localRotation = Quaternion.identity;
 		private Vector3 _localScale = Vector3.one;
 
-
 		internal virtual void TakeOver(Transform old)
 		{
 			_parent = old._parent;
