@@ -103,7 +103,7 @@ namespace SELVILIN.Player
 				.Set("_unitDiceSprites", Faces("Unit")).Set("_dozenDiceSprites", Faces("Dozen"));
 			var reroll = Hidden(UI<Image>("RerollBar", rolls));
 			rolls.Set("_reRoolBarImage", UI<Image>("Bar", reroll)).Set("_rerollStringEvent", Localized("RerollText", reroll, "RPG", "")).Set("_rerollParentGo", reroll.gameObject)
-				.Set("_continueBtn", Button("RollContinue", rolls, "Continue", rolls.OnContinueBtnClick)).Set("_reRollBtn", Button("Reroll", reroll, "Reroll", rolls.OnRerollBtnClick))
+				.Set("_continueBtn", Button("RollContinue", reroll, "Continue", rolls.OnContinueBtnClick)).Set("_reRollBtn", Button("Reroll", reroll, "Reroll", rolls.OnRerollBtnClick))
 				.Set("_rpgRollPrefab", rollPrefab.gameObject).Set("_rpgData", rpgData);
 			var preview = canvas.GetComponentInChildren<SELVILIN.RPG.RPGTestPreview>(true);
 			var previewCard = Card<SELVILIN.RPG.RPGTestPreviewFrame>("Card", preview);
