@@ -58,8 +58,8 @@ namespace FMOD.StandIn
 		private void Destroy()
 		{
 			Destroyed = true;
-			Device.Live.Remove(Handle);
 			Raise(EVENT_CALLBACK_TYPE.DESTROYED, IntPtr.Zero);
+			Device.Live.Remove(Handle);
 		}
 
 		private void EndSound()

@@ -134,6 +134,10 @@ namespace SELVILIN.Tests
 
 			LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.GetLocale("fr");
 			Assert.True(Device.LoadedBanks.SetEquals(new[] { "Anna_Global", "Bob_Global", "Bob_Ch1_fr" }));
+			// Its release frees the line's key in the destroyed callback.
+			Object.Destroy(audio.gameObject);
+			Engine.Step();
+			Assert.DoesNotContain(Logs, l => l.type == LogType.Exception);
 		}
 
 		[Fact]
