@@ -330,19 +330,6 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
-		public void AskingAnNpcAboutAClueReadsItsStitchWithWhetherItWasAskedBefore()
-		{
-			var (stage, progression, _) = Chapter();
-
-			progression.ReadClueDivert(CharacterEnum.Margaret, 12);
-			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
-			Assert.True(progression.NPCAskedAboutClue(CharacterEnum.Margaret, 12));
-			progression.ReadClueDivert(CharacterEnum.Margaret, 12);
-			stage.Window.ContinueStory();
-			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
-		}
-
-		[Fact]
 		public void WorldStoryTriggerReadsItsKnotAndClickedTriggersOnlyRunTheirListeners()
 		{
 			var stage = Part017StoryTests.Stage();

@@ -52,6 +52,29 @@ namespace SELVILIN.Tests
 		}
 
 		[Fact]
+		public void AskingAnNpcAboutAClueReadsItsStitchWithWhetherItWasAskedBefore()
+		{
+			var stage = Part017StoryTests.Stage();
+			var clue = ScriptableObject.CreateInstance<Clue>();
+			clue.ID = 12;
+			var albert = Part017StoryTests.Character<OWHAICharacter, AICharacterController>(CharacterEnum.Albert, "Albert", true);
+			var john = Part017StoryTests.Character<OWHAICharacter, AICharacterController>(CharacterEnum.John, "John", true);
+			var cast = GameObject.Find("CharacterManager").GetComponent<CharacterManager>().Set("_npcCharacters", new[] { stage.Ally, albert, john });
+			GGJCh1ProgressionManager progression;
+			using (Engine.Loading())
+				progression = Scene.Add<GGJCh1ProgressionManager>().Set("_storyManager", stage.Story).Set("_characterManager", cast).Set("_cluesForNPC", new NPCCluesReaction()
+					.Set("CluesForNPC", new[] { new NPCClues().Set("<Character>k__BackingField", CharacterEnum.Margaret).Set("<CluesRelated>k__BackingField", new[] { clue }) }));
+
+			progression.ReadClueDivert(CharacterEnum.Margaret, 12);
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+			Assert.True(progression.NPCAskedAboutClue(CharacterEnum.Margaret, 12));
+			progression.ReadClueDivert(CharacterEnum.Margaret, 12);
+			stage.Window.ContinueStory();
+			Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("I trust you."), 200));
+			Assert.DoesNotContain(Logs, l => l.type == LogType.Error || l.type == LogType.Exception);
+		}
+
+		[Fact]
 		public void SummaryShowsThePlayAndTheEndingPictureOfThePlayedCharacterAndAnyKeyCloses()
 		{
 			Scene.Localization();

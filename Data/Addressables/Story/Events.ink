@@ -14,7 +14,7 @@ Intro_Trust
 -> END
 
 === Margaret_Present ===
-= Clue_12(asked)
+= Clue_12(asked, isGirl, isMurderer)
 ~ SetSpeaker("Margaret", "Talk", "Player")
 {asked: Intro_Trust|Intro_02}
 -> END
