@@ -87,7 +87,8 @@ namespace SELVILIN.Tests
 			Until("An old fishnet hangs from the rocks.", "cancel");
 			var player = UnityEngine.StandIn.UIInput.Find("Player").GetComponent<SELVILIN.OWH.OWHPlayerCharacter>();
 			player.Profile.Set("_diceTests", new SELVILIN.RPG.Dice100(new Twenty()));
-			Continue("Reroll [button]");
+			// The roll's Continue sits in the reroll bar beside Reroll, so it shows only when a reroll is offered.
+			Assert.Matches("\n( +)RerollBar.*\n(\\1 .*\n)*\\1 +RollContinue", Continue("Reroll [button]").Replace("\r", ""));
 			Until("Mind [very hard : failure] Something was caught in its mesh", "click RollContinue");
 			Continue("Text \"New clue: Torn letter\"");
 			// The coconut tree: a thought on the way, the coconut falls on the player's head; the coconut, then a shell, go into the bag.
@@ -135,7 +136,9 @@ namespace SELVILIN.Tests
 			string story = Type("click Apply", "click Play", "frames 150", "key space", "frames 300", "screen");
 			Assert.Contains("Line_Txt \"NARRATEUR\nBonjour.\"", story.Replace("\r", ""));
 			Assert.Contains("[playing event:/DIALOG/Line Intro_02]", story);
-			Assert.Contains("[playing event:/DIALOG/Line Intro_01]", Type("click Continue", "frames 100", "screen"));
+			string line = Type("click Continue", "frames 100", "screen");
+			Assert.Contains("[playing event:/DIALOG/Line Intro_01]", line);
+			Assert.Contains("Margaret la regarde. Ils attendent.", line);
 			Assert.Superset(new HashSet<string> { "Scare_Global", "Margaret_Global", "Narrator_Chapter0_fr", "Margaret_Chapter0_fr" }, Device.LoadedBanks);
 			Assert.DoesNotContain("Narrator_Chapter0_en", Device.LoadedBanks);
 
