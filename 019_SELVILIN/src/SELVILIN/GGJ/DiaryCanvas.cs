@@ -52,7 +52,7 @@ namespace SELVILIN.GGJ
             StringBuilder lEntries = new StringBuilder();
             foreach (OWHAICharacter lNpc in _player.KnowedNPC)
             {
-                lEntries.AppendLine(lNpc.Name + ": " + OWHCharacter.GetDiary(lNpc.Name)?.GetLocalizedString());
+                lEntries.AppendLine(lNpc.Name + ": " + lNpc.DiaryEntry?.GetLocalizedString());
                 _player.ViewNPC(lNpc);
             }
             foreach (Clue lClue in _player.FoundedClues)
