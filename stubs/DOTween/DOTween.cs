@@ -3,36 +3,23 @@
 // "[DOTween]" object as DOTween's own; it then completes. Only the shortcuts the project calls.
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using UnityEngine;
 
 namespace DG.Tweening
 {
 	public class Tween
 	{
-		private readonly TaskCompletionSource<bool> _done = new TaskCompletionSource<bool>();
 		internal Func<float> Getter;
 		internal Action<float> Setter;
 		internal float From, To, Duration, Elapsed;
 
-		public bool IsActive() => !_done.Task.IsCompleted;
-
-		/// <summary>Ends the tween; with complete true it first jumps to its end value.</summary>
-		public void Kill(bool complete = false)
-		{
-			if (!IsActive()) return;
-			if (complete) Setter(To);
-			DOTween.Running.Remove(this);
-			_done.TrySetResult(complete);
-		}
-
-		/// <summary>One frame of the tween; true once it has reached its end.</summary>
+		/// <summary>One frame of the tween; true once it has reached its end value.</summary>
 		internal bool Advance(float pDelta)
 		{
 			if (Elapsed == 0f) From = Getter();
 			Elapsed += pDelta;
 			float t = Duration <= 0f ? 1f : Mathf.Clamp01(Elapsed / Duration);
-			Setter(From + (To - From) * (1f - (1f - t) * (1f - t)));
+			Setter(t >= 1f ? To : From + (To - From) * (1f - (1f - t) * (1f - t)));
 			return t >= 1f;
 		}
 	}
@@ -64,7 +51,7 @@ namespace DG.Tweening
 			private void Update()
 			{
 				foreach (Tween lTween in Running.ToArray())
-					if (lTween.Advance(Time.deltaTime)) lTween.Kill(true);
+					if (lTween.Advance(Time.deltaTime)) Running.Remove(lTween);
 			}
 		}
 	}
