@@ -39,21 +39,17 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 		}
 
 		/// <summary>Stand-in only: ends the operation with its result.</summary>
-		public void Complete(TObject result)
+		public void Complete(TObject result) => Finish(AsyncOperationStatus.Succeeded, result);
+
+		/// <summary>Stand-in only: ends the operation as failed.</summary>
+		public void Fail() => Finish(AsyncOperationStatus.Failed, default);
+
+		private void Finish(AsyncOperationStatus status, TObject result)
 		{
 			if (IsDone) return;
 			S.Result = result;
-			S.Status = AsyncOperationStatus.Succeeded;
+			S.Status = status;
 			S.Source.SetResult(result);
-			Raise();
-		}
-
-		/// <summary>Stand-in only: ends the operation as failed.</summary>
-		public void Fail()
-		{
-			if (IsDone) return;
-			S.Status = AsyncOperationStatus.Failed;
-			S.Source.SetResult(default);
 			Raise();
 		}
 

@@ -12,7 +12,7 @@ namespace UnityEngine.StandIn
 {
 	internal static class Cloner
 	{
-		private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		internal const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		public static Object Clone(Object original, Transform parent, bool worldPositionStays)
 		{
@@ -101,6 +101,8 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		internal static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+
 		internal static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsNotSerialized || f.IsLiteral) return false;
@@ -116,15 +118,15 @@ namespace UnityEngine.StandIn
 			if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType) return value;
 			if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
 			if (map.TryGetValue(value, out object done)) return done;
-			if (value is Array multi && multi.Rank > 1) return null; // Unity does not serialize multidimensional arrays
 			if (value is Array arr)
 			{
+				if (arr.Rank > 1) return null; // Unity does not serialize multidimensional arrays
 				var copy = (Array)arr.Clone();
 				map[value] = copy;
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(Copy(arr.GetValue(i), map, t.GetElementType()), i);
 				return copy;
 			}
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			if (IsList(t))
 			{
 				var list = (IList)Activator.CreateInstance(t);
 				map[value] = list;

@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
 		{
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
 			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				FieldInfo f = t.GetField(field, Cloner.Flags);
 				if (f != null) { f.SetValue(target, value); return target; }
 			}
 			throw new MissingFieldException(target.GetType().Name, field);
@@ -29,13 +29,13 @@ namespace UnityEngine.StandIn
 			for (Type t = target.GetType(); t != null && !Cloner.IsCore(t); t = t.BaseType)
 			{
 				if (t.Assembly == typeof(Serialized).Assembly) continue;
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (FieldInfo f in t.GetFields(Cloner.Flags))
 				{
 					if (f.IsInitOnly || !Cloner.IsSerialized(f) || f.GetCustomAttribute<SerializeReference>() != null) continue;
 					object value = f.GetValue(target);
 					Type ft = f.FieldType;
 					if (value == null && ft.IsArray && ft.GetArrayRank() == 1 && Element(ft.GetElementType())) value = Array.CreateInstance(ft.GetElementType(), 0);
-					else if (value == null && IsList(ft) && Element(ft.GetGenericArguments()[0])) value = Activator.CreateInstance(ft);
+					else if (value == null && Cloner.IsList(ft) && Element(ft.GetGenericArguments()[0])) value = Activator.CreateInstance(ft);
 					else if (value == null && Plain(ft) && !ft.IsValueType) value = ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 						? Activator.CreateInstance(ft, true) : RuntimeHelpers.GetUninitializedObject(ft);
 					if (value != null && Plain(ft)) Defaults(value, depth + 1);
@@ -44,12 +44,10 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		private static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
-
 		/// <summary>A [Serializable] class or struct of the project's or a library's own, not an engine object.</summary>
 		private static bool Plain(Type t) => t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsPrimitive && !t.IsEnum
 			&& t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !t.ContainsGenericParameters;
 
-		private static bool Element(Type t) => !t.IsArray && !IsList(t) && (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || Plain(t));
+		private static bool Element(Type t) => !t.IsArray && !Cloner.IsList(t) && (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || Plain(t));
 	}
 }
