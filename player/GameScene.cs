@@ -38,8 +38,7 @@ namespace SELVILIN.Player
 			Theater theater = Theater(camera);
 			var brains = new System.Collections.Generic.Dictionary<Character, NPCBrain>();
 			CharacterManager cast = Cast(camera, hud, theater.characterLoaderManager, brains);
-			var story = new GameObject("StoryManager").AddComponent<StoryManager>().Set("_storyAsset", new TextAsset("") { name = "MAIN" })
-				.Set("_nPCFiles", new NPCStoryFile[0]).Set("_playerFiles", new string[0]).Set("_characterManager", cast)
+			var story = new GameObject("StoryManager").AddComponent<StoryManager>().Set("_storyAsset", new TextAsset("") { name = "MAIN" }).Set("_characterManager", cast)
 				.Set("_narrator", new GameObject("Narrator").AddComponent<Narrator>());
 			GGJLevel level = Level();
 			story.Set("_level", level);
@@ -47,7 +46,7 @@ namespace SELVILIN.Player
 			GGJCh1EventManager events = new GameObject("EventManager").AddComponent<GGJCh1EventManager>().Set("_level", level)
 				.Set("_storyManager", story).Set("_gameManager", manager).Set("_worldManager", world).Set("_timeManager", time).Set("_theaterScene", theater);
 			GGJCh1ProgressionManager progression = new GameObject("ProgressionManager").AddComponent<GGJCh1ProgressionManager>().Set("_storyManager", story)
-				.Set("_characterManager", cast).Set("_characterStartSceneLocations", new StoryProgressionManager<InvestigationSpaceLocation>.CharacterStoryPointLocation<InvestigationSpaceLocation>[0]).Set("_manorLevel", level);
+				.Set("_characterManager", cast).Set("_manorLevel", level);
 			story.Set("_eventManager", events).Set("_storyProgressionManager", progression);
 			// Entering the reef (its location's event) reads the story's Reef knot.
 			var reef = new UnityEngine.Events.UnityEvent();
@@ -60,8 +59,9 @@ namespace SELVILIN.Player
 			var finish = new UnityEngine.Events.UnityEvent();
 			finish.AddListener(() => _ = manager.FinishGame());
 			story.Set("_onStoryFinish", finish);
-			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_inputManager", GameObject.Find("InputManager").GetComponent<GGJ.InputManager>());
-			story.Set("_dialogWindow", canvas.GetComponentInChildren<OWHDialogWindow>(true)).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
+			var dialog = canvas.GetComponentInChildren<OWHDialogWindow>(true);
+			progression.Set("_gameCanvas", canvas).Set("_dialogWindow", dialog).Set("_inputManager", GameObject.Find("InputManager").GetComponent<GGJ.InputManager>());
+			story.Set("_dialogWindow", dialog).Set("_sceneTransition", canvas.GetComponentInChildren<ChangeSceneTransition>(true));
 			StoryReferences(story, canvas, progression, cast.Player, brains[Character.Margaret]);
 		}
 
@@ -118,10 +118,9 @@ namespace SELVILIN.Player
 				// A wave: harm that may come to Margaret herself.
 				.Set("_emotionalEventReference", new[] { new GuidObject<BaseEmotionalEventData>("0123456789abcdef0123456789abcd30", ScriptableObject.CreateInstance<BaseEmotionalEventData>()
 					.Set("_patient", margaret).Set("_action", ScriptableObject.CreateInstance<Action>().Set("_effect", -0.2f)).Set("_certainty", 0.5f)) }));
-			object Path(StoryScene scene) => ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPath()).Set("<StoryPoint>k__BackingField", new StoryPoint(StoryChapter.CH1, scene))
-				.Set("<DivertPatern>k__BackingField", scene == StoryScene.MURDER ? "Beach_{0}" : "Talk_{0}");
-			var paths = System.Array.ConvertAll(new[] { StoryScene.Sc1, StoryScene.MURDER, StoryScene.ReefPlant, StoryScene.ReefPlank }, scene => (StoryProgressionManager<InvestigationSpaceLocation>.StoryPath)Path(scene));
-			progression.Set("_storyPath", ((object)new StoryProgressionManager<InvestigationSpaceLocation>.StoryPaths()).Set("<Paths>k__BackingField", paths))
+			var paths = System.Array.ConvertAll(new[] { StoryScene.Sc1, StoryScene.MURDER, StoryScene.ReefPlant, StoryScene.ReefPlank }, scene => Value<StoryProgressionManager<InvestigationSpaceLocation>.StoryPath>(
+				("StoryPoint", new StoryPoint(StoryChapter.CH1, scene)), ("DivertPatern", scene == StoryScene.MURDER ? "Beach_{0}" : "Talk_{0}")));
+			progression.Set("_storyPath", Value<StoryProgressionManager<InvestigationSpaceLocation>.StoryPaths>(("Paths", paths)))
 				.Set("_cluesForNPC", new SELVILIN.Clues.NPCCluesReaction().Set("CluesForNPC", new[] { new SELVILIN.Clues.NPCClues().Set("<Character>k__BackingField", Character.Margaret)
 					.Set("<CluesRelated>k__BackingField", new[] { clue }) }));
 			var model = Hidden(UI<UINotification>("Notification", canvas));
@@ -131,6 +130,9 @@ namespace SELVILIN.Player
 		}
 
 		private static T Hidden<T>(T component) where T : Component { component.gameObject.SetActive(false); return component; }
+
+		/// <summary>An empty object under the parent, at a world position.</summary>
+		private static Transform Place(string name, Transform parent, Vector3 at) { var t = new GameObject(name).transform; t.SetParent(parent); t.position = at; return t; }
 
 		/// <summary>The layer of what the exploration looks at: props, items and NPCs.</summary>
 		private const int LookLayer = 6;
@@ -171,13 +173,12 @@ namespace SELVILIN.Player
 				.Set("_blackFadeTime", 0.5f).Set("_blackFadeIteration", 10).Set("_textFadeTime", 0.5f).Set("_textFadeIteration", 10).Set("_readTime", 1f);
 			// HUD: the player's frame, the menu buttons and their "new" badges
 			var hud = UI<Image>("HUD", canvas);
-			GameObject.Find("PlayerFrame").transform.SetParent(hud.transform, false);
-			GameObject Badge(Component button) { GameObject badge = UI<Image>("New", button).gameObject; badge.SetActive(false); return badge; }
+			player.Set("_frame", Frame(hud));
+			GameObject Badge(Component button) => Hidden(UI<Image>("New", button)).gameObject;
 			Button inventory = Button("Inventory", hud, "Inventory", canvas.ChangeInventoryState), sheet = Button("CharacterSheet", hud, "Character", canvas.ChangeCharacterInfoState),
 				diary = Button("Diary", hud, "Diary", canvas.ChangeDiaryState), map = Button("Map", hud, "Map", canvas.ChangeMapState),
 				search = Button("Search", hud, "Search", canvas.SwipeTalkOrExamine);
-			GameObject pause = UI<Image>("GameMenu", canvas).gameObject;
-			pause.SetActive(false);
+			GameObject pause = Hidden(UI<Image>("GameMenu", canvas)).gameObject;
 			Button resume = Button("Resume", pause.transform, "Resume", canvas.CloseGameMenu);
 			Button("GameSettings", pause.transform, "Settings", canvas.OpenSettingMenu);
 			Button("MainMenu", pause.transform, "Main menu", canvas.ReturnToMainMenu);
@@ -224,7 +225,7 @@ namespace SELVILIN.Player
 		private static OWHCharacterInfoFrame CharacterSheet(Component parent)
 		{
 			new GameObject("StaticReferences").AddComponent<StaticReferenceManager>().Set("_data", ScriptableObject.CreateInstance<GameData>()
-				.Set("_skillIcons", new GameData.SkillIcon[0]).Set("_attributeIcons", new GameData.AttributeIcon[0]));
+				);
 			OWHCharacterInfoFrame sheet = UI<OWHCharacterInfoFrame>("CharacterInfoFrame", parent);
 			I Icon<I>(string name, Component under) where I : SELVILIN.RPG.RPGIcon
 			{
@@ -241,11 +242,7 @@ namespace SELVILIN.Player
 			var confirm = Hidden(UI<ConfirmWindow>("Confirm", sheet));
 			confirm.Set("_titleTxt", Text("Title", confirm, "")).Set("_msgTxt", Text("Message", confirm, ""));
 			var tooltip = Hidden(UI<TooltipWindow>("TooltipWindow", null));
-			var tooltipText = Text("Content", tooltip, "");
-			var content = tooltipText.gameObject.AddComponent<LocalizeStringEvent>();
-			content.StringReference = new LocalizedString("RPG", "");
-			content.OnUpdateString.AddListener(v => tooltipText.SetText(v));
-			tooltip.Set("_titleIcon", UI<Image>("Icon", tooltip)).Set("_title", Text("Title", tooltip, "")).Set("_contentLocalizeStringEvent", content);
+			tooltip.Set("_titleIcon", UI<Image>("Icon", tooltip)).Set("_title", Text("Title", tooltip, "")).Set("_contentLocalizeStringEvent", Localized("Content", tooltip, "RPG", ""));
 			var biography = Text("Biography", sheet, "");
 			var bio = biography.gameObject.AddComponent<LocalizeStringEvent>();
 			bio.OnUpdateString.AddListener(v => biography.SetText(v));
@@ -285,7 +282,7 @@ namespace SELVILIN.Player
 				.Set("_choicePrefab", choice.gameObject).Set("_textParentGroup", lines.transform).Set("_choicesPanel", choices.gameObject)
 				.Set("_continueGrp", next).Set("_dialogGrp", lines.gameObject.AddComponent<DialogGroup>().Set("_continueBtn", next).Set("_dialogWindow", window)).Set("_scrollbar", UI<Scrollbar>("Scrollbar", window))
 				.Set("_timedChoiceImage", timed).Set("_timedChoiceBackground", timed.gameObject).Set("_choicesRightSelectable", next)
-				.Set("_testPreview", TestPreview(window)).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0])
+				.Set("_testPreview", TestPreview(window))
 				.Set("_history", history).Set("_spiritFace", Hidden(UI<Image>("SpiritFace", window)).gameObject).Set("_typeWritterDisplay", false);
 		}
 
@@ -313,7 +310,7 @@ namespace SELVILIN.Player
 				room.targetGraphic = room.gameObject.AddComponent<Image>();
 				room.onClick.AddListener(() => map.SubmitLocation(room));
 				return room.Set("<Location>k__BackingField", GameObject.Find(name).GetComponent<InvestigationSpaceLocation>()).Set("<PawnsParent>k__BackingField", UI<RectTransform>("Pawns", room))
-					.Set("_roomTitleGo", Text("Title", room, name).gameObject).Set("CancelEvent", new UnityEngine.Events.UnityEvent());
+					.Set("_roomTitleGo", Text("Title", room, name).gameObject);
 			}
 			var pawn = UI<Image>("Pawn", rooms);
 			return map.Set("_roomButtons", new[] { Room("Beach"), Room("Reef") }).Set("_backButton", Button("Back", map, "Back", map.OnReturnBtnClick))
@@ -326,8 +323,7 @@ namespace SELVILIN.Player
 			SummaryCanvas summary = Hidden(UI<SummaryCanvas>("Summary", canvas));
 			LocalizeStringEvent Line(string name, string key) => Localized(name, summary, "UI", key);
 			return summary.Set("_selectedCharacter", Line("Character", "Summary_Character")).Set("_gameTime", Line("Time", "Summary_Time")).Set("_clues", Line("Clues", "Summary_Clues"))
-				.Set("_closeButton", Button("Close", summary, "Close", canvas.ReturnToMainMenu)).Set("_backgroundImage", summary.gameObject.AddComponent<Image>())
-				.Set("_endBackgroundSprites", new SummaryCanvas.EndStatePlayerSprite[0]);
+				.Set("_closeButton", Button("Close", summary, "Close", canvas.ReturnToMainMenu)).Set("_backgroundImage", summary.gameObject.AddComponent<Image>());
 		}
 
 		/// <summary>The theatre: curtain, camera views, the cast's folders, and its stages as addressable prefabs "Scene0".."Scene3" (the beach, the reef),
@@ -335,7 +331,6 @@ namespace SELVILIN.Player
 		private static Theater Theater(Camera camera)
 		{
 			var theater = new GameObject("Theater").AddComponent<Theater>();
-			Transform Place(string name, Transform parent, Vector3 at) { var t = new GameObject(name).transform; t.SetParent(parent); t.position = at; return t; }
 			var loader = theater.gameObject.AddComponent<CharacterLoaderManager>();
 			loader.PlayerFolder = Place("PlayerFolder", theater.transform, Vector3.zero).gameObject;
 			loader.NPCFolder = Place("NPCFolder", theater.transform, Vector3.zero).gameObject;
@@ -365,7 +360,6 @@ namespace SELVILIN.Player
 				var floor = Place("Floor", stage.transform, new Vector3(0, -1.5f, 0)).gameObject.AddComponent<BoxCollider>();
 				floor.transform.localScale = new Vector3(100, 1, 100);
 				var lights = Place("Lights", stage.transform, Vector3.zero).gameObject.AddComponent<TheatreLights>();
-				lights.spotlights = new System.Collections.Generic.List<EnumSpotlightPair>();
 				foreach (ETheatreLights key in System.Enum.GetValues(typeof(ETheatreLights)))
 				{
 					var spot = Place(key.ToString(), lights.transform, new Vector3(0, 10, 0)).gameObject.AddComponent<Light>();
@@ -417,8 +411,6 @@ namespace SELVILIN.Player
 				.Set("_pWWeather", new GameObject("Weather").AddComponent<Gaia.ProceduralWorldsGlobalWeather>()).Set("_sun", sun);
 			var time = new GameObject("TimeManager").AddComponent<TimeManager>().Set("TimeMultiplicator", 1).Set("_worldManager", world)
 				.Set("GameTime", (SerializableDate)new System.DateTime(1900, 6, 21, 9, 0, 0));
-			foreach (var field in typeof(TimeManager).GetFields())
-				if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(field.FieldType)) field.SetValue(time, System.Activator.CreateInstance(field.FieldType));
 			return (world, time);
 		}
 
@@ -430,10 +422,8 @@ namespace SELVILIN.Player
 			{
 				InvestigationSpaceLocation location = new GameObject(name).AddComponent<InvestigationSpaceLocation>();
 				location.transform.SetParent(level.transform);
-				Transform Spot(string spot, float x) { var t = new GameObject(spot).transform; t.SetParent(location.transform); t.position = new Vector3(x, 0, -2); return t; }
-				return location.Set("_playerLocation", Spot("PlayerSpot", 0)).Set("_npcLocation", new[] { Spot("AllySpot", 1.5f), Spot("NPC2Spot", 3), Spot("NPC3Spot", 4.5f) })
-					.Set("_events", new System.Collections.Generic.List<string>()).Set("_lightsGoToEnable", new GameObject[0]).Set("_triggers", new Collider[0])
-					.Set("<Items>k__BackingField", new System.Collections.Generic.List<BaseItem>());
+				Transform Spot(string spot, float x) => Place(spot, location.transform, new Vector3(x, 0, -2));
+				return location.Set("_playerLocation", Spot("PlayerSpot", 0)).Set("_npcLocation", new[] { Spot("AllySpot", 1.5f), Spot("NPC2Spot", 3), Spot("NPC3Spot", 4.5f) });
 			}
 			InvestigationSpaceLocation beach = Location("Beach"), reef = Location("Reef").Set("_events", new System.Collections.Generic.List<string> { "Reef" });
 			beach.Set("<AccessibleLocation>k__BackingField", new[] { reef });
@@ -470,7 +460,7 @@ namespace SELVILIN.Player
 
 		/// <summary>A character's brain: its moral code and how events and time weigh on its emotions.</summary>
 		private static NPCBrain Brain(string name) => ScriptableObject.CreateInstance<NPCBrain>().Set("_name", name)
-			.Set("_personalityTraits", new System.Collections.Generic.List<PersonalityTrait>()).Set("_moralCode", ScriptableObject.CreateInstance<NPCMoralCode>())
+			.Set("_moralCode", ScriptableObject.CreateInstance<NPCMoralCode>())
 			.Set("_influenceOnEmotion", AnimationCurve.Linear(-1f, 0f, 1f, 2f)).Set("_influenceOnPositiveEmotionDecrease", AnimationCurve.Linear(0f, 0f, 1f, 0.5f))
 			.Set("_influenceOnNegativeEmotionDecrease", AnimationCurve.Linear(0f, 0f, 1f, 0.5f));
 
@@ -490,7 +480,7 @@ namespace SELVILIN.Player
 			volume.sharedProfile = ScriptableObject.CreateInstance<VolumeProfile>();
 			volume.sharedProfile.components.AddRange(new VolumeComponent[] { ScriptableObject.CreateInstance<DepthOfField>(), ScriptableObject.CreateInstance<Vignette>(), ScriptableObject.CreateInstance<ColorAdjustments>() });
 			OWHPlayerCharacter player = go.AddComponent<OWHPlayerCharacter>().Set("_controller", controller).Set("_bubbleCanvas", bubbles).Set("_volumeProfile", volume).Set("_cameraTransform", camera.transform)
-				.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried"))).Set("_frame", Frame(hud))
+				.Set("_inventory", new OWHInventory().Set("_itemsParent", new GameObject("Carried")))
 				.Set("_cameraController", FPCamera(go).Set("_cameraTransform", camera.transform).Set("_flashLight", new GameObject("Light").transform));
 			var model = new GameObject("Model");
 			model.transform.SetParent(prefabs.transform);
@@ -518,7 +508,7 @@ namespace SELVILIN.Player
 				Addressables.Register("AI" + npc, prefab);
 			}
 			return new GameObject("CharacterManager").AddComponent<CharacterManager>().Set("_player", player).Set("_npcSpawn", stage.NPCFolder.transform)
-				.Set("_groundTextures", new CharacterManager.GroundTexture[0]).Set("_talkToAllTransfrom", new GameObject("TalkToAll").transform);
+				.Set("_talkToAllTransfrom", new GameObject("TalkToAll").transform);
 		}
 	}
 }

@@ -49,10 +49,7 @@ namespace SELVILIN.Player
 		{
 			Canvas canvas = UI<Canvas>("MenuCanvas", null);
 			BaseMainMenuCanvas menu = canvas.gameObject.AddComponent<BaseMainMenuCanvas>();
-			var strip = UI<LocalizeStringEvent>("Strip", canvas);
-			TextMeshProUGUI stripText = strip.gameObject.AddComponent<TextMeshProUGUI>();
-			strip.OnUpdateString.AddListener(s => stripText.SetText(s));
-			strip.StringReference = new LocalizedString("UI", "MainMenuWelcome");
+			var strip = Localized("Strip", canvas, "UI", "MainMenuWelcome");
 			Button play = Button("Play", canvas, "Play", menu.OnPlayButtonClick);
 			Button settingsBtn = Button("Settings", canvas, "Settings", menu.OnSettingsButtonClick);
 			Button("Credits", canvas, "Credits", menu.OnCreditsBtnClick);
@@ -66,19 +63,18 @@ namespace SELVILIN.Player
 		/// <summary>The settings window: an audio tab with the six volume sliders, the language, and Apply, Reset and Back.</summary>
 		private static BaseSettingsMenu SettingsWindow(Component parent, GameObject deselectTo)
 		{
-			BaseSettingsMenu settings = UI<BaseSettingsMenu>("SettingsWindow", parent);
-			settings.gameObject.SetActive(false);
+			BaseSettingsMenu settings = Hidden(UI<BaseSettingsMenu>("SettingsWindow", parent));
 			TabGroup tabs = UI<TabGroup>("Tabs", settings);
 			TabButton audioTab = UI<TabButton>("AudioTab", tabs);
 			Text("Label", audioTab, "Audio");
 			Image page = UI<Image>("AudioPage", settings);
 			tabs.Set("_tabs", new[] { audioTab });
-			audioTab.Set("_tabGroup", tabs).Set("_goToDisplay", page.gameObject).Set("_navigationMapOnSelect", new NavigationMap[0]);
+			audioTab.Set("_tabGroup", tabs).Set("_goToDisplay", page.gameObject);
 			var language = UI<TMP_Dropdown>("Language", page);
 			language.gameObject.AddComponent<TMPLocaleDropdown>();
 			Slider master = Slider("MasterVolume", page, settings.OnMasterVolumeSliderChange);
 			audioTab.GoToSelectOnAction = master.gameObject;
-			settings.Set("_startTabButton", audioTab).Set("_defaultOptions", new Options()).Set("_deactivateSelectedGo", deselectTo)
+			settings.Set("_startTabButton", audioTab).Set("_deactivateSelectedGo", deselectTo)
 				.Set("_startSelectable", master).Set("_audioScrollbar", UI<Scrollbar>("Scrollbar", page)).Set("_languageDropdown", language)
 				.Set("_masterVolumeSlider", master).Set("_musicVolumeSlider", Slider("MusicVolume", page, settings.OnMusicVolumeSliderChange))
 				.Set("_ambianceVolumeSlider", Slider("AmbianceVolume", page, settings.OnAmbianceVolumeSliderChange))
@@ -95,8 +91,7 @@ namespace SELVILIN.Player
 		private static void LoadingCanvas()
 		{
 			Canvas canvas = UI<Canvas>("LoadingCanvas", null);
-			TextMeshProUGUI continueText = Text("Continue", canvas, "Press any key to continue");
-			continueText.gameObject.SetActive(false);
+			TextMeshProUGUI continueText = Hidden(Text("Continue", canvas, "Press any key to continue"));
 			Image bar = UI<Image>("ProgressBar", canvas);
 			canvas.gameObject.AddComponent<LoadingScreen>().Set("_continueText", continueText.gameObject)
 				.Set("_logoSprite", UI<Image>("Logo", canvas)).Set("_progressBar", bar);

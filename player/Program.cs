@@ -123,8 +123,11 @@ namespace SELVILIN.Player
 		}
 
 		/// <summary>The story choices shown, in their order on screen.</summary>
-		private static ChoiceBtn[] Choices() => Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects())
-			.SelectMany(g => g.GetComponentsInChildren<ChoiceBtn>()).Where(b => b.isActiveAndEnabled).ToArray();
+		private static ChoiceBtn[] Choices() => All<ChoiceBtn>().Where(b => b.isActiveAndEnabled).ToArray();
+
+		/// <summary>The components of the type on the active objects of the loaded scenes.</summary>
+		private static IEnumerable<T> All<T>() where T : Component => Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects())
+			.SelectMany(g => g.GetComponentsInChildren<T>());
 
 		/// <summary>What a person would see: the texts and controls of the active objects of each loaded scene.</summary>
 		public static string Screen()
@@ -137,8 +140,7 @@ namespace SELVILIN.Player
 				foreach (GameObject root in scene.GetRootGameObjects().Where(g => g.activeSelf))
 					Describe(root.transform, 1, lines);
 			}
-			string[] lit = Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects())
-				.SelectMany(g => g.GetComponentsInChildren<Light>()).Where(l => l.isActiveAndEnabled && l.intensity > 0).Select(l => l.name).ToArray();
+			string[] lit = All<Light>().Where(l => l.isActiveAndEnabled && l.intensity > 0).Select(l => l.name).ToArray();
 			if (lit.Length > 0) lines.Add("[lights on " + string.Join(", ", lit) + "]");
 			string[] playing = FMOD.StandIn.Device.Events.Where(e => e.State == FMOD.Studio.PLAYBACK_STATE.PLAYING).Select(e => e.ProgrammerSound == null ? e.Path : e.Path + " " + e.ProgrammerSound).Distinct().ToArray();
 			if (playing.Length > 0) lines.Add("[playing " + string.Join(", ", playing) + "]");
