@@ -13,7 +13,7 @@ namespace SELVILIN.Tests
 {
 	public class Part001TutorialFrameTests : EngineTest
 	{
-		private static T Child<T>(GameObject pParent, string pName) where T : Component
+		internal static T Child<T>(GameObject pParent, string pName) where T : Component
 		{
 			var child = new GameObject(pName).AddComponent<T>();
 			child.transform.SetParent(pParent.transform, false);

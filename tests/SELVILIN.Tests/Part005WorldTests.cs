@@ -37,8 +37,6 @@ namespace SELVILIN.Tests
 					.Set("_moonLight", new LightIntensityController().Set("_light", _moonLight));
 				_world = Scene.Add<WorldManager>().Set("_sky", _sky).Set("_pWWeather", _weather).Set("_sun", _sun);
 				_time = Scene.Add<TimeManager>().Set("TimeMultiplicator", pMultiplicator).Set("_worldManager", _world).Set("GameTime", (SerializableDate)pStart);
-				foreach (var field in typeof(TimeManager).GetFields())
-					if (typeof(UnityEventBase).IsAssignableFrom(field.FieldType)) field.SetValue(_time, Activator.CreateInstance(field.FieldType));
 			}
 			_time.EndOfSecondEvent.AddListener(s => _events.Add("second " + s));
 			_time.EndOfHourEvent.AddListener(h => _events.Add("hour " + h));

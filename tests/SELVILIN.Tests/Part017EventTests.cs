@@ -247,7 +247,7 @@ namespace SELVILIN.Tests
 		{
 			var stage = Part017StoryTests.Stage();
 			var events = Scene.Add<CastEvents>();
-			events.Init(GameObject.Find("CharacterManager").GetComponent<CharacterManager>());
+			events.Init(stage.Cast);
 			Assert.Same(stage.Player, events.Player);
 		}
 
@@ -280,7 +280,7 @@ namespace SELVILIN.Tests
 			var sc2 = new StoryPoint(StoryChapter.CH1, StoryScene.Sc2);
 			var clue = ScriptableObject.CreateInstance<SELVILIN.Clues.Clue>();
 			clue.ID = 12;
-			var progression = Scene.Add<Progression>().Set("_storyManager", stage.Story).Set("_characterManager", GameObject.Find("CharacterManager").GetComponent<CharacterManager>())
+			var progression = Scene.Add<Progression>().Set("_storyManager", stage.Story).Set("_characterManager", stage.Cast)
 				.Set("_storyPath", Filled<Progression.StoryPaths>(("Paths", new[] { Filled<Progression.StoryPath>(("StoryPoint", sc2), ("DivertPatern", "Talk_{0}")) })))
 				.Set("_characterStartSceneLocations", new[] { Filled<Progression.CharacterStoryPointLocation<SpaceLocation3D>>(("Character", CharacterEnum.Margaret),
 					("StoryPointsLocation", new[] { Filled<Progression.StoryPointLocation<SpaceLocation3D>>(("StoryPoint", sc2), ("Location", salon)) })) })

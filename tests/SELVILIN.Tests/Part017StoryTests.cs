@@ -144,6 +144,7 @@ namespace SELVILIN.Tests
 			public GameObject Choices;
 			public OWHPlayerCharacter Player;
 			public OWHAICharacter Ally;
+			public CharacterManager Cast;
 
 			public string[] Shown => System.Array.ConvertAll(Lines.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text);
 		}
@@ -174,14 +175,10 @@ namespace SELVILIN.Tests
 		}
 
 		/// <summary>The story manager of a cast, with its time, dialog window (its lines and choices), narrator and transition screen.</summary>
-		internal static StoryManager Story(CharacterManager lCharacters, out DialogWindow pWindow, out RectTransform pLines, out GameObject pChoices)
+		internal static StoryManager Story(CharacterManager lCharacters, out DialogWindow pWindow, out RectTransform pLines, out GameObject pChoices, TextAsset pAsset = null)
 		{
 			using (Engine.Loading())
-			{
-				var lTime = Scene.Add<TimeManager>().Set("GameTime", (SerializableDate)new System.DateTime(1920, 6, 1, 8, 0, 0));
-				foreach (var lField in typeof(TimeManager).GetFields())
-					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(lField.FieldType)) lField.SetValue(lTime, System.Activator.CreateInstance(lField.FieldType));
-			}
+				Scene.Add<TimeManager>().Set("GameTime", (SerializableDate)new System.DateTime(1920, 6, 1, 8, 0, 0));
 
 			var lLine = Scene.Add<TextMeshProUGUI>("Line");
 			var lChoiceText = Scene.Add<TextMeshProUGUI>("ChoiceText");
@@ -201,14 +198,15 @@ namespace SELVILIN.Tests
 					.Set("_testPreview", lPreview).Set("_talkFontStyles", new BaseDialogWindow.TalkFontStyle[0]).Set("_currentFace", Scene.Add<Image>("Face"));
 			pWindow.gameObject.SetActive(false);
 			var (lTransition, _, _) = Transition(new List<bool>());
-			var lAsset = new TextAsset("") { name = "MAIN" };
+			var lAsset = pAsset ?? new TextAsset("") { name = "MAIN" };
 			using (Engine.Loading())
 				return Scene.Add<StoryManager>().Set("_storyAsset", lAsset).Set("_dialogWindow", pWindow).Set("_nPCFiles", new NPCStoryFile[0])
 					.Set("_playerFiles", new string[0]).Set("_narrator", Scene.Add<Narrator>()).Set("_characterManager", lCharacters).Set("_sceneTransition", lTransition)
 					.Set("_tvDistinctions", new CharactersRelationByLocale[0]);
 		}
 
-		internal static StoryStage Stage()
+		/// <summary>Henry and Margaret with their story; pAsset is the story's compiled asset (empty by default).</summary>
+		internal static StoryStage Stage(TextAsset pAsset = null)
 		{
 			var lStage = new StoryStage();
 			Scene.Localization();
@@ -216,8 +214,8 @@ namespace SELVILIN.Tests
 			Scene.Add<EventSystem>();
 			lStage.Player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
 			lStage.Ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
-			var lCharacters = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
-			lStage.Story = Story(lCharacters, out lStage.Window, out lStage.Lines, out lStage.Choices);
+			lStage.Cast = Scene.Add<CharacterManager>().Set("_player", lStage.Player).Set("_npcCharacters", new[] { lStage.Ally });
+			lStage.Story = Story(lStage.Cast, out lStage.Window, out lStage.Lines, out lStage.Choices, pAsset);
 			Assert.True(Engine.RunUntil(() => lStage.Story.IsReady, 20));
 			var lInit = lStage.Story.InitStory(lStage.Player, new OWHAICharacter[] { lStage.Ally }, StoryChapter.CHAPITRE1, StoryScene.Intro);
 			Assert.True(StepUntil(() => lInit.IsCompleted));
@@ -525,20 +523,11 @@ namespace SELVILIN.Tests
 			UnityEngine.AddressableAssets.Addressables.DataFolder = folder;
 			try
 			{
-				Scene.Localization();
-				Part001AudioTests.Audio().Set("_dialogKeys", new string[0]);
-				Scene.Add<EventSystem>();
-				var player = Character<OWHPlayerCharacter, PlayerCharacterController>(StoryCharacter.CharacterEnum.Henry, "Henry", true);
-				var ally = Character<OWHAICharacter, AICharacterController>(StoryCharacter.CharacterEnum.Margaret, "Margaret", false);
-				var story = Story(Scene.Add<CharacterManager>().Set("_player", player).Set("_npcCharacters", new[] { ally }), out var window, out _, out _)
-					.Set("_storyAsset", new TextAsset("{\"inkVersion\":21,\"root\":[[\"done\",[\"done\",{\"#n\":\"g-0\"}],null],\"done\",{\"Prologue\":[\"^Intro_02\",\"\\n\",\"end\",null],\"global decl\":[\"ev\",{\"list\":{},\"origins\":[\"CharacterEnum\"]},{\"VAR=\":\"CharacterEnum\"},{\"list\":{},\"origins\":[\"StoryChapter\"]},{\"VAR=\":\"StoryChapter\"},{\"list\":{},\"origins\":[\"StoryScene\"]},{\"VAR=\":\"StoryScene\"},{\"list\":{}},{\"VAR=\":\"PC\"},{\"list\":{}},{\"VAR=\":\"Ally\"},{\"list\":{}},{\"VAR=\":\"NPC\"},{\"list\":{}},{\"VAR=\":\"Actor\"},{\"list\":{}},{\"VAR=\":\"Chapter\"},{\"list\":{}},{\"VAR=\":\"Scene\"},\"/ev\",\"end\",null]}],\"listDefs\":{\"CharacterEnum\":{\"Margaret\":1,\"Henry\":2},\"StoryChapter\":{\"CHAPITRE1\":1},\"StoryScene\":{\"Intro\":1}}}") { name = "MAIN" });
-				Assert.True(Engine.RunUntil(() => story.IsReady, 20));
-				var init = story.InitStory(player, new OWHAICharacter[] { ally }, StoryChapter.CHAPITRE1, StoryScene.Intro);
-				Assert.True(StepUntil(() => init.IsCompleted));
-				Assert.Equal(("Henry", "Margaret"), (story.GetCharacterVar<OWHCharacter>("PC").Name, story.GetCharacterVar<OWHCharacter>("Ally").Name));
-				story.ReadDiverts("Prologue");
-				Assert.True(Engine.RunUntil(() => window.CurrentText.EndsWith("Hello."), 200));
-				Assert.True(player.InDialog);
+				var stage = Stage(new TextAsset("{\"inkVersion\":21,\"root\":[[\"done\",[\"done\",{\"#n\":\"g-0\"}],null],\"done\",{\"Prologue\":[\"^Intro_02\",\"\\n\",\"end\",null],\"global decl\":[\"ev\",{\"list\":{},\"origins\":[\"CharacterEnum\"]},{\"VAR=\":\"CharacterEnum\"},{\"list\":{},\"origins\":[\"StoryChapter\"]},{\"VAR=\":\"StoryChapter\"},{\"list\":{},\"origins\":[\"StoryScene\"]},{\"VAR=\":\"StoryScene\"},{\"list\":{}},{\"VAR=\":\"PC\"},{\"list\":{}},{\"VAR=\":\"Ally\"},{\"list\":{}},{\"VAR=\":\"NPC\"},{\"list\":{}},{\"VAR=\":\"Actor\"},{\"list\":{}},{\"VAR=\":\"Chapter\"},{\"list\":{}},{\"VAR=\":\"Scene\"},\"/ev\",\"end\",null]}],\"listDefs\":{\"CharacterEnum\":{\"Margaret\":1,\"Henry\":2},\"StoryChapter\":{\"CHAPITRE1\":1},\"StoryScene\":{\"Intro\":1}}}") { name = "MAIN" });
+				Assert.Equal(("Henry", "Margaret"), (stage.Story.GetCharacterVar<OWHCharacter>("PC").Name, stage.Story.GetCharacterVar<OWHCharacter>("Ally").Name));
+				stage.Story.ReadDiverts("Prologue");
+				Assert.True(Engine.RunUntil(() => stage.Window.CurrentText.EndsWith("Hello."), 200));
+				Assert.True(stage.Player.InDialog);
 			}
 			finally
 			{

@@ -9,22 +9,8 @@ using Xunit;
 
 namespace SELVILIN.Tests
 {
-	public class Part018UserTests : EngineTest, IDisposable
+	public class Part018UserTests : EngineTest
 	{
-		// Each test starts and ends without a user file, so other tests' UserData starts fresh.
-		public Part018UserTests() => DeleteSave();
-
-		public new void Dispose()
-		{
-			base.Dispose();
-			DeleteSave();
-		}
-
-		private static void DeleteSave()
-		{
-			if (Directory.Exists(AppUtility.SaveUserPath)) Directory.Delete(AppUtility.SaveUserPath, true);
-		}
-
 		private static UserData NewUserData() => Scene.Add<UserData>();
 
 		/// <summary>Writes a user file as UserData does, in the given format.</summary>

@@ -52,19 +52,21 @@ namespace SELVILIN.Tests
 			var path = Path(new Vector3(2, 0, 0));
 			path.PatrolPoints[0].Set("_rotationBehavior", PatrolPoint.DestinationBehavior.RotateLeft).Set("_timeBehavior", PatrolPoint.TimeBehavior.DoThenWait);
 			var guard = new GameObject("Guard").transform;
-			var yaws = new System.Collections.Generic.List<float>();
-			var turn = path.PatrolPoints[0].ApplyBehavior(guard);
-			while (!turn.IsCompleted) { Engine.Step(); yaws.Add(Mathf.DeltaAngle(0, guard.eulerAngles.y)); }
+			System.Collections.Generic.List<float> Turn()
+			{
+				var angles = new System.Collections.Generic.List<float>();
+				var turn = path.PatrolPoints[0].ApplyBehavior(guard);
+				while (!turn.IsCompleted) { Engine.Step(); angles.Add(Mathf.DeltaAngle(0, guard.eulerAngles.y)); }
+				return angles;
+			}
+			var yaws = Turn();
 
 			Assert.InRange(yaws.Min(), -91f, -89f);
 			Assert.InRange(yaws.Max(), -0.01f, 0.5f);
 			Assert.InRange(Mathf.Abs(yaws.Last()), 0f, 0.5f);
 
 			path.PatrolPoints[0].Set("_rotationBehavior", PatrolPoint.DestinationBehavior.RotateRight);
-			yaws.Clear();
-			turn = path.PatrolPoints[0].ApplyBehavior(guard);
-			while (!turn.IsCompleted) { Engine.Step(); yaws.Add(Mathf.DeltaAngle(0, guard.eulerAngles.y)); }
-			Assert.InRange(yaws.Max(), 89f, 91f);
+			Assert.InRange(Turn().Max(), 89f, 91f);
 		}
 
 		[Fact]

@@ -293,13 +293,20 @@ namespace SELVILIN.Tests
 			Assert.True(Engine.RunUntil(() => game.Lines.childCount > 0, 300));
 		}
 	
-		/// <summary>The game set up and started, its story begun.</summary>
-		internal static GameStage Started()
+		/// <summary>The game set up for its first chapter.</summary>
+		private static GameStage SetUp()
 		{
 			var game = Game();
 			Engine.Step();
 			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
 			Assert.True(StepUntil(() => setUp.IsCompleted));
+			return game;
+		}
+
+		/// <summary>The game set up and started, its story begun.</summary>
+		internal static GameStage Started()
+		{
+			var game = SetUp();
 			var start = game.Manager.SetGameState(GameState.START);
 			Assert.True(StepUntil(() => start.IsCompleted));
 			start.GetAwaiter().GetResult();
@@ -363,10 +370,7 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void PointingAtAnNpcShowsTheTalkCursorAndClickingWalksUpAndTalks()
 		{
-			var game = Game();
-			Engine.Step();
-			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
-			Assert.True(StepUntil(() => setUp.IsCompleted));
+			var game = SetUp();
 			game.Player.SetMode(OWHPlayerCharacter.PlayerMode.Investigation);
 			Engine.Step(2);
 			OWHAICharacter henry = game.Cast.NPC1;
@@ -387,10 +391,7 @@ namespace SELVILIN.Tests
 		[Fact]
 		public void MapOpensOnTheNearestOpenRoomAndSubmittingItTakesThePlayerAndAllyThere()
 		{
-			var game = Game();
-			Engine.Step();
-			var setUp = game.Manager.SetGameState(GameState.SC1_CHA1);
-			Assert.True(StepUntil(() => setUp.IsCompleted));
+			var game = SetUp();
 			game.Events.TeleportPCGroupAtStart();
 			Engine.Step(2);
 			var map = game.Canvas.transform.Find("Map");

@@ -59,7 +59,7 @@ namespace SELVILIN.Tests
 			clue.ID = 12;
 			var albert = Part017StoryTests.Character<OWHAICharacter, AICharacterController>(CharacterEnum.Albert, "Albert", true);
 			var john = Part017StoryTests.Character<OWHAICharacter, AICharacterController>(CharacterEnum.John, "John", true);
-			var cast = GameObject.Find("CharacterManager").GetComponent<CharacterManager>().Set("_npcCharacters", new[] { stage.Ally, albert, john });
+			var cast = stage.Cast.Set("_npcCharacters", new[] { stage.Ally, albert, john });
 			GGJCh1ProgressionManager progression;
 			using (Engine.Loading())
 				progression = Scene.Add<GGJCh1ProgressionManager>().Set("_storyManager", stage.Story).Set("_characterManager", cast).Set("_cluesForNPC", new NPCCluesReaction()

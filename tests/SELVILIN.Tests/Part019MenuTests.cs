@@ -33,13 +33,6 @@ namespace SELVILIN.Tests
 			return Part001AudioTests.Audio();
 		}
 
-		private static T Child<T>(GameObject pParent, string pName) where T : Component
-		{
-			var child = new GameObject(pName).AddComponent<T>();
-			child.transform.SetParent(pParent.transform);
-			return child;
-		}
-
 		/// <summary>The settings window as the menu scene holds it, hidden, its music slider wired to it.</summary>
 		internal static BaseSettingsMenu Settings(GameObject pParent = null)
 		{
@@ -50,15 +43,15 @@ namespace SELVILIN.Tests
 			using (Engine.Loading())
 			{
 				var tabs = new TabButton[1];
-				var group = Child<TabGroup>(go, "Tabs").Set("_tabs", tabs);
-				tabs[0] = Child<TabButton>(go, "AudioTab").Set("_tabGroup", group).Set("_goToDisplay", new GameObject("AudioPage")).Set("_navigationMapOnSelect", new NavigationMap[0]);
-				var language = Child<TMP_Dropdown>(go, "Language");
+				var group = Part001TutorialFrameTests.Child<TabGroup>(go, "Tabs").Set("_tabs", tabs);
+				tabs[0] = Part001TutorialFrameTests.Child<TabButton>(go, "AudioTab").Set("_tabGroup", group).Set("_goToDisplay", new GameObject("AudioPage")).Set("_navigationMapOnSelect", new NavigationMap[0]);
+				var language = Part001TutorialFrameTests.Child<TMP_Dropdown>(go, "Language");
 				language.options = new List<TMP_Dropdown.OptionData> { new TMP_Dropdown.OptionData("Français"), new TMP_Dropdown.OptionData("English") };
 				menu = go.AddComponent<BaseSettingsMenu>().Set("_startTabButton", tabs[0]).Set("_defaultOptions", new Options { MusicVolume = 0.8f })
-					.Set("_deactivateSelectedGo", Child<Button>(go, "Apply").gameObject).Set("_startSelectable", Child<Slider>(go, "Master"))
-					.Set("_audioScrollbar", Child<Scrollbar>(go, "Scroll")).Set("_languageDropdown", language);
+					.Set("_deactivateSelectedGo", Part001TutorialFrameTests.Child<Button>(go, "Apply").gameObject).Set("_startSelectable", Part001TutorialFrameTests.Child<Slider>(go, "Master"))
+					.Set("_audioScrollbar", Part001TutorialFrameTests.Child<Scrollbar>(go, "Scroll")).Set("_languageDropdown", language);
 				foreach (string volume in new[] { "Master", "Music", "Ambiance", "UI", "SFX", "Voice" })
-					menu.Set("_" + (volume == "UI" ? "uI" : volume == "SFX" ? "sfx" : volume.ToLower()) + "VolumeSlider", volume == "Master" ? go.transform.Find("Master").GetComponent<Slider>() : Child<Slider>(go, volume));
+					menu.Set("_" + (volume == "UI" ? "uI" : volume == "SFX" ? "sfx" : volume.ToLower()) + "VolumeSlider", volume == "Master" ? go.transform.Find("Master").GetComponent<Slider>() : Part001TutorialFrameTests.Child<Slider>(go, volume));
 			}
 			go.transform.Find("AudioTab").GetComponent<TabButton>().GoToSelectOnAction = go.transform.Find("Master").gameObject;
 			go.transform.Find("Music").GetComponent<Slider>().onValueChanged.AddListener(menu.OnMusicVolumeSliderChange);
