@@ -103,7 +103,8 @@ namespace Controller
         {
             LogManager.Player.Log("StartLook "+(pUseFlashLight? "With FlashLight":"Without FlashLight"));
 
-            _lookCts = new CancellationTokenSource();
+            CancellationTokenSource lCts = new CancellationTokenSource();
+            _lookCts = lCts;
 
             // Integer division gives the screen centre, so a width of 1921 yields 960.
             LookScreenOrigin = new Vector2(Screen.width / 2, Screen.height / 2);
@@ -111,7 +112,7 @@ namespace Controller
             {
                 // _flashLight must be assigned when pUseFlashLight is true.
                 _flashLight.gameObject.SetActive(true);
-                while (!_lookCts.IsCancellationRequested)
+                while (!lCts.IsCancellationRequested)
                 {
                     LookWithFlashLight();
                     await Awaitable.WaitForSecondsAsync(_lookUpdate);
@@ -120,7 +121,7 @@ namespace Controller
             }
             else
             {
-                while (!_lookCts.IsCancellationRequested)
+                while (!lCts.IsCancellationRequested)
                 {
                     Look();
                     await Awaitable.WaitForSecondsAsync(_lookUpdate);
@@ -128,8 +129,11 @@ namespace Controller
             }
             // Clearing the token is what releases StopLook's wait. ObjectLooked is reset so no
             // stale target survives.
-            _lookCts = null;
-            ObjectLooked = null;
+            if (_lookCts == lCts)
+            {
+                _lookCts = null;
+                ObjectLooked = null;
+            }
         }
 
         public async Task StopLook()
