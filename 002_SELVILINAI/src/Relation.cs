@@ -8,7 +8,7 @@ namespace SELVILIN.AI
     [System.Serializable]
     public class SocialRelation
     {
-        [SerializeField]
+        [SerializeReference]
         private IEntity _agent;
         /// <summary>
         /// Interface-typed fields are serialized by Unity only as references, through
