@@ -28,6 +28,8 @@ namespace SELVILIN.Async
                     time += Time.deltaTime;
                     await AsyncUtility.WaitForUpdate;
                 }
+                actualColor.a = pTargetValue;
+                pMat.color = actualColor;
             }
             catch
             {
