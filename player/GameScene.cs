@@ -314,7 +314,7 @@ namespace SELVILIN.Player
 			}
 			var pawn = UI<Image>("Pawn", rooms);
 			return map.Set("_roomButtons", new[] { Room("Beach"), Room("Reef") }).Set("_backButton", Button("Back", map, "Back", map.OnReturnBtnClick))
-				.Set("_mapNavigator", navigator).Set("_pawnModel", pawn.gameObject).Set("_pawnMovingParent", rooms);
+				.Set("_mapNavigator", navigator).Set("_pawnModel", pawn.gameObject).Set("_pawnMovingParent", rooms).Set("_moveCurve", AnimationCurve.Linear(0, 0, 1, 1));
 		}
 
 		/// <summary>The ending summary: the character played, the time and the clues found; closing it returns to the main menu.</summary>

@@ -24,7 +24,7 @@ namespace SELVILIN.Async
                 time += Time.deltaTime;
                 // On the last pass time can exceed pDuration and overshoot. The assignment after
                 // the loop corrects it in the same frame.
-                pRectTrans.anchoredPosition = Vector2.LerpUnclamped(initialValue, pFinalvalue, time / pDuration);
+                pRectTrans.anchoredPosition = Vector2.LerpUnclamped(initialValue, pFinalvalue, pEase.Evaluate(time / pDuration));
             }
 
             pRectTrans.anchoredPosition = pFinalvalue;
