@@ -86,7 +86,7 @@ namespace SELVILIN.Async
 
 		/// <summary>
 		/// Returns true whenever a check cannot complete; false only when sizes match and
-		/// Last-Modified is not later than now.
+		/// Last-Modified is not later than the local file's last write time.
 		/// </summary>
 		public static async Task<bool> FileNeedUpdate(this string pLocalPath, string pUrl)
 		{
@@ -96,8 +96,9 @@ namespace SELVILIN.Async
 			if (_sizeOnServer != null)
 			{
 				long serverFileSize = int.Parse(_sizeOnServer);
-				// Length throws FileNotFoundException if nothing exists at pLocalPath.
+				// Nothing at pLocalPath means the file still has to be downloaded.
 				FileInfo localFileInfo = new FileInfo(pLocalPath);
+				if (!localFileInfo.Exists) return true;
 				if (localFileInfo.Length == serverFileSize)
 				{
 					_headers.TryGetValue("Last-Modified", out string date);
@@ -105,7 +106,7 @@ namespace SELVILIN.Async
 					{
 						// Any date not in this exact GMT form throws FormatException here.
 						DateTime fileDate = DateTime.ParseExact(date, "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
-						if (fileDate > DateTime.Now)
+						if (fileDate > localFileInfo.LastWriteTime)
 						{
 							Debug.LogWarning("A new version is availabe on Server");
 							return true;
