@@ -35,9 +35,9 @@ public class Collider2DRaycastBlocker : MonoBehaviour, ICanvasRaycastFilter
             return false;
         }
 
-        // OverlapPoint takes world space, so the collider offset is removed and the point
-        // transformed before testing.
-        return _collider.OverlapPoint(_rectTransform.TransformPoint(localPoint - _collider.offset));
+        // OverlapPoint takes world space and applies the collider offset itself, so the point
+        // is only transformed before testing.
+        return _collider.OverlapPoint(_rectTransform.TransformPoint(localPoint));
     }
 
     #endregion
