@@ -8,6 +8,7 @@ public class InvalidBounds : MonoBehaviour {
 
     void OnDrawGizmos() {
         // sharedMesh is the asset, so every user sees the recomputed bounds.
+        if (_mesh == null) _mesh = GetComponent<MeshFilter>().sharedMesh;
         _mesh.RecalculateBounds();
     }
 }
