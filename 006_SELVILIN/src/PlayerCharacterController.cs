@@ -84,11 +84,11 @@ public class PlayerCharacterController : BaseCharacterController
             return;
         }
         StopAgent();
-        // Stick magnitude of _moveDirRunValue or more runs; a zero input faces a zero vector.
+        // Stick magnitude of _moveDirRunValue or more runs; a zero input keeps the last facing.
         IsRunning = new Vector3(pMoove.x, 0, pMoove.z).magnitude >= _moveDirRunValue;
-        IsWalking = !_isRunning;
+        IsWalking = !_isRunning && (pMoove.x != 0 || pMoove.z != 0);
         UpdateMooveDirection(pMoove);
-        if(_alignForwardDuringMove)
+        if(_alignForwardDuringMove && (pMoove.x != 0 || pMoove.z != 0))
         {
             transform.forward = new Vector3(pMoove.x, 0,pMoove.z);
         }
