@@ -105,7 +105,7 @@ namespace SELVILIN.Extensions
             {
                 int num;
                 return int.TryParse(regexResult.Value.Replace(pSuffix, string.Empty).Replace("_", string.Empty), out num)
-                    ? pName.Replace(regexResult.Value, String.Format("{0}_{1}", pSuffix, (num + 1)))
+                    ? pName.Substring(0, regexResult.Index) + String.Format("{0}_{1}", pSuffix, (num + 1))
                     : pName + pSuffix + "_0";
             }
 
@@ -124,7 +124,7 @@ namespace SELVILIN.Extensions
             {
                 int num;
                 return int.TryParse(regexResult.Value.Replace("_", string.Empty), out num)
-                    ? pName.Replace(regexResult.Value, String.Format("_{0}", (num + 1)))
+                    ? pName.Substring(0, regexResult.Index) + String.Format("_{0}", (num + 1))
                     : pName + "_0";
             }
 
