@@ -185,8 +185,9 @@ namespace SELVILIN.Extensions
             Vector2 lMapPos = new Vector2((pPosition.x - pTerrain.transform.position.x) / pTerrain.terrainData.size.x,
                                 (pPosition.y - pTerrain.transform.position.z) / pTerrain.terrainData.size.z);
             // The cast truncates, so normalized 0.5 on a 512-wide alphamap reads column 256.
-            int lPosX = (int)(lMapPos.x * pTerrain.terrainData.alphamapWidth);
-            int lPosY = (int)(lMapPos.y * pTerrain.terrainData.alphamapHeight);
+            // Normalized 1 (the far edge) reads the last column or row.
+            int lPosX = Mathf.Min((int)(lMapPos.x * pTerrain.terrainData.alphamapWidth), pTerrain.terrainData.alphamapWidth - 1);
+            int lPosY = Mathf.Min((int)(lMapPos.y * pTerrain.terrainData.alphamapHeight), pTerrain.terrainData.alphamapHeight - 1);
             float[,,] lAlpha = pTerrain.terrainData.GetAlphamaps(lPosX, lPosY, 1, 1);
             float temp = 0;
             int tempIndex = 0;
@@ -215,8 +216,8 @@ namespace SELVILIN.Extensions
                 return null;
             }
 
-            int lPosX = (int)(lMapPos.x * pTerrain.terrainData.alphamapWidth);
-            int lPosY = (int)(lMapPos.y * pTerrain.terrainData.alphamapHeight);
+            int lPosX = Mathf.Min((int)(lMapPos.x * pTerrain.terrainData.alphamapWidth), pTerrain.terrainData.alphamapWidth - 1);
+            int lPosY = Mathf.Min((int)(lMapPos.y * pTerrain.terrainData.alphamapHeight), pTerrain.terrainData.alphamapHeight - 1);
             float[,,] lAlpha = pTerrain.terrainData.GetAlphamaps(lPosX, lPosY, 1, 1);
             float temp = 0;
             int tempIndex = 0;
