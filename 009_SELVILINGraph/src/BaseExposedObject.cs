@@ -17,10 +17,9 @@ namespace SELVILIN.Graph
         /// </summary>
         public override string InkFormatedValue => "\"Obj_" + typeof(T).Name + "_" + Value.Guid() + "\""+ "\n";
         /// <summary>
-        /// The cast to object checks for a real null and ignores Unity's overloaded null
-        /// comparison.
+        /// Unity's overloaded null comparison also treats destroyed objects as null.
         /// </summary>
-        public override string StringValue => (object)Value != null ? Value.name : "null";
+        public override string StringValue => Value != null ? Value.name : "null";
 
         public BaseExposedObject(string pName, T pValue, bool pConstant) : base(pName, pValue, pConstant)
         {
