@@ -60,9 +60,9 @@ namespace SELVILIN.OWH
         private void Awake()
         {
             _inventory.Initialise(this);
-            // Reads from sharedProfile, so toggling depth of field changes the shared volume
-            // profile asset used by every volume that references it.
-            _volumeProfile.sharedProfile.TryGet(out _depthOfField);
+            // Reads from profile, so toggling depth of field stays local to this volume's
+            // instance copy of the profile.
+            _volumeProfile.profile.TryGet(out _depthOfField);
         }
 
         protected override void OnZeroMoral() {
@@ -145,7 +145,7 @@ namespace SELVILIN.OWH
             // The jaw bone name is fixed, so every player model needs a bone with this exact name.
             GetComponent<PlayerCharacterController>().Load(_animator, pData.PrimaryHandTransformName, pData.SecondaryHandTransformName, "mixamorig:Jaw");
 
-            // Unlike Awake, these come from profile, which gives an instance copy of the volume
+            // Like Awake, these come from profile, which gives an instance copy of the volume
             // profile, so vignette and flash changes stay local to this volume.
             _volumeProfile.profile.TryGet(out _vignette);
             _volumeProfile.profile.TryGet(out _colorAdjustments);
