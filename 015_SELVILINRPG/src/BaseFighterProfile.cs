@@ -56,8 +56,8 @@ namespace SELVILIN.RPG
         public BaseFighterProfile(A[] pAttributes, S[] pSkills, int pHp, int pHpMax)
             : base(pAttributes, pSkills, pHp, pHpMax)
         {
-            _diceTests = new Dice100(new System.Random());
-            _diceDamage = new Dice10(new System.Random());
+            _diceTests = new Dice100(new System.Random(Guid.NewGuid().GetHashCode()));
+            _diceDamage = new Dice10(new System.Random(Guid.NewGuid().GetHashCode()));
 
             // Runs last so the subclass hook sees both dice already created and hit points set.
             InternalConstructorEnd();
@@ -66,8 +66,8 @@ namespace SELVILIN.RPG
         public BaseFighterProfile(BaseProfileData<A, S> pData)
             : base(pData)
         {
-            _diceTests = new Dice100(new System.Random());
-            _diceDamage = new Dice10(new System.Random());
+            _diceTests = new Dice100(new System.Random(Guid.NewGuid().GetHashCode()));
+            _diceDamage = new Dice10(new System.Random(Guid.NewGuid().GetHashCode()));
 
             // Both current and maximum hit points start at the Endurance-derived value. The base
             // data constructor sets neither.
@@ -78,8 +78,8 @@ namespace SELVILIN.RPG
 
         public BaseFighterProfile()
         {
-            _diceTests = new Dice100(new System.Random());
-            _diceDamage = new Dice10(new System.Random());
+            _diceTests = new Dice100(new System.Random(Guid.NewGuid().GetHashCode()));
+            _diceDamage = new Dice10(new System.Random(Guid.NewGuid().GetHashCode()));
             // CreateDefault runs after the dice exist, so a subclass default may already roll.
             CreateDefault();
 
