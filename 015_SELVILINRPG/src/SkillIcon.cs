@@ -108,6 +108,7 @@ namespace SELVILIN.RPG
             ValueTxt.SetText(Skill.Value.ToString());
 
             // Uses the skill's own expertise, undoing any TempLevelUp preview.
+            _currentExpertise = Skill.Exp;
             UpdateExpertiseIcons(Skill.Exp);
         }
 
