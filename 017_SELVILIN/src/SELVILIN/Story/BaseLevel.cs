@@ -28,7 +28,7 @@ namespace SELVILIN.Story
             for (int i = 0; i < _ScenarioLocation.Length; i++)
             {
                 var lCharaList = _ScenarioLocation[i].Characters;
-                if (lCharaList.Count > 1)
+                if (lCharaList.Count > 0)
                 {
                     lCharacterLocations.Add(new CharactersLocation() { Location = _ScenarioLocation[i], Characters = lCharaList.ToArray() });
                 }
