@@ -13,14 +13,14 @@ namespace SELVILIN.Story
         [SerializeField] private OWHDialogWindow _dialogWindow;
         [SerializeField] private GameObject _buttonsparentGo;
         private InvestigationSpaceLocation _curentLocation;
-        private void Awake()
+        private void OnEnable()
         {
             _dialogWindow.ActiveTrigger += OnChangeActiveDialog;
         }
 
         /// <summary>
-        /// Unsubscribes on disable but subscribes in Awake, so once the object is re-enabled it no
-        /// longer follows the dialogue state.
+        /// Unsubscribes on disable and subscribes again in OnEnable, so it follows the dialogue state
+        /// whenever the object is enabled.
         /// </summary>
         private void OnDisable()
         {
