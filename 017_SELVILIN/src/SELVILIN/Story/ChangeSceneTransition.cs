@@ -97,7 +97,10 @@ namespace SELVILIN.Story
 
         private void SetEventSystem()
         {
-            _eventSyst = EventSystem.current;
+            if (EventSystem.current != null)
+            {
+                _eventSyst = EventSystem.current;
+            }
             if (_eventSyst != null)
             {
                 _eventSyst.enabled = false;
