@@ -249,7 +249,8 @@ namespace SELVILIN.Story
 
                     // After StopTravel the group may be short of the target, so the room actually
                     // reached becomes current.
-                    pLocation = _currentTravel.CurrentLocation;
+                    InvestigationSpaceLocation reached = _currentTravel.CurrentLocation;
+                    pLocation = reached != null ? reached : CurrentLocation;
                 }
 
                 CurrentLocation = pLocation;
@@ -285,7 +286,7 @@ namespace SELVILIN.Story
             private int _currentIndex;
 
             public bool Finish;
-            public InvestigationSpaceLocation CurrentLocation => _path[_currentIndex];
+            public InvestigationSpaceLocation CurrentLocation => _currentIndex >= 0 ? _path[_currentIndex] : null;
 
             public InvestigationSpaceLocation MoveToNext()
             {
