@@ -40,9 +40,18 @@ namespace SELVILIN.Story
 
         public void SwapActiveNPC()
         {
-            // Uses the first NPC slot's active state to decide the toggle, so at least one slot is
-            // required.
-            SetActiveNPC(!_npcLocation[0].gameObject.activeSelf);
+            // Uses the active state of the NPC in the first occupied slot to decide the toggle. A
+            // room without NPCs counts as showing them, so a swap keeps its triggers enabled.
+            bool active = true;
+            for (int i = 0; i < _npcLocation.Length; i++)
+            {
+                if (_npcLocation[i].childCount > 0)
+                {
+                    active = _npcLocation[i].GetChild(0).gameObject.activeSelf;
+                    break;
+                }
+            }
+            SetActiveNPC(!active);
         }
 
         public void SetActiveNPC(bool pActive)
