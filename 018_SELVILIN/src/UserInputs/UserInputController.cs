@@ -320,8 +320,11 @@ namespace SELVILIN.UserInputs
         {
             // The binding for the current scheme chooses the icon. If the action has no binding in
             // that scheme the index is -1.
+            int bindingIndex = _input.actions[action].GetBindingIndex(_input.currentControlScheme);
+            if (bindingIndex < 0)
+                return null;
             _input.actions[action].GetBindingDisplayString(
-                _input.actions[action].GetBindingIndex(_input.currentControlScheme), out string deviceLayoutName,
+                bindingIndex, out string deviceLayoutName,
                 out var controlPath);
 
             return controlPath;
