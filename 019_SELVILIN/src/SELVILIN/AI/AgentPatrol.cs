@@ -80,10 +80,14 @@ namespace SELVILIN.AI
         /// </summary>
         private async void LaunchPatrol()
         {
-            await Patrol(_resumePatrol);
-            while (_isPatrolling && !_cts.IsCancellationRequested)
+            var lLeg = Patrol(_resumePatrol);
+            var lCts = _cts;
+            await lLeg;
+            while (_isPatrolling && !lCts.IsCancellationRequested)
             {
-                await Patrol(_nextPatrol);
+                lLeg = Patrol(_nextPatrol);
+                lCts = _cts;
+                await lLeg;
             }
         }
 
@@ -91,7 +95,8 @@ namespace SELVILIN.AI
         {
             // A fresh source per leg, so StopPatrol cancels only the current leg. The token is not
             // passed to the move; it is checked only on arrival.
-            _cts = new CancellationTokenSource();
+            var lCts = new CancellationTokenSource();
+            _cts = lCts;
             switch (pBehavior)
             {
                 case PatrolBehavior.Sequential:
@@ -105,7 +110,7 @@ namespace SELVILIN.AI
             }
 
             // A stop during the move skips the point's behavior and lets the loop end.
-            if (_cts.IsCancellationRequested)
+            if (lCts.IsCancellationRequested)
                 return;
 
             await _patrolPath.PatrolPoints[_currentPatrolIndex].ApplyBehavior(transform);
