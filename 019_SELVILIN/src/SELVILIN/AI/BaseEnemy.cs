@@ -128,9 +128,9 @@ namespace SELVILIN.AI
                 }
                 else
                 {
-                    // Cancelling first ends the loop after this pass, so Attack runs once.
-                    _huntCts.Cancel();
+                    // Attacks while in reach, then keeps chasing on the next pass.
                     Attack(_preyTransform);
+                    await Awaitable.WaitForSecondsAsync(_huntUpdate);
                 }
             }
         }
@@ -213,7 +213,7 @@ namespace SELVILIN.AI
             _preyTransform = pPrey;
             LogManager.AI.Log( name + " start hunting " + pPrey.name);
 
-            // Not awaited; the hunt loop runs until the state changes or it attacks.
+            // Not awaited; the hunt loop runs until the state changes.
             Hunt();
         }
 
