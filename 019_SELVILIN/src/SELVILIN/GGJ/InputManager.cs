@@ -59,12 +59,13 @@ namespace SELVILIN.GGJ
         //****** Other variables ******
         OWHPlayerCharacter _character;
         private CancellationTokenSource _actionCancel;
+        private bool _actionRunning;
         private Vector2 _actualMoveInput = Vector2.zero;
         /// <summary>
-        /// Computed once from the screen size when the object is created, so it does not change if
+        /// Computed once from the screen size when the component starts, so it does not change if
         /// the window is later resized.
         /// </summary>
-        Vector2 _halfScreen = new Vector2(Screen.width / 2, Screen.height / 2);
+        Vector2 _halfScreen;
         private Vector2 _cameraRotate = Vector2.zero;
         [System.Serializable]
         public class CursorData
@@ -103,6 +104,7 @@ namespace SELVILIN.GGJ
         #region Unity Methods
         protected override void Start()
         {
+            _halfScreen = new Vector2(Screen.width / 2, Screen.height / 2);
             base.Start();
             // The character component is taken from the same object as the controller, so both
             // have to sit on one GameObject.
@@ -331,17 +333,28 @@ namespace SELVILIN.GGJ
                 // Remembers the target now, because hovering can change ObjectLooked during the
                 // awaits below.
                 var lObjectLookedAtActionStart = ObjectLooked;
-                if (_actionCancel != null)
+                var lActionCancel = new CancellationTokenSource();
+                var lPreviousCancel = _actionCancel;
+                _actionCancel = lActionCancel;
+                if (lPreviousCancel != null)
                 {
-                    // Cancels the previous action and stops the agent, then waits until that
-                    // action has disposed and cleared its token source before starting this one.
-                    _actionCancel.Cancel();
+                    // Cancels the previous action and stops the agent.
+                    lPreviousCancel.Cancel();
                     (_character.Controller as GroundedLivingController).StopAgent();
-                    await AsyncUtility.WaitUntil(() => _actionCancel == null);
                 }
+                if (_actionRunning)
+                {
+                    // Waits until the running action has ended before starting this one.
+                    await AsyncUtility.WaitUntil(() => !_actionRunning);
+                }
+                if (lActionCancel.IsCancellationRequested)
+                {
+                    lActionCancel.Dispose();
+                    return;
+                }
+                _actionRunning = true;
                 LogManager.Input.Log("Handle Action");
 
-                _actionCancel = new CancellationTokenSource();
                 if (lObjectLookedAtActionStart != null)
                 {
 
@@ -363,7 +376,7 @@ namespace SELVILIN.GGJ
                             // the approach line, coming from the player's side.
                             await (_character.Controller as GroundedLivingController).WaitGoToDestination(lTrigger.transform.position - lDir * (_character.GetComponent<UnityEngine.AI.NavMeshAgent>().radius + 0.05f));
                             // If a newer click arrived during the walk, the trigger is skipped.
-                            if (!_actionCancel.IsCancellationRequested)
+                            if (!lActionCancel.IsCancellationRequested)
                             {
                                 lTrigger.Trigger(_characterController);
                             }
@@ -376,7 +389,7 @@ namespace SELVILIN.GGJ
                         // Stands off by both agents' radii plus 0.05, so the two characters end up
                         // touching without overlapping.
                         await (_character.Controller as GroundedLivingController).WaitGoToDestination(lCharacter.transform.position - lDir * (lCharacter.GetComponent<UnityEngine.AI.NavMeshAgent>().radius + _character.GetComponent<UnityEngine.AI.NavMeshAgent>().radius + 0.05f));
-                        if (!_actionCancel.IsCancellationRequested)
+                        if (!lActionCancel.IsCancellationRequested)
                         {
                             ChangeCursor(_defaultCursor);
                             _gameManager.TalkTo(lCharacter);
@@ -387,7 +400,7 @@ namespace SELVILIN.GGJ
                         Vector3 lDir = lItem.transform.position - _character.transform.position;
                         lDir.Normalize();
                         await (_character.Controller as GroundedLivingController).WaitGoToDestination(lItem.transform.position - lDir * (_character.GetComponent<UnityEngine.AI.NavMeshAgent>().radius + 0.05f));
-                        if (!_actionCancel.IsCancellationRequested)
+                        if (!lActionCancel.IsCancellationRequested)
                         {
                             await _character.Collect(lItem);
                             ChangeCursor(_defaultCursor);
@@ -405,10 +418,14 @@ namespace SELVILIN.GGJ
                     }
                 }
 
-                // Setting this to null is what the waiting loop in a later HandleAction call is
+                // Clearing this flag is what the waiting loop in a later HandleAction call is
                 // watching for.
-                _actionCancel.Dispose();
-                _actionCancel = null;
+                _actionRunning = false;
+                lActionCancel.Dispose();
+                if (_actionCancel == lActionCancel)
+                {
+                    _actionCancel = null;
+                }
             }
         }
 
