@@ -19,6 +19,7 @@ public class Theater : MonoBehaviour
     [SerializeField] private float _lightOnDuration = 3f;
     [SerializeField] private float _lightOffDuration = 3f;
     public TheaterScene currentScene;
+    private AsyncOperationHandle<GameObject> _sceneHandle;
 
     public bool IsLoading { get; private set; }
 
@@ -97,6 +98,17 @@ public class Theater : MonoBehaviour
         {
             Destroy(currentScene.gameObject);
         }
+        if (_sceneHandle.IsValid())
+        {
+            _sceneHandle.Release();
+            _sceneHandle = default;
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (_sceneHandle.IsValid())
+            _sceneHandle.Release();
     }
 
     /// <summary>
@@ -147,6 +159,7 @@ public class Theater : MonoBehaviour
         {
             // Instancie l'objet chargé
             GameObject SceneObject = Instantiate(op.Result, transform);
+            _sceneHandle = op;
             currentScene = SceneObject.GetComponent<TheaterScene>();
             characterLoaderManager.LoadCharacters(currentScene);
             // Characters are placed before the curtain reopens.
@@ -158,9 +171,9 @@ public class Theater : MonoBehaviour
         }
 
         // Libère les ressources AssetLoaded
-        if (op.IsValid())
+        if (op.Status != AsyncOperationStatus.Succeeded && op.IsValid())
         {
-            // The instance is already made, so the load handle is released on both paths.
+            // A failed load leaves nothing on stage, so its handle is released now.
             op.Release();
         }
 
