@@ -50,6 +50,15 @@ namespace SELVILIN.Tests
 			Task stop = head.StopLook();
 			Assert.True(Engine.RunUntil(() => stop.IsCompleted && look.IsCompleted, 20));
 			Assert.Null(head.ObjectLooked);
+
+			// Opening and closing within one look update ends the old look; only the new one runs on.
+			look = head.StartLook(false);
+			Engine.Step();
+			head.DoOpenAnimation();
+			head.DoCloseAnimation();
+			Assert.True(Engine.RunUntil(() => look.IsCompleted, 20));
+			stop = head.StopLook();
+			Assert.True(Engine.RunUntil(() => stop.IsCompleted, 20));
 		}
 
 		[Fact]

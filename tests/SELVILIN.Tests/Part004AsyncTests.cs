@@ -164,10 +164,11 @@ namespace SELVILIN.Tests
 			Assert.Equal("Transparent", mat.GetTag("RenderType", false));
 			Assert.Equal(0, mat.GetInt("_ZWrite"));
 			Assert.True(Engine.RunUntil(() => fadeOut.IsCompleted, 20));
-			Assert.InRange(mat.color.a, 0.3f, 0.5f);
+			Assert.Equal(0.3f, mat.color.a);
 
 			Task fadeIn = MaterialAsync.FadeInAsync(mat, 0.1f);
 			Assert.True(Engine.RunUntil(() => fadeIn.IsCompleted, 20));
+			Assert.Equal(1f, mat.color.a);
 			Assert.Equal(-1, mat.renderQueue);
 			Assert.Equal(1, mat.GetInt("_ZWrite"));
 			Assert.False(mat.IsKeywordEnabled("_ALPHABLEND_ON"));

@@ -44,6 +44,11 @@ namespace SELVILIN.Tests
 			Assert.Equal((ulong)Png.Length, Run(url.RequestFileSize()));
 			Assert.Equal(WebRequestUtility.TextureContentType.png, Run(url.RequestTextureContentType()));
 			Assert.False(Run(LocalCopy(Png).FileNeedUpdate(url)));
+
+			// A copy written before the server's Last-Modified is out of date.
+			string old = LocalCopy(Png);
+			File.SetLastWriteTimeUtc(old, DateTime.UtcNow.AddDays(-2));
+			Assert.True(Run(old.FileNeedUpdate(url)));
 		}
 
 		[Fact]
@@ -53,6 +58,7 @@ namespace SELVILIN.Tests
 
 			Assert.True(Run(LocalCopy(new byte[3]).FileNeedUpdate(server.Url + "img.png")));
 			Assert.Contains(Logs, l => l.type == LogType.Warning && l.text.Contains("different size"));
+			Assert.True(Run(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png").FileNeedUpdate(server.Url + "img.png")));
 		}
 
 		[Fact]

@@ -415,6 +415,10 @@ namespace SELVILIN.Tests
 			go.GetComponent<PolygonCollider2D>().points = new[] { Vector2.zero, new Vector2(50, 0), new Vector2(0, 50) };
 
 			Assert.Equal((true, false), (mask.IsRaycastLocationValid(new Vector2(110, 110), null), mask.IsRaycastLocationValid(new Vector2(140, 140), null)));
+
+			// An offset collider lets clicks through where its shape is drawn.
+			go.GetComponent<PolygonCollider2D>().offset = new Vector2(100, 0);
+			Assert.Equal((true, false), (mask.IsRaycastLocationValid(new Vector2(210, 110), null), mask.IsRaycastLocationValid(new Vector2(110, 110), null)));
 		}
 	}
 }

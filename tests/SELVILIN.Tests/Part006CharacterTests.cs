@@ -86,6 +86,11 @@ namespace SELVILIN.Tests
 			Engine.Step(50);
 			Assert.Equal(2f, player.transform.position.x, 2);
 			Assert.True(player.transform.forward == Vector3.right);
+
+			// Releasing the stick stands the character still, facing where it last went.
+			player.SetMoove(Vector3.zero);
+			Assert.False(player.IsWalking || player.IsRunning);
+			Assert.True(player.transform.forward == Vector3.right);
 		}
 
 		[Theory]

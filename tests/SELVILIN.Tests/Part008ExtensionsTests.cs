@@ -37,6 +37,9 @@ namespace SELVILIN.Tests
 			Assert.Same(Rock, terrain.TerrainLayerAtPos(new Vector2(107, 52)));
 			Assert.Same(Grass, terrain.TerrainLayerAtPosWithCheck(new Vector2(101, 59)));
 			Assert.Null(terrain.TerrainLayerAtPosWithCheck(new Vector2(99, 52)));
+			// The far edge reads the last column and row.
+			Assert.Same(Rock, terrain.TerrainLayerAtPos(new Vector2(110, 60)));
+			Assert.Same(Rock, terrain.TerrainLayerAtPosWithCheck(new Vector2(110, 60)));
 
 			// Area 4 x 0 around (106, 51), step 2: samples x 104, 106, 108 on the row z 51.
 			List<TerrainLayerPos> found = terrain.Scan(new[] { Rock }, new Vector2(4, 0), new Vector2(106, 51), new Vector2(2, 1));
@@ -179,6 +182,8 @@ namespace SELVILIN.Tests
 			Assert.Equal("TileCopy_1", "TileCopy_0".IncrementSuffix("Copy"));
 			Assert.Equal("Item_10", "Item_9".IncrementSuffix());
 			Assert.Equal("Item_0", "Item".IncrementSuffix());
+			Assert.Equal("ACopy_1BCopy_2", "ACopy_1BCopy_1".IncrementSuffix("Copy"));
+			Assert.Equal("Room_1_2", "Room_1_1".IncrementSuffix());
 			Assert.Throws<ArgumentNullException>(() => "Item".IncrementSuffix(""));
 			Assert.Equal("Name", "Name".GetBackingFieldFromPropertyName().GetPropertyNameFromBackingField());
 		}

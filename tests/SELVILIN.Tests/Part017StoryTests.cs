@@ -2,6 +2,7 @@ using SELVILIN.Graph;
 using SELVILIN.Story;
 using UnityEngine.StandIn;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using SELVILIN.AI;
 using SELVILIN.Extensions;
@@ -466,6 +467,16 @@ namespace SELVILIN.Tests
 
 			Assert.True(Engine.RunUntil(() => level.GoTo(library, player).IsCompleted, 3));
 			Assert.Equal(library, level.CurrentLocation);
+
+			// A travel stopped before its first step leaves the group where it was.
+			travel = level.GoTo(hall, player, ally);
+			level.StopTravel();
+			Assert.True(Engine.RunUntil(() => travel.IsCompleted, 5));
+			Assert.Equal((library, false, true), (level.CurrentLocation, travel.IsFaulted, Light(library).activeSelf));
+
+			// The map lists every room with someone in it, one character included.
+			level.Moove("Hall", ally);
+			Assert.Equal(new[] { hall, library }, level.GetCharactersLocation().Select(l => l.Location));
 		}
 		[Fact]
 		public void InkGivesThePlayerAClueAndThenFindsItInHisHands()

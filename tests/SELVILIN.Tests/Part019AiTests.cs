@@ -87,6 +87,10 @@ namespace SELVILIN.Tests
 			Assert.InRange(Time.time, 0.9f, 1.1f);
 			Engine.Step(20);
 			Assert.True(Vector3.Distance(enemy.transform.position, player.position) < 5.5f);
+			// Once in reach it attacks, and it chases again when the prey steps away.
+			Assert.True(Engine.RunUntil(() => Vector3.Distance(enemy.transform.position, player.position) < 1.5f, 300));
+			player.position += new Vector3(0, 0, 3);
+			Assert.True(Engine.RunUntil(() => Vector3.Distance(enemy.transform.position, player.position) < 1.5f, 300));
 
 			player.position = new Vector3(40, 0, 0);
 			float lost = Time.time;
