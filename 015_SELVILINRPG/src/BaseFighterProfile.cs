@@ -45,6 +45,11 @@ namespace SELVILIN.RPG
         protected abstract void InternalConstructorEnd();
 
         /// <summary>
+        /// Each die gets its own seed, so fighters made within one clock tick do not roll alike.
+        /// </summary>
+        private static System.Random SeededRandom() => new System.Random(Guid.NewGuid().GetHashCode());
+
+        /// <summary>
         /// Integer division drops the remainder. Example: Endurance base 47 gives 4 + 8 = 12, and
         /// any base from 40 to 49 gives the same maximum.
         /// </summary>
@@ -56,8 +61,8 @@ namespace SELVILIN.RPG
         public BaseFighterProfile(A[] pAttributes, S[] pSkills, int pHp, int pHpMax)
             : base(pAttributes, pSkills, pHp, pHpMax)
         {
-            _diceTests = new Dice100(new System.Random(Guid.NewGuid().GetHashCode()));
-            _diceDamage = new Dice10(new System.Random(Guid.NewGuid().GetHashCode()));
+            _diceTests = new Dice100(SeededRandom());
+            _diceDamage = new Dice10(SeededRandom());
 
             // Runs last so the subclass hook sees both dice already created and hit points set.
             InternalConstructorEnd();
@@ -66,8 +71,8 @@ namespace SELVILIN.RPG
         public BaseFighterProfile(BaseProfileData<A, S> pData)
             : base(pData)
         {
-            _diceTests = new Dice100(new System.Random(Guid.NewGuid().GetHashCode()));
-            _diceDamage = new Dice10(new System.Random(Guid.NewGuid().GetHashCode()));
+            _diceTests = new Dice100(SeededRandom());
+            _diceDamage = new Dice10(SeededRandom());
 
             // Both current and maximum hit points start at the Endurance-derived value. The base
             // data constructor sets neither.
@@ -78,8 +83,8 @@ namespace SELVILIN.RPG
 
         public BaseFighterProfile()
         {
-            _diceTests = new Dice100(new System.Random(Guid.NewGuid().GetHashCode()));
-            _diceDamage = new Dice10(new System.Random(Guid.NewGuid().GetHashCode()));
+            _diceTests = new Dice100(SeededRandom());
+            _diceDamage = new Dice10(SeededRandom());
             // CreateDefault runs after the dice exist, so a subclass default may already roll.
             CreateDefault();
 
