@@ -342,11 +342,8 @@ namespace SELVILIN.GGJ
                     lPreviousCancel.Cancel();
                     (_character.Controller as GroundedLivingController).StopAgent();
                 }
-                if (_actionRunning)
-                {
-                    // Waits until the running action has ended before starting this one.
-                    await AsyncUtility.WaitUntil(() => !_actionRunning);
-                }
+                // Waits until the running action, if any, has ended before starting this one.
+                await AsyncUtility.WaitUntil(() => !_actionRunning);
                 if (lActionCancel.IsCancellationRequested)
                 {
                     lActionCancel.Dispose();
