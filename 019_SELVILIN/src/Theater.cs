@@ -99,10 +99,7 @@ public class Theater : MonoBehaviour
             Destroy(currentScene.gameObject);
         }
         if (_sceneHandle.IsValid())
-        {
             _sceneHandle.Release();
-            _sceneHandle = default;
-        }
     }
 
     void OnDestroy()
