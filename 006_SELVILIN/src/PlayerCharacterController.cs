@@ -86,9 +86,10 @@ public class PlayerCharacterController : BaseCharacterController
         StopAgent();
         // Stick magnitude of _moveDirRunValue or more runs; a zero input keeps the last facing.
         IsRunning = new Vector3(pMoove.x, 0, pMoove.z).magnitude >= _moveDirRunValue;
-        IsWalking = !_isRunning && (pMoove.x != 0 || pMoove.z != 0);
+        bool lMoving = pMoove.x != 0 || pMoove.z != 0;
+        IsWalking = !_isRunning && lMoving;
         UpdateMooveDirection(pMoove);
-        if(_alignForwardDuringMove && (pMoove.x != 0 || pMoove.z != 0))
+        if(_alignForwardDuringMove && lMoving)
         {
             transform.forward = new Vector3(pMoove.x, 0,pMoove.z);
         }
