@@ -69,6 +69,20 @@ namespace SELVILIN.Tests
 			File.WriteAllBytes(AppUtility.SaveUserFilePath, new byte[0]);
 			data = NewUserData();
 			Assert.Equal((true, SystemLanguage.English), (data.IsReady, data.Pref.Language));
+			Assert.Equal(SystemLanguage.Unknown, UserData.UserLanguage);
+
+			// A save holding some other type is refused before that object is built.
+			Engine.Reset();
+			WriteSave(AppUtility.LastSaveFormat, new OtherSaved());
+			data = NewUserData();
+			Assert.Equal((false, SystemLanguage.English), (OtherSaved.Built, data.Pref.Language));
+		}
+
+		[Serializable]
+		private class OtherSaved
+		{
+			public static bool Built;
+			[System.Runtime.Serialization.OnDeserialized] private void Done(System.Runtime.Serialization.StreamingContext pContext) => Built = true;
 		}
 
 		[Fact]

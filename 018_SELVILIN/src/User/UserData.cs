@@ -52,14 +52,13 @@ namespace SELVILIN.User
             {
                 if (File.Exists(AppUtility.SaveUserFilePath))
                 {
-                    BinaryFormatter formatter = new BinaryFormatter();
+                    BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
                     FileStream file = File.Open(AppUtility.SaveUserFilePath, FileMode.Open);
-                    CurrentSaveFormat = (int)formatter.Deserialize(file);
-                    if (AppUtility.LastSaveFormat > CurrentSaveFormat)
-                        return LoadUserLanguageNewVersion(file, CurrentSaveFormat);
-
                     try
                     {
+                        CurrentSaveFormat = (int)formatter.Deserialize(file);
+                        if (AppUtility.LastSaveFormat > CurrentSaveFormat)
+                            return LoadUserLanguageNewVersion(file, CurrentSaveFormat);
                         return ((UserPref)formatter.Deserialize(file)).Language;
                     }
                     catch (Exception ex)
@@ -96,7 +95,7 @@ namespace SELVILIN.User
         {
             if (File.Exists(AppUtility.SaveUserFilePath))
             {
-                BinaryFormatter formatter = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
                 FileStream file = File.Open(AppUtility.SaveUserFilePath, FileMode.Open);
                 try
                 {
@@ -175,6 +174,24 @@ namespace SELVILIN.User
             }
             CacheManager.ClearAllCaches();
         }
+        /// <summary>
+        /// The user file holds only the save format and a UserPref, so no other type is read from it.
+        /// </summary>
+        private sealed class SaveBinder : SerializationBinder
+        {
+            private static readonly Type[] _savedTypes = { typeof(int), typeof(UserPref), typeof(Options), typeof(SystemLanguage) };
+
+            public override Type BindToType(string pAssemblyName, string pTypeName)
+            {
+                foreach (Type lType in _savedTypes)
+                {
+                    if (lType.FullName == pTypeName)
+                        return lType;
+                }
+                throw new SerializationException("Type not allowed in the user file: " + pTypeName);
+            }
+        }
+
         public static string FormatExceptionMessage(Exception Ex)
         {
             if (Ex is HTTPException httpEx)
