@@ -356,6 +356,14 @@ namespace SELVILIN.Tests
 			Assert.True(Engine.RunUntil(() => game.Player.Mode == mode, 60));
 			Assert.True(actions.FindActionMap(UserInputController.INPUT_MANAGER_ACTION_MAP).enabled);
 
+			// Opening a second menu over the first, then closing it, gives the player's mode back.
+			DeviceInput.PressAndRelease("<Keyboard>/j");
+			Assert.True(Engine.RunUntil(() => game.Player.Mode == OWHPlayerCharacter.PlayerMode.InMenu, 60));
+			DeviceInput.PressAndRelease("<Keyboard>/m");
+			Assert.False(diary.activeSelf);
+			DeviceInput.PressAndRelease("<Keyboard>/m");
+			Assert.True(Engine.RunUntil(() => game.Player.Mode == mode, 60));
+
 			DeviceInput.PressAndRelease("<Keyboard>/escape");
 			Engine.Step();
 			Assert.Equal((GameState.Menu, true), (game.Manager.State, game.GameMenu.activeSelf));

@@ -320,8 +320,9 @@ namespace SELVILIN.GGJ
 
             _activeMenu = pMenu;
             // The mode is saved before the switch to NPCTurn so that it can be restored when the
-            // menu closes.
-            _lastPlayerMode = _player.Mode;
+            // menu closes. A swap keeps the mode saved by the first menu.
+            if (!_preventPlayerModeReset)
+                _lastPlayerMode = _player.Mode;
             _preventPlayerModeReset = false;
             _player.SetMode(OWHPlayerCharacter.PlayerMode.NPCTurn);
             _inputManager.ResetCursor();
