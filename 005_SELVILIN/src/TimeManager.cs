@@ -258,20 +258,22 @@ public class TimeManager : MonoBehaviour
         if (DayPassed(Tmp, GameTime))
         {
             EndOfDayEvent.Invoke(Tmp.Day);
-            // Month and season checks look only at the new date, so a jump past the 1st or past a
-            // season start raises neither.
+            // The month check looks only at the new date, so a jump past the 1st does not raise it.
             if (GameTime.dateTime.Day == 1)
                 EndOfMonthEvent.Invoke(Tmp.Month);
-            // UpdateSeason listens to this event, so after Awake Season changes only here.
-            if (IsFirstDayOfSeason(GameTime))
+            // The season is worked out from the new date, so a jump past a season start raises the
+            // event too; UpdateSeason also listens to it.
+            Seasons lSeason = Season;
+            UpdateSeason();
+            if (Season != lSeason)
                 EndOfSeasonEvent.Invoke();
         }
 
-        // Due entries are removed after the loop so the schedule is not changed while it is being
-        // enumerated.
+        // The loop runs over a copy, so listeners may add, remove or reschedule entries. Due
+        // entries are removed after it, unless a listener moved them to a later date.
         Dictionary<UnityEvent,SerializableDate> eventsToRemove = new Dictionary<UnityEvent, SerializableDate>();
         
-        foreach (KeyValuePair<UnityEvent,SerializableDate> Entry in EventsAtDate)
+        foreach (KeyValuePair<UnityEvent,SerializableDate> Entry in new List<KeyValuePair<UnityEvent,SerializableDate>>(EventsAtDate))
         {
             
             // Any entry at or before the new time fires once, so overdue entries still run after a
@@ -285,7 +287,8 @@ public class TimeManager : MonoBehaviour
 
         foreach (KeyValuePair<UnityEvent,SerializableDate> entry in eventsToRemove)
         {
-            EventsAtDate.Remove(entry.Key);
+            if (entry.Value.dateTime <= GameTime)
+                EventsAtDate.Remove(entry.Key);
         }
     }
 

@@ -89,6 +89,8 @@ namespace SELVILIN.Tests
 			Assert.Equal(new[] { "second 864000", "hour 240", "day 21", "month 6" }, _events);
 			_time.AddTime(1);
 			Assert.Equal(new DateTime(2024, 7, 1, 6, 0, 0), Now);
+			_time.AddTime(TimeSpan.FromDays(90));
+			Assert.Equal((TimeManager.Seasons.Autumn, "season"), (_time.Season, _events[^1]));
 		}
 
 		[Fact]
@@ -122,6 +124,19 @@ namespace SELVILIN.Tests
 			_time.AddTime(TimeSpan.FromHours(1));
 			_time.AddTime(TimeSpan.FromHours(1));
 			Assert.Equal(new[] { "date", "duration" }, fired);
+
+			// A listener may schedule another entry, or move its own to a later date.
+			fired.Clear();
+			UnityEvent chain = new UnityEvent(), chained = new UnityEvent(), repeat = new UnityEvent();
+			chain.AddListener(() => _time.AddEventAtDuration(chained, TimeSpan.FromHours(1)));
+			chained.AddListener(() => fired.Add("chained"));
+			repeat.AddListener(() => { fired.Add("repeat"); _time.ChangeEventDuration(repeat, TimeSpan.FromHours(1)); });
+			_time.AddEventAtDuration(chain, TimeSpan.FromHours(1));
+			_time.AddEventAtDuration(repeat, TimeSpan.FromHours(1));
+			_time.AddTime(TimeSpan.FromHours(1));
+			_time.AddTime(TimeSpan.FromHours(1));
+			fired.Sort();
+			Assert.Equal(new[] { "chained", "repeat", "repeat" }, fired);
 		}
 
 		[Fact]
