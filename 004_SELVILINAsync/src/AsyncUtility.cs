@@ -33,9 +33,10 @@ namespace SELVILIN.Async
 
         public static async Task WaitUntilCancellationRequested(CancellationToken pCt)
         {
-            // Holds a thread-pool thread until cancellation. Passing pCt marks the task cancelled
-            // if cancellation comes before the delegate starts.
-            await Task.Run(() => pCt.WaitHandle.WaitOne(), pCt);
+            // Completes from the token's registration, so no thread is held while waiting.
+            var lCancelled = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            using (pCt.Register(() => lCancelled.TrySetResult(true)))
+                await lCancelled.Task;
         }
 
         public static async Task WaitForSeconds(float pTime) => await Awaitable.WaitForSecondsAsync(pTime);

@@ -20,9 +20,6 @@ namespace SELVILIN.Tests
 		static EngineTest()
 		{
 			Environment.SetEnvironmentVariable("SELVILIN_DATA", DataRoot);
-			// Fades hold a pool thread per step until their token is cancelled (AsyncUtility.WaitUntilCancellationRequested),
-			// so the pool's slow thread injection must not hold back the HTTP and file work of later tests.
-			System.Threading.ThreadPool.SetMinThreads(256, 256);
 		}
 
 		protected EngineTest()
