@@ -257,6 +257,12 @@ namespace SELVILIN.Tests
 				(stage.Story.CurrentSpeaker.Type, stage.Story.CurrentSpeaker.Value, stage.Story.CurrentSpeaker.Message.Type, stage.Story.CurrentSpeaker.Message.ReceiverType));
 			DeviceInput.PressAndRelease("<Keyboard>/space");
 			Assert.True(Engine.RunUntil(() => stage.Window.HasChoice, 3));
+
+			// Clearing twice pools each line object once.
+			stage.Window.Clear();
+			stage.Window.Clear();
+			var pool = (System.Collections.Generic.Queue<GameObject>)typeof(BaseDialogWindow).GetField("_textPrefabPool", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(stage.Window);
+			Assert.Equal(2, pool.Count);
 		}
 
 		[Fact]

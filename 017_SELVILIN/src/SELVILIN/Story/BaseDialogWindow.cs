@@ -294,11 +294,11 @@ namespace SELVILIN.Story
                     _isPoolingText = true;
                     int i = 0;
                     // Each pass waits a frame so rect.height picks up the removed child. Children
-                    // with other names are skipped but still counted in i.
+                    // with other names, and lines already pooled, are skipped but still counted in i.
                     while (_maxScrollHeight < _textParentGroup.rect.height)
                     {
                         GameObject go = _textParentGroup.GetChild(i).gameObject;
-                        if (go.name == TEXT_GO_NAME)
+                        if (go.name == TEXT_GO_NAME && go.activeSelf)
                         {
                             go.SetActive(false);
                             _textPrefabPool.Enqueue(go);
@@ -316,7 +316,8 @@ namespace SELVILIN.Story
             for (int i = 0; i < _textParentGroup.childCount; i++)
             {
                 GameObject go = _textParentGroup.GetChild(i).gameObject;
-                if (go.name == TEXT_GO_NAME)
+                // Lines already pooled (inactive) stay out, so the pool holds each line once.
+                if (go.name == TEXT_GO_NAME && go.activeSelf)
                 {
                     go.SetActive(false);
                     _textPrefabPool.Enqueue(go);
