@@ -121,6 +121,9 @@ public class SunMove : MonoBehaviour
         if (_model.GetModelType >= SolarModel.ModelType.Normal) _rotationX = _model.Elevation;
         transform.localRotation = Quaternion.Euler(_rotationX, 0f, _rotationZ);
         _initialRotation = transform.localRotation;
+        // FixedUpdate keeps the last value outside the dawn and dusk bands, so the start sets day
+        // or night here: night lies between the dusk and dawn bands.
+        GlobalDayIntensity = transform.localRotation.eulerAngles.z is > 120f and < 250f ? 0f : 1f;
         // Both ends of the blend are equal here, so the first FixedUpdate calls only re-apply the
         // same rotation and refresh the light fade.
         _curentLerpTime = 0f;

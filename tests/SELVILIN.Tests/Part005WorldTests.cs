@@ -205,6 +205,12 @@ namespace SELVILIN.Tests
 			// 19:00 is 105° past noon, halfway through the 90-120° dusk band.
 			Assert.Equal(105f, _sun.transform.localRotation.eulerAngles.z, 2);
 			Assert.Equal((1f, 0.5f, 0.5f, 0.5f), (_sunLight.intensity, _moonLight.intensity, RenderSettings.ambientIntensity, RenderSettings.reflectionIntensity));
+
+			// A start at midnight, outside both bands, has the night light at once.
+			Engine.Reset();
+			Build(new DateTime(2023, 6, 14, 0, 0, 0));
+			Engine.Step(26);
+			Assert.Equal((0f, 1f, 0f), (_sunLight.intensity, _moonLight.intensity, RenderSettings.ambientIntensity));
 		}
 	}
 }
