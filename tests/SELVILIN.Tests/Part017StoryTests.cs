@@ -375,17 +375,17 @@ namespace SELVILIN.Tests
 		public void InkSourceAnalysisFindsVariablesExternalsFunctionsListsAndKnots()
 		{
 			string path = System.IO.Path.GetTempFileName();
-			System.IO.File.WriteAllText(path, "EXTERNAL PlaySFX(sound)\nLIST Mood = (Calm, Angry)\nVAR Trust = 3\nVAR Ratio = 0.5\nVAR Named = \"Rose\"\nVAR Met = true\n"
-				+ "=== Prologue ===\nHello\n-> END\n=== function twice(x) ===\n~ return x * 2\n");
+			System.IO.File.WriteAllText(path, "EXTERNAL PlaySFX(sound)\nLIST Mood = (Calm, Angry)\nVAR Trust = 3\nVAR Ratio = 0.5\nVAR Named = \"Rose\"\nVAR Met = true\nVAR Debt = -3\n"
+				+ "=== Prologue ===\nHello\n-> END\n== Epilogue ==\nBye\n-> END\n=== function twice(x) ===\n~ return x * 2\n");
 
 			InkUtility.ExtractAllData(path, (g, t) => null, out var properties, out var externals, out var functions, out var lists);
-			Assert.Equal(new[] { "Trust", "Ratio", "Named", "Met" }, System.Array.ConvertAll(properties, p => p.PrintedValue));
-			Assert.Equal(new[] { SELVILIN.Graph.IValuable.ValuableType.Int, SELVILIN.Graph.IValuable.ValuableType.Float, SELVILIN.Graph.IValuable.ValuableType.String, SELVILIN.Graph.IValuable.ValuableType.Bool },
+			Assert.Equal(new[] { "Trust", "Ratio", "Named", "Met", "Debt" }, System.Array.ConvertAll(properties, p => p.PrintedValue));
+			Assert.Equal(new[] { SELVILIN.Graph.IValuable.ValuableType.Int, SELVILIN.Graph.IValuable.ValuableType.Float, SELVILIN.Graph.IValuable.ValuableType.String, SELVILIN.Graph.IValuable.ValuableType.Bool, SELVILIN.Graph.IValuable.ValuableType.Int },
 				System.Array.ConvertAll(properties, p => p.ValueType));
 			Assert.Equal(new[] { "PlaySFX" }, externals);
 			Assert.Equal(("twice", 1), (functions[0].FunctionName, functions[0].Parameters.Count));
 			Assert.Equal(new[] { "Mood", "Calm", "Angry" }, lists[0]);
-			Assert.Contains(InkUtility.ExtractDestination(path, pKnotsOnly: true).Keys, k => k[0] == "Prologue");
+			Assert.Equal(new[] { "Prologue", "Epilogue" }, InkUtility.ExtractDestination(path, pKnotsOnly: true).Keys.Select(k => k[0]));
 		}
 
 		[Fact]

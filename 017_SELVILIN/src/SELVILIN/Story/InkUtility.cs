@@ -35,7 +35,7 @@ namespace SELVILIN.Story
             // digits), then int, quoted string, divert, and varEnum last, which takes anything
             // left over. "1.5" is a float and "15" is an int.
             return
-                $"^\\s*{pPropertyType}\\s*{NameRegex("propName")}=\\s*((?<varBool>true|false)|(?<varFloat>[+-]?([0-9]+\\.[0-9]+))|(?<varInt>\\d+)|\"(?<varString>.*)\"|(?<varDivert>->.*)|(?<varEnum>.*))";
+                $"^\\s*{pPropertyType}\\s*{NameRegex("propName")}=\\s*((?<varBool>true|false)|(?<varFloat>[+-]?([0-9]+\\.[0-9]+))|(?<varInt>[+-]?\\d+)|\"(?<varString>.*)\"|(?<varDivert>->.*)|(?<varEnum>.*))";
         }
 
         private static string XmlCommentPatern => "^///(?<Xml>.*)$";
@@ -399,9 +399,10 @@ namespace SELVILIN.Story
         public static Dictionary<List<string>, bool> ExtractDestination(string pFilePath, bool pKnotsOnly = false, bool pStitchesOnly = false)
         {
             var lResult = new Dictionary<List<string>, bool>();
-            // The negative lookahead keeps "=== function" headers out of knots, and the single "="
-            // branch catches stitches; a line matches only one branch.
-            var lDestinationPatern = "^(\\s*===\\s*(?!function)" + DestinationRegex("knot") + "\\s*(===)?)|^(\\s*=\\s*" + DestinationRegex("stitch") + ")";
+            // A knot header opens with two or more "="; the negative lookahead keeps "=== function"
+            // headers out of knots, and the single "=" branch catches stitches; a line matches only
+            // one branch.
+            var lDestinationPatern = "^(\\s*={2,}\\s*(?!function)" + DestinationRegex("knot") + "\\s*(={2,})?)|^(\\s*=\\s*" + DestinationRegex("stitch") + ")";
             List<string> lDestinationNameAndParameters;
             // pKnotsOnly takes priority when both flags are set.
             if (pKnotsOnly)
