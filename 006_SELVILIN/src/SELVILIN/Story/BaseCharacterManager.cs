@@ -115,8 +115,10 @@ namespace SELVILIN.Story
 
                 _npcCharacters[i] = Instantiate(lAIPrefab[i].Result, _npcSpawn).GetComponent<A>();
 
-                // The handle is released once the instance exists; the clone lives on by itself.
-                Addressables.Release(lAIPrefab[i]);
+                // The handle is released when the clone is destroyed: releasing it earlier can
+                // unload the bundle that holds the clone's meshes and materials.
+                AsyncOperationHandle<GameObject> lHandle = lAIPrefab[i];
+                _npcCharacters[i].destroyCancellationToken.Register(() => Addressables.Release(lHandle));
             }
 
             //wait for player
