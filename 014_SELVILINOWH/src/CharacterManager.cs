@@ -107,8 +107,9 @@ namespace SELVILIN.OWH
             AsyncOperationHandle<CharacterData> playerDataOp = Addressables.LoadAssetAsync<CharacterData>(pPlayer.ToString() + "Data");
             await playerDataOp.WaitAsyncOp();
             _player.LoadPlayer(playerDataOp.Result);
-            // Released once LoadPlayer returns.
-            Addressables.Release(playerDataOp);
+            // Released when the player is destroyed: the player keeps the data's model instance,
+            // faces and sprites, and releasing earlier can unload the bundle that holds them.
+            _player.destroyCancellationToken.Register(() => Addressables.Release(playerDataOp));
         }
 
         public override void StopDialog()
