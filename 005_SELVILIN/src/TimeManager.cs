@@ -174,15 +174,14 @@ public class TimeManager : MonoBehaviour
     public String Clock => GameTime.ToString();
 
     /// <summary>
-    /// Only the first instance hooks season recomputation to the season event and starts with an
-    /// empty schedule, so serialized scheduled events are discarded.
+    /// Only the first instance sets the season and starts with an empty schedule, so serialized
+    /// scheduled events are discarded.
     /// </summary>
     private void Awake()
     {
         if (Instance == null)
         {
             Instance = this;
-            EndOfSeasonEvent.AddListener(UpdateSeason);
             EventsAtDate = new DictionaryUnityEventDate();
             if (GameTime == default(DateTime))
                 GameTime = new DateTime(2023, 6, 14, 12, 0, 0);
@@ -261,8 +260,8 @@ public class TimeManager : MonoBehaviour
             // The month check looks only at the new date, so a jump past the 1st does not raise it.
             if (GameTime.dateTime.Day == 1)
                 EndOfMonthEvent.Invoke(Tmp.Month);
-            // The season is worked out from the new date, so a jump past a season start raises the
-            // event too; UpdateSeason also listens to it.
+            // The season is worked out from the new date before the event, so a jump past a season
+            // start raises it too.
             Seasons lSeason = Season;
             UpdateSeason();
             if (Season != lSeason)
